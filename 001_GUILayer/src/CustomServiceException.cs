@@ -1,0 +1,14 @@
+using System;
+
+namespace GUILayer
+{
+    /// <summary>
+    /// Exception that carries only a message.
+    /// </summary>
+    public class CustomServiceException : Exception
+    {
+        public CustomServiceException(string message) :
+            base(message)
+        { }
+    }
+}
