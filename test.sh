@@ -3,7 +3,7 @@
 set -o pipefail
 cd "$(dirname "$0")"
 export MONO_IOMAP=all
-dotnet build tests/MobileTrack.Tests -c Release -nologo -v q || exit 1
+dotnet build tests/MobileTrack.Tests -c Release -nologo -v q -clp:ErrorsOnly || exit 1
 RUNNER=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe)
 OUT=$(mktemp)
 mono "$RUNNER" tests/MobileTrack.Tests/bin/Release/net48/MobileTrack.Tests.dll -noshadow -parallel none 2>&1 | tee "$OUT"

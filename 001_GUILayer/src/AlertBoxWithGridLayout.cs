@@ -141,7 +141,7 @@ namespace GUILayer
         /// </summary>
         private void list_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
         {
-            OptionBoxItem boxItem = ((ListView)sender).GetItemAtPosition(e.Position) as OptionBoxItem;
+            ListBoxItem boxItem = ((ListView)sender).GetItemAtPosition(e.Position) as ListBoxItem;
             boxItem.ItemAction(); 
             Close();
         }

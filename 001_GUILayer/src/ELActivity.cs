@@ -132,7 +132,7 @@ namespace GUILayer
                         {
                             permission.pbIsGranted = flag;
                         }
-                        permissionDict.Add(CPermissionItem.EELPermissionType.Camera, flag);
+                        permissionDict.Add(CPermissionItem.EELPermissionType.CAMERA, flag);
                         PermissionsGranted(permissionDict);
                         break;
                     }
@@ -160,7 +160,7 @@ namespace GUILayer
                 case 5:
                     {
                         bool grantedResult4 = GetGrantResult(grantResults[0]);
-                        permissionDict.Add(CPermissionItem.EELPermissionType.GetAccounts, grantedResult4);
+                        permissionDict.Add(CPermissionItem.EELPermissionType.GETACCOUNTS, grantedResult4);
                         PermissionsGranted(permissionDict);
                         break;
                     }
@@ -214,7 +214,7 @@ namespace GUILayer
                         {
                             permission3.pbIsGranted = flag2;
                         }
-                        permissionDict.Add(CPermissionItem.EELPermissionType.CoarseLocation, flag2);
+                        permissionDict.Add(CPermissionItem.EELPermissionType.COARSELOCATION, flag2);
                         PermissionsGranted(permissionDict);
                         break;
                     }

@@ -9,8 +9,6 @@ using Android.Views.InputMethods;
 using Android.Content.Res;
 using Android.Runtime;
 using Android.Util;
-using static Android.Provider.Telephony;
-using Android.Gestures;
 
 namespace GUILayer
 {

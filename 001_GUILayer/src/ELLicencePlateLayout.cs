@@ -6,12 +6,8 @@ using Android.Views;
 using Android.Views.InputMethods;
 using Android.Widget;
 using Java.Util;
-using static PermissionLibrary.PermissionManager;
 using Android.Runtime;
 using Android.App;
-using ThreadInterface.Classes;
-using static ThreadInterface.Classes.Constants;
-using static ThreadInterface.Classes.Threads;
 
 namespace GUILayer
 {

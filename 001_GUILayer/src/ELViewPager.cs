@@ -10,7 +10,6 @@ using Android.Provider;
 using Android.Runtime;
 using Android.Views;
 using Android.Util;
-using static GUILayer.ELGrid;
 
 namespace GUILayer
 {

@@ -12,7 +12,6 @@ using Android.Views.Animations;
 using Android.Widget;
 using Java.Interop;
 using Java.Lang;
-using static Android.Icu.Text.DateTimePatternGenerator;
 
 namespace GUILayer
 {

@@ -8,8 +8,6 @@ using Android.Widget;
 using Java.IO;
 using Android;
 using Android.Telephony;
-using PIResourceStringsProvider;
-using PIResourceProvider;
 using Java.Util;
 using Android.Graphics;
 using Android.Provider;

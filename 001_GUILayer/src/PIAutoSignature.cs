@@ -1,5 +1,6 @@
 using Android.Graphics;
 using Android.Views;
+using Android.Widget;
 using System;
 using System.Collections.Generic;
 using System.Threading;

@@ -4,7 +4,6 @@ using Android.Views;
 using System.Collections.Generic;
 using Android.Widget;
 using Android.Runtime;
-using Android.Renderscripts;
 using Android.Content.Res;
 using Android.Text;
 using Android.App;

@@ -13,6 +13,7 @@ using Color = Android.Graphics.Color;
 using PointF = System.Drawing.PointF;
 using Android.Views.InputMethods;
 using Android.Content;
+using GUILayer.Exceptions;
 
 namespace GUILayer
 {

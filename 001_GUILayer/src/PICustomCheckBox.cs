@@ -2,7 +2,6 @@ using Android.Content;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using static Java.Nio.Channels.FileChannel;
 using Java.Net;
 
 namespace GUILayer

@@ -19,7 +19,6 @@ using Android.Accounts;
 using AndroidX.Core.App;
 using System.Text;
 using System.Collections;
-using Android.Hardware.Camera2;
 using Android.Runtime;
 using Android.Speech.Tts;
 using Java.Util;
@@ -2847,6 +2846,8 @@ namespace GUILayer
             DriverNotAllowedForLASI = 30,
 
             DriverOUNotAllowedForAutomotiveMode = 31,
+            FenceAssignmentFail = 32,
+            ErrorOrderAssignmentFail = 33,
 
             AnotherDriverHasAlreadyDoneThisOrder = 35,
 

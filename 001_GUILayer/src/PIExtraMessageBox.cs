@@ -7,8 +7,6 @@ using Android.Widget;
 using Java.IO;
 using Android;
 using Android.Telephony;
-using PIResourceStringsProvider;
-using PIResourceProvider;
 using Android.Content;
 using Java.Util;
 using Android.Graphics;

@@ -12,6 +12,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using static PermissionLibrary.CPermissionItem;
+using GUILayer.Exceptions;
 
 namespace GUILayer {
     /// <summary>
@@ -219,6 +220,11 @@ namespace GUILayer {
 
         }
 
+        /// <summary>
+        /// An activity is never modal: showModal only names the call form some forms use.
+        /// </summary>
+        public void Show(bool showModal, bool showWaiting = false) { Show(showWaiting); }
+
         public void SetSpecialMode()
         {
             ((Activity)this.pParentForm.m_form).Window.SetSoftInputMode(SoftInput.AdjustResize);
@@ -334,6 +340,11 @@ namespace GUILayer {
         }
 
         /// <summary>
+        /// Closing a form always finishes its activity.
+        /// </summary>
+        public void Close(bool closeActivity, bool bAnimate = false) { Close(bAnimate); }
+
+        /// <summary>
         /// Displays an alert box with options.
         /// </summary>
         /// <param name="sTitle">The title of the box.</param>
@@ -348,9 +359,9 @@ namespace GUILayer {
             PIAlertBoxBase.EDialogIcons eIcon = PIAlertBoxBase.EDialogIcons.None,
             Action<AlertBoxBaseEventArgs> ButtonPressed = null,
             int visibleButton = -1,
-            List<OptionBoxItem> items = null)
+            List<ListBoxItem> items = null)
         {
-            PIAlertBoxWithOptions pi_Alert = new PIAlertBoxWithOptions();
+            PIAlertBoxWithList pi_Alert = new PIAlertBoxWithList();
             List<Object> param = new List<Object>();
             param.Add(items);
             pi_Alert.Show(this, sTitle, sText, eButtons, eIcon, ButtonPressed, visibleButton, PIAlertBoxBase.EAdvancedControls.OptionBox, param);

@@ -2,7 +2,6 @@ using Android.Widget;
 using Android.Graphics;
 using Android.Content;
 using Android.Graphics.Drawables;
-using Android.Graphics.Drawables.Shapes;
 
 namespace GUILayer
 {

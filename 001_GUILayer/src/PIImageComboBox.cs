@@ -8,7 +8,6 @@ using Android.OS;
 using Android.Views;
 using Android.Views.InputMethods;
 using Android.Text;
-using Android.Text.Style;
 using Java.Util;
 using Android.Graphics;
 

@@ -7,7 +7,6 @@ using Android.Views;
 using Android.Widget;
 using System;
 using System.Collections.Generic;
-using Xamarin.Android.Net;
 using static GUILayer.PILayoutListForOrder;
 
 namespace GUILayer

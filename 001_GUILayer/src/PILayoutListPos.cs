@@ -5,7 +5,6 @@ using Android.OS;
 using Android.Views;
 using Android.Views.InputMethods;
 using Android.Text;
-using Android.Text.Style;
 using Java.Util;
 using System.Collections.Generic;
 using Android.Graphics;

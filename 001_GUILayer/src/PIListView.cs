@@ -5,6 +5,7 @@ using System.Linq;
 using System;
 using System.Collections.Generic;
 using Android.Content;
+using GUILayer.Exceptions;
 
 namespace GUILayer
 {

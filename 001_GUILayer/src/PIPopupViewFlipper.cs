@@ -14,7 +14,6 @@ using AndroidX.ViewPager.Widget;
 using Android.Views.Animations;
 using Android.Animation;
 using Android.Graphics;
-using Android.Bluetooth;
 using Android.Content.Res;
 using Java.Lang.Reflect;
 using Java.Lang;
@@ -175,7 +174,7 @@ namespace GUILayer
         private View CreateELPageViewer(XmlNode elementNode)
         {
             LinearLayout view = (LinearLayout)LayoutInflater.From(pContext).Inflate(PIResources.GetLayoutResource("viewPager"), null);
-            var adapter = new SecondPagerAdapter();
+            var adapter = new MainPagerAdapter();
             var viewPager = (ViewPager)view.FindViewById(PIResources.GetIdResource("view_pager"));
             viewPager.Adapter = adapter;
             viewPager.PageScrolled += SecondPager_PageScrolled;
@@ -211,7 +210,7 @@ namespace GUILayer
         /// One 30x30 dot per page. Every dot except the last gets a 20-pixel right margin, so three
         /// pages take 3*30 + 2*20 = 130 pixels. The first dot starts highlighted, matching page 0.
         /// </summary>
-        private void AddViewPagerImages(SecondPagerAdapter adapter, LinearLayout view_pager_images) {
+        private void AddViewPagerImages(MainPagerAdapter adapter, LinearLayout view_pager_images) {
             for (int i = 0; (i < adapter.Count); i++)
             {
                 ImageView layout = new ImageView(pPopupViewFlipper.Context);

@@ -13,7 +13,6 @@ using Android.Widget;
 using static Android.OS.PowerManager;
 using Bitmap = Android.Graphics.Bitmap;
 using Color = Android.Graphics.Color;
-using Point = Android.Graphics.Point;
 using PointF = System.Drawing.PointF;
 
 namespace GUILayer

@@ -7,7 +7,6 @@ using Java.Lang;
 using AndroidX.AppCompat.App;
 using Android.Content;
 using AndroidX.AppCompat.Widget;
-using PIResourceStringsProvider;
 
 namespace GUILayer
 {

@@ -6,7 +6,6 @@ using Android.Widget;
 using Android.OS;
 using Android.Runtime;
 using Android.Text;
-using Android.Text.Style;
 using Android.Views.Animations;
 using Android.Views.InputMethods;
 using Android.Graphics;

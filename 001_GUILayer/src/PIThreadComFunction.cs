@@ -1,10 +1,6 @@
-using TSLServiceMobile2XParamTyped;
 using System.Collections.Generic;
-using TSLServerCal;
 using ELGeoLocationLib;
 using TSPuStatus;
-using static TSLServiceMobile2XParamTyped.CServiceClient;
-using static TSLFuncLibMobile2XTyped.cFunctionsMobile2XTyped;
 
 namespace GUILayer
 {
@@ -13,7 +9,7 @@ namespace GUILayer
     /// </summary>
     public class InternSLTransStatus
     {
-        public EInternStatusType eType { get; set; }
+        public DatabaseLib.CStatus.EInternStatusType eType { get; set; }
         public bool pbCustomerMessageStatus { get; set; }
         public string psLANTEBEXIds { get; set; }
         public string psmessage { get; set; }

@@ -7,8 +7,6 @@ using Android.Views;
 using Java.IO;
 using Android;
 using Android.Telephony;
-using PIResourceStringsProvider;
-using PIResourceProvider;
 using Android.Content;
 using Java.Util;
 using Android.Graphics;
@@ -67,9 +65,9 @@ namespace GUILayer
             // instead of enlarged.
             if (!scaleUp && (deltaX < 0 || deltaY < 0))
             {
-                Bitmap b1 = Bitmap.CreateBitmap(targetWidth, targetHeight, Bitmap.Config.Argb4444);
+                Bitmap b0 = Bitmap.CreateBitmap(targetWidth, targetHeight, Bitmap.Config.Argb4444);
 
-                Canvas c = new Canvas(b1);
+                Canvas c = new Canvas(b0);
 
         // Negative deltas clamp to 0 so the source rectangle starts inside the bitmap.
         int deltaXHalf = Math.Max(0, deltaX / 2);
@@ -91,7 +89,7 @@ namespace GUILayer
                 {
                     source.Recycle();
                 }
-                return b1;
+                return b0;
             }
 
         float bitmapWidthF = source.Width;

@@ -64,7 +64,7 @@ namespace Fennenix.Mobil.Connector
                                             string sFunctionName
                                             )
         {
-            XLog.Log(XLog.ELogLevel.Info, "Calling server function {0}", sFunctionName);
+            XLog.Log(XLog.ELogLevel.Info1, "Calling server function {0}", sFunctionName);
 
             // The function name is appended directly to the address, so the address must end with
             // a path separator.
@@ -87,7 +87,7 @@ namespace Fennenix.Mobil.Connector
 
             request.Timeout = 5000;
 
-            XLog.Log(XLog.ELogLevel.Debug, "Call URL : {0}", m_sAddress + sFunctionName);
+            XLog.Log(XLog.ELogLevel.Call1, "Call URL : {0}", m_sAddress + sFunctionName);
 
             using (var response = request.GetResponse() as HttpWebResponse)
             {
@@ -96,7 +96,7 @@ namespace Fennenix.Mobil.Connector
                         response.StatusCode));
 
                 JsonValue data = JsonValue.Load(response.GetResponseStream());
-                XLog.Log(XLog.ELogLevel.Verbose, "Server function {0} returns {1}", sFunctionName, data.ToString());
+                XLog.Log(XLog.ELogLevel.Call2, "Server function {0} returns {1}", sFunctionName, data.ToString());
 
                 // The server wraps its answer under "<function>Result", for example
                 // "UploadDataChunkResult".

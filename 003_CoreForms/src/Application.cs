@@ -1,7 +1,6 @@
 using Android.App;
 using Android.Content;
 using Android.Locations;
-using Android.Net.Wifi;
 using Android.OS;
 using Android.Runtime;
 using Android.Telephony;
@@ -395,30 +394,30 @@ namespace CoreForms
 		private void AndroidEnvironment_UnhandledExceptionRaiser (object sender, RaiseThrowableEventArgs e)
 		{
 			//In diesem Event werden alle Exceptions im main Thread angezeigt.
-			Fennenix.Mobil.BaseLib.Logging.AddMessage (new Fennenix.Mobil.BaseLib.LogMessage (Fennenix.Mobil.BaseLib.Logging.LogLevel.Error, "Unhandled Exception Trace"));
-			Fennenix.Mobil.BaseLib.Logging.AddMessage (new Fennenix.Mobil.BaseLib.LogMessage (Fennenix.Mobil.BaseLib.Logging.LogLevel.Error, e.Exception.StackTrace));
+			Fennenix.Mobil.BaseLib.Logging.AddMessage (new Fennenix.Mobil.BaseLib.LogMessage (Fennenix.Mobil.BaseLib.Logging.LogLevel.ERROR, "Unhandled Exception Trace"));
+			Fennenix.Mobil.BaseLib.Logging.AddMessage (new Fennenix.Mobil.BaseLib.LogMessage (Fennenix.Mobil.BaseLib.Logging.LogLevel.ERROR, e.Exception.StackTrace));
 
             if (pSplashForm != null)
             {
                 PIDevice.ExitApp();
                 return;
             }
-            Fennenix.Mobil.BaseLib.Logging.AddMessage(new Fennenix.Mobil.BaseLib.LogMessage(Fennenix.Mobil.BaseLib.Logging.LogLevel.Debug, "Exit application try again"));
+            Fennenix.Mobil.BaseLib.Logging.AddMessage(new Fennenix.Mobil.BaseLib.LogMessage(Fennenix.Mobil.BaseLib.Logging.LogLevel.DEBUG, "Exit application try again"));
             try
             {
                 Application.allThreads.ForEach(thread => { thread.Abort(); });
-                Fennenix.Mobil.BaseLib.Logging.AddMessage(new Fennenix.Mobil.BaseLib.LogMessage(Fennenix.Mobil.BaseLib.Logging.LogLevel.Debug, "Exit try again- all threads abort"));
+                Fennenix.Mobil.BaseLib.Logging.AddMessage(new Fennenix.Mobil.BaseLib.LogMessage(Fennenix.Mobil.BaseLib.Logging.LogLevel.DEBUG, "Exit try again- all threads abort"));
                 if (pOfflineStatusIcon != null)
                 {
                     pOfflineStatusIcon.RemoveIcon();
-                    Fennenix.Mobil.BaseLib.Logging.AddMessage(new Fennenix.Mobil.BaseLib.LogMessage(Fennenix.Mobil.BaseLib.Logging.LogLevel.Debug, "Exit try again- icon removed"));
+                    Fennenix.Mobil.BaseLib.Logging.AddMessage(new Fennenix.Mobil.BaseLib.LogMessage(Fennenix.Mobil.BaseLib.Logging.LogLevel.DEBUG, "Exit try again- icon removed"));
                 }
-                Fennenix.Mobil.BaseLib.Logging.AddMessage(new Fennenix.Mobil.BaseLib.LogMessage(Fennenix.Mobil.BaseLib.Logging.LogLevel.Debug, "Exit try again- before exit"));
+                Fennenix.Mobil.BaseLib.Logging.AddMessage(new Fennenix.Mobil.BaseLib.LogMessage(Fennenix.Mobil.BaseLib.Logging.LogLevel.DEBUG, "Exit try again- before exit"));
                 PIDevice.ExitApp();
             }
             catch (Exception ex)
             {
-                Fennenix.Mobil.BaseLib.Logging.AddMessage(new Fennenix.Mobil.BaseLib.LogMessage(Fennenix.Mobil.BaseLib.Logging.LogLevel.Error, "After Exception Exit app last try:" + ex.StackTrace));
+                Fennenix.Mobil.BaseLib.Logging.AddMessage(new Fennenix.Mobil.BaseLib.LogMessage(Fennenix.Mobil.BaseLib.Logging.LogLevel.ERROR, "After Exception Exit app last try:" + ex.StackTrace));
                 if (pOfflineStatusIcon != null)
                 {
                     pOfflineStatusIcon.RemoveIcon();
@@ -431,6 +430,7 @@ namespace CoreForms
 		public override void ApplicationStarted()
 		{
             pAppValidTime = new DateTime(2019, 10, 7);
+            Fennenix.Mobil.BaseLib.Logging.TryToCreate().CreateLogFile();
 
             pELPermission = new ELPermission();
             SetPermissionsForApp();
@@ -531,7 +531,7 @@ namespace CoreForms
 		}
         public static void SetSucessfullyLoginFlag(bool flag)
         {
-            Fennenix.Mobil.BaseLib.Logging.AddMessage(new Fennenix.Mobil.BaseLib.LogMessage(Fennenix.Mobil.BaseLib.Logging.LogLevel.Debug, "Login sucessful flag set"));
+            Fennenix.Mobil.BaseLib.Logging.AddMessage(new Fennenix.Mobil.BaseLib.LogMessage(Fennenix.Mobil.BaseLib.Logging.LogLevel.DEBUG, "Login sucessful flag set"));
         }
         public static void ShowInfoDialog()
         {
@@ -554,7 +554,7 @@ namespace CoreForms
         public override void ApplicationEnded()
         {
             m_offlineIcon.RemoveIcon();
-            Fennenix.Mobil.BaseLib.Logging.AddMessage(new Fennenix.Mobil.BaseLib.LogMessage(Fennenix.Mobil.BaseLib.Logging.LogLevel.Debug, "Application end"));
+            Fennenix.Mobil.BaseLib.Logging.AddMessage(new Fennenix.Mobil.BaseLib.LogMessage(Fennenix.Mobil.BaseLib.Logging.LogLevel.DEBUG, "Application end"));
         }
         public static bool m_IsDivisWorkerProcessIsactive = false;
 		public DivisWorkerProcess m_DivisBackgroundThread;
@@ -706,7 +706,7 @@ namespace CoreForms
 				log = new Fennenix.Mobil.BaseLib.XLog();
 				Fennenix.Mobil.BaseLib.XLog.SetInstance(log);
 				Fennenix.Mobil.BaseLib.XLog.InitDebugLog(DatabaseLib.CConfig.pCurrent.piLogDebugLevel);
-				Fennenix.Mobil.BaseLib.XLog.DebugLog(Fennenix.Mobil.BaseLib.XLog.EDebugLogLevel.Detail, "Log initialized");
+				Fennenix.Mobil.BaseLib.XLog.DebugLog(Fennenix.Mobil.BaseLib.XLog.EDebugLogLevel.Debug, "Log initialized");
                 // Erzeuge das PIStatusbar icon zum aufstarten
 
                 m_offlineIcon = new PIStatusBarIcon(Form, "online_i");

@@ -5,17 +5,14 @@ using System.Net.Sockets;
 using System.Threading;
 using Android.Content;
 using Android.Graphics;
-using Android.Telecom;
 using Android.Widget;
 
 using DatabaseLib;
 using ELGeoLocationLib;
 using Fennenix.Mobil.BaseLib;
 using GUILayer;
-using Fennenix.Mobil.DeviceStateInfoLib;
 using ThreadInterface;
 using Java.Lang.Reflect;
-using Java.Util.Concurrent.Locks;
 
 namespace CoreForms
 {
@@ -45,7 +42,7 @@ namespace CoreForms
 
             PIDevice.EConnectingType connectionMode = PIDevice.GetNetworkOnlineType();
 
-            if (imageUploadType != PIDevice.EConnectingType.CONNECTING_NONE)
+            if (imageUploadType != PIDevice.EConnectingType.None)
             {
                 if (connectionMode != imageUploadType)
                     return false;
@@ -88,68 +85,68 @@ namespace CoreForms
 
                         // Image types not listed below leave resCode false, so they count as a
                         // failed try.
-                        if (image.peImageType == CToDoImage.EImageType.ORDER)
+                        if (image.peImageType == CToDoImage.EImageType.ShipmentImage)
                         {
                             if (PIDevice.GetReturnCode(
                                     PIDevice.AddOrderImageToLANTEBEX(image.psImagePath, image.psOrderOIds,
                                         image.pi4ObjectId,
-                                        PIDevice.EImageType.ORDER,
-                                        image.psDescription, rootstorage)) == PIDevice.EResultCodes.RES_OK)
+                                        PIDevice.EImageType.ShipmentImage,
+                                        image.psDescription, rootstorage)) == PIDevice.EResultCodes.Ok)
                             {
                                 resCode = true;
                             }
                         }
-                        else if (image.peImageType == CToDoImage.EImageType.COMPLETION)
+                        else if (image.peImageType == CToDoImage.EImageType.PutInPlaceImage)
                         {
                             if (PIDevice.GetReturnCode(
                                     PIDevice.AddImageToLANTEBEX(image.psImagePath,
                                         image.pi4ObjectId,
-                                        PIDevice.EImageType.ORDER_COMPLETION, rootstorage)) ==
-                                PIDevice.EResultCodes.RES_OK)
+                                        PIDevice.EImageType.PutInPlaceImage, rootstorage)) ==
+                                PIDevice.EResultCodes.Ok)
                             {
                                 resCode = true;
                             }
                         }
-                        else if (image.peImageType == CToDoImage.EImageType.ORDERFILE)
+                        else if (image.peImageType == CToDoImage.EImageType.Signature)
                         {
                             if (PIDevice.GetReturnCode(
                                     PIDevice.AddOrderImageToLANTEBEX(image.psImagePath, image.psOrderOIds,
                                         image.pi4ObjectId,
-                                        PIDevice.EImageType.ORDER_DOCUMENT,
-                                        image.psDescription, rootstorage)) == PIDevice.EResultCodes.RES_OK)
+                                        PIDevice.EImageType.Signature,
+                                        image.psDescription, rootstorage)) == PIDevice.EResultCodes.Ok)
                             {
                                 resCode = true;
                             }
                         }         
-                        else if (image.peImageType == CToDoImage.EImageType.CUSTOMER_CONTACTIMAGE)
+                        else if (image.peImageType == CToDoImage.EImageType.RecipientPicture)
                         {
                             if (PIDevice.GetReturnCode(
                                     PIDevice.AddImageToLANTEBEX(image.psImagePath,
                                         image.pi4ObjectId,
-                                        PIDevice.EImageType.CONTACTIMAGE, rootstorage)) ==
-                                PIDevice.EResultCodes.RES_OK)
+                                        PIDevice.EImageType.RecipientPicture, rootstorage)) ==
+                                PIDevice.EResultCodes.Ok)
                             {
                                 resCode = true;
                             }
                         }
-                        else if (image.peImageType == CToDoImage.EImageType.ARTICLE)
+                        else if (image.peImageType == CToDoImage.EImageType.Damage)
                         {
                             if (PIDevice.GetReturnCode(
                                     PIDevice.AddImageToLANTEBEX(image.psImagePath,
                                         image.pi4ObjectId,
-                                        PIDevice.EImageType.ARTICLE, rootstorage)) ==
-                                PIDevice.EResultCodes.RES_OK)
+                                        PIDevice.EImageType.Damage, rootstorage)) ==
+                                PIDevice.EResultCodes.Ok)
                             {
                                 resCode = true;
                             }
                         }
-                        else if (image.peImageType == CToDoImage.EImageType.APPLICATIONSTATE)
+                        else if (image.peImageType == CToDoImage.EImageType.DriverImage)
                         {
                             if (PIDevice.GetReturnCode(
                                     PIDevice.AddImageToLANTEBEX(image.psImagePath,
                                         image.pi4ObjectId,
-                                        PIDevice.EImageType.APPLICATIONSTATE, rootstorage)) ==
-                                PIDevice.EResultCodes.RES_OK)
+                                        PIDevice.EImageType.DriverImage, rootstorage)) ==
+                                PIDevice.EResultCodes.Ok)
                             {
                                 resCode = true;
                             }
@@ -167,7 +164,7 @@ namespace CoreForms
                         }
                         else
                         {
-                            Logging.AddMessage(new LogMessage(Logging.LogLevel.LOGLEVEL_WARNING,
+                            Logging.AddMessage(new LogMessage(Logging.LogLevel.WARNING,
                                 "Error Send Images try " + image.pi4TryCount));
                             // Status 1 returns the image to the queue; on the tenth failure it
                             // becomes 99 instead. The check is an equality test, so a count
@@ -208,7 +205,7 @@ namespace CoreForms
                             CSQL.pDBLocked.Update(image);
                         }
 
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.LOGLEVEL_ERROR,
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR,
                             "Exception Image upload:" + e.StackTrace));
                     }
                 }

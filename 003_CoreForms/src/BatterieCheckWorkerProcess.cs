@@ -73,7 +73,7 @@ namespace CoreForms
             {
                 // Any failure, such as no current driver, is logged, and the loop carries on with
                 // the normal sleep.
-                Fennenix.Mobil.BaseLib.Logging.AddMessage(new LogMessage(Fennenix.Mobil.BaseLib.Logging.LogLevel.Exception, "Exception:" + ex.StackTrace));
+                Fennenix.Mobil.BaseLib.Logging.AddMessage(new LogMessage(Fennenix.Mobil.BaseLib.Logging.LogLevel.EXCEPTION, "Exception:" + ex.StackTrace));
             }
 
 

@@ -6,10 +6,8 @@ using System.Collections.Generic;
 using BaseLib;
 using Fennenix.Mobil.BaseLib;
 using GUILayer;
-using static BaseLib.ELLog;
 using System.Xml;
 using Android.Content;
-using ThreadInterfaceLib;
 using ELGeoLocationLib;
 using Android.Locations;
 
@@ -19,7 +17,7 @@ using Android.Locations;
 /// </summary>
 namespace CoreForms
 {
-    public class CAppDB
+    public partial class CAppDB
     {
         internal static void UpdateOrdersFromService()
         {
@@ -38,15 +36,37 @@ namespace CoreForms
                     {
                         Application.pPushUpdateOrderWorkerThread.StartThread();
 
-                        XLog.DebugLog(XLog.EDebugLogLevel.eTrace, "PushUpdateOrder worker thread start");
+                        XLog.DebugLog(XLog.EDebugLogLevel.Debug, "PushUpdateOrder worker thread start");
                     }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Fetches new orders from the service: starts the push order worker, like
+        /// UpdateOrdersFromService starts the update worker.
+        /// </summary>
+        internal static void FillOrdersFromService()
+        {
+            if (Application.pPushOrderWorkerThread != null)
+            {
+                int i4NumberOfColumns = 0;
+                using (CSQL.LockDb())
+                {
+                    i4NumberOfColumns = CSQL.pDBLocked.GetTableInfo(nameof(CTransportOrder)).ToList().Count();
+                }
+
+                if (i4NumberOfColumns > 0 && Application.pbIsConfigInitialized && !Application.pbIsDatabaseActualInserting)
+                {
+                    Application.pPushOrderWorkerThread.StartThread();
+                    XLog.DebugLog(XLog.EDebugLogLevel.Debug, "PushOrder worker thread start");
                 }
             }
         }
 
         internal static void CreateMessage(IEnumerable<COrder> Orders, int i4MessageType, string sMessageText)
         {
-            Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "Create message for order"));
+            Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Create message for order"));
 
             XmlDocument xmlDocument = new XmlDocument();
             xmlDocument.LoadXml("<Messages></Messages>");
@@ -61,8 +81,8 @@ namespace CoreForms
                 node_message.AddValue("MsgType", i4MessageType.ToString());
                 node_message.AddValue("TNSender", "");
                 node_message.AddValue("TNRecipient", "");
-                node_message.AddValue("FinishOrderDate", DateTime.Now.FormatAsTNDate());
-                node_message.AddValue("CreationDate", DateTime.Now.FormatAsTNDate());
+                node_message.AddValue("FinishOrderDate", FormatAsTNDate(DateTime.Now));
+                node_message.AddValue("CreationDate", FormatAsTNDate(DateTime.Now));
 
                 if (CConfig.pCurrent.piSaveGeoCoords == 1)
                 {
@@ -89,14 +109,14 @@ namespace CoreForms
             {
                 pi4Type = 791,
                 psAdditionalInfo = sw.ToString(),
-                eMessageType = CToDo.EMessageType.eTxnInfo,
-                pi4Status = CToDo.States.eWait.GetHashCode(),
+                eMessageType = CToDo.EMessageType.OrderMessage,
+                pi4Status = CToDo.EToDoStatus.New,
             };
 
             using (var permanent = CSQL.LockDb())
             {
                 CSQL.pDBLocked.Insert(toDo);
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "DB Insert new todo"));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB Insert new todo"));
             }
         }
 
@@ -150,9 +170,9 @@ namespace CoreForms
 
             if(transportOrder != null)
             {
-                SendStatusManager sendStatusManager = new SendStatusManager();
+                NonGUI.StatusSendManager sendStatusManager = new NonGUI.StatusSendManager();
                 ButtonEventWithParameter buttonEventWithParameter = new ButtonEventWithParameter();
-                buttonEventWithParameter.peStatusType = CStatusCode.EStatusType.eDriver;
+                buttonEventWithParameter.peStatusType = CStatusCode.EStatusType.CustomerStatus;
                 // Starting a tour sends the driver status "11T" for the transport order before the
                 // tour timer starts.
                 buttonEventWithParameter.psStatusCode = "11T";
@@ -175,9 +195,9 @@ namespace CoreForms
                     {
                         orders = transportOrder.pxlShipments.Where(s => !s.pbIsClone).ToList();
 
-                        if (transportOrder.peTransportOrderStatus != CTransportOrder.ETransportOrderStatus.eCancelledByDispo)
+                        if (transportOrder.peTransportOrderStatus != CTransportOrder.ETransportOrderStatus.Cancel)
                         {
-                            transportOrder.peTransportOrderStatus = CTransportOrder.ETransportOrderStatus.eAccepted;
+                            transportOrder.peTransportOrderStatus = CTransportOrder.ETransportOrderStatus.Accept;
                             CSQL.pDBLocked.Update(transportOrder);
                         }
                     }
@@ -191,7 +211,7 @@ namespace CoreForms
         /// <param name="message">CMessage</param>
         internal static void CreateMessage(CMessage message)
         {
-            Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "Create message"));
+            Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Create message"));
 
             XmlDocument xmlDocument = new XmlDocument();
             xmlDocument.LoadXml("<Messages></Messages>");
@@ -202,8 +222,8 @@ namespace CoreForms
             node_message.AddValue("MsgType", 0.ToString());
             node_message.AddValue("TNSender", "");
 
-            node_message.AddValue("FinishOrderDate", DateTime.Now.FormatAsTNDate());
-            node_message.AddValue("CreationDate", message.pxtCreationDate.FormatAsTNDate());
+            node_message.AddValue("FinishOrderDate", FormatAsTNDate(DateTime.Now));
+            node_message.AddValue("CreationDate", FormatAsTNDate(message.pxtCreationDate));
 
             if (CConfig.pCurrent.piSaveGeoCoords == 1)
             {
@@ -230,21 +250,21 @@ namespace CoreForms
                 pi4Type = 791,
                 psAdditionalInfo = node_messages.OuterXml,
                 psLANTEBEXIds = message.pi4OrderOId.ToString(),
-                eMessageType = CToDo.EMessageType.eTxnInfo,
-                pi4Status = CToDo.States.eWait.GetHashCode(),
+                eMessageType = CToDo.EMessageType.OrderMessage,
+                pi4Status = CToDo.EToDoStatus.New,
             };
 
             using (var permanent = CSQL.LockDb())
             {
                 CSQL.pDBLocked.Insert(toDo);
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "DB Insert new todo"));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB Insert new todo"));
 
                 CReference reference = new CReference();
                 reference.pi4ToDoId = toDo.pi4OId;
                 reference.pi4MessageOId = message.pi4OId;
 
                 CSQL.pDBLocked.Insert(reference);
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "DB Insert new reference"));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB Insert new reference"));
             }
         }
 
@@ -310,7 +330,7 @@ namespace CoreForms
                         statusList.Add(statusPickUp);
                         CSQL.pDBLocked.Insert(statusPickUp);
                         CSQL.pDBLocked.Update(order);
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "DB insert new accept pickup status"));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB insert new accept pickup status"));
                     }
                 }
             }
@@ -322,9 +342,9 @@ namespace CoreForms
             {
                 CSLTransStatus slTransStatus = new CSLTransStatus();
 
-                if (type == CStatusCode.EStatusType.eOrder)
+                if (type == CStatusCode.EStatusType.OrderStatus)
                 {
-                    slTransStatus.peStatusType = CStatus.EInternStatusType.eOrder;
+                    slTransStatus.peStatusType = CStatus.EInternStatusType.Shipmentstatus;
                     slTransStatus.pbCustomerMessageStatus = false;
                     
 
@@ -367,23 +387,23 @@ namespace CoreForms
 
                     slTransStatus.psLANTEBEXIds = sLantebexIds;
                 }
-                else if (type == CStatusCode.EStatusType.eDriver)
+                else if (type == CStatusCode.EStatusType.CustomerStatus)
                 {
                     slTransStatus.pbCustomerMessageStatus = true;
                     if (!isTransportOrderStatus)
                     {
-                        slTransStatus.peStatusType = CStatus.EInternStatusType.eTourOrder;
+                        slTransStatus.peStatusType = CStatus.EInternStatusType.TourStopStatus;
                         slTransStatus.psLANTEBEXIds = i4TourStopOId.ToString();
                         slTransStatus.pi4TourStopOId = i4TourStopOId;
                     }
                     else
                     {
-                        slTransStatus.peStatusType = CStatus.EInternStatusType.eTransportOrder;
+                        slTransStatus.peStatusType = CStatus.EInternStatusType.TransportOrderStatus;
                         slTransStatus.psLANTEBEXIds = transportOrder.pi4ServerOId.ToString();
                     }
                 }
 
-                slTransStatus.psCreationDate = DateTime.Now.FormatAsTNDate();
+                slTransStatus.psCreationDate = FormatAsTNDate(DateTime.Now);
 
                 // An unknown code is still sent as given when no status definition matches it.
                 if (status != null)
@@ -411,13 +431,13 @@ namespace CoreForms
                 {
                     foreach (var kv in xlSignature)
                     {
-                        if(kv.Key == PISignature.ESignatureType.RECEIPIENT)
+                        if(kv.Key == PISignature.ESignatureType.Receipient)
                         {
                             slTransStatus.psSignerReceipient = kv.Value.psSignerName;
                             slTransStatus.psSignatureReceipient = kv.Value.pSignature.ToString();
                         }
 
-                        if(kv.Key == PISignature.ESignatureType.DRIVER)
+                        if(kv.Key == PISignature.ESignatureType.Driver)
                         {
                             slTransStatus.psSignerDriver = kv.Value.psSignerName;
                             slTransStatus.psSignatureDriver = kv.Value.pSignature.ToString();
@@ -429,7 +449,7 @@ namespace CoreForms
                 {
                     if (orderList.Any(o => o.pbIsDemoData == true))
                     {
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "order is demo data no todo generated"));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "order is demo data no todo generated"));
                         return;
                     }
 
@@ -437,14 +457,14 @@ namespace CoreForms
                     {
                         pi4Type = 791,
                         pdtCreationDate = DateTime.Now,
-                        eMessageType = CToDo.EMessageType.eTxnStatus,
-                        pi4Status = CToDo.States.eWait.GetHashCode(),
+                        eMessageType = CToDo.EMessageType.StatusMessage,
+                        pi4Status = CToDo.EToDoStatus.New,
                     };
 
                     using (var permanent = CSQL.LockDb())
                     {
                         CSQL.pDBLocked.Insert(toDo);
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "DB Insert new todo"));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB Insert new todo"));
                     }
 
                     slTransStatus.pi4ToDoOId = toDo.pi4OId;
@@ -460,14 +480,14 @@ namespace CoreForms
                     {
                         pi4Type = 791,
                         pdtCreationDate = DateTime.Now,
-                        eMessageType = CToDo.EMessageType.eTxnStatus,
-                        pi4Status = CToDo.States.eWait.GetHashCode(),
+                        eMessageType = CToDo.EMessageType.StatusMessage,
+                        pi4Status = CToDo.EToDoStatus.New,
                     };
 
                     using (var permanent = CSQL.LockDb())
                     {
                         CSQL.pDBLocked.Insert(toDo);
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "DB Insert new todo"));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB Insert new todo"));
                     }
 
                     slTransStatus.pi4ToDoOId = toDo.pi4OId;
@@ -480,24 +500,24 @@ namespace CoreForms
             }
             else
             {
-                if(type == CStatusCode.EStatusType.eDriver)
+                if(type == CStatusCode.EStatusType.CustomerStatus)
                 {
                     CSLTransStatus slTransStatus = new CSLTransStatus();
 
                     slTransStatus.pbCustomerMessageStatus = true;
                     if (!isTransportOrderStatus)
                     {
-                        slTransStatus.peStatusType = CStatus.EInternStatusType.eTourOrder;
+                        slTransStatus.peStatusType = CStatus.EInternStatusType.TourStopStatus;
                         slTransStatus.psLANTEBEXIds = i4TourStopOId.ToString();
                         slTransStatus.pi4TourStopOId = i4TourStopOId;
                     }
                     else
                     {
-                        slTransStatus.peStatusType = CStatus.EInternStatusType.eTransportOrder;
+                        slTransStatus.peStatusType = CStatus.EInternStatusType.TransportOrderStatus;
                         slTransStatus.psLANTEBEXIds = transportOrder.pi4ServerOId.ToString();
                     }
 
-                    slTransStatus.psCreationDate = DateTime.Now.FormatAsTNDate();
+                    slTransStatus.psCreationDate = FormatAsTNDate(DateTime.Now);
 
                     if (status != null)
                     {
@@ -523,14 +543,14 @@ namespace CoreForms
                     {
                         pi4Type = 791,
                         pdtCreationDate = DateTime.Now,
-                        eMessageType = CToDo.EMessageType.eTxnStatus,
-                        pi4Status = CToDo.States.eWait.GetHashCode(),
+                        eMessageType = CToDo.EMessageType.StatusMessage,
+                        pi4Status = CToDo.EToDoStatus.New,
                     };
 
                     using (var permanent = CSQL.LockDb())
                     {
                         CSQL.pDBLocked.Insert(toDo);
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "DB Insert new todo"));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB Insert new todo"));
                     }
 
                     slTransStatus.pi4ToDoOId = toDo.pi4OId;
@@ -567,15 +587,15 @@ namespace CoreForms
 
         internal static void CreateAlriraMessage(CAlriraStatus status, CAlriraTransportOrder real)
         {
-            Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "Create alrira status message"));
+            Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Create alrira status message"));
 
             var status_stop = CStatusCode.pDicCustomerStatusCodes.Where(c => c.Value.pxlSpecialMeaning.Contains("Stop")).FirstOrDefault();
             if (status_stop.Value != null && status.ps4StatusCode == status_stop.Value.ps4StatusCode)
             {
                 using(CSQL.LockDb())
                 {
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "Set alrira order to done"));
-                    real.peRecordState = CAlriraTransportOrder.ERecordState.eDone;
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Set alrira order to done"));
+                    real.peRecordState = CAlriraTransportOrder.ERecordState.Done;
                     CSQL.pDBLocked.Update(real);
                 }
             }
@@ -590,28 +610,28 @@ namespace CoreForms
                     psCoordinateLongitude = status.psCoordinateLongitude,
                     piProviderType = status.piProviderType,
                     pfAccuracy = status.pfAccuracy,
-                    psAdditionalInfo = status.pxtCreatedOn.FormatAsTNDate(),
+                    psAdditionalInfo = FormatAsTNDate(status.pxtCreatedOn),
                     psLANTEBEXIds = status.pi4RollCardId.ToString(),
-                    eMessageType = CToDo.EMessageType.eAlriraStatus,
-                    pi4Status = CToDo.States.eWait.GetHashCode(),
+                    eMessageType = CToDo.EMessageType.AlriraStatusMessage,
+                    pi4Status = CToDo.EToDoStatus.New,
                 };
 
                 using (CSQL.LockDb())
                 {
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "DB Insert new todo"));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB Insert new todo"));
                     CSQL.pDBLocked.Insert(toDo);
                 }
             }
             catch (Exception ex)
             {
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Error, "Status message for alrira cannot created."));
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Error, ex.StackTrace));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, "Status message for alrira cannot created."));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, ex.StackTrace));
             }
         }
 
         internal static void CreateAlriraMessage(CStatus status)
         {
-            Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "Create alrira status message"));
+            Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Create alrira status message"));
 
             try
             {
@@ -627,22 +647,22 @@ namespace CoreForms
                     psCoordinateLongitude = status.psCoordinateLongitude,
                     piProviderType = status.piProviderType,
                     pfAccuracy = status.pfAccuracy,
-                    psAdditionalInfo = status.pxtCreatedOn.FormatAsTNDate(),
+                    psAdditionalInfo = FormatAsTNDate(status.pxtCreatedOn),
                     psLANTEBEXIds = status.pi4RollCardId.ToString(),
-                    eMessageType = CToDo.EMessageType.eAlriraStatus,
-                    pi4Status = CToDo.States.eWait.GetHashCode(),
+                    eMessageType = CToDo.EMessageType.AlriraStatusMessage,
+                    pi4Status = CToDo.EToDoStatus.New,
                 };
 
                 using (CSQL.LockDb())
                 {
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "DB Insert new todo"));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB Insert new todo"));
                     CSQL.pDBLocked.Insert(toDo);
                 }
             }
             catch (Exception ex)
             {
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Error, "Status message for alrira cannot created."));
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Error, ex.StackTrace));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, "Status message for alrira cannot created."));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, ex.StackTrace));
             }
         }
     }

@@ -27,7 +27,7 @@ namespace CoreForms
             // #77371 DemoData
             if (Status.pOrder != null && Status.pOrder.pbIsDemoData == false)
             {
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Msg, "Create status message"));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Create status message"));
 
                 // nur bei Einzelsendung
                 if (Status.pAddress == null || Status.pAddress.pOrder == null)
@@ -126,7 +126,7 @@ namespace CoreForms
                         
                         psLANTEBEXIds = Status.pi4OIdLANTEBEX.ToString(),
                         
-                        eMessageType = CToDo.EMessageType.ToServer,
+                        eMessageType = CToDo.EMessageType.ScanMessage,
 
                         pi4Status = 1
                     };
@@ -136,7 +136,7 @@ namespace CoreForms
                     // same connection.
                     using (CSQL.LockDb())
                     {
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Msg, "DB Insert new todo"));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "DB Insert new todo"));
                         CSQL.pDBLocked.Insert(todo);
                     }
                 }
@@ -144,8 +144,8 @@ namespace CoreForms
                 {
                     // The caller is never told about the failure. The status change stays local
                     // and no message is queued for upload.
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Err, "Status message cannot created."));
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Err, ex.StackTrace));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, "Status message cannot created."));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, ex.StackTrace));
                 }
             }
         }
@@ -181,7 +181,7 @@ namespace CoreForms
 
                     // The copy is sent on from external storage. Only the device return code
                     // decides whether success or a warning is logged.
-                    long lResult = PIDevice.SendBackupToLANTEBEX(sd.AbsolutePath + "//" + backupPath,"");
+                    string lResult = PIDevice.SendBackupToLANTEBEX(sd.AbsolutePath + "//" + backupPath,"");
 
                     if (PIDevice.GetReturnCode(lResult) == PIDevice.EResultCodes.Ok)
                     {
@@ -189,11 +189,11 @@ namespace CoreForms
                     }
                     if (res == true)
                     {
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Msg, "Database backup succesfull "));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Database backup succesfull "));
                     }
                     else
                     {
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Warn, "Database backup not sucessfull"));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.WARNING, "Database backup not sucessfull"));
                     }
                 }
             }
@@ -201,7 +201,7 @@ namespace CoreForms
             {
                 // Any exception, for example a missing database file, ends up as the same warning
                 // as a failed send.
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Warn, "Database backup not sucessfull"));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.WARNING, "Database backup not sucessfull"));
             }
         }
 
@@ -246,7 +246,7 @@ namespace CoreForms
                 if (countReamrks > 0 && !Application.pbIsDatabaseActualInserting)
                 {
                     Application.pPushMasterDataWorkerThread.StartThread();
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Msg, "push master worker thread start"));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "push master worker thread start"));
                 }
             }
         }
@@ -302,6 +302,48 @@ namespace CoreForms
                     return text;
                 }
             }
+        }
+
+        /// <summary>
+        /// Imports the demo tours: fetches the demo XML of the driver's OU from the service
+        /// (ImportTourOrdersDemo) and imports it; without a stored demo XML the built-in tour is used.
+        /// </summary>
+        public static bool ImportDemoOrdersXMLTour()
+        {
+            CDriver driver = CDriver.GetCurrentDriver();
+            if (driver != null)
+                ImportTourOrdersDemo(driver);
+            string xml = (driver != null && driver.pOU != null) ? driver.pOU.psDemoDataXml : null;
+            if (string.IsNullOrEmpty(xml))
+                xml = TestDemo();
+            return ImportDemoOrdersXML(xml);
+        }
+
+        /// <summary>
+        /// Unit load tours come in the same tour stop XML as other tours: they are imported the
+        /// same way and then marked as unit load.
+        /// </summary>
+        internal static bool ImportOrdersXMLUnitLoad(string resultXML)
+        {
+            if (!ImportOrdersXMLTour(resultXML))
+                return false;
+            XmlDocument xmlOrders = new XmlDocument();
+            xmlOrders.LoadXml(resultXML);
+            foreach (XmlNode xmlOrder in xmlOrders.SelectNodes("/TransportOrdersTourStop-XML/TransportOrder"))
+            {
+                if (xmlOrder.SelectSingleNode("TransportOrderType").GetTextSafe("NameResourceValue") != "Unit Load")
+                    continue;
+                int i4ServerOId = xmlOrder.Attributes["ObjectId"].InnerText.ToInt(0);
+                using (CSQL.LockDb())
+                {
+                    foreach (CTransportOrder tOrder in CSQL.pDBLocked.Table<CTransportOrder>().Where(t => t.pi4ServerOId == i4ServerOId).ToList())
+                    {
+                        tOrder.peTransportOrderType = CTransportOrder.ETransportOrderType.UnitLoad;
+                        CSQL.pDBLocked.Update(tOrder);
+                    }
+                }
+            }
+            return true;
         }
 
         private static bool ImportDemoOrdersXML(string resultXML)

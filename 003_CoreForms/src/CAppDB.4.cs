@@ -12,7 +12,7 @@ namespace CoreForms
 {
     public partial class CAppDB
     {
-        private static bool ImportOrdersXMLTour(string resultXML)
+        internal static bool ImportOrdersXMLTour(string resultXML, bool bIsDemoData = true)
         {
             try
             {
@@ -30,15 +30,15 @@ namespace CoreForms
                         elcryptograph.EncryptString(textSafe);
                     }
                     CTransportOrder cTransportOrder = null;
-                    // Every imported tour is marked as demo data, assigned to the current driver
-                    // and given the status Assigned. If GeoTrackInterval is absent, the interval
+                    // An imported tour is demo data unless bIsDemoData is false. It is assigned to
+                    // the current driver and given the status New. If GeoTrackInterval is absent, the interval
                     // falls back to 900000.
                     cTransportOrder = new CTransportOrder
                     {
-                        pbIsDemoData = true,
+                        pbIsDemoData = bIsDemoData,
                         pi4DriverOId = CDriver.GetCurrentDriver().pi4OId,
                         pi4GeoUpdateInterval = (xmlNode.GetTextSafe("GeoTrackInterval") != null) ? xmlNode.GetTextSafe("GeoTrackInterval").ToInt(900000) : 900000,
-                        peTransportOrderStatus = CTransportOrder.ETransportOrderStatus.Assigned,
+                        peTransportOrderStatus = CTransportOrder.ETransportOrderStatus.New,
                         psReference = textSafe,
                         psTrailerID = xmlNode.GetTextSafe("TrailerID"),
                         psVehicleID = xmlNode.GetTextSafe("VehicleID"),
@@ -60,30 +60,30 @@ namespace CoreForms
                         switch (textSafe2)
                         {
                             case "Z":
-                                cTransportOrder.peRollcardType = CTransportOrder.ERollcardType.TripRollcard;
+                                cTransportOrder.peRollcardType = CTransportOrder.ERollcardType.Z;
                                 break;
                             case "V":
-                                cTransportOrder.peRollcardType = CTransportOrder.ERollcardType.VehicleRollcard;
+                                cTransportOrder.peRollcardType = CTransportOrder.ERollcardType.V;
                                 break;
                             case "D":
-                                cTransportOrder.peRollcardType = CTransportOrder.ERollcardType.AddressDetailRollcard;
+                                cTransportOrder.peRollcardType = CTransportOrder.ERollcardType.D;
                                 break;
                             default:
-                                cTransportOrder.peRollcardType = CTransportOrder.ERollcardType.None;
+                                cTransportOrder.peRollcardType = CTransportOrder.ERollcardType.NONE;
                                 break;
                         }
                     }
                     else
                     {
-                        cTransportOrder.peRollcardType = CTransportOrder.ERollcardType.None;
+                        cTransportOrder.peRollcardType = CTransportOrder.ERollcardType.NONE;
                     }
-                    cTransportOrder.peTransportOrderType = CTransportOrder.ETransportOrderType.Toldo;
+                    cTransportOrder.peTransportOrderType = CTransportOrder.ETransportOrderType.None;
                     // Each database step takes the lock separately and there is no surrounding
                     // transaction. If a later step fails, the rows already inserted stay in the
                     // database.
                     using (CSQL.LockDb())
                     {
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Info, "DB Insert new transport order"));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "DB Insert new transport order"));
                         // The insert assigns the transport order's local id. Orders and tour stops
                         // below refer to it, so this insert must come first.
                         CSQL.pDBLocked.Insert(cTransportOrder);
@@ -132,11 +132,11 @@ namespace CoreForms
                             else
                             {
                                 COrder cOrder = new COrder();
-                                cOrder.pbIsDemoData = true;
+                                cOrder.pbIsDemoData = bIsDemoData;
                                 cOrder.pxtCreationDate = DateTime.Now;
                                 List<CInstruction> list3 = new List<CInstruction>();
                                 cOrder.pi4OTransportOrderId = cTransportOrder.pi4OId;
-                                cOrder.peOrderBadgeState = COrder.EOrderBadgeState.NewOrder;
+                                cOrder.peOrderBadgeState = COrder.EOrderBadgeState.New;
                                 // A missing or non-numeric sequence becomes 0, which can make
                                 // several orders share the same position in the tour.
                                 cOrder.pi4SequenceOnTransportOrder = xmlNode3.GetTextSafe("SequenceOnTransportOrder").ToInt(0);
@@ -144,7 +144,7 @@ namespace CoreForms
                                 // outer catch then aborts the rest of the import. Any code other
                                 // than Pickup or Delivery is stored as Pickup.
                                 COrder.EOrderType eorderType = (COrder.EOrderType)xmlNode3.SelectSingleNode("ShipmentType").GetTextSafe("Code").ToInt(0);
-                                if (eorderType != COrder.EOrderType.Pickup && eorderType != COrder.EOrderType.Delivery)
+                                if (eorderType != COrder.EOrderType.Pickup && eorderType != COrder.EOrderType.Shipment)
                                 {
                                     eorderType = COrder.EOrderType.Pickup;
                                 }
@@ -157,40 +157,40 @@ namespace CoreForms
                                     switch (textSafe3)
                                     {
                                         case "V":
-                                            cOrder.peModeOfTransportation = COrder.EModeOfTransportation.Truck;
+                                            cOrder.peModeOfTransportation = COrder.EModeOfTransportation.V;
                                             break;
                                         case "L":
-                                            cOrder.peModeOfTransportation = COrder.EModeOfTransportation.Air;
+                                            cOrder.peModeOfTransportation = COrder.EModeOfTransportation.L;
                                             break;
                                         default:
-                                            cOrder.peModeOfTransportation = COrder.EModeOfTransportation.Unknown;
+                                            cOrder.peModeOfTransportation = COrder.EModeOfTransportation.NONE;
                                             break;
                                     }
                                 }
                                 else
                                 {
-                                    cOrder.peModeOfTransportation = COrder.EModeOfTransportation.Unknown;
+                                    cOrder.peModeOfTransportation = COrder.EModeOfTransportation.NONE;
                                 }
                                 // A missing AutoAccept value, or the literal text "null", leaves
                                 // the order Submitted. "N" keeps pickups Submitted, but a delivery
                                 // with "N" is Accepted, as is any other value.
                                 if (xmlNode3.GetTextSafe("AutoAccept") == null || xmlNode3.GetTextSafe("AutoAccept").ToLower() == "null")
                                 {
-                                    cOrder.peRecordState = COrder.ERecordState.Submitted;
+                                    cOrder.peRecordState = COrder.ERecordState.Sent;
                                 }
-                                else if (xmlNode3.GetTextSafe("AutoAccept") == "N" && cOrder.peOrderType != COrder.EOrderType.Delivery)
+                                else if (xmlNode3.GetTextSafe("AutoAccept") == "N" && cOrder.peOrderType != COrder.EOrderType.Shipment)
                                 {
-                                    cOrder.peRecordState = COrder.ERecordState.Submitted;
+                                    cOrder.peRecordState = COrder.ERecordState.Sent;
                                 }
                                 else
                                 {
-                                    cOrder.peRecordState = COrder.ERecordState.Accepted;
+                                    cOrder.peRecordState = COrder.ERecordState.Accept;
                                 }
                                 // When the transport order's setting has pbPickupPVAutoAccept set,
                                 // it overrides the XML and accepts every order, whatever its type.
                                 if (cTransportOrder.pSetting != null && cTransportOrder.pSetting.pbPickupPVAutoAccept)
                                 {
-                                    cOrder.peRecordState = COrder.ERecordState.Accepted;
+                                    cOrder.peRecordState = COrder.ERecordState.Accept;
                                 }
                                 string textSafe4 = xmlNode3.GetTextSafe("ShipmentNo");
                                 cOrder.psReference = textSafe4;
@@ -369,10 +369,10 @@ namespace CoreForms
                                 // type was already limited to those two values above, so each
                                 // shipment always yields exactly one pickup row and one delivery
                                 // row.
-                                cOrder2.peOrderType = ((cOrder2.peOrderType == COrder.EOrderType.Pickup) ? COrder.EOrderType.Delivery : COrder.EOrderType.Pickup);
+                                cOrder2.peOrderType = ((cOrder2.peOrderType == COrder.EOrderType.Pickup) ? COrder.EOrderType.Shipment : COrder.EOrderType.Pickup);
                                 using (CSQL.LockDb())
                                 {
-                                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Info, "DB Insert new order"));
+                                    Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "DB Insert new order"));
                                     // Nothing before this insert reads the order's local id. The
                                     // instructions, positions and tour-stop links below all depend
                                     // on it, so this insert has to run first.
@@ -443,7 +443,7 @@ namespace CoreForms
                                     cPosition.pi4Server4OId = xmlNode13.Attributes["ObjectId"].InnerText.ToInt(0);
                                     // The container fields are read only in HUB mode. In every
                                     // other mode they keep their defaults.
-                                    if (CConfig.pCurrent.peAppMode == CConfig.EApplicationMode.HUB)
+                                    if (CConfig.pCurrent.peAppMode == CConfig.EApplicationMode.PickupSheet)
                                     {
                                         cPosition.psLoadUnit = xmlNode13.GetTextSafe("ContainerType");
                                         cPosition.pi4Amount = xmlNode13.GetTextSafe("NumContainer").ToInt(0);
@@ -459,7 +459,7 @@ namespace CoreForms
                                     cPosition2.pi4OrderOId = cOrder2.pi4OId;
                                     using (CSQL.LockDb())
                                     {
-                                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Info, "DB Insert position"));
+                                        Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "DB Insert position"));
                                         CSQL.pDBLocked.Insert(cPosition);
                                         CSQL.pDBLocked.Insert(cPosition2);
                                     }
@@ -484,7 +484,7 @@ namespace CoreForms
                                             XmlNode xmlNode15 = xmlNode14.SelectSingleNode("PuType");
                                             if (xmlNode15 != null)
                                             {
-                                                CPackageUnit.EPUType pe4PuType = CPackageUnit.EPUType.Undefined;
+                                                CPackageUnit.EPUType pe4PuType = CPackageUnit.EPUType.None;
                                                 // If TryParse fails, its out value is the enum
                                                 // default, not Undefined. A PuType node with an
                                                 // unknown or missing code therefore gets whatever
@@ -494,12 +494,12 @@ namespace CoreForms
                                             }
                                             else
                                             {
-                                                cpackageUnit.pePuType = CPackageUnit.EPUType.Undefined;
+                                                cpackageUnit.pePuType = CPackageUnit.EPUType.None;
                                             }
                                         }
                                         catch (Exception)
                                         {
-                                            cpackageUnit.pePuType = CPackageUnit.EPUType.Undefined;
+                                            cpackageUnit.pePuType = CPackageUnit.EPUType.None;
                                         }
                                         // Each package unit is mirrored the same way as its
                                         // position. The copy is re-pointed to the cloned
@@ -511,7 +511,7 @@ namespace CoreForms
                                     }
                                     using (CSQL.LockDb())
                                     {
-                                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Info, "DB Insert package unit"));
+                                        Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "DB Insert package unit"));
                                         // The two lists are inserted inside one lock. An empty
                                         // list inserts nothing and is not an error.
                                         CSQL.pDBLocked.InsertAll(list4, true);
@@ -527,7 +527,7 @@ namespace CoreForms
                     {
                         XmlNode xmlNode16 = (XmlNode)obj6;
                         CTourStop cTourStop = new CTourStop();
-                        cTourStop.peStatus = CTourStop.EStatus.Planned;
+                        cTourStop.peStatus = CTourStop.EStatus.NEW;
                         // The stop keeps the server object id, which the server uses to reference
                         // this stop. The local id is assigned by the insert further down.
                         int num3 = xmlNode16.Attributes["ObjectId"].InnerText.ToInt(0);
@@ -593,13 +593,13 @@ namespace CoreForms
                             // including a missing one, counts as deliver.
                             if (xmlNode17.GetTextSafe("DroppedPickup") == "3" || xmlNode17.GetTextSafe("DroppedPickup") == "4")
                             {
-                                cTrailerChange.peChangeType = CTrailerChange.EChangeType.Receive;
+                                cTrailerChange.peChangeType = CTrailerChange.EChangeType.Normal;
                             }
                             else
                             {
-                                cTrailerChange.peChangeType = CTrailerChange.EChangeType.Deliver;
+                                cTrailerChange.peChangeType = CTrailerChange.EChangeType.SwapBody;
                             }
-                            cTrailerChange.peType = CTrailerChange.EType.DeliverTrailer;
+                            cTrailerChange.peType = CTrailerChange.EType.DROP;
                             double pdFixLatitude = 0.0;
                             double pdFixLongitude = 0.0;
                             double.TryParse(xmlNode17.GetTextSafe("FixLatitude"), NumberStyles.Any, CultureInfo.InvariantCulture, out pdFixLatitude);
@@ -643,14 +643,14 @@ namespace CoreForms
                             }
                             CTrailerChange cTrailerChange2 = new CTrailerChange();
                             cTrailerChange2.pi4TourStopOId = cTourStop.pi4OId;
-                            cTrailerChange2.peType = CTrailerChange.EType.ReceiveTrailer;
+                            cTrailerChange2.peType = CTrailerChange.EType.PICK;
                             if (xmlNode19.GetTextSafe("DroppedPickup") == "3" || xmlNode19.GetTextSafe("DroppedPickup") == "4")
                             {
-                                cTrailerChange2.peChangeType = CTrailerChange.EChangeType.Receive;
+                                cTrailerChange2.peChangeType = CTrailerChange.EChangeType.Normal;
                             }
                             else
                             {
-                                cTrailerChange2.peChangeType = CTrailerChange.EChangeType.Deliver;
+                                cTrailerChange2.peChangeType = CTrailerChange.EChangeType.SwapBody;
                             }
                             double pdFixLatitude2 = 0.0;
                             double pdFixLongitude2 = 0.0;
@@ -714,7 +714,7 @@ namespace CoreForms
                                 // clone created for a pickup shipment is what lets a pickup also
                                 // be tied to its unloading stop.
                                 COrder cOrder4 = (from o in CSQL.pDBLocked.Table<COrder>()
-                                                  where o.pi4OIdServer == num5 && o.peOrderType == COrder.EOrderType.Delivery
+                                                  where o.pi4OIdServer == num5 && o.peOrderType == COrder.EOrderType.Shipment
                                                   select o).FirstOrDefault<COrder>();
                                 if (cOrder4 != null)
                                 {
@@ -758,7 +758,7 @@ namespace CoreForms
             {
                 // Any failure logs only the stack trace and returns false. The work is not undone,
                 // so a partial import can remain in the database.
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Error, "Exception insert order xml: " + ex.StackTrace));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, "Exception insert order xml: " + ex.StackTrace));
                 return false;
             }
         }

@@ -1,5 +1,4 @@
 using Fennenix.Mobil.BaseLib;
-using Com.Fennenix.Upgrade;
 using DatabaseLib;
 using System.Linq.Expressions;
 using System;
@@ -8,9 +7,6 @@ using System.Data;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Linq;
 using System.Xml;
-using Java.Sql;
-using static Com.Fennenix.Mobil.Reflection.CReflection;
-using static Android.Icu.Text.Transliterator;
 using static CoreForms.CAppDB;
 
 namespace CoreForms
@@ -49,7 +45,7 @@ namespace CoreForms
                     {
                         COrder order = new COrder();
                         List<CInstruction> ldInstructs = new List<CInstruction>();
-                        order.peOrderBadgeState = COrder.EOrderBadgeState.Unpacked;
+                        order.peOrderBadgeState = COrder.EOrderBadgeState.Scan;
                         String orderOId = nShipment.Attributes["ObjectId"].InnerText;
                         // The ObjectId is added to the result before the remaining fields are
                         // parsed, so it is already in the list if a later step throws.
@@ -57,16 +53,16 @@ namespace CoreForms
                         order.pi4SequenceOnTransportOrder = i4SequenceOnTransportOrder;
                         i4SequenceOnTransportOrder++;
                         if (nShipment.SelectSingleNode("ShipmentType").GetTextSafe("Code").ToInt(0) == 2)
-                            order.peOrderType = COrder.EOrderType.Return;
+                            order.peOrderType = COrder.EOrderType.Pickup;
                         else
-                            order.peOrderType = COrder.EOrderType.Standard;
+                            order.peOrderType = COrder.EOrderType.Shipment;
                         // Return shipments are always accepted; other shipments are accepted
                         // unless AutoAccept is exactly "N", so a missing element also counts as
                         // accepted.
-                        if (nShipment.GetTextSafe("AutoAccept") != "N" || order.peOrderType == COrder.EOrderType.Return)
-                            order.peRecordState = COrder.ERecordState.Accepted;
+                        if (nShipment.GetTextSafe("AutoAccept") != "N" || order.peOrderType == COrder.EOrderType.Pickup)
+                            order.peRecordState = COrder.ERecordState.Accept;
                         else
-                            order.peRecordState = COrder.ERecordState.Blank;
+                            order.peRecordState = COrder.ERecordState.New;
                         // Status and AdditionalFile are only read when the element has more than
                         // two attributes, and both must then be present.
                         if (((XmlElement)nShipment).Attributes.Count > 2)
@@ -76,10 +72,10 @@ namespace CoreForms
                                 order.pbReadOnly = true;
                                 // A Done status overrides the accepted or blank state set above
                                 // and makes the order read-only.
-                                order.peRecordState = COrder.ERecordState.Finzalized;
+                                order.peRecordState = COrder.ERecordState.Done;
                             }
                             else if (((XmlElement)nShipment).Attributes["Status"].InnerText == "Work")
-                                order.peRecordState = COrder.ERecordState.Edited;
+                                order.peRecordState = COrder.ERecordState.Work;
                             order.psAdditionalFile = ((XmlElement)nShipment).Attributes["AdditionalFile"].InnerText;
                         }
                         order.pi4OIdTranspoDispoServer = nShipment.GetTextSafe("ServerOId").ToInt(0);
@@ -159,7 +155,7 @@ namespace CoreForms
                         else
                             order.psTimeSlot = "";
 
-                        if (CConfig.pCurrent.peAppMode == CConfig.EApplicationMode.OrderView)
+                        if (CConfig.pCurrent.peAppMode == CConfig.EApplicationMode.Stueckgut)
                         {
                             // Only in OrderView mode; LoadingDate must match MM/dd/yyyy exactly or
                             // the whole import fails.
@@ -191,7 +187,7 @@ namespace CoreForms
                             order.psDescription += " Entladestelle:" + nShipment.GetTextSafe("UnloadingPlace");
                         }
                         order.pr4GrossWeight = nShipment.GetTextSafe("GrossWeightValue").ToFloat(0);
-                        if (CConfig.pCurrent.peAppMode == CConfig.EApplicationMode.OrderView)
+                        if (CConfig.pCurrent.peAppMode == CConfig.EApplicationMode.Stueckgut)
                         {
                             int nExpectedUnitCount = 0;
                             // Each parseable LoadingContent overwrites the previous one, so the
@@ -229,7 +225,7 @@ namespace CoreForms
                             position.pr8FreightWeight = (Double)nPosition.GetTextSafe("PosWeight").ToFloat(0);
                             position.pi4PosNo = nPosition.GetTextSafe("NumPu").ToInt(0);
                             position.pi4Server4OId = nPosition.Attributes["ObjectId"].InnerText.ToInt(0);
-                            if (CConfig.pCurrent.peAppMode == CConfig.EApplicationMode.OrderView)
+                            if (CConfig.pCurrent.peAppMode == CConfig.EApplicationMode.Stueckgut)
                             {
                                 position.psLoadUnit = nPosition.GetTextSafe("ContainerType");
                                 position.pi4Amount = nPosition.GetTextSafe("NumContainer").ToInt(0);

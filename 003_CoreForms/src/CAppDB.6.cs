@@ -12,7 +12,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml;
-using static Fennenix.Mobil.BaseLib.CTools;
 using static Fennenix.Mobil.BaseLib.Logging;
 using Bitmap = Android.Graphics.Bitmap;
 using Log = Android.Util.Log;
@@ -24,7 +23,7 @@ namespace CoreForms
     {
         internal static void ImportDEMO_DIRECTLOAD_OrdersXML(string xml)
         {
-            Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "Import xml"));
+            Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Import xml"));
 
             try
             {
@@ -47,7 +46,7 @@ namespace CoreForms
                     if (cTransportOrder1 == null)
                     {
                         cTransportOrder1 = new DatabaseLib.CTransportOrder();
-                        cTransportOrder1.peTransportOrderStatus = DatabaseLib.CTransportOrder.ETransportOrderStatus.Imported;
+                        cTransportOrder1.peTransportOrderStatus = DatabaseLib.CTransportOrder.ETransportOrderStatus.New;
                         cTransportOrder1.psReference = str;
                         // A missing ObjectId attribute throws here, and the whole import stops in
                         // the outer catch.
@@ -60,10 +59,10 @@ namespace CoreForms
                         cTransportOrder1.pbHasArrivedLocationEnd = xmlNode1.GetTextSafe("HasLeftLocationStart") == "1";
                         cTransportOrder1.pbHasLeftLocationStart = xmlNode1.GetTextSafe("HasLeftLocationStart") == "1";
                         cTransportOrder1.pi4ExternalOId = xmlNode1.GetTextSafe("ExternalOId").ToInt(0);
-                        cTransportOrder1.peTransportOrderType = DatabaseLib.CTransportOrder.ETransportOrderType.PickUpDelivery;
+                        cTransportOrder1.peTransportOrderType = DatabaseLib.CTransportOrder.ETransportOrderType.None;
                         using (CSQL.LockDb())
                         {
-                            Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "DB Insert new transport order"));
+                            Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB Insert new transport order"));
                             Fennenix.Mobil.BaseLib.CSQL.pDBLocked.Insert((object)cTransportOrder1);
                         }
                     }
@@ -106,7 +105,7 @@ namespace CoreForms
                                 // inserted above. In both cases its id is set by the time it is
                                 // used here.
                                 o1.pi4OTransportOrderId = cTransportOrder1.pi4OId;
-                                o1.peOrderBadgeState = DatabaseLib.COrder.EOrderBadgeState.Red;
+                                o1.peOrderBadgeState = DatabaseLib.COrder.EOrderBadgeState.New;
                                 o1.pbIsDemoData = true;
                                 o1.pi4SequenceOnTransportOrder = xmlNode2.GetTextSafe("SequenceOnTransportOrder").ToInt(0);
                                 // The numeric ShipmentType code is cast straight to EOrderType.
@@ -115,14 +114,14 @@ namespace CoreForms
                                 o1.peOrderType = eOrderType1;
                                 // The order is accepted unless AutoAccept is exactly "N".
                                 // Deliveries are always accepted.
-                                if (xmlNode2.GetTextSafe("AutoAccept") != "N" || o1.peOrderType == DatabaseLib.COrder.EOrderType.Delivery)
-                                    o1.peRecordState = DatabaseLib.COrder.ERecordState.Accepted;
+                                if (xmlNode2.GetTextSafe("AutoAccept") != "N" || o1.peOrderType == DatabaseLib.COrder.EOrderType.Shipment)
+                                    o1.peRecordState = DatabaseLib.COrder.ERecordState.Accept;
                                 else
-                                    o1.peRecordState = DatabaseLib.COrder.ERecordState.NotAccepted;
+                                    o1.peRecordState = DatabaseLib.COrder.ERecordState.Cancel;
                                 // The transport order's pickup auto-accept setting overrides the
                                 // NotAccepted state set just above.
                                 if (cTransportOrder1.pSetting != null && cTransportOrder1.pSetting.pbPickupPVAutoAccept)
-                                    o1.peRecordState = DatabaseLib.COrder.ERecordState.Accepted;
+                                    o1.peRecordState = DatabaseLib.COrder.ERecordState.Accept;
                                 string textSafe1 = xmlNode2.GetTextSafe("ShipmentNo");
                                 o1.psReference = textSafe1;
                                 o1.pi4OIdTranspoDispoServer = xmlNode2.GetTextSafe("ServerOId").ToInt(0);
@@ -215,7 +214,7 @@ namespace CoreForms
                                 }
                                 else
                                     o1.psTimeSlot = "";
-                                if (DatabaseLib.CConfig.pCurrent.peAppMode == DatabaseLib.CConfig.EApplicationMode.DirectLoad)
+                                if (DatabaseLib.CConfig.pCurrent.peAppMode == DatabaseLib.CConfig.EApplicationMode.PickupSheet)
                                 {
                                     // ParseExact throws if LoadingDate is missing or not
                                     // MM/dd/yyyy. The outer catch then stops the whole import, and
@@ -223,7 +222,7 @@ namespace CoreForms
                                     DateTime dateTime = DateTime.ParseExact(xmlNode2.GetTextSafe("LoadingDate"), "MM/dd/yyyy", (IFormatProvider)null);
                                     o1.pxtLoadDate = dateTime;
                                 }
-                                if (DatabaseLib.CConfig.pCurrent.peAppMode == DatabaseLib.CConfig.EApplicationMode.DirectLoad)
+                                if (DatabaseLib.CConfig.pCurrent.peAppMode == DatabaseLib.CConfig.EApplicationMode.PickupSheet)
                                 {
                                     int num3 = 0;
                                     // This looks at every ConsolidatedPu of the whole transport
@@ -247,10 +246,10 @@ namespace CoreForms
                                 // Only the order type is swapped. A Pickup becomes a Delivery, and
                                 // every other type, Delivery included, becomes a Pickup. Each
                                 // shipment is therefore stored as a pickup/delivery pair.
-                                cOrder.peOrderType = cOrder.peOrderType == DatabaseLib.COrder.EOrderType.Pickup ? DatabaseLib.COrder.EOrderType.Delivery : DatabaseLib.COrder.EOrderType.Pickup;
+                                cOrder.peOrderType = cOrder.peOrderType == DatabaseLib.COrder.EOrderType.Pickup ? DatabaseLib.COrder.EOrderType.Shipment : DatabaseLib.COrder.EOrderType.Pickup;
                                 using (CSQL.LockDb())
                                 {
-                                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "DB Insert new order"));
+                                    Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB Insert new order"));
                                     Fennenix.Mobil.BaseLib.CSQL.pDBLocked.Insert((object)o1);
                                     // o1.pi4OId is read here as the clone's master id, so o1 must
                                     // be inserted before this line. Reordering the two inserts
@@ -286,7 +285,7 @@ namespace CoreForms
                                     cPosition.pr8FreightWeight = (double)xmlNode3.GetTextSafe("PosWeight").ToFloat(0.0f);
                                     cPosition.pi4PosNo = xmlNode3.GetTextSafe("NumPu").ToInt(0);
                                     cPosition.pi4Server4OId = xmlNode3.Attributes["ObjectId"].InnerText.ToInt(0);
-                                    if (DatabaseLib.CConfig.pCurrent.peAppMode == DatabaseLib.CConfig.EApplicationMode.DirectLoad)
+                                    if (DatabaseLib.CConfig.pCurrent.peAppMode == DatabaseLib.CConfig.EApplicationMode.PickupSheet)
                                     {
                                         cPosition.psLoadUnit = xmlNode3.GetTextSafe("ContainerType");
                                         cPosition.pi4Amount = xmlNode3.GetTextSafe("NumContainer").ToInt(0);
@@ -300,7 +299,7 @@ namespace CoreForms
                                     cPosition1.pi4OrderOId = cOrder.pi4OId;
                                     using (CSQL.LockDb())
                                     {
-                                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "DB Insert position"));
+                                        Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB Insert position"));
                                         Fennenix.Mobil.BaseLib.CSQL.pDBLocked.Insert((object)cPosition);
                                         Fennenix.Mobil.BaseLib.CSQL.pDBLocked.Insert((object)cPosition1);
                                     }
@@ -326,7 +325,7 @@ namespace CoreForms
                                     }
                                     using (CSQL.LockDb())
                                     {
-                                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "DB Insert package unit"));
+                                        Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB Insert package unit"));
                                         Fennenix.Mobil.BaseLib.CSQL.pDBLocked.InsertAll((IEnumerable)cPackageUnitList1, true);
                                         Fennenix.Mobil.BaseLib.CSQL.pDBLocked.InsertAll((IEnumerable)cPackageUnitList2, true);
                                     }
@@ -340,7 +339,7 @@ namespace CoreForms
             {
                 // No transaction wraps the import, so rows written before a failure stay in the
                 // database. Only the stack trace is logged, not the message.
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Error, "Exception insert order xml: " + ex.StackTrace));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, "Exception insert order xml: " + ex.StackTrace));
             }
         }
     }

@@ -5,7 +5,6 @@ using DatabaseLib;
 using Fennenix.Mobil.BaseLib;
 using System.Xml;
 using System.Net.NetworkInformation;
-using AndroidGUILayer;
 using System.Net.Sockets;
 
 namespace CoreForms
@@ -35,9 +34,9 @@ namespace CoreForms
                     // Every imported message is assigned to the driver who is current when the
                     // import runs.
                     message.pi4DriverOId = CDriver.GetCurrentDriver().pi4OId;
-                    message.peMessageType = EMessageType.TransportnetMessage;
+                    message.peMessageType = EMessageType.Incomming;
 
-                    message.peRecordState = COrder.ERecordState.Accepted;
+                    message.peRecordState = COrder.ERecordState.Accept;
                     message.psMsgText = MessageNode.GetTextSafe("MsgText");
                     message.pxtCreationDate = DateTime.Now;
                     message.psTNRecipient = MessageNode.GetTextSafe("TNRecipient");
@@ -58,7 +57,7 @@ namespace CoreForms
                 // Exactly one demo transport order is created per call, whether or not the XML
                 // holds any shipments.
                 TransportOrder = new CTransportOrder();
-                TransportOrder.peTransportOrderStatus = CTransportOrder.ETransportOrderStatus.Available;
+                TransportOrder.peTransportOrderStatus = CTransportOrder.ETransportOrderStatus.New;
                 TransportOrder.psReference = "demo1";
                 TransportOrder.psImportTNAlias = "demo1";
                 TransportOrder.psTransportEnd = "";
@@ -67,7 +66,7 @@ namespace CoreForms
                 TransportOrder.pbHasArrivedLocationEnd = false;
                 TransportOrder.pbHasLeftLocationStart = false;
                 TransportOrder.pi4ExternalOId = 0;
-                TransportOrder.peTransportOrderType = CTransportOrder.ETransportOrderType.LongDistanceTransport;
+                TransportOrder.peTransportOrderType = CTransportOrder.ETransportOrderType.None;
 
                 using (CSQL.LockDb())
                     CSQL.pDBLocked.Insert(TransportOrder);
@@ -79,7 +78,7 @@ namespace CoreForms
                     List<CInstruction> Instructions = new List<CInstruction>();
 
                     Order.pbIsDemoData = true;
-                    Order.peOrderBadgeState = COrder.EOrderBadgeState.Normal;
+                    Order.peOrderBadgeState = COrder.EOrderBadgeState.Read;
 
                     // The position on the transport order is 0-based and follows the document
                     // order of the Shipment nodes: the first shipment gets 0, the second gets 1.
@@ -94,13 +93,13 @@ namespace CoreForms
 					// makes the order Accepted straight away.
 					if (ShipmentNode.GetTextSafe("AutoAccept") == "N")
                     {
-                        Order.peRecordState = COrder.ERecordState.PushReceived;
+                        Order.peRecordState = COrder.ERecordState.New;
 
-                        if (Order.peOrderType == COrder.EOrderType.SelfCollector)
-                            Order.peRecordState = COrder.ERecordState.Accepted;
+                        if (Order.peOrderType == COrder.EOrderType.Pickup)
+                            Order.peRecordState = COrder.ERecordState.Accept;
                     }
                     else
-                        Order.peRecordState = COrder.ERecordState.Accepted;
+                        Order.peRecordState = COrder.ERecordState.Accept;
                     #endregion
 
                     if (ShipmentNode.Attributes.Count > 2)
@@ -110,11 +109,11 @@ namespace CoreForms
                         if (ShipmentNode.Attributes["Status"].InnerText == "Done")
                         {
                             Order.pbReadOnly = true;
-                            Order.peRecordState = COrder.ERecordState.Completed;
+                            Order.peRecordState = COrder.ERecordState.Done;
                         }
                         else if (ShipmentNode.Attributes["Status"].InnerText == "Work")
                         {
-                            Order.peRecordState = COrder.ERecordState.InProcess;
+                            Order.peRecordState = COrder.ERecordState.Work;
                         }
 
                         Order.psAdditionalFile = ShipmentNode.Attributes["AdditionalFile"].InnerText;
@@ -123,9 +122,9 @@ namespace CoreForms
                     // An unreadable ShpType falls back to 0, so the order becomes a Delivery. Only
                     // the exact value 2 selects SelfCollector.
                     if ((ShipmentNode.GetTextSafe("ShpType")).ToInt(0) == 2)
-                        Order.peOrderType = COrder.EOrderType.SelfCollector;
+                        Order.peOrderType = COrder.EOrderType.Pickup;
                     else
-                        Order.peOrderType = COrder.EOrderType.Delivery;
+                        Order.peOrderType = COrder.EOrderType.Shipment;
 
                     Order.pi4OIdServer = ShipmentNode.GetTextSafe("OIdSender").ToInt(0);
 
@@ -235,7 +234,7 @@ namespace CoreForms
                     }
                     #endregion
 
-                    if (CConfig.pCurrent.peAppMode == CConfig.EApplicationMode.ExpressTransports)
+                    if (CConfig.pCurrent.peAppMode == CConfig.EApplicationMode.PickupSheet)
                     {
                         // The date must be exactly in MM/dd/yyyy form. A missing or differently
                         // formatted LoadingDate throws here and aborts the import.
@@ -276,7 +275,7 @@ namespace CoreForms
                     if (SenderAddressNode != null)
                         Order.pSenderAddress = ImportAddress(SenderAddressNode);
 
-                    if (CConfig.pCurrent.peAppMode == CConfig.EApplicationMode.ExpressTransports)
+                    if (CConfig.pCurrent.peAppMode == CConfig.EApplicationMode.PickupSheet)
                     {
                         int UnitCount = 0;
 
@@ -321,7 +320,7 @@ namespace CoreForms
                         Position.pi4PosNo = PositionNode.GetTextSafe("NumPu").ToInt(0);
                         Position.pi4Server4OId = PositionNode.Attributes["ObjectId"].InnerText.ToInt(0);
 
-                        if (CConfig.pCurrent.peAppMode == CConfig.EApplicationMode.ExpressTransports)
+                        if (CConfig.pCurrent.peAppMode == CConfig.EApplicationMode.PickupSheet)
                         {
                             Position.psLoadUnit = PositionNode.GetTextSafe("ContainerType");
                             Position.pi4Amount = PositionNode.GetTextSafe("NumContainer").ToInt(0);

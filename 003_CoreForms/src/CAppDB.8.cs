@@ -4,13 +4,10 @@ using Android.Database;
 using Android.OS;
 using Android.Provider;
 using Android.Webkit;
-using AndroidGUILayer;
-using Database;
 using DatabaseLib;
 using Fennenix.Mobil.BaseLib;
 using FirebaseLib;
 using GeoLocationService;
-using GeoLocationService.Fragment_V09;
 using GUILayer;
 using Java.IO;
 using System;
@@ -96,11 +93,11 @@ namespace CoreForms
                             switch (xType)
                             {
                                 case "Unit Load":
-                                    o.peTransportOrderType = CTransportOrder.ETransportOrderType.eUnitLoad; break;
+                                    o.peTransportOrderType = CTransportOrder.ETransportOrderType.UnitLoad; break;
                                 case "Direct Load":
-                                    o.peTransportOrderType = CTransportOrder.ETransportOrderType.eDirectLoad; break;
+                                    o.peTransportOrderType = CTransportOrder.ETransportOrderType.DirectLoad; break;
                                 case "Direct Assign Load":
-                                    o.peTransportOrderType = CTransportOrder.ETransportOrderType.eDirectAssignLoad; break;
+                                    o.peTransportOrderType = CTransportOrder.ETransportOrderType.DirectAssignLoad; break;
                             }
 
                             using (var l = CSQL.LockDb())
@@ -139,7 +136,7 @@ namespace CoreForms
                             o2.pi4OTransportOrderId = o.pi4OId;
 
 
-                            o2.peOrderBadgeState = COrder.EOrderBadgeState.eNone;
+                            o2.peOrderBadgeState = COrder.EOrderBadgeState.Read;
                             xReturn.Add(pi4ObjectId.ToString());
 
                             o2.pi4SequenceOnTransportOrder = Extensions.ToInt(Extensions.GetTextSafe(xOrderNode, "SequenceOnTransportOrder"), 0);
@@ -149,10 +146,10 @@ namespace CoreForms
                             o2.peOrderType = xOrderType;
                             // Anything other than exactly "N" counts as auto-accept, and quotes
                             // are always accepted.
-                            if ( Extensions.GetTextSafe(xOrderNode, "AutoAccept") != "N" || o2.peOrderType == COrder.EOrderType.eQuote)
-                                o2.peRecordState = COrder.ERecordState.eAccepted;
+                            if ( Extensions.GetTextSafe(xOrderNode, "AutoAccept") != "N" || o2.peOrderType == COrder.EOrderType.FTL)
+                                o2.peRecordState = COrder.ERecordState.Accept;
                             else
-                                o2.peRecordState = COrder.ERecordState.eNew;
+                                o2.peRecordState = COrder.ERecordState.New;
 
                             string sOrderNr = null;
 
@@ -225,7 +222,7 @@ namespace CoreForms
 
                             
 
-                            if ((CConfig.EApplicationMode)CConfig.pCurrent.peAppMode == CConfig.EApplicationMode.eGarvovan)
+                            if ((CConfig.EApplicationMode)CConfig.pCurrent.peAppMode == CConfig.EApplicationMode.PickupSheet)
                             {
                                 // ParseExact throws when LoadingDate is missing or not
                                 // month/day/year, which aborts the whole import. With a null
@@ -235,7 +232,7 @@ namespace CoreForms
                                 o2.pxtLoadDate = dt;
                             }
 
-                            if ((CConfig.EApplicationMode)CConfig.pCurrent.peAppMode == CConfig.EApplicationMode.eGarvovan)
+                            if ((CConfig.EApplicationMode)CConfig.pCurrent.peAppMode == CConfig.EApplicationMode.PickupSheet)
                             {
                                 int i4Units = 0;
                                 // These are the transport order's positions, not the shipment's,
@@ -264,7 +261,7 @@ namespace CoreForms
                             XmlNode xConsigneeNode = null;
                             XmlNode xShiperNode = null;
 
-                            if (o2.peOrderType == COrder.EOrderType.eQuote)
+                            if (o2.peOrderType == COrder.EOrderType.FTL)
                             {
                                 xConsigneeNode = xOrderNode.SelectSingleNode("Address[AddressType/NameResourceValue='Consignee']");
                                 xShiperNode = xOrderNode.SelectSingleNode("Address[AddressType/NameResourceValue='Shipper']");
@@ -311,7 +308,7 @@ namespace CoreForms
                                 xPosition.pi4PosNo = Extensions.ToInt( Extensions.GetTextSafe(xPositionNode, "NumPu"),0);
                                 xPosition.pi4Server4OId = Extensions.ToInt(xPositionNode.Attributes["ObjectId"].InnerText, 0);
 
-                                if ((CConfig.EApplicationMode)CConfig.pCurrent.peAppMode == CConfig.EApplicationMode.eGarvovan)
+                                if ((CConfig.EApplicationMode)CConfig.pCurrent.peAppMode == CConfig.EApplicationMode.PickupSheet)
                                 {
                                     xPosition.psLoadUnit = Extensions.GetTextSafe(xPositionNode, "ContainerType");
                                     xPosition.pi4Amount = Extensions.ToInt(Extensions.GetTextSafe(xPositionNode, "NumContainer"), 0);
@@ -417,8 +414,8 @@ namespace CoreForms
             // No location means nothing is logged.
             if(loc!=null)
             {
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.LogLevelDebug, "Current Longitude =" + loc.psLongitude));
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.LogLevelDebug, "Current Latitude =" + loc.psLatitude));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Current Longitude =" + loc.psLongitude));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Current Latitude =" + loc.psLatitude));
             }
         }
         #endregion
@@ -461,7 +458,7 @@ namespace CoreForms
 
                     // Only eRCNoError counts as success; every other result code is logged as a
                     // warning.
-                    if (PIDevice.GetReturnCode(sResult) == PIDevice.EResultCodes.eRCNoError)
+                    if (PIDevice.GetReturnCode(sResult) == PIDevice.EResultCodes.Ok)
                     {
                         success = true;
                     }
@@ -472,13 +469,13 @@ namespace CoreForms
                     if (success==true)
                     {
                         
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.LogLevelDebug, "Database backup succesfull "));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Database backup succesfull "));
                         
                     }
                     else
                     {
                         
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.LogLevelWarning, "Database backup not sucessfull"));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.WARNING, "Database backup not sucessfull"));
                         
                     }
                 }
@@ -487,7 +484,7 @@ namespace CoreForms
             catch (Exception ex)
             {
                 // Only the stack trace is logged, not the exception message.
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.LogLevelError, "Database backup exception:" + ex.StackTrace));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, "Database backup exception:" + ex.StackTrace));
             }
         }
         /// <summary>

@@ -12,6 +12,9 @@ using static DatabaseLib.CReference;
 using static DatabaseLib.CStatus;
 using static DatabaseLib.CStatusCode;
 
+// The tests call CAppDB's internal import and to-do methods.
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("MobileTrack.Tests")]
+
 namespace CoreForms
 {
     public partial class CAppDB
@@ -103,7 +106,7 @@ namespace CoreForms
                 CSQL.pDBLocked.DeleteAll<CTransportOrder>();
                 CSQL.pDBLocked.DeleteAll<CEncryptedFields>();
             }
-            if (DataType == CConfig.EApplicationMode.Transport)
+            if (DataType == CConfig.EApplicationMode.Stueckgut)
             {
                 string sDemoMode = CConfig.pCurrent.peDemoCustomerMode.ToString();
                 // The resource name is built from the demo customer mode, e.g.
@@ -117,7 +120,7 @@ namespace CoreForms
 
 
             }
-            else if (DataType == CConfig.EApplicationMode.PackageUnitScanner)
+            else if (DataType == CConfig.EApplicationMode.PickupSheet)
             {
                 // Single-barcode scanning is switched on before the package-unit-scanner demo data
                 // is imported.
@@ -207,10 +210,10 @@ namespace CoreForms
                 // One "-1" status code with an empty description is inserted for each status type
                 // (loading, shipment, unloading, damage). These are written before the codes read
                 // from the file.
-                CSQL.pDBLocked.Insert(new CStatusCode() { ps4StatusCode = "-1", psDescription = "", peAction = CStatusCode.EAction.StatusCanBeSelected, peCommentField = CStatusCode.ECommentField.CommentNotOffered, psAbbreviation = "", peStatusType = CStatusCode.EStatusType.LoadingStatus });
-                CSQL.pDBLocked.Insert(new CStatusCode() { ps4StatusCode = "-1", psDescription = "", peAction = CStatusCode.EAction.StatusCanBeSelected, peCommentField = CStatusCode.ECommentField.CommentNotOffered, psAbbreviation = "", peStatusType = CStatusCode.EStatusType.ShipmentStatus });
-                CSQL.pDBLocked.Insert(new CStatusCode() { ps4StatusCode = "-1", psDescription = "", peAction = CStatusCode.EAction.StatusCanBeSelected, peCommentField = CStatusCode.ECommentField.CommentNotOffered, psAbbreviation = "", peStatusType = CStatusCode.EStatusType.UnloadingStatus });
-                CSQL.pDBLocked.Insert(new CStatusCode() { ps4StatusCode = "-1", psDescription = "", peAction = CStatusCode.EAction.StatusCanBeSelected, peCommentField = CStatusCode.ECommentField.CommentNotOffered, psAbbreviation = "", peStatusType = CStatusCode.EStatusType.DamageStatus });
+                CSQL.pDBLocked.Insert(new CStatusCode() { ps4StatusCode = "-1", psDescription = "", peAction = CStatusCode.EAction.None, peCommentField = CStatusCode.ECommentField.Invisible, psAbbreviation = "", peStatusType = CStatusCode.EStatusType.PositionStatus });
+                CSQL.pDBLocked.Insert(new CStatusCode() { ps4StatusCode = "-1", psDescription = "", peAction = CStatusCode.EAction.None, peCommentField = CStatusCode.ECommentField.Invisible, psAbbreviation = "", peStatusType = CStatusCode.EStatusType.OrderStatus });
+                CSQL.pDBLocked.Insert(new CStatusCode() { ps4StatusCode = "-1", psDescription = "", peAction = CStatusCode.EAction.None, peCommentField = CStatusCode.ECommentField.Invisible, psAbbreviation = "", peStatusType = CStatusCode.EStatusType.CustomerStatus });
+                CSQL.pDBLocked.Insert(new CStatusCode() { ps4StatusCode = "-1", psDescription = "", peAction = CStatusCode.EAction.None, peCommentField = CStatusCode.ECommentField.Invisible, psAbbreviation = "", peStatusType = CStatusCode.EStatusType.Reason });
                 List<CStatusCode> statuscodes = new List<CStatusCode>();
                 using (var stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("CoreForms.Resources.StatusCodes.txt"))
                 using (var reader = new System.IO.StreamReader(stream))
@@ -257,14 +260,14 @@ namespace CoreForms
                                 bool bCommentNeeded = (sStatusCodeParts.Length > 3) && sStatusCodeParts[3].Contains('C');
                                 bool bCommentOptional = (sStatusCodeParts.Length > 3) && sStatusCodeParts[3].Contains('c');
 
-                                var eCommentField = ECommentField.CommentNotOffered;
+                                var eCommentField = ECommentField.Invisible;
                                 if (bCommentOptional)
-                                    eCommentField = ECommentField.CommentCanBeOptional;
+                                    eCommentField = ECommentField.Visible;
                                 if (bCommentNeeded)
-                                    eCommentField = ECommentField.CommentMustBeFilled;
+                                    eCommentField = ECommentField.Mandatory;
 
 
-                                statuscodes.Add(new CStatusCode() { ps4StatusCode = sStatusCodeParts[0], psDescription = sStatusCodeParts[2], peAction = bKeepLoading ? CStatusCode.EAction.KeepLoading : CStatusCode.EAction.StatusCanBeSelected, peCommentField = eCommentField, psAbbreviation = sStatusCodeParts[1], peStatusType = CStatusCode.EStatusType.LoadingStatus });
+                                statuscodes.Add(new CStatusCode() { ps4StatusCode = sStatusCodeParts[0], psDescription = sStatusCodeParts[2], peAction = bKeepLoading ? CStatusCode.EAction.Photo : CStatusCode.EAction.None, peCommentField = eCommentField, psAbbreviation = sStatusCodeParts[1], peStatusType = CStatusCode.EStatusType.PositionStatus });
                             }
                             else if (unloadingstatus)
                             {
@@ -272,12 +275,12 @@ namespace CoreForms
                                 bool bKeepLoading = (sStatusCodeParts.Length > 3) && sStatusCodeParts[3].Contains('U');
                                 bool bCommentNeeded = (sStatusCodeParts.Length > 3) && sStatusCodeParts[3].Contains('C');
                                 bool bCommentOptional = (sStatusCodeParts.Length > 3) && sStatusCodeParts[3].Contains('c');
-                                var eCommentField = ECommentField.CommentNotOffered;
+                                var eCommentField = ECommentField.Invisible;
                                 if (bCommentOptional)
-                                    eCommentField = ECommentField.CommentCanBeOptional;
+                                    eCommentField = ECommentField.Visible;
                                 if (bCommentNeeded)
-                                    eCommentField = ECommentField.CommentMustBeFilled;
-                                statuscodes.Add(new CStatusCode() { ps4StatusCode = sStatusCodeParts[0], psDescription = sStatusCodeParts[2], peAction = bKeepLoading ? CStatusCode.EAction.KeepLoading : CStatusCode.EAction.StatusCanBeSelected, peCommentField = eCommentField, psAbbreviation = sStatusCodeParts[1], peStatusType = CStatusCode.EStatusType.UnloadingStatus });
+                                    eCommentField = ECommentField.Mandatory;
+                                statuscodes.Add(new CStatusCode() { ps4StatusCode = sStatusCodeParts[0], psDescription = sStatusCodeParts[2], peAction = bKeepLoading ? CStatusCode.EAction.Photo : CStatusCode.EAction.None, peCommentField = eCommentField, psAbbreviation = sStatusCodeParts[1], peStatusType = CStatusCode.EStatusType.CustomerStatus });
                             }
                             else if (damagestatus)
                             {
@@ -285,12 +288,12 @@ namespace CoreForms
                                 bool bKeepLoading = (sStatusCodeParts.Length > 3) && sStatusCodeParts[3].Contains('U');
                                 bool bCommentNeeded = (sStatusCodeParts.Length > 3) && sStatusCodeParts[3].Contains('C');
                                 bool bCommentOptional = (sStatusCodeParts.Length > 3) && sStatusCodeParts[3].Contains('c');
-                                var eCommentField = ECommentField.CommentNotOffered;
+                                var eCommentField = ECommentField.Invisible;
                                 if (bCommentOptional)
-                                    eCommentField = ECommentField.CommentCanBeOptional;
+                                    eCommentField = ECommentField.Visible;
                                 if (bCommentNeeded)
-                                    eCommentField = ECommentField.CommentMustBeFilled;
-                                statuscodes.Add(new CStatusCode() { ps4StatusCode = sStatusCodeParts[0], psDescription = sStatusCodeParts[2], peAction = bKeepLoading ? CStatusCode.EAction.KeepLoading : CStatusCode.EAction.StatusCanBeSelected, peCommentField = eCommentField, psAbbreviation = sStatusCodeParts[1], peStatusType = CStatusCode.EStatusType.DamageStatus });
+                                    eCommentField = ECommentField.Mandatory;
+                                statuscodes.Add(new CStatusCode() { ps4StatusCode = sStatusCodeParts[0], psDescription = sStatusCodeParts[2], peAction = bKeepLoading ? CStatusCode.EAction.Photo : CStatusCode.EAction.None, peCommentField = eCommentField, psAbbreviation = sStatusCodeParts[1], peStatusType = CStatusCode.EStatusType.Reason });
 
                             }
                             else
@@ -300,7 +303,7 @@ namespace CoreForms
                                 // no fourth field. The comment is always optional.
                                 var sStatusCodeParts = sLine.Split(':');
                                 var sSpecialMeaning = sStatusCodeParts.Length > 3 ? sStatusCodeParts[3] : null;
-                                statuscodes.Add(new CStatusCode() { ps4StatusCode = sStatusCodeParts[0], psDescription = sStatusCodeParts[2], peAction = CStatusCode.EAction.StatusCanBeSelected, peCommentField = ECommentField.CommentCanBeOptional, psSpecialMeaning = sSpecialMeaning, psAbbreviation = sStatusCodeParts[1], peStatusType = CStatusCode.EStatusType.ShipmentStatus });
+                                statuscodes.Add(new CStatusCode() { ps4StatusCode = sStatusCodeParts[0], psDescription = sStatusCodeParts[2], peAction = CStatusCode.EAction.None, peCommentField = ECommentField.Visible, psSpecialMeaning = sSpecialMeaning, psAbbreviation = sStatusCodeParts[1], peStatusType = CStatusCode.EStatusType.OrderStatus });
 
                             }
                         }
@@ -329,7 +332,7 @@ namespace CoreForms
                             statuscodemapping.Add(new CStatusCodeMapping()
                             {
                                 piShipmentStatusCode = parts[0].ToInt(),
-                                peECheckType = parts[2].ToString().Equals("a") ? CStatusCodeMapping.ECheck.All : CStatusCodeMapping.ECheck.Any,
+                                peECheckType = parts[2].ToString().Equals("a") ? CStatusCodeMapping.ECheck.All : CStatusCodeMapping.ECheck.Single,
                                 peEType = (CStatusCodeMapping.EType)sType.ToInt(0),
                                 psPackageStatusCodes = parts[1]
                             });

@@ -2,7 +2,6 @@ using System;
 using Android.Content;
 using Android.Hardware;
 using Android.OS;
-using ELZoomHandler;
 namespace CoreForms
 {
   public class ELZoomHandlerMessageListener : ELZoomHandler.IZoomHandlerListener

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Garralia.Brc.Android;
-using GARRALIA.PostProcessing.Android;
-using RalleVo.Android;
 
 using Android.Graphics;
 using Android.Hardware;
@@ -308,7 +306,7 @@ namespace CoreForms
                                                            GetRes("OrderScanAddPackageFirst") + " " +
                                                            resultValue + "\n" +
                                                            GetRes("OrderScanAddPackageSecond"),
-                                                           PIAlertBox.EAlertBoxButtons.YesNo,
+                                                           PIAlertBox.EAlertBoxButtons.Yes | PIAlertBox.EAlertBoxButtons.No,
                                                            PIAlertBox.EDialogIcons.Question,
                                                            (a) =>
                                                            {

@@ -1,19 +1,13 @@
 using System;
 using DatabaseLib;
-using GUILayer.PILayoutListForOrder;
 using Fennenix.Mobil.BaseLib;
 using GUILayer;
-using Fennenix.Tools;
 using Android.Views;
 using ELGeoLocationLib;
 using Android.Graphics;
-using GUILayer.Adapter;
 using Android.Widget;
 using Android.Content;
-using Fennenix.Mobil.LocationService.Controller;
-using ZXing.Net.Mobile.Android;
 using Android.OS;
-using Fennenix.Mobil.GeoLocationService;
 using Android.Animation;
 
 namespace CoreForms {

@@ -1,11 +1,9 @@
 using System.Linq;
 using ELGeoLocationLib;
-using Fennenix.Tools;
 using GUILayer;
-using GUILayer.PILayoutListForOrder;
+using static GUILayer.PILayoutListForOrder;
 using DatabaseLib;
 using Fennenix.Mobil.BaseLib;
-using Fennenix.Mobil.GeoLocationService;
 
 namespace CoreForms
 {

@@ -4,8 +4,7 @@ using CoreForms;
 using DatabaseLib;
 using Fennenix.Mobil.BaseLib;
 using GUILayer;
-using GUILayer.PILayoutListForOrder;
-using GUILayer.PILayoutListForTour;
+using static GUILayer.PILayoutListForTour;
 
 namespace CoreForms
 {

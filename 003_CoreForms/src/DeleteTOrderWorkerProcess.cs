@@ -104,7 +104,7 @@ namespace CoreForms
                     {
                         if (!PIDevice.DeleteDateReached(delHours, order.pxtCreationDate)) continue;
 
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.INFORMATION, "Delete order with oid " + order.pi4OIdServer));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Delete order with oid " + order.pi4OIdServer));
                         order.DeleteOrderLinks();
                         CSQL.pDBLocked.Delete(order);
                     }
@@ -138,10 +138,10 @@ namespace CoreForms
                         {
                             // Only shipments confirmed as sent are removed; pending or failed ones
                             // stay until DeleteOpenOrders ages them out.
-                            var shipments = item.pxlShipments.Where(o => o.peRecordState == COrder.ERecordState.RSSendOK);
+                            var shipments = item.pxlShipments.Where(o => o.peRecordState == COrder.ERecordState.Sent);
                             foreach (COrder order in shipments)
                             {
-                                Logging.AddMessage(new LogMessage(Logging.LogLevel.INFORMATION, "Delete order with oid " + order.pi4OIdServer));
+                                Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Delete order with oid " + order.pi4OIdServer));
                                 order.DeleteOrderLinks();
                                 CSQL.pDBLocked.Delete(order);
                             }

@@ -19,7 +19,7 @@ namespace CoreForms
         protected override bool SingleWorkLoop()
         {
             // Without a network connection nothing is measured or sent for this cycle.
-            if (GUILayer.PIDevice.GetNetworkOnlineType() == GUILayer.PIDevice.NetworkOnlineType.NONE)
+            if (GUILayer.PIDevice.GetNetworkOnlineType() == GUILayer.PIDevice.EConnectingType.None)
             {
                 return false;
             }
@@ -81,7 +81,7 @@ namespace CoreForms
             using (Fennenix.Mobil.BaseLib.CSQL.LockDb())
             {
                 Fennenix.Mobil.BaseLib.CSQL.pDBLocked.Insert(info);
-                Fennenix.Mobil.BaseLib.Logging.AddMessage(new Fennenix.Mobil.BaseLib.LogMessage(Fennenix.Mobil.BaseLib.Logging.LogLevel.INFORMATION, "DB Insert of new DeviceStateInfo object."));
+                Fennenix.Mobil.BaseLib.Logging.AddMessage(new Fennenix.Mobil.BaseLib.LogMessage(Fennenix.Mobil.BaseLib.Logging.LogLevel.INFO, "DB Insert of new DeviceStateInfo object."));
             }
 #endregion
             // The record is stored before sending, so it stays in the local database even if the

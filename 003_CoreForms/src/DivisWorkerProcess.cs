@@ -71,7 +71,7 @@ namespace CoreForms
                         {
                             // Status 6 is stored on RESULT_OK, and 1 on any other result so the
                             // to-do is picked up again later.
-                            if (PIDevice.GetReturnCode(PIDevice.SendDivisDataToLANTEBEX(todo.psAdditionalInfo, todo.pTransportOrder.pi4ServerOId)) == PIDevice.EResultCodes.RESULT_OK)
+                            if (PIDevice.GetReturnCode(PIDevice.SendDivisDataToLANTEBEX(todo.psAdditionalInfo, todo.pTransportOrder.pi4ServerOId)) == PIDevice.EResultCodes.Ok)
                             {
                                 todo.pi4Status = 6;
                                 using (CSQL.LockDb())

@@ -179,7 +179,7 @@ namespace CoreForms
                     return;
                 }
 
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.INFORMATION, "Start installing new Version"));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Start installing new Version"));
 
                 Android.Net.Uri apkUri = Android.Net.Uri.FromFile(new Java.IO.File(apkPath));
                 Intent intent = new Intent(Intent.ActionView);

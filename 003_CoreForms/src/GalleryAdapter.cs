@@ -66,7 +66,7 @@ namespace CoreForms
                 
                 // A new view is inflated on every call and convertView is never reused. The
                 // inflated layout depends on whether the message is incoming.
-                if (item.peMessageType == EMessageType.INCOMING)
+                if (item.peMessageType == EMessageType.Incomming)
                     view = inflater.Inflate(PIResources.GetLayoutResource("messages_incoming"), null);
                 else
                     view = inflater.Inflate(PIResources.GetLayoutResource("messages_outgoing"), null);
@@ -116,7 +116,7 @@ namespace CoreForms
                 if (Message != null)
                 {
 
-                    if (Message.peMessageType == EMessageType.INCOMING)
+                    if (Message.peMessageType == EMessageType.Incomming)
                     {
                         var date = lvi.GetControl<PILabel>("lblDate");
                         date.pText = Message.pxtCreationDate.ToString("dd.MM.yyyy HH:mm");
@@ -130,7 +130,7 @@ namespace CoreForms
                         var picture = lvi.GetControl<PIImage>("imgPhoto");
                         var message = lvi.GetControl<PILabel>("lblMessage");
 
-                        if (Message.peMessageType == EMessageType.PHOTO)
+                        if (Message.peMessageType == EMessageType.OutgoingWithPhoto)
                         {
                             message.pbVisible = false;
                             picture.pbVisible = true;

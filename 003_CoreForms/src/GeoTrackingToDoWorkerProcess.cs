@@ -41,7 +41,7 @@ namespace CoreForms
           try
           {
             bool bOK = false;
-            if ((int) PIDevice.GetReturnCode(PIDevice.AddGeoTrackingCoordinatesWithType(theToDo.pi4GeoAccuracy, theToDo.pi4GeoType, theToDo.pi4type, theToDo.pdLatitude, theToDo.pdLongitude, theToDo.dtCreationDate)) == (int) PIDevice.EResultCodes.eResultOK)
+            if ((int) PIDevice.GetReturnCode(PIDevice.AddGeoTrackingCoordinatesWithType(theToDo.pi4GeoAccuracy, theToDo.pi4GeoType, theToDo.pi4type, theToDo.pdLatitude, theToDo.pdLongitude, theToDo.dtCreationDate)) == (int) PIDevice.EResultCodes.Ok)
               bOK = true;
             if (bOK)
             {
@@ -51,7 +51,7 @@ namespace CoreForms
             }
             else
             {
-              Logging.AddMessage(new LogMessage(Logging.LogLevel.Error, "Error Send Geo Coordinates try again"));
+              Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, "Error Send Geo Coordinates try again"));
               theToDo.pi4Status = 1;
               using (CSQL.LockDb())
                 CSQL.pDBLocked.Update(theToDo);
@@ -63,7 +63,7 @@ namespace CoreForms
             theToDo.pi4Status = 1;
             using (CSQL.LockDb())
               CSQL.pDBLocked.Update(theToDo);
-            Logging.AddMessage(new LogMessage(Logging.LogLevel.Exception, "Exception Send Geo Coordinates:" + e.StackTrace));
+            Logging.AddMessage(new LogMessage(Logging.LogLevel.EXCEPTION, "Exception Send Geo Coordinates:" + e.StackTrace));
           }
         }
       }

@@ -6,7 +6,6 @@ using static Fennenix.Mobil.BaseLib.Logging;
 using GUILayer;
 using System.Xml;
 using DatabaseLib;
-using static DatabaseLib.CPickupDelivery.EOrderType;
 using static DatabaseLib.CDriver;
 
 namespace CoreForms
@@ -72,7 +71,7 @@ namespace CoreForms
                     // during the network call leaves the row in state 2 rather than in the state
                     // that GetActiveToDos picked it up in.
                     ToDo.pi4Status = 2;
-                    Logging.AddMessage(new LogMessage(LogLevel.DebugMessage, "Set Todo status to 2 (ready to send)"));
+                    Logging.AddMessage(new LogMessage(LogLevel.DEBUG, "Set Todo status to 2 (ready to send)"));
                     using (CSQL.LockDb())
                     {
                         CSQL.pDBLocked.Update(ToDo);
@@ -80,66 +79,66 @@ namespace CoreForms
                     try
                     {
                         bool bSend = false;
-                        if (ToDo.eMessageType == CToDo.EMessageType.Scanmessage)
+                        if (ToDo.eMessageType == CToDo.EMessageType.ScanMessage)
                         {
-                            Logging.AddMessage(new LogMessage(LogLevel.DebugMessage, "Send scanmessage"));
+                            Logging.AddMessage(new LogMessage(LogLevel.DEBUG, "Send scanmessage"));
                             // The FinishOrderDate in the stored XML is reset to the moment of
                             // sending (see PatchSendDate), not the moment the scan was queued.
                             // Malformed XML throws here and is handled by the catch below.
                             var res = PIDevice.GetReturnCode(PIDevice.SendScanMessageToLANTEBEX(PatchSendDate(ToDo.psAdditionalInfo), ToDo.psLANTEBEXIds,
                                     ToDo.psCoordinateLatitude, ToDo.psCoordinateLongitude, ToDo.psStatusCode,
                                     ToDo.pfAccuracy, ToDo.piProviderType));
-                            if (res == PIDevice.EResultCodes.Success) bSend = true;
+                            if (res == PIDevice.EResultCodes.Ok) bSend = true;
                             else code = res;
                         }
-                        else if (ToDo.eMessageType == CToDo.EMessageType.PUScanmessage)
+                        else if (ToDo.eMessageType == CToDo.EMessageType.PuScanXml)
                         {
-                            Logging.AddMessage(new LogMessage(LogLevel.DebugMessage, "Send puscan message"));
+                            Logging.AddMessage(new LogMessage(LogLevel.DEBUG, "Send puscan message"));
                             var res = PIDevice.GetReturnCode(PIDevice.InsertPuStatusFromDevice(ToDo.psAdditionalInfo));
-                            if (res == PIDevice.EResultCodes.Success) bSend = true;
+                            if (res == PIDevice.EResultCodes.Ok) bSend = true;
                             else code = res;
                         }
-                        else if (ToDo.eMessageType == CToDo.EMessageType.DeviceState)
+                        else if (ToDo.eMessageType == CToDo.EMessageType.TrailerChange)
                         {
-                            Logging.AddMessage(new LogMessage(LogLevel.DebugMessage, "Send user message"));
+                            Logging.AddMessage(new LogMessage(LogLevel.DEBUG, "Send user message"));
                             var res = PIDevice.GetReturnCode(PIDevice.SendDTrailerChangeToLANTEBEX(ToDo.psAdditionalInfo));
-                            if (res == PIDevice.EResultCodes.Success) bSend = true;
+                            if (res == PIDevice.EResultCodes.Ok) bSend = true;
                             else code = res;
                         }
                         else if (ToDo.eMessageType == CToDo.EMessageType.UserMessage)
                         {
-                            Logging.AddMessage(new LogMessage(LogLevel.DebugMessage, "Send user message"));
+                            Logging.AddMessage(new LogMessage(LogLevel.DEBUG, "Send user message"));
                             var res = PIDevice.GetReturnCode(PIDevice.SendUserMessageToLANTEBEX(ToDo.psAdditionalInfo,
                                     ToDo.psCoordinateLatitude, ToDo.psCoordinateLongitude));
-                            if (res == PIDevice.EResultCodes.Success) bSend = true;
+                            if (res == PIDevice.EResultCodes.Ok) bSend = true;
                             else code = res;
                         }
-                        else if (ToDo.eMessageType == CToDo.EMessageType.AutomotiveScanmessage)
+                        else if (ToDo.eMessageType == CToDo.EMessageType.AutomotiveScanMessage)
                         {
-                            Logging.AddMessage(new LogMessage(LogLevel.DebugMessage, "Send Automotive scanmessage"));
+                            Logging.AddMessage(new LogMessage(LogLevel.DEBUG, "Send Automotive scanmessage"));
                             var res = PIDevice.GetReturnCode(PIDevice.SendAutomotiveScanMessageToLANTEBEX(ToDo.psAdditionalInfo,
                                     ToDo.psLANTEBEXIds, ToDo.psCoordinateLatitude, ToDo.psCoordinateLongitude, ToDo.psStatusCode,
                                     ToDo.pfAccuracy, ToDo.piProviderType));
-                            if (res == PIDevice.EResultCodes.Success) bSend = true;
+                            if (res == PIDevice.EResultCodes.Ok) bSend = true;
                             else code = res;
                         }
-                        else if (ToDo.eMessageType == CToDo.EMessageType.TourStopOrderChange)
+                        else if (ToDo.eMessageType == CToDo.EMessageType.TourStopOrder)
                         {
-                            Logging.AddMessage(new LogMessage(LogLevel.DebugMessage, "Send change tour stop order message"));
+                            Logging.AddMessage(new LogMessage(LogLevel.DEBUG, "Send change tour stop order message"));
                             var res = PIDevice.GetReturnCode(PIDevice.UpdateTourStopOrder(ToDo.psAdditionalInfo, ToDo.psLANTEBEXIds));
-                            if (res == PIDevice.EResultCodes.Success) bSend = true;
+                            if (res == PIDevice.EResultCodes.Ok) bSend = true;
                             else code = res;
                         }
-                        else if (ToDo.eMessageType == CToDo.EMessageType.Order)
+                        else if (ToDo.eMessageType == CToDo.EMessageType.OrderMessage)
                         {
-                            Logging.AddMessage(new LogMessage(LogLevel.DebugMessage, "Send order message"));
+                            Logging.AddMessage(new LogMessage(LogLevel.DEBUG, "Send order message"));
                             var res = PIDevice.GetReturnCode(PIDevice.SendMessageToLANTEBEX(ToDo.psAdditionalInfo));
-                            if (res == PIDevice.EResultCodes.Success) bSend = true;
+                            if (res == PIDevice.EResultCodes.Ok) bSend = true;
                             else code = res;
                         }
-                        else if (ToDo.eMessageType == CToDo.EMessageType.Status)
+                        else if (ToDo.eMessageType == CToDo.EMessageType.StatusMessage)
                         {
-                            Logging.AddMessage(new LogMessage(LogLevel.DebugMessage, "Send status message"));
+                            Logging.AddMessage(new LogMessage(LogLevel.DEBUG, "Send status message"));
                             // The queued status is copied field by field into a new
                             // InternSLTransStatus, which is the shape InsertStatusFromDevice
                             // takes.
@@ -182,45 +181,45 @@ namespace CoreForms
                                 pslTrs.psSignatureReceipient = ToDo.pSLTransStatus.psSignatureReceipient;
 
                                 var res = PIDevice.GetReturnCode(PIDevice.InsertStatusFromDevice(pslTrs));
-                                if (res == PIDevice.EResultCodes.Success) bSend = true;
+                                if (res == PIDevice.EResultCodes.Ok) bSend = true;
                                 else code = res;
                             }
                             else
                             {
-                                Logging.AddMessage(new LogMessage(LogLevel.WarnMessage, "Parameter send status error"));
-                                code = PIDevice.EResultCodes.ErrSendStatus;
+                                Logging.AddMessage(new LogMessage(LogLevel.WARNING, "Parameter send status error"));
+                                code = PIDevice.EResultCodes.ErrorAddStatus;
                             }
                         }
-                        else if (ToDo.eMessageType == CToDo.EMessageType.Alrira)
+                        else if (ToDo.eMessageType == CToDo.EMessageType.AlriraStatusMessage)
                         {
-                            Logging.AddMessage(new LogMessage(LogLevel.DebugMessage, "Send alrira message"));
+                            Logging.AddMessage(new LogMessage(LogLevel.DEBUG, "Send alrira message"));
                             var res = PIDevice.GetReturnCode(PIDevice.SendAlriraStatusToLANTEBEX(ToDo.psLANTEBEXIds, ToDo.psCoordinateLatitude,
                                     ToDo.psCoordinateLongitude, ToDo.psStatusCode, ToDo.pfAccuracy, ToDo.piProviderType,
                                     ToDo.psAdditionalInfo));
-                            if (res == PIDevice.EResultCodes.Success) bSend = true;
+                            if (res == PIDevice.EResultCodes.Ok) bSend = true;
                             else code = res;
                         }
-                        else if (ToDo.eMessageType == CToDo.EMessageType.LoadingScanmessage)
+                        else if (ToDo.eMessageType == CToDo.EMessageType.LoadingScanMessage)
                         {
-                            Logging.AddMessage(new LogMessage(LogLevel.DebugMessage, "Send loading scanmessage"));
+                            Logging.AddMessage(new LogMessage(LogLevel.DEBUG, "Send loading scanmessage"));
                             var res = PIDevice.GetReturnCode(PIDevice.SendLoadingScanMessageToLANTEBEX(ToDo.psAdditionalInfo,
                                     ToDo.psStatusCode, ToDo.psLANTEBEXIds));
-                            if (res == PIDevice.EResultCodes.Success) bSend = true;
+                            if (res == PIDevice.EResultCodes.Ok) bSend = true;
                             else code = res;
                         }
 
-                        else if (ToDo.eMessageType == CToDo.EMessageType.UnloadingScanmessage)
+                        else if (ToDo.eMessageType == CToDo.EMessageType.UnloadingScanMessage)
                         {
-                            Logging.AddMessage(new LogMessage(LogLevel.DebugMessage, "Send unloading scanmessage"));
+                            Logging.AddMessage(new LogMessage(LogLevel.DEBUG, "Send unloading scanmessage"));
                             var res = PIDevice.GetReturnCode(PIDevice.SendUnloadingScanMessageToLANTEBEX(ToDo.psAdditionalInfo,
                                     ToDo.psLANTEBEXIds));
-                            if (res == PIDevice.EResultCodes.Success) bSend = true;
+                            if (res == PIDevice.EResultCodes.Ok) bSend = true;
                             else code = res;
                         }
 
                         if (bSend)
                         {
-                            Logging.AddMessage(new LogMessage(LogLevel.DebugMessage, "Set Todo status to 6(send successfully)"));
+                            Logging.AddMessage(new LogMessage(LogLevel.DEBUG, "Set Todo status to 6(send successfully)"));
                             ToDo.pi4Status = 6;
                             using (CSQL.LockDb())
                             {
@@ -233,7 +232,7 @@ namespace CoreForms
                                     CMessage pMesg = CSQL.pDBLocked.Table<CMessage>().Where(mesg => mesg.pi4ToDoId == ToDo.pi4OId).FirstOrDefault();
                                     if (pMesg != null)
                                     {
-                                        pMesg.peMessageState = EMessageState.SendMessage;
+                                        pMesg.peMessageState = EMessageState.Send;
                                         CSQL.pDBLocked.Update(pMesg);
                                         bMessageChanged = true;
                                     }
@@ -259,17 +258,17 @@ namespace CoreForms
                                         // below.
                                         if (pReferences.pOrder.pbReadyToSent == true)
                                         {
-                                            if (pReferences.pOrder.pTransportOrderType == CTransportOrder.ETransportOrderType.Pickup)
+                                            if (pReferences.pOrder.pTransportOrderType == CTransportOrder.ETransportOrderType.None)
                                             {
                                                 // A pickup and its twin order are both marked
                                                 // SentTwin only after the second of the pair gets
                                                 // here. The first one to arrive is only moved to
                                                 // Sending and waits for its twin. This check assumes
                                                 // pTwinOrder is set for every ready pickup.
-                                                if (pReferences.pOrder.pTwinOrder.peRecordState == COrder.ERecordState.Sending)
+                                                if (pReferences.pOrder.pTwinOrder.peRecordState == COrder.ERecordState.Work)
                                                 {
-                                                    pReferences.pOrder.peRecordState = COrder.ERecordState.SentTwin;
-                                                    pReferences.pOrder.pTwinOrder.peRecordState = COrder.ERecordState.SentTwin;
+                                                    pReferences.pOrder.peRecordState = COrder.ERecordState.Sent;
+                                                    pReferences.pOrder.pTwinOrder.peRecordState = COrder.ERecordState.Sent;
                                                     using (CSQL.LockDb())
                                                     {
                                                         CSQL.pDBLocked.Update(pReferences.pOrder.pTwinOrder);
@@ -277,12 +276,12 @@ namespace CoreForms
                                                 }
                                                 else
                                                 {
-                                                    pReferences.pOrder.peRecordState = COrder.ERecordState.Sending;
+                                                    pReferences.pOrder.peRecordState = COrder.ERecordState.Work;
                                                 }
                                             }
                                             else
                                             {
-                                                pReferences.pOrder.peRecordState = COrder.ERecordState.SentWithRef;
+                                                pReferences.pOrder.peRecordState = COrder.ERecordState.Sent;
                                             }
                                             using (CSQL.LockDb())
                                             {
@@ -295,7 +294,7 @@ namespace CoreForms
                                     {
                                         // Linked messages reuse the order record state
                                         // SentWithRef.
-                                        pReferences.pMessage.peRecordState = COrder.ERecordState.SentWithRef;
+                                        pReferences.pMessage.peRecordState = COrder.ERecordState.Sent;
                                         using (CSQL.LockDb())
                                         {
                                             CSQL.pDBLocked.Update(pReferences.pMessage);
@@ -317,7 +316,7 @@ namespace CoreForms
                                 {
                                     if (pReferences.pOrder != null)
                                     {
-                                        Logging.AddMessage(new LogMessage(LogLevel.DebugMessage, "Delete order with oid " + pReferences.pOrder.pi4OIdServer));
+                                        Logging.AddMessage(new LogMessage(LogLevel.DEBUG, "Delete order with oid " + pReferences.pOrder.pi4OIdServer));
 
                                         pReferences.pOrder.DeleteOrderLinks();
                                         using (CSQL.LockDb())
@@ -332,8 +331,8 @@ namespace CoreForms
                         }
                         else
                         {
-                            Logging.AddMessage(new LogMessage(LogLevel.WarnMessage, "Todo send is failed"));
-                            Logging.AddMessage(new LogMessage(LogLevel.WarnMessage, "ResultCode =" + code.ToString()));
+                            Logging.AddMessage(new LogMessage(LogLevel.WARNING, "Todo send is failed"));
+                            Logging.AddMessage(new LogMessage(LogLevel.WARNING, "ResultCode =" + code.ToString()));
                             // Fence and order assignment failures get status 99, "another driver
                             // already did this order" gets 77, and "transport order not found"
                             // gets 66. Any other failure goes back to 1 so a later loop sends it
@@ -341,26 +340,26 @@ namespace CoreForms
                             if (code == PIDevice.EResultCodes.FenceAssignmentFail || code == PIDevice.EResultCodes.ErrorOrderAssignmentFail)
                             {
 
-                                Logging.AddMessage(new LogMessage(LogLevel.WarnMessage, "Set Todo status to 99"));
+                                Logging.AddMessage(new LogMessage(LogLevel.WARNING, "Set Todo status to 99"));
                                 ToDo.pi4Status = 99;
                             }
                             else if (code == PIDevice.EResultCodes.AnotherDriverHasAlreadyDoneThisOrder)
                             {
 
-                                Logging.AddMessage(new LogMessage(LogLevel.WarnMessage, "Set Todo status to 77"));
-                                Logging.AddMessage(new LogMessage(LogLevel.WarnMessage, "AnotherDriverHasAlreadyDoneThisOrder"));
+                                Logging.AddMessage(new LogMessage(LogLevel.WARNING, "Set Todo status to 77"));
+                                Logging.AddMessage(new LogMessage(LogLevel.WARNING, "AnotherDriverHasAlreadyDoneThisOrder"));
                                 ToDo.pi4Status = 77;
                             }
                             else if (code == PIDevice.EResultCodes.ErrorTransportOrderNotFound)
                             {
 
-                                Logging.AddMessage(new LogMessage(LogLevel.WarnMessage, "Set Todo status to 66"));
-                                Logging.AddMessage(new LogMessage(LogLevel.WarnMessage, "ErrorTransportOrderNotFound"));
+                                Logging.AddMessage(new LogMessage(LogLevel.WARNING, "Set Todo status to 66"));
+                                Logging.AddMessage(new LogMessage(LogLevel.WARNING, "ErrorTransportOrderNotFound"));
                                 ToDo.pi4Status = 66;
                             }
                             else
                             {
-                                Logging.AddMessage(new LogMessage(LogLevel.DebugMessage, "Set Todo status to 1 again"));
+                                Logging.AddMessage(new LogMessage(LogLevel.DEBUG, "Set Todo status to 1 again"));
                                 if (Application.peCustomerSetting == Application.ECustomerSetting.QUAVEVIO)
                                 {
                                     ToDo.pi4Status = 99;
@@ -394,24 +393,24 @@ namespace CoreForms
                     }
                     catch (Exception msgWorkerEx)
                     {
-                        Logging.AddMessage(new LogMessage(LogLevel.ExceptionErrorMessage, "Exception Message worker: " + msgWorkerEx.StackTrace));
-                        Logging.AddMessage(new LogMessage(LogLevel.ExceptionErrorMessage, "Inner Exception Message worker: " + (msgWorkerEx.InnerException != null ? msgWorkerEx.InnerException.StackTrace : "")));
-                        Logging.AddMessage(new LogMessage(LogLevel.WarnMessage, "Todo send is failed"));
+                        Logging.AddMessage(new LogMessage(LogLevel.EXCEPTION, "Exception Message worker: " + msgWorkerEx.StackTrace));
+                        Logging.AddMessage(new LogMessage(LogLevel.EXCEPTION, "Inner Exception Message worker: " + (msgWorkerEx.InnerException != null ? msgWorkerEx.InnerException.StackTrace : "")));
+                        Logging.AddMessage(new LogMessage(LogLevel.WARNING, "Todo send is failed"));
                         // At this point code holds the last failing result from a send, or -1 if
                         // the exception came before any result.
                         if (code == PIDevice.EResultCodes.FenceAssignmentFail || code == PIDevice.EResultCodes.ErrorOrderAssignmentFail)
                         {
-                            Logging.AddMessage(new LogMessage(LogLevel.WarnMessage, "Set Todo status to 99"));
+                            Logging.AddMessage(new LogMessage(LogLevel.WARNING, "Set Todo status to 99"));
                             ToDo.pi4Status = 99;
                         }
                         if (code == PIDevice.EResultCodes.AnotherDriverHasAlreadyDoneThisOrder)
                         {
 
-                            Logging.AddMessage(new LogMessage(LogLevel.WarnMessage, "Set Todo status to 77"));
-                            Logging.AddMessage(new LogMessage(LogLevel.WarnMessage, "AnotherDriverHasAlreadyDoneThisOrder"));
+                            Logging.AddMessage(new LogMessage(LogLevel.WARNING, "Set Todo status to 77"));
+                            Logging.AddMessage(new LogMessage(LogLevel.WARNING, "AnotherDriverHasAlreadyDoneThisOrder"));
                             ToDo.pi4Status = 77;
                         }
-                        Logging.AddMessage(new LogMessage(LogLevel.DebugMessage, "Set Todo status to 1 again"));
+                        Logging.AddMessage(new LogMessage(LogLevel.DEBUG, "Set Todo status to 1 again"));
                         ToDo.pi4Status = 1;
                         using (CSQL.LockDb())
                         {

@@ -594,7 +594,7 @@ namespace CoreForms
         private View CreateELPageViewer(XmlNode elementNode)
         {
             LinearLayout pageViewerContent = (LinearLayout)pMainActivity.LayoutInflater.Inflate(PIResources.GetLayoutResource("viewpager"), null);
-            SecondPagerAdapter adapter = new SecondPagerAdapter();
+            MainPagerAdapter adapter = new MainPagerAdapter();
             ELViewPager viewPagerAll = (ELViewPager)pageViewerContent.FindViewById(PIResourceExternal.GetId("view_pagerall"));
             viewPagerAll.Adapter = adapter;
             if (elementNode.Attributes["autoScroll"].Value == "true")
@@ -668,7 +668,7 @@ namespace CoreForms
         /// 0, 50 and 100 with no trailing gap. The first dot starts highlighted to match the
         /// initial page.
         /// </summary>
-        private void AddViewPagerImages(SecondPagerAdapter adapter, LinearLayout view_pager_images)
+        private void AddViewPagerImages(MainPagerAdapter adapter, LinearLayout view_pager_images)
         {
             for (int i = 0; i < adapter.Count; i++)
             {
@@ -984,7 +984,7 @@ namespace CoreForms
             }
             catch (System.Exception ex)
             {
-                Fennenix.Mobil.BaseLib.Logging.AddMessage(new Fennenix.Mobil.BaseLib.LogMessage(Fennenix.Mobil.BaseLib.Logging.LogLevel.LOGLEVEL_CRITICAL, "ButtonWithText_Click:" + ex.StackTrace));
+                Fennenix.Mobil.BaseLib.Logging.AddMessage(new Fennenix.Mobil.BaseLib.LogMessage(Fennenix.Mobil.BaseLib.Logging.LogLevel.EXCEPTION, "ButtonWithText_Click:" + ex.StackTrace));
             }
 
 

@@ -9,7 +9,6 @@ using Android.Graphics;
 using Android.Content;
 using Android.App;
 using Garralia.Brc.Android;
-using ZXingPortable.Client;
 using GUILayer;
 using DatabaseLib;
 
@@ -250,9 +249,9 @@ namespace CoreForms
 				// Closing discards all scanned barcodes and reports the empty list through the
 				// same callback as finishing. On "No" the button is re-enabled so the driver can
 				// try again.
-				StandardAlertBox(GetRes("LoadingScanChangeTitle"), GetRes("LoadingScanChangeText"), PIAlertBox.EAlertBoxButtons.YESNO, PIAlertBox.EDialogIcons.QUESTION, (args) =>
+				StandardAlertBox(GetRes("LoadingScanChangeTitle"), GetRes("LoadingScanChangeText"), PIAlertBox.EAlertBoxButtons.Yes | PIAlertBox.EAlertBoxButtons.No, PIAlertBox.EDialogIcons.Question, (args) =>
 				{
-					if (args.peButton == PIAlertBox.EAlertBoxButtons.YES)
+					if (args.peButton == PIAlertBox.EAlertBoxButtons.Yes)
 					{
 						stopCamera();
 
@@ -418,6 +417,16 @@ namespace CoreForms
 
 		public override void ShowScanProcCloseMSgBox(int pi4ScanProcOId)
 		{
+		}
+	}
+	/// <summary>
+	/// Form tags of the forms that have no literal tag.
+	/// </summary>
+	internal static class Utilities
+	{
+		internal enum EForm
+		{
+			Barcode = 139,
 		}
 	}
 }

@@ -346,7 +346,7 @@ namespace CoreForms
                     break;
                 case (int)EActionTypes.Messages:
                     {
-                        Fennenix.Mobil.BaseLib.Logging.AddMessage(new Fennenix.Mobil.BaseLib.LogMessage(Fennenix.Mobil.BaseLib.Logging.LogLevel.ALWAYS, "Starting messages"));
+                        Fennenix.Mobil.BaseLib.Logging.AddMessage(new Fennenix.Mobil.BaseLib.LogMessage(Fennenix.Mobil.BaseLib.Logging.LogLevel.ALL, "Starting messages"));
                         frmMessages frmMessages = (frmMessages)CreateForm(typeof(frmMessages));
                         frmMessages.FormPauseAction = frmMessages.FormOnPause;
                         frmMessages.FormResumeAction = frmMessages.FormOnResume;
@@ -361,11 +361,11 @@ namespace CoreForms
         public void ExitApp()
         {
             StandardAlertBox(GetRes("Main_Exit"), GetRes("Main_ExitMsg"),
-            PIAlertBox.EAlertBoxButtons.OKCancel,
-            PIAlertBox.EDialogIcons.Alert,
+            PIAlertBox.EAlertBoxButtons.Ok | PIAlertBox.EAlertBoxButtons.Cancel,
+            PIAlertBox.EDialogIcons.Warning,
             args =>
             {
-                if (args.peButton == PIAlertBox.EAlertBoxButtons.OK)
+                if (args.peButton == PIAlertBox.EAlertBoxButtons.Ok)
                 {
                     try
                     {
@@ -376,7 +376,7 @@ namespace CoreForms
                     catch (Exception _Exception)
                     {
                         // Error. 
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.NEVER, "Exception:" + _Exception.StackTrace));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.EXCEPTION, "Exception:" + _Exception.StackTrace));
                         PIDevice.ExitApp();
                     }
                     PIAlertBox.Close();
@@ -403,6 +403,13 @@ namespace CoreForms
         public override void ShowScanProcCloseMSgBox(int pi4ScanProcOId)
         {
 
+        }
+
+        internal enum EActionTypes
+        {
+            Login,
+            ExitApp,
+            Messages,
         }
     }
 
@@ -573,7 +580,7 @@ namespace CoreForms
             catch (Exception _Exception)
             {
                 
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.NEVER, "Exception barcode scan:" + _Exception.StackTrace));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.EXCEPTION, "Exception barcode scan:" + _Exception.StackTrace));
                 m_bInPreview = false;
             }
         }
@@ -605,6 +612,7 @@ namespace CoreForms
             _data = data;
             _camera = camera;
         }
+
     }
 
 

@@ -232,7 +232,7 @@ namespace CoreForms
                                     // A status of 1 together with the FROM_APP_ALL_PHOTOS type
                                     // marks the row for the image upload queue.
                                     pxlOrderImageToDo.pi4Status = 1;
-                                    pxlOrderImageToDo.peImageType = CToDoImage.EImageType.FROM_APP_ALL_PHOTOS;
+                                    pxlOrderImageToDo.peImageType = CToDoImage.EImageType.ShipmentImage;
                                     pxlOrderImageToDo.psImagePath = imageString.psImagePath;
                                     pxlOrderImageToDo.psDescription = imageString.psDescription;
                                     pxlOrderToDos.Add(pxlOrderImageToDo);
@@ -293,7 +293,7 @@ namespace CoreForms
                                 var pxlOrderImageToDo = new CToDoImage();
                                 pxlOrderImageToDo.psOrderOIds = orderID;
                                 pxlOrderImageToDo.pi4Status = 1;
-                                pxlOrderImageToDo.peImageType = CToDoImage.EImageType.FROM_APP_ALL_PHOTOS;
+                                pxlOrderImageToDo.peImageType = CToDoImage.EImageType.ShipmentImage;
                                 pxlOrderImageToDo.psImagePath = imageString.psImagePath;
                                 pxlOrderImageToDo.psDescription = imageString.psDescription;
                                 orderToDos.Add(pxlOrderImageToDo);

@@ -3,8 +3,6 @@ namespace CoreForms
   using System;
   using System.Collections.Generic;
   using System.Linq;
-  using _3gmobile;
-  using ADF;
   using AndroidX.RecyclerView.Widget;
   using Android.Content;
   using Android.Content.Res;

@@ -11,8 +11,6 @@ using Android.Content;
 using Android.Graphics;
 using Android.Graphics.Drawables;
 
-using Java.Security;
-using Java.Text;
 using Java.Util;
 
 using Fennenix.Mobil.BaseLib;
@@ -182,7 +180,7 @@ namespace CoreForms
 
             AlertBoxWithGridLayout(items, (args) =>
             {
-                if (args.peButton == PIAlertBoxBase.EAlertBoxButtons.eCancel)
+                if (args.peButton == PIAlertBoxBase.EAlertBoxButtons.Cancel)
                 {
                     PIAlertBox.Close();
                 }
@@ -267,7 +265,7 @@ namespace CoreForms
                         {
                             driver.pbAutoLogin = false;
                             prefs.pbAutoLogin = false;
-                            Logging.AddMessage(new LogMessage(Logging.LogLevel.Info, "Auto login set to false, because privacy statement was rejected!"));
+                            Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Auto login set to false, because privacy statement was rejected!"));
                         }
                         using (CSQL.LockDb())
                         {

@@ -3,7 +3,6 @@ using Android.Graphics;
 using Android.Graphics.Drawables;
 using Android.Runtime;
 using Android.Views;
-using DolphinLib;
 using Fennenix.Mobil.BaseLib;
 using GUILayer;
 using System;

@@ -11,9 +11,6 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using Fennenix.Mobil.BaseLib;
-using Fennenix.Mobil.BaseLib.Controls;
-using Fennenix.Mobil.BaseLib.DB;
-using Fennenix.Mobil.BaseLib.Forms;
 using GUILayer;
 using Android.Views.InputMethods;
 using File = Java.IO.File;
@@ -336,7 +333,7 @@ namespace CoreForms
                     return;
                 case 7: 
                     /* Systemmeldungen */
-                    Fennenix.Mobil.BaseLib.Logging.AddMessage(new Fennenix.Mobil.BaseLib.LogMessage(Fennenix.Mobil.BaseLib.Logging.LogLevel.LOGLEVEL_INFO, "Starting messages"));
+                    Fennenix.Mobil.BaseLib.Logging.AddMessage(new Fennenix.Mobil.BaseLib.LogMessage(Fennenix.Mobil.BaseLib.Logging.LogLevel.INFO, "Starting messages"));
                     frmMessages vForm = (frmMessages)CreateForm(typeof(frmMessages));
                     vForm.FormPauseAction = vForm.FormOnPause;
                     vForm.FormResumeAction = vForm.FormOnResume;
@@ -349,9 +346,9 @@ namespace CoreForms
 
         public void ExitApp()
         {
-            StandardAlertBox(GetRes("Main_Exit"), GetRes("Main_ExitMsg"), PIAlertBox.EAlertBoxButtons.ButtonYesNo, PIAlertBox.EDialogIcons.Question,new Action<GUILayer.AlertBoxEventArgs>( (args) =>
+            StandardAlertBox(GetRes("Main_Exit"), GetRes("Main_ExitMsg"), PIAlertBox.EAlertBoxButtons.Yes | PIAlertBox.EAlertBoxButtons.No, PIAlertBox.EDialogIcons.Question,new Action<GUILayer.AlertBoxEventArgs>( (args) =>
             {
-                if (args.peButton == PIAlertBox.EAlertBoxButtons.ButtonYes)
+                if (args.peButton == PIAlertBox.EAlertBoxButtons.Yes)
                 {
                     try
                     {
@@ -362,7 +359,7 @@ namespace CoreForms
                     }
                     catch (Exception ex)
                     {
-                        Fennenix.Mobil.BaseLib.Logging.AddMessage(new Fennenix.Mobil.BaseLib.LogMessage(Fennenix.Mobil.BaseLib.Logging.LogLevel.LOGLEVEL_FATAL, "Exception:" + ex.StackTrace));
+                        Fennenix.Mobil.BaseLib.Logging.AddMessage(new Fennenix.Mobil.BaseLib.LogMessage(Fennenix.Mobil.BaseLib.Logging.LogLevel.EXCEPTION, "Exception:" + ex.StackTrace));
                         PIDevice.ExitApp();
                     }
 

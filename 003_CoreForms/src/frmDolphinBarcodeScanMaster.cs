@@ -12,9 +12,8 @@ using Com.Honeywell.Aidc;
 using DatabaseLib;
 using GUILayer;
 using ThreadInterface;
-using static Android.Media.AudioManager;
 using Action = System.Action;
-using Application = BaseLib.Application;
+using Application = CoreForms.Application;
 using Color = Android.Graphics.Color;
 using Thread = System.Threading.Thread;
 

@@ -120,7 +120,7 @@ namespace CoreForms
 
             items = new List<BarcodeItem>();
 
-            m_Context = PIForm.pLastCreatedForm.ApplicationContext;
+            m_Context = ELActivity.pLastCreatedForm.ApplicationContext;
 
             if (m_lAlreadyScanned == null)
             {

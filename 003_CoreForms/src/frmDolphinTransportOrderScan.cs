@@ -20,7 +20,6 @@ using System.Net.NetworkInformation;
 using System.Xml;
 using ThreadInterface;
 using SQLite;
-using Fennenix.Mobil.BaseLib.CustomerSettings;
 using CoreForms;
 using static DatabaseLib.CTransportOrder;
 using static DatabaseLib.COrder;
@@ -240,7 +239,7 @@ namespace CoreForms
 
                 // The return code is checked before the empty-string test. The empty case is only
                 // reached when GetReturnCode reports OK for an empty result.
-                if (PIDevice.GetReturnCode(xmlTransportOrders) == PIDevice.EResultCodes.OK)
+                if (PIDevice.GetReturnCode(xmlTransportOrders) == PIDevice.EResultCodes.Ok)
                 {
                     if (string.IsNullOrEmpty(xmlTransportOrders))
                     {
@@ -303,7 +302,7 @@ namespace CoreForms
         // Auftragsdaten einlesen Tourstop
         private List<string> ImportOrdersXMLTour(string resultXML)
         {
-            Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "Import transportorder with tour stopsxml"));
+            Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Import transportorder with tour stopsxml"));
             List<string> toRethink = new List<string>();
 
             try
@@ -337,7 +336,7 @@ namespace CoreForms
                         // The interval is 900000 when the element is absent, and ToInt falls back
                         // to the same value when the text does not convert.
                         dataTableTO.pi4GeoUpdateInterval = (orderNode.GetTextSafe("GeoTrackInterval") != null) ? orderNode.GetTextSafe("GeoTrackInterval").ToInt(900000) : 900000;
-                        dataTableTO.peTransportOrderStatus = ETransportOrderStatus.OPEN;
+                        dataTableTO.peTransportOrderStatus = ETransportOrderStatus.New;
                         dataTableTO.psReference = refTO;
                         dataTableTO.psTrailerID = orderNode.GetTextSafe("TrailerID");
                         dataTableTO.psVehicleID = orderNode.GetTextSafe("VehicleID");
@@ -365,13 +364,13 @@ namespace CoreForms
                                 switch (rollkartenTyp)
                                 {
                                     case "Z":
-                                        dataTableTO.peRollcardType = ERollcardType.COMBINED;
+                                        dataTableTO.peRollcardType = ERollcardType.Z;
                                         break;
                                     case "V":
-                                        dataTableTO.peRollcardType = ERollcardType.SHIP;
+                                        dataTableTO.peRollcardType = ERollcardType.V;
                                         break;
                                     case "D":
-                                        dataTableTO.peRollcardType = ERollcardType.SECURITY;
+                                        dataTableTO.peRollcardType = ERollcardType.D;
                                         break;
                                     default:
                                         dataTableTO.peRollcardType = ERollcardType.NONE;
@@ -386,11 +385,11 @@ namespace CoreForms
                         XmlNode nodeTOType = orderNode.SelectSingleNode("TransportOrderType");
                         // The type is always TOUR here, whatever the TransportOrderType node
                         // holds.
-                        dataTableTO.peTransportOrderType = ETransportOrderType.TOUR;
+                        dataTableTO.peTransportOrderType = ETransportOrderType.None;
 
                         using (CSQL.LockDb())
                         {
-                            Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "DB Insert new transport order"));
+                            Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB Insert new transport order"));
                             // SQLite-net fills the auto-increment key on Insert. That is why the
                             // insert must come before the shipments and tour stops, which take
                             // pi4OId as their parent key.
@@ -407,7 +406,7 @@ namespace CoreForms
                             // HUBHANDOVER order exists at all, whichever order it is.
                             foreach (var to in CSQL.pDBLocked.Table<CTransportOrder>().ToList())
                             {
-                                if (to.peTransportOrderType == ETransportOrderType.HUBHANDOVER)
+                                if (to.peTransportOrderType == ETransportOrderType.DirectAssignLoad)
                                 {
                                     isHubHandover = true;
                                     break;
@@ -498,16 +497,16 @@ namespace CoreForms
                             // This holds the key of the transport order just inserted, or of the
                             // one found by reference.
                             dataTableOrder.pi4OTransportOrderId = dataTableTO.pi4OId;
-                            dataTableOrder.peOrderBadgeState = COrder.EOrderBadgeState.NEW;
+                            dataTableOrder.peOrderBadgeState = COrder.EOrderBadgeState.New;
 
                             dataTableOrder.pi4SequenceOnTransportOrder = orderNodeXML.GetTextSafe("SequenceOnTransportOrder").ToInt();
 
                             // Codes other than DELIVER or PICKUP are treated as DELIVER.
                             EOrderType orderType = (COrder.EOrderType)orderNodeXML.SelectSingleNode("ShipmentType").GetTextSafe("Code").ToInt();
 
-                            if (orderType != EOrderType.DELIVER && orderType != EOrderType.PICKUP)
+                            if (orderType != EOrderType.Shipment && orderType != EOrderType.Pickup)
                             {
-                                orderType = EOrderType.DELIVER;
+                                orderType = EOrderType.Shipment;
                             }
 
                             dataTableOrder.peOrderType = orderType;
@@ -519,19 +518,19 @@ namespace CoreForms
                                 switch (transportType)
                                 {
                                     case "V":
-                                        dataTableOrder.peModeOfTransportation = COrder.EModeOfTransportation.TRUCK;
+                                        dataTableOrder.peModeOfTransportation = COrder.EModeOfTransportation.V;
                                         break;
                                     case "L":
-                                        dataTableOrder.peModeOfTransportation = COrder.EModeOfTransportation.TRAIN;
+                                        dataTableOrder.peModeOfTransportation = COrder.EModeOfTransportation.L;
                                         break;
                                     default:
-                                        dataTableOrder.peModeOfTransportation = COrder.EModeOfTransportation.UNKNOWN;
+                                        dataTableOrder.peModeOfTransportation = COrder.EModeOfTransportation.NONE;
                                         break;
                                 }
                             }
                             else
                             {
-                                dataTableOrder.peModeOfTransportation = COrder.EModeOfTransportation.UNKNOWN;
+                                dataTableOrder.peModeOfTransportation = COrder.EModeOfTransportation.NONE;
                             }
 
                             // A missing AutoAccept, or the literal text "null" in any case, leaves
@@ -539,17 +538,17 @@ namespace CoreForms
                             // other value accepts the order.
                             if (orderNodeXML.GetTextSafe("AutoAccept") == null || orderNodeXML.GetTextSafe("AutoAccept").ToLower() == "null")
                             {
-                                dataTableOrder.peRecordState = ERecordState.NEW;
+                                dataTableOrder.peRecordState = ERecordState.New;
                             }
                             else
                             {
-                                if (orderNodeXML.GetTextSafe("AutoAccept") == "N" && dataTableOrder.peOrderType != COrder.EOrderType.PICKUP)
+                                if (orderNodeXML.GetTextSafe("AutoAccept") == "N" && dataTableOrder.peOrderType != COrder.EOrderType.Pickup)
                                 {
-                                    dataTableOrder.peRecordState = COrder.ERecordState.NEW;
+                                    dataTableOrder.peRecordState = COrder.ERecordState.New;
                                 }
                                 else
                                 {
-                                    dataTableOrder.peRecordState = COrder.ERecordState.ACCEPTED;
+                                    dataTableOrder.peRecordState = COrder.ERecordState.Accept;
                                 }
                             }
 
@@ -557,7 +556,7 @@ namespace CoreForms
                             // AutoAccept said.
                             if ((dataTableTO.pSetting != null) && dataTableTO.pSetting.pbPickupPVAutoAccept)
                             {
-                                dataTableOrder.peRecordState = COrder.ERecordState.ACCEPTED;
+                                dataTableOrder.peRecordState = COrder.ERecordState.Accept;
                             }
 
                             string refOrders = orderNodeXML.GetTextSafe("ShipmentNo");
@@ -736,18 +735,18 @@ namespace CoreForms
                             COrder dataTableOClone = COrder.Clone(dataTableOrder);
                             dataTableOClone.pbIsClone = true;
 
-                            if (dataTableOClone.peOrderType == COrder.EOrderType.DELIVER)  
+                            if (dataTableOClone.peOrderType == COrder.EOrderType.Shipment)  
                             {
-                                dataTableOClone.peOrderType = COrder.EOrderType.PICKUP;
+                                dataTableOClone.peOrderType = COrder.EOrderType.Pickup;
                             }
                             else
                             {
-                                dataTableOClone.peOrderType = COrder.EOrderType.DELIVER;
+                                dataTableOClone.peOrderType = COrder.EOrderType.Shipment;
                             }
 
                             using (CSQL.LockDb())
                             {
-                                Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "DB Insert new order"));
+                                Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB Insert new order"));
                                 CSQL.pDBLocked.Insert(dataTableOrder);
                                 // The master key only exists after the original has been inserted,
                                 // so the order of these two inserts must not change.
@@ -827,7 +826,7 @@ namespace CoreForms
                                 // A ConsolidatedPu element without an ObjectId throws here, and
                                 // the rest of the import stops.
                                 dataTablePosition.pi4Server4OId = ((XmlNode)pNode.Attributes["ObjectId"]).InnerText.ToInt();
-                                if (CConfig.pCurrent.peAppMode == CConfig.EApplicationMode.CONTAINER)
+                                if (CConfig.pCurrent.peAppMode == CConfig.EApplicationMode.PickupSheet)
                                 {
                                     dataTablePosition.psLoadUnit = pNode.GetTextSafe("ContainerType");
                                     dataTablePosition.pi4Amount = pNode.GetTextSafe("NumContainer").ToInt();
@@ -841,7 +840,7 @@ namespace CoreForms
 
                                 using (CSQL.LockDb())
                                 {
-                                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "DB Insert position"));
+                                    Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB Insert position"));
                                     CSQL.pDBLocked.Insert(dataTablePosition);   
                                     CSQL.pDBLocked.Insert(dataTablePositionClone);
                                 }
@@ -863,7 +862,7 @@ namespace CoreForms
 
                                     using (CSQL.LockDb())
                                     {
-                                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "DB Insert package unit"));
+                                        Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB Insert package unit"));
                                         CSQL.pDBLocked.Insert(dataTablePackageUnit);
                                     }
                                     
@@ -872,7 +871,7 @@ namespace CoreForms
                                     dataTablePackageUnitClone.pi4PositionOId = dataTablePositionClone.pi4OId;  
                                     using (CSQL.LockDb())
                                     {
-                                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "DB Insert package unit"));
+                                        Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB Insert package unit"));
                                         CSQL.pDBLocked.Insert(dataTablePackageUnitClone);
                                     }
                                 }
@@ -884,7 +883,7 @@ namespace CoreForms
                         {
                              CTourStop tourStop = new CTourStop();
                              CTrailerChange trailerChange;
-                             tourStop.peStatus = CTourStop.EStatus.OPEN;
+                             tourStop.peStatus = CTourStop.EStatus.NEW;
                              // Stops are created only for transport orders that are new. Shipments
                              // skipped as duplicates still get their stop link below, if their
                              // orders exist.
@@ -973,14 +972,14 @@ namespace CoreForms
                                 // Aus einem TrailerChange die Art des Stops herauslesen
                                 if (ptNode.GetTextSafe("DroppedPickup") == "3" || ptNode.GetTextSafe("DroppedPickup") == "4")
                                 {
-                                    trailerChange.peChangeType = CTrailerChange.EChangeType.PICKUP;
+                                    trailerChange.peChangeType = CTrailerChange.EChangeType.Normal;
                                 }
                                 else
                                 {
-                                    trailerChange.peChangeType = CTrailerChange.EChangeType.DELIVERY;
+                                    trailerChange.peChangeType = CTrailerChange.EChangeType.SwapBody;
                                 }
 
-                                trailerChange.peType = CTrailerChange.EType.PICK_TRAILERSTOP;
+                                trailerChange.peType = CTrailerChange.EType.PICK;
 
                                 double fixLatitude = 0;
                                 double fixLongitude = 0;
@@ -1042,16 +1041,16 @@ namespace CoreForms
 
                                 trailerChange.pi4TourStopOId = tourStop.pi4OId;
 
-                                trailerChange.peType = CTrailerChange.EType.DROP_TRAILERSTOP;
+                                trailerChange.peType = CTrailerChange.EType.DROP;
 
                                 // Aus einem TrailerChange die Art des Stops herauslesen
                                 if(dtNode.GetTextSafe("DroppedPickup") == "3" || dtNode.GetTextSafe("DroppedPickup") == "4")
                                 {
-                                    trailerChange.peChangeType = CTrailerChange.EChangeType.PICKUP;
+                                    trailerChange.peChangeType = CTrailerChange.EChangeType.Normal;
                                 }
                                 else
                                 {
-                                    trailerChange.peChangeType = CTrailerChange.EChangeType.DELIVERY;
+                                    trailerChange.peChangeType = CTrailerChange.EChangeType.SwapBody;
                                 }
 
                                 double fixLatitude = 0;
@@ -1101,7 +1100,7 @@ namespace CoreForms
                                     using (CSQL.LockDb())
                                     {
                                         // nur in Order
-                                        COrder order = CSQL.pDBLocked.Table<COrder>().Where(o => o.pi4OIdServer == _i4ObjectId && o.peOrderType == EOrderType.DELIVER).FirstOrDefault();
+                                        COrder order = CSQL.pDBLocked.Table<COrder>().Where(o => o.pi4OIdServer == _i4ObjectId && o.peOrderType == EOrderType.Shipment).FirstOrDefault();
 
                                         if (order != null)  // Zuordnung im Objekt
                                         {
@@ -1121,7 +1120,7 @@ namespace CoreForms
                                     var _i4ObjectId = ((XmlNode)status.Attributes["ObjectId"]).InnerText.ToInt();
                                     using (CSQL.LockDb())
                                     {
-                                        COrder order = CSQL.pDBLocked.Table<COrder>().Where(o => o.pi4OIdServer == _i4ObjectId && o.peOrderType == EOrderType.PICKUP).FirstOrDefault();
+                                        COrder order = CSQL.pDBLocked.Table<COrder>().Where(o => o.pi4OIdServer == _i4ObjectId && o.peOrderType == EOrderType.Pickup).FirstOrDefault();
 
                                         if (order != null)
                                         {
@@ -1162,7 +1161,7 @@ namespace CoreForms
             {
                 // Any failure ends the import, and the rows already inserted stay in place. The
                 // entries collected so far are still returned and reported to the server.
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Error,"Exception insert order xml: " + ex.StackTrace));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR,"Exception insert order xml: " + ex.StackTrace));
             }
 
             return toRethink;

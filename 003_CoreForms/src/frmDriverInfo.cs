@@ -202,7 +202,7 @@ namespace CoreForms
         public void BackAction_Click()
         {
             // Exit always asks first. Yes stops everything; No only closes the dialog.
-            StandardAlertBox(GetRes("Main_Exit"), GetRes("Main_ExitMsg"), (PIAlertBox.EAlertBoxButtons)(PIAlertBox.EAlertBoxButtons.Yes | PIAlertBox.EAlertBoxButtons.No), PIAlertBox.EDialogIcons.Hint, (args)
+            StandardAlertBox(GetRes("Main_Exit"), GetRes("Main_ExitMsg"), (PIAlertBox.EAlertBoxButtons)(PIAlertBox.EAlertBoxButtons.Yes | PIAlertBox.EAlertBoxButtons.No), PIAlertBox.EDialogIcons.Info, (args)
                 =>
             {
                 if (args.peButton == PIAlertBox.EAlertBoxButtons.Yes)
@@ -219,7 +219,7 @@ namespace CoreForms
                     }
                     catch (Exception ex)
                     {
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.CRITICAL, "Exception Exit app:" + ex.StackTrace));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.EXCEPTION, "Exception Exit app:" + ex.StackTrace));
                         Application.allThreads.ForEach(thread => { thread.Abort(); });
                         Application.pOfflineStatusIcon.RemoveIcon();
                         GUILayer.ELActivity.FinishAllActivities();

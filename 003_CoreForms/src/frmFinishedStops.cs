@@ -232,7 +232,7 @@ namespace CoreForms
             using (var dbs = CSQL.LockDb())
             {
                 tourStops = CSQL.pDBLocked.Table<CTourStop>().
-                    Where(t => (int)t.peStatus == (int)CTourStop.ETourStopStatus.Finished).OrderBy<int>(t => t.pi4Sequence).ToList();
+                    Where(t => (int)t.peStatus == (int)CTourStop.EStatus.END).OrderBy<int>(t => t.pi4Sequence).ToList();
                 // Total across all statuses, used as the denominator in each stop label.
                 pi4AllStoppCount = CSQL.pDBLocked.Table<CTourStop>().ToList().Count();
             }
@@ -326,7 +326,7 @@ namespace CoreForms
                     List<CTransportOrder> tOrdList = null;
                     using (var dbs = CSQL.LockDb())
                     {
-                        tOrdList = CSQL.pDBLocked.Table<CTransportOrder>().Where(t => t.peTransportOrderStatus != CTransportOrder.ETransportOrderStatus.Finished).ToList();
+                        tOrdList = CSQL.pDBLocked.Table<CTransportOrder>().Where(t => t.peTransportOrderStatus != CTransportOrder.ETransportOrderStatus.End).ToList();
                     }
                     if (tOrdList != null)
                     {
@@ -347,12 +347,12 @@ namespace CoreForms
                                     {
                                         foreach(CTransportOrder tOrd in tOrdList)
                                         {
-                                            tOrder.peTransportOrderStatus = CTransportOrder.ETransportOrderStatus.Arrived;
+                                            tOrder.peTransportOrderStatus = CTransportOrder.ETransportOrderStatus.Active;
                                             CSQL.pDBLocked.Update(tOrder);
                                         }
                                         // The chosen order is saved as InWork after the loop, so
                                         // its last stored status is InWork.
-                                        tOrder.peTransportOrderStatus = CTransportOrder.ETransportOrderStatus.InWork;
+                                        tOrder.peTransportOrderStatus = CTransportOrder.ETransportOrderStatus.Active;
                                         CSQL.pDBLocked.Update(tOrder);
                                     }
                                     var form = (frmTourDetails)CreateForm(typeof(frmTourDetails));
@@ -379,7 +379,7 @@ namespace CoreForms
                     }
                     break;
 				case 4://"Settings":
-					Logging.AddMessage(new LogMessage(Logging.LogLevel.Info, "Starting settings"));
+					Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Starting settings"));
 					frmSettings form4 = (frmSettings)CreateForm(typeof(frmSettings));
 					form4.BurgerItemSelected = new Action<IMenuItem>(form4.BurgerMenuItemSelected);
 					form4.FormResumeAction = new Action(form4.FormOnResume);
@@ -404,12 +404,12 @@ namespace CoreForms
 
 		public void BackAction_Click()
 		{
-			StandardAlertBox(GetRes("Main_Exit"), GetRes("Main_ExitMsg"), PIAlertBox.EAlertBoxButtons.YesNo, PIAlertBox.EDialogIcons.Warning, delegate (AlertBoxEventArgs args)
+			StandardAlertBox(GetRes("Main_Exit"), GetRes("Main_ExitMsg"), PIAlertBox.EAlertBoxButtons.Yes | PIAlertBox.EAlertBoxButtons.No, PIAlertBox.EDialogIcons.Warning, delegate (AlertBoxEventArgs args)
 			{
-				if (args.peButton == PIAlertBox.EAlertBoxButtons.Positive)
+				if (args.peButton == PIAlertBox.EAlertBoxButtons.Yes)
 				{
-					Logging.AddMessage(new LogMessage(Logging.LogLevel.Info, "Close all threads"));
-					Logging.AddMessage(new LogMessage(Logging.LogLevel.Info, "Exit application"));
+					Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Close all threads"));
+					Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Exit application"));
 					// The catch repeats the shutdown steps so the app still closes when one of
 					// them throws.
 					try
@@ -426,7 +426,7 @@ namespace CoreForms
 					}
 					catch (Exception ex)
 					{
-						Logging.AddMessage(new LogMessage(Logging.LogLevel.Error, "Exception Exit app:" + ex.StackTrace));
+						Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, "Exception Exit app:" + ex.StackTrace));
 						Application.allThreads.ForEach(delegate (Thread thread)
 						{
 							thread.Abort();

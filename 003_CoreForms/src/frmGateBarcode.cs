@@ -13,7 +13,6 @@ using System.Threading;
 using Android.Content;
 using ZXing.Mobile;
 using AndroidX.Core.App;
-using static Android.Provider.ContactsContract;
 
 namespace CoreForms
 {

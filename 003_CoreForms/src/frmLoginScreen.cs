@@ -113,11 +113,11 @@ namespace CoreForms
             {
                 CSQL.pDBLocked.CreateTable<CDevice>();
                 CSQL.pDBLocked.CreateTable<CDriver>();
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Information, "DB Driver table create if not exists"));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "DB Driver table create if not exists"));
             }
 
             string deviceId = PIDevice.GetDeviceId();
-            Logging.AddMessage(new LogMessage(Logging.LogLevel.Information, string.Format("Device id is {0}", deviceId)));
+            Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, string.Format("Device id is {0}", deviceId)));
 
             using (CSQL.LockDb())
             {
@@ -250,7 +250,7 @@ namespace CoreForms
                 Application.pbIsConfigInitialized = false;
                 if (txtDriverId.pText == "")
                 {
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Warning, "No driver id set"));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.WARNING, "No driver id set"));
                     StandardAlertBox("Fehler", "Keine Fahrzeugnummer eingegeben", PIAlertBox.EAlertBoxButtons.Ok,
                         PIAlertBox.EDialogIcons.Warning, null);
                 }
@@ -282,8 +282,8 @@ namespace CoreForms
             {
                 StandardAlertBox("Fehler", "Beim Login ist folgender Fehler aufgetreten:\n" + e.Message,
                     PIAlertBox.EAlertBoxButtons.Ok, PIAlertBox.EDialogIcons.Warning, null);
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Exception, "Login Exception " + e.Message));
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Information, "DB Login Rollback"));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.EXCEPTION, "Login Exception " + e.Message));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "DB Login Rollback"));
                 MasterData.FallbackLogin();
             }
         }
@@ -300,11 +300,11 @@ namespace CoreForms
         {
             PIDevice.EResultCodes retCode = 0;
 
-            Logging.AddMessage(new LogMessage(Logging.LogLevel.Information, "Init master data"));
+            Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Init master data"));
             retCode = MasterData.FillMasterData(this);
             if (retCode != PIDevice.EResultCodes.Ok)
             {
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Warning, GetRes("ResultCode_" + ((int)retCode))));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.WARNING, GetRes("ResultCode_" + ((int)retCode))));
                 StandardAlertBox(GetRes("ResultCodeErrorLabel"), GetRes("ResultCode_" + ((int)retCode)),
                     PIAlertBox.EAlertBoxButtons.Ok, PIAlertBox.EDialogIcons.Warning, delegate (AlertBoxEventArgs args)
                     {
@@ -317,11 +317,11 @@ namespace CoreForms
                 return false;
             }
 
-            Logging.AddMessage(new LogMessage(Logging.LogLevel.Information, "Get HandlingInstructions"));
+            Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Get HandlingInstructions"));
             retCode = MasterData.FillHandlingInstructions();
             if (retCode != PIDevice.EResultCodes.Ok)
             {
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Warning, GetRes("ResultCode_" + ((int)retCode))));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.WARNING, GetRes("ResultCode_" + ((int)retCode))));
                 StandardAlertBox(GetRes("ResultCodeErrorLabel"), GetRes("ResultCode_" + ((int)retCode)),
                     PIAlertBox.EAlertBoxButtons.Ok, PIAlertBox.EDialogIcons.Warning, delegate (AlertBoxEventArgs args)
                     {
@@ -334,11 +334,11 @@ namespace CoreForms
                 return false;
             }
 
-            Logging.AddMessage(new LogMessage(Logging.LogLevel.Information, "Get HandlingInstructionsPics"));
+            Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Get HandlingInstructionsPics"));
             retCode = MasterData.FillHandlingInstructionsPics();
             if (retCode != PIDevice.EResultCodes.Ok)
             {
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Warning, GetRes("ResultCode_" + ((int)retCode))));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.WARNING, GetRes("ResultCode_" + ((int)retCode))));
                 StandardAlertBox(GetRes("ResultCodeErrorLabel"), GetRes("ResultCode_" + ((int)retCode)),
                     PIAlertBox.EAlertBoxButtons.Ok, PIAlertBox.EDialogIcons.Warning, delegate (AlertBoxEventArgs args)
                     {
@@ -351,11 +351,11 @@ namespace CoreForms
                 return false;
             }
 
-            Logging.AddMessage(new LogMessage(Logging.LogLevel.Information, "Get storage means"));
+            Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Get storage means"));
             retCode = MasterData.FillStorageMeans();
             if (retCode != PIDevice.EResultCodes.Ok)
             {
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Warning, GetRes("ResultCode_" + ((int)retCode))));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.WARNING, GetRes("ResultCode_" + ((int)retCode))));
                 StandardAlertBox(GetRes("ResultCodeErrorLabel"), GetRes("ResultCode_" + ((int)retCode)),
                     PIAlertBox.EAlertBoxButtons.Ok, PIAlertBox.EDialogIcons.Warning, delegate (AlertBoxEventArgs args)
                     {
@@ -484,7 +484,7 @@ namespace CoreForms
 
         public void ExitApp()
         {
-            StandardAlertBox(GetRes("Main_Exit"), GetRes("Main_ExitMsg"), PIAlertBox.EAlertBoxButtons.YesNo, PIAlertBox.EDialogIcons.Info,
+            StandardAlertBox(GetRes("Main_Exit"), GetRes("Main_ExitMsg"), PIAlertBox.EAlertBoxButtons.Yes | PIAlertBox.EAlertBoxButtons.No, PIAlertBox.EDialogIcons.Info,
                 (args) =>
                 {
                     if (args.peButton == PIAlertBox.EAlertBoxButtons.Yes)
@@ -496,7 +496,7 @@ namespace CoreForms
                         }
                         catch (Exception e)
                         {
-                            Logging.AddMessage(new LogMessage(Logging.LogLevel.Exception, "Exception:" + e.StackTrace));
+                            Logging.AddMessage(new LogMessage(Logging.LogLevel.EXCEPTION, "Exception:" + e.StackTrace));
                             PIDevice.ExitApp();
                         }
                         PIAlertBox.Close();
@@ -581,11 +581,11 @@ namespace CoreForms
         {
   
 
-            if (Application.peManufacturer == Application.EManufacturer.Zebra)
+            if (Application.peManufacturer == Application.EManufacturer.Symbol)
             {
                 if (frmBar != null)
                 {
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Information, "Barcode reader ui closed"));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Barcode reader ui closed"));
                     frmBar.Close(true);
                 }
             }
@@ -603,7 +603,7 @@ namespace CoreForms
                 }
                
 
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Information, string.Format("Barcode scan driver id is {0}", barcode)));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, string.Format("Barcode scan driver id is {0}", barcode)));
                 txtDriverId.pText = barcode;
             }
             else
@@ -614,7 +614,7 @@ namespace CoreForms
 
         private void BtnScanDriverId_Click(object sender, EventArgs e)
         {
-            if (Application.peManufacturer == Application.EManufacturer.Zebra)
+            if (Application.peManufacturer == Application.EManufacturer.Symbol)
             {
                 frmBar = (frmBarcode)CreateForm(typeof(frmBarcode));
                 frmBarcode.pbIsStartScan = true;
@@ -671,7 +671,7 @@ namespace CoreForms
                     {
                         if (txtDriverId.pText == "")
                         {
-                            Logging.AddMessage(new LogMessage(Logging.LogLevel.Warning, "No driver id set"));
+                            Logging.AddMessage(new LogMessage(Logging.LogLevel.WARNING, "No driver id set"));
                             StandardAlertBox("Fehler", "Keine Fahrzeugnummer eingegeben", PIAlertBox.EAlertBoxButtons.Ok, PIAlertBox.EDialogIcons.Warning, null);
 
                         }
@@ -683,9 +683,9 @@ namespace CoreForms
                             {
                                 //check db if an authorized id is saved
                                 Application.pbIsConfigInitialized = true;
-                                Logging.AddMessage(new LogMessage(Logging.LogLevel.Information, "Config is initalized"));
+                                Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Config is initalized"));
                                 StartMainForm();
-                                Logging.AddMessage(new LogMessage(Logging.LogLevel.Information, "Starting Main UI in offline mode"));
+                                Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Starting Main UI in offline mode"));
                             }
                         }
                     }
@@ -697,7 +697,7 @@ namespace CoreForms
                 }
                 else
                 {
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Error, "No network connection to service"));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, "No network connection to service"));
                     StandardAlertBox(GetRes("NoConnectionLabel"), GetRes("NoConnectionText"),
                         PIAlertBox.EAlertBoxButtons.Ok, PIAlertBox.EDialogIcons.Warning);
                 }
@@ -709,7 +709,7 @@ namespace CoreForms
                     Application.pbIsConfigInitialized = false;
                     if (txtDriverId.pText == "")
                     {
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Warning, "No driver id set"));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.WARNING, "No driver id set"));
                         StandardAlertBox("Fehler", "Keine Fahrzeugnummer eingegeben", PIAlertBox.EAlertBoxButtons.Ok, PIAlertBox.EDialogIcons.Warning, null);
                     }
                     else
@@ -736,8 +736,8 @@ namespace CoreForms
                 catch (Exception ex)
                 {
                     StandardAlertBox("Fehler", "Beim Login ist folgender Fehler aufgetreten:\n" + ex.Message, PIAlertBox.EAlertBoxButtons.Ok, PIAlertBox.EDialogIcons.Warning, null);
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Exception, "Login Exception " + ex.Message));
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Information, "DB Login Rollback"));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.EXCEPTION, "Login Exception " + ex.Message));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "DB Login Rollback"));
                     MasterData.FallbackLogin();
                 }
             }
@@ -747,7 +747,7 @@ namespace CoreForms
         {
             bool pbRegisterResult = false;
 
-            Logging.AddMessage(new LogMessage(Logging.LogLevel.Information, "Register device"));
+            Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Register device"));
 
             MasterData.RegisterDevice(txtDriverId.pText, delegate (PIDevice.EResultCodes resultC, string sNewHashKey, CDriver cDriver)
             {
@@ -769,7 +769,7 @@ namespace CoreForms
                 {
                     this.RunOnUiThread(new Action(() =>
                     {
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Warning, "Error Register device not ok"));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.WARNING, "Error Register device not ok"));
                         StandardAlertBox(GetRes("ResultCodeErrorLabel"), "error", PIAlertBox.EAlertBoxButtons.Ok, PIAlertBox.EDialogIcons.Warning, null);
                         waitingDialog.Close(true);
 
@@ -808,12 +808,12 @@ namespace CoreForms
         public void BackAction_Click()
         {
             StandardAlertBox(GetRes("Main_Exit"), GetRes("Main_ExitMsg"),
-                PIAlertBox.EAlertBoxButtons.YesNo, PIAlertBox.EDialogIcons.Info, delegate (AlertBoxEventArgs args)
+                PIAlertBox.EAlertBoxButtons.Yes | PIAlertBox.EAlertBoxButtons.No, PIAlertBox.EDialogIcons.Info, delegate (AlertBoxEventArgs args)
                 {
                     if (args.peButton == PIAlertBox.EAlertBoxButtons.Yes)
                     {
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Information, "Finish all activities"));
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Information, "Exit MobileTrack"));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Finish all activities"));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Exit MobileTrack"));
                         ELActivity.FinishAllActivities();
                         PIDevice.ExitApp();
                         return;
@@ -825,12 +825,12 @@ namespace CoreForms
 
         public void StartMainForm()
         {
-            Logging.AddMessage(new LogMessage(Logging.LogLevel.Information, "Start Main Form"));
+            Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Start Main Form"));
             Application.pbIsConfigInitialized = true;
 
             frmMainMenuMan mainMenu = (frmMainMenuMan)CreateForm(typeof(frmMainMenuMan));
 
-            Logging.AddMessage(new LogMessage(Logging.LogLevel.Information, "Main Form with overlay"));
+            Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Main Form with overlay"));
             mainMenu.FormPauseAction = mainMenu.FormOnPause;
             mainMenu.FormResumeAction = mainMenu.FormOnResume;
             mainMenu.FormStartAction = mainMenu.FormOnStart;

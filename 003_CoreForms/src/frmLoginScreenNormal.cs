@@ -78,7 +78,7 @@ namespace CoreForms
             {
                 try
                 {
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Exception, arg2.pException.StackTrace));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.EXCEPTION, arg2.pException.StackTrace));
                 }
                 catch (Exception)
                 {
@@ -199,7 +199,7 @@ namespace CoreForms
                         PIDevice.SetPreference("PREF_LOGIN_AUTO", true);
 
                         config.pbAutoLogin = true;
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Info, "Auto login true"));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Auto login true"));
                     }
                     else
                     {
@@ -207,7 +207,7 @@ namespace CoreForms
                         config.pbAutoLogin = true;
 
                         PIDevice.SetPreference("PREF_LOGIN_AUTO", true);
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Info, "Auto login true"));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Auto login true"));
                     }
 
                 }
@@ -217,7 +217,7 @@ namespace CoreForms
                     {
                         mDriver.pbAutoLogin = false;
                         PIDevice.SetPreference("PREF_LOGIN_AUTO", false);
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Info, "Auto login false"));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Auto login false"));
 
 
                         config.pbAutoLogin = false;
@@ -226,7 +226,7 @@ namespace CoreForms
                     else
                     {
                         PIDevice.SetPreference("PREF_LOGIN_AUTO", false);
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Info, "Auto login false"));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Auto login false"));
 
                         config.pbAutoLogin = false;
                     }
@@ -237,7 +237,7 @@ namespace CoreForms
                 using (CSQL.LockDb())
                 {
                     CSQL.pDBLocked.Update(config);
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Info, "DB Config update "));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "DB Config update "));
                 }
             };
 
@@ -246,11 +246,11 @@ namespace CoreForms
             using (CSQL.LockDb())
             {
                 CSQL.pDBLocked.CreateTable<CDriver>(SQLite.CreateFlags.None);
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Info, "DB Driver table create if not exists"));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "DB Driver table create if not exists"));
             }
 
             var deviceID = PIDevice.GetDeviceId();
-            Logging.AddMessage(new LogMessage(Logging.LogLevel.Info, string.Format("Device id is {0}", deviceID)));
+            Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, string.Format("Device id is {0}", deviceID)));
 
             // A stored driver counts as the one for this device only when its psIMEI equals the
             // device id.
@@ -266,7 +266,7 @@ namespace CoreForms
                 // only when the release number equals the text already in the box.
                 if (driver.psReleaseNumber == txtDriverId.pText)
                 {
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Info, "DB driver is available"));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "DB driver is available"));
                     this.txtDriverId.pText = driver.psReleaseNumber;
 
 
@@ -275,7 +275,7 @@ namespace CoreForms
                     using (CSQL.LockDb())
                     {
                         CSQL.pDBLocked.Update(driver);
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Info, "DB Driver update"));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "DB Driver update"));
                     }
 
 
@@ -409,7 +409,7 @@ namespace CoreForms
                 }
                 else if(iRequestCode == 1002 || (int)eResultCode == 1002)
                 {
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Error, "No valid Google account seems to be connected, phone number could not be evaluated!"));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, "No valid Google account seems to be connected, phone number could not be evaluated!"));
                     hiddenMenu.pbVisible = true;
                     OpenErrroMessagePopUpDialog(GetRes("ResultCode_NoGoogleAccountConnected"));
                 }
@@ -437,8 +437,8 @@ namespace CoreForms
                     {
                         if (txtDriverId.pText == "")
                         {
-                            Logging.AddMessage(new LogMessage(Logging.LogLevel.Error, "No driver id set"));
-                            StandardAlertBox(GetRes("ResultCodeErrorLabel"), GetRes("LoginDriverIdHint"), PIAlertBox.EAlertBoxButtons.eOk, PIAlertBox.EDialogIcons.eWarning);
+                            Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, "No driver id set"));
+                            StandardAlertBox(GetRes("ResultCodeErrorLabel"), GetRes("LoginDriverIdHint"), PIAlertBox.EAlertBoxButtons.Ok, PIAlertBox.EDialogIcons.Warning);
                             return;
                         }
                         Application.psRelNo = txtDriverId.pText;
@@ -453,23 +453,23 @@ namespace CoreForms
                         {
                             Application.pbIsConfigInitialized = true;
 
-                            Logging.AddMessage(new LogMessage(Logging.LogLevel.Info, "Config is initalized"));
+                            Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Config is initalized"));
                             StartMainForm();
-                            Logging.AddMessage(new LogMessage(Logging.LogLevel.Info, "Starting Main UI in offline mode"));
+                            Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Starting Main UI in offline mode"));
                             return;
                         }
 
                     }
                     else
                     {
-                        StandardAlertBox(GetRes("NoConnectionLabel"), GetRes("NoConnectionText"), PIAlertBox.EAlertBoxButtons.eOk, PIAlertBox.EDialogIcons.eWarning);
+                        StandardAlertBox(GetRes("NoConnectionLabel"), GetRes("NoConnectionText"), PIAlertBox.EAlertBoxButtons.Ok, PIAlertBox.EDialogIcons.Warning);
                         return;
                     }
                 }
                 else
                 {
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Warning, "No network connection to service"));
-                    StandardAlertBox(GetRes("NoConnectionLabel"), GetRes("NoConnectionText"), PIAlertBox.EAlertBoxButtons.eOk, PIAlertBox.EDialogIcons.eWarning);
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.WARNING, "No network connection to service"));
+                    StandardAlertBox(GetRes("NoConnectionLabel"), GetRes("NoConnectionText"), PIAlertBox.EAlertBoxButtons.Ok, PIAlertBox.EDialogIcons.Warning);
                     return;
                 }
             }
@@ -479,8 +479,8 @@ namespace CoreForms
 
                 if (txtDriverId.pText == "")
                 {
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Error, "No driver id set"));
-                    StandardAlertBox(GetRes("ResultCodeErrorLabel"), GetRes("LoginDriverIdHint"), PIAlertBox.EAlertBoxButtons.eOk, PIAlertBox.EDialogIcons.eWarning);
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, "No driver id set"));
+                    StandardAlertBox(GetRes("ResultCodeErrorLabel"), GetRes("LoginDriverIdHint"), PIAlertBox.EAlertBoxButtons.Ok, PIAlertBox.EDialogIcons.Warning);
                     return;
                 }
 
@@ -539,8 +539,8 @@ namespace CoreForms
 
                 if (txtDriverId.pText == "")
                 {
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Error, "No driver id set"));
-                    StandardAlertBox(GetRes("ResultCodeErrorLabel"), GetRes("LoginDriverIdHint"), PIAlertBox.EAlertBoxButtons.eOk, PIAlertBox.EDialogIcons.eWarning);
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, "No driver id set"));
+                    StandardAlertBox(GetRes("ResultCodeErrorLabel"), GetRes("LoginDriverIdHint"), PIAlertBox.EAlertBoxButtons.Ok, PIAlertBox.EDialogIcons.Warning);
 
 
                     return;
@@ -581,10 +581,10 @@ namespace CoreForms
             catch (Exception ex)
             {
                 StandardAlertBox("Fehler", "Beim Login ist folgender Fehler aufgetreten:\n" + ex.Message
-                    , PIAlertBox.EAlertBoxButtons.eOk, PIAlertBox.EDialogIcons.eWarning);
+                    , PIAlertBox.EAlertBoxButtons.Ok, PIAlertBox.EDialogIcons.Warning);
 
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Exception, "Login Exception " + ex.Message));
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Info, "DB Login Rollback"));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.EXCEPTION, "Login Exception " + ex.Message));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "DB Login Rollback"));
                 MasterData.FallbackLogin();
 
 
@@ -609,18 +609,18 @@ namespace CoreForms
         /// </summary>
         private bool LoginActionMain(frmWaitingDialog dialog)
         {
-            EResultCodes resultC = EResultCodes.eNone;
+            EResultCodes resultC = EResultCodes.None;
 
-            Logging.AddMessage(new LogMessage(Logging.LogLevel.Info, "Init master data"));
+            Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Init master data"));
 
             resultC = MasterData.FillMasterData(this);
-            if (resultC != EResultCodes.eOk)
+            if (resultC != EResultCodes.Ok)
             {
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Error, GetRes("ResultCode_" + ((int)resultC).ToString())));
-                StandardAlertBox(GetRes("ResultCodeErrorLabel"), GetRes("ResultCode_" + ((int)resultC).ToString()), PIAlertBox.EAlertBoxButtons.eOk, PIAlertBox.EDialogIcons.eWarning,
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, GetRes("ResultCode_" + ((int)resultC).ToString())));
+                StandardAlertBox(GetRes("ResultCodeErrorLabel"), GetRes("ResultCode_" + ((int)resultC).ToString()), PIAlertBox.EAlertBoxButtons.Ok, PIAlertBox.EDialogIcons.Warning,
                     (args) =>
                     {
-                        if (args.peButton == PIAlertBox.EAlertBoxButtons.eOk)
+                        if (args.peButton == PIAlertBox.EAlertBoxButtons.Ok)
                         {
                             dialog.Close(true);
                         }
@@ -629,16 +629,16 @@ namespace CoreForms
 
             }
 
-            Logging.AddMessage(new LogMessage(Logging.LogLevel.Info, "Get HandlingInstructions"));
+            Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Get HandlingInstructions"));
 
             resultC = MasterData.FillHandlingInstructions();
-            if (resultC != EResultCodes.eOk)
+            if (resultC != EResultCodes.Ok)
             {
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Error, GetRes("ResultCode_" + ((int)resultC).ToString())));
-                StandardAlertBox(GetRes("ResultCodeErrorLabel"), GetRes("ResultCode_" + ((int)resultC).ToString()), PIAlertBox.EAlertBoxButtons.eOk, PIAlertBox.EDialogIcons.eWarning,
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, GetRes("ResultCode_" + ((int)resultC).ToString())));
+                StandardAlertBox(GetRes("ResultCodeErrorLabel"), GetRes("ResultCode_" + ((int)resultC).ToString()), PIAlertBox.EAlertBoxButtons.Ok, PIAlertBox.EDialogIcons.Warning,
                     (args) =>
                     {
-                        if (args.peButton == PIAlertBox.EAlertBoxButtons.eOk)
+                        if (args.peButton == PIAlertBox.EAlertBoxButtons.Ok)
                         {
                             dialog.Close(true);
                         }
@@ -646,15 +646,15 @@ namespace CoreForms
 
                 return false;
             }
-            Logging.AddMessage(new LogMessage(Logging.LogLevel.Info, "Get HandlingInstructionsPics"));
+            Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Get HandlingInstructionsPics"));
             resultC = MasterData.FillHandlingInstructionsPics();
-            if (resultC != EResultCodes.eOk)
+            if (resultC != EResultCodes.Ok)
             {
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Error, GetRes("ResultCode_" + ((int)resultC).ToString())));
-                StandardAlertBox(GetRes("ResultCodeErrorLabel"), GetRes("ResultCode_" + ((int)resultC).ToString()), PIAlertBox.EAlertBoxButtons.eOk, PIAlertBox.EDialogIcons.eWarning,
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, GetRes("ResultCode_" + ((int)resultC).ToString())));
+                StandardAlertBox(GetRes("ResultCodeErrorLabel"), GetRes("ResultCode_" + ((int)resultC).ToString()), PIAlertBox.EAlertBoxButtons.Ok, PIAlertBox.EDialogIcons.Warning,
                     (args) =>
                     {
-                        if (args.peButton == PIAlertBox.EAlertBoxButtons.eOk)
+                        if (args.peButton == PIAlertBox.EAlertBoxButtons.Ok)
                         {
                             dialog.Close(true);
                         }
@@ -664,16 +664,16 @@ namespace CoreForms
             }
 
 
-            Logging.AddMessage(new LogMessage(Logging.LogLevel.Info, "Get storage means"));       
+            Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Get storage means"));       
 
             resultC = MasterData.FillStorageMeans();
-            if (resultC != EResultCodes.eOk)
+            if (resultC != EResultCodes.Ok)
             {
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Error, GetRes("ResultCode_" + ((int)resultC).ToString())));
-                StandardAlertBox(GetRes("ResultCodeErrorLabel"), GetRes("ResultCode_" + ((int)resultC).ToString()), PIAlertBox.EAlertBoxButtons.eOk, PIAlertBox.EDialogIcons.eWarning,
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, GetRes("ResultCode_" + ((int)resultC).ToString())));
+                StandardAlertBox(GetRes("ResultCodeErrorLabel"), GetRes("ResultCode_" + ((int)resultC).ToString()), PIAlertBox.EAlertBoxButtons.Ok, PIAlertBox.EDialogIcons.Warning,
                     (args) =>
                     {
-                        if (args.peButton == PIAlertBox.EAlertBoxButtons.eOk)
+                        if (args.peButton == PIAlertBox.EAlertBoxButtons.Ok)
                         {
                             dialog.Close(true);
                         }
@@ -737,7 +737,7 @@ namespace CoreForms
             //show alertbox with grid layout and list of language image res
             AlertBoxWithGridLayout(items, (args) =>
             {
-                if (args.peButton == PIAlertBoxBase.EAlertBoxButtons.eOk)
+                if (args.peButton == PIAlertBoxBase.EAlertBoxButtons.Ok)
                 {
                     PIAlertBox.Close();
                 }
@@ -844,7 +844,7 @@ namespace CoreForms
                     ExitApp();
                     return;
                 case 7:
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Info, "Starting messages"));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Starting messages"));
                     frmMessages frmMessages = (frmMessages)CreateForm(typeof(frmMessages));
                     frmMessages.FormPauseAction = frmMessages.FormOnPause;
                     frmMessages.FormResumeAction = frmMessages.FormOnResume;
@@ -857,10 +857,10 @@ namespace CoreForms
         public void ExitApp()
         {
 
-            StandardAlertBox(GetRes("Main_Exit"), GetRes("Main_ExitMsg"), PIAlertBox.EAlertBoxButtons.eYesNo, PIAlertBox.EDialogIcons.eYesNo,
+            StandardAlertBox(GetRes("Main_Exit"), GetRes("Main_ExitMsg"), PIAlertBox.EAlertBoxButtons.Yes | PIAlertBox.EAlertBoxButtons.No, PIAlertBox.EDialogIcons.Question,
                 (args) =>
                 {
-                    if (args.peButton == PIAlertBox.EAlertBoxButtons.eYes)
+                    if (args.peButton == PIAlertBox.EAlertBoxButtons.Yes)
                     {
                         try
                         {
@@ -871,7 +871,7 @@ namespace CoreForms
                         }
                         catch (Exception e)
                         {
-                            Logging.AddMessage(new LogMessage(Logging.LogLevel.Exception, "Exception:" + e.StackTrace));
+                            Logging.AddMessage(new LogMessage(Logging.LogLevel.EXCEPTION, "Exception:" + e.StackTrace));
                             PIDevice.ExitApp();
                         }
                         PIAlertBox.Close();
@@ -889,9 +889,9 @@ namespace CoreForms
         private void BtnScanDriverId_Click(object sender, EventArgs e)
         {
             CPermissionItem dialogItem = null;
-            if (ELPermission.CheckPermissionAndShowDialog(GetMForm(), EELPermissionType.eCamera, ref dialogItem))
+            if (ELPermission.CheckPermissionAndShowDialog(GetMForm(), EELPermissionType.CAMERA, out dialogItem))
             {
-                if (Application.peManufacturer == Application.EManufacturer.Zebra)
+                if (Application.peManufacturer == Application.EManufacturer.Symbol)
                 {
                     frmBar = (frmBarcode)CreateForm(typeof(frmBarcode));
                     frmBarcode.pbIsStartScan = true;
@@ -917,13 +917,13 @@ namespace CoreForms
         }
         public void BackAction_Click()
         {
-            StandardAlertBox(GetRes("Main_Exit"), GetRes("Main_ExitMsg"), PIAlertBox.EAlertBoxButtons.eYesNo, PIAlertBox.EDialogIcons.eYesNo,
+            StandardAlertBox(GetRes("Main_Exit"), GetRes("Main_ExitMsg"), PIAlertBox.EAlertBoxButtons.Yes | PIAlertBox.EAlertBoxButtons.No, PIAlertBox.EDialogIcons.Question,
             (args) =>
             {
-                if (args.peButton == PIAlertBox.EAlertBoxButtons.eYes)
+                if (args.peButton == PIAlertBox.EAlertBoxButtons.Yes)
                 {
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Info, "Finish all activities"));
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Info, "Exit MobileTrack"));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Finish all activities"));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Exit MobileTrack"));
                     GUILayer.ELActivity.FinishAllActivities();
                     PIDevice.ExitApp();
                 }
@@ -940,11 +940,11 @@ namespace CoreForms
         /// </summary>
         private void FinishBarcodeRead(List<CBarcode> barcodes)
         {
-            if (Application.peManufacturer == Application.EManufacturer.Zebra)
+            if (Application.peManufacturer == Application.EManufacturer.Symbol)
             {
                 if (frmBar != null)
                 {
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Info, "Barcode reader ui closed"));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Barcode reader ui closed"));
                     frmBar.Close(true);
                 }
             }
@@ -952,7 +952,7 @@ namespace CoreForms
             {
                 if (frmDolphinBar != null)
                 {
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Info, "Dolphin Barcode reader ui closed"));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Dolphin Barcode reader ui closed"));
                     frmDolphinBar.Close(true);
                 }
             }
@@ -969,7 +969,7 @@ namespace CoreForms
                 {
                     barcode = barcode.Substring(0, barcode.Length - 1);
                 }
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Info, string.Format("Barcode scan driver id is {0}", barcode)));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, string.Format("Barcode scan driver id is {0}", barcode)));
                 this.txtDriverId.pText = barcode;
             }
             else
@@ -1012,8 +1012,8 @@ namespace CoreForms
                 {
                     if (txtDriverId.pText == "")
                     {
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Error, "No driver id set"));
-                        StandardAlertBox(GetRes("ResultCodeErrorLabel"), GetRes("LoginDriverIdHint"), PIAlertBox.EAlertBoxButtons.eOk, PIAlertBox.EDialogIcons.eWarning);
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, "No driver id set"));
+                        StandardAlertBox(GetRes("ResultCodeErrorLabel"), GetRes("LoginDriverIdHint"), PIAlertBox.EAlertBoxButtons.Ok, PIAlertBox.EDialogIcons.Warning);
                         return;
                     }
                     Application.psRelNo = txtDriverId.pText;
@@ -1026,16 +1026,16 @@ namespace CoreForms
                     {
                         Application.pbIsConfigInitialized = true;
 
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Info, "Config is initalized"));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Config is initalized"));
                         StartMainForm();
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Info, "Starting Main UI in offline mode"));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Starting Main UI in offline mode"));
                         return;
                     }
 
                 }
                 else
                 {
-                    StandardAlertBox(GetRes("NoConnectionLabel"), GetRes("NoConnectionText"), PIAlertBox.EAlertBoxButtons.eOk, PIAlertBox.EDialogIcons.eWarning);
+                    StandardAlertBox(GetRes("NoConnectionLabel"), GetRes("NoConnectionText"), PIAlertBox.EAlertBoxButtons.Ok, PIAlertBox.EDialogIcons.Warning);
                     return;
                 }
             }
@@ -1044,8 +1044,8 @@ namespace CoreForms
                 Application.pbIsConfigInitialized = false;
                 if (txtDriverId.pText == "")
                 {
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Error, "No driver id set"));
-                    StandardAlertBox(GetRes("ResultCodeErrorLabel"), GetRes("LoginDriverIdHint"), PIAlertBox.EAlertBoxButtons.eOk, PIAlertBox.EDialogIcons.eWarning);
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, "No driver id set"));
+                    StandardAlertBox(GetRes("ResultCodeErrorLabel"), GetRes("LoginDriverIdHint"), PIAlertBox.EAlertBoxButtons.Ok, PIAlertBox.EDialogIcons.Warning);
                     return;
                 }
 
@@ -1101,9 +1101,9 @@ namespace CoreForms
             }
             // Any validation result other than eOk stops here, before the device is registered.
             var useRelNo = PIDevice.GetReturnCode(cRelNo);
-            if (useRelNo!= EResultCodes.eOk)
+            if (useRelNo!= EResultCodes.Ok)
             {
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Error, GetRes("ResultCode_" + ((int)useRelNo).ToString())));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, GetRes("ResultCode_" + ((int)useRelNo).ToString())));
                 this.waitingDialog.Close(true);
                 hiddenMenu.pbVisible = true;
                 withPhoneNumber = false;
@@ -1112,8 +1112,8 @@ namespace CoreForms
                 return;
             }
 
-            EResultCodes resultCode = EResultCodes.eNone;
-            Logging.AddMessage(new LogMessage(Logging.LogLevel.Info, "Register device"));
+            EResultCodes resultCode = EResultCodes.None;
+            Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Register device"));
             string sRelNoForMessage="";
             bool bHiddenReleaseNumber = false;
             // When a hidden release number exists, the full hyphenated form is sent for
@@ -1132,7 +1132,7 @@ namespace CoreForms
             
             MasterData.RegisterDevice(sRelNoForMessage, (resultC, sNewHashKey, cdriver) =>
             {
-                if (resultC == EResultCodes.eOk)
+                if (resultC == EResultCodes.Ok)
                 {
                     pbRegisterResult = true;
                 }
@@ -1143,30 +1143,30 @@ namespace CoreForms
 
                 if (pbRegisterResult)
                 {
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Info, "Init master data"));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Init master data"));
 
                     resultCode = MasterData.FillMasterData(this);
                     // eNone and eNotConnected get their own messages, and every other failure is
                     // shown by its numeric code. The first two branches fall through without
                     // return, but no further step follows.
-                    if (resultCode == EResultCodes.eNone)
+                    if (resultCode == EResultCodes.None)
                     {
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Error, GetRes("ResultCode_None")));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, GetRes("ResultCode_None")));
                         waitingDialog.Close(true);
                         hiddenMenu.pbVisible = true;
                         OpenErrroMessagePopUpDialog(GetRes("ResultCode_None"));
                     }
-                    else if (resultCode == EResultCodes.eNotConnected)
+                    else if (resultCode == EResultCodes.ErrorInDbConnection)
                     {
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Warning, GetRes("NoConnectionText")));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.WARNING, GetRes("NoConnectionText")));
                         waitingDialog.Close(true);
                         hiddenMenu.pbVisible = true;
                         OpenErrroMessagePopUpDialog(GetRes("NoConnectionText"));
                         
                     }
-                    else if (resultCode != EResultCodes.eOk)
+                    else if (resultCode != EResultCodes.Ok)
                     {
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Error, GetRes("ResultCode_" + ((int)resultCode).ToString())));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, GetRes("ResultCode_" + ((int)resultCode).ToString())));
                         waitingDialog.Close(true);
                         hiddenMenu.pbVisible = true;
                         OpenErrroMessagePopUpDialog(GetRes("ResultCode_" + ((int)resultCode).ToString()));
@@ -1174,32 +1174,32 @@ namespace CoreForms
                     }
                     else
                     {
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Info, "Get HandlingInstructions"));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Get HandlingInstructions"));
                         resultCode = MasterData.FillHandlingInstructions();
-                        if (resultCode != EResultCodes.eOk)
+                        if (resultCode != EResultCodes.Ok)
                         {
-                            Logging.AddMessage(new LogMessage(Logging.LogLevel.Error, GetRes("ResultCode_" + ((int)resultCode).ToString())));
+                            Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, GetRes("ResultCode_" + ((int)resultCode).ToString())));
                             waitingDialog.Close(true);
                             hiddenMenu.pbVisible = true;
                             OpenErrroMessagePopUpDialog(GetRes("ResultCode_" + ((int)resultCode).ToString()));
                             return;
                         }
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Info, "Get HandlingInstructionsPics"));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Get HandlingInstructionsPics"));
                         resultCode = MasterData.FillHandlingInstructionsPics();
-                        if (resultCode != EResultCodes.eOk)
+                        if (resultCode != EResultCodes.Ok)
                         {
-                            Logging.AddMessage(new LogMessage(Logging.LogLevel.Error, GetRes("ResultCode_" + ((int)resultCode).ToString())));
+                            Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, GetRes("ResultCode_" + ((int)resultCode).ToString())));
                             waitingDialog.Close(true);
                             hiddenMenu.pbVisible = true;
                             OpenErrroMessagePopUpDialog(GetRes("ResultCode_" + ((int)resultCode).ToString()));
                             return;
                         }
 
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Info, "Get storage means"));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Get storage means"));
                         resultCode = MasterData.FillStorageMeans();
-                        if (resultCode != EResultCodes.eOk)
+                        if (resultCode != EResultCodes.Ok)
                         {
-                            Logging.AddMessage(new LogMessage(Logging.LogLevel.Error, GetRes("ResultCode_" + ((int)resultCode).ToString())));
+                            Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, GetRes("ResultCode_" + ((int)resultCode).ToString())));
                             waitingDialog.Close(true);
                             hiddenMenu.pbVisible = true;
                             OpenErrroMessagePopUpDialog(GetRes("ResultCode_" + ((int)resultCode).ToString()));
@@ -1240,7 +1240,7 @@ namespace CoreForms
         /// </summary>
         public void StartMainForm()
         {
-            Logging.AddMessage(new LogMessage(Logging.LogLevel.Info, "Start Main Form"));
+            Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Start Main Form"));
 
             Application.pbIsConfigInitialized = true;
             CMTGeneralSettings settings = CDriver.GetCurrentDriver().pGeneralSettings;
@@ -1261,7 +1261,7 @@ namespace CoreForms
                     else
                     {
                         frmMainMenuMan frmMan = (frmMainMenuMan)CreateForm(typeof(frmMainMenuMan));
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Info, "Main Form with overlay"));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Main Form with overlay"));
                         frmMan.FormPauseAction = frmMan.FormOnPause;
                         frmMan.FormResumeAction = frmMan.FormOnResume;
                         frmMan.FormStartAction = frmMan.FormOnStart;
@@ -1276,7 +1276,7 @@ namespace CoreForms
                 else
                 {
                     frmMainMenuMan frmMan = (frmMainMenuMan)CreateForm(typeof(frmMainMenuMan));
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Info, "Main Form with overlay"));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Main Form with overlay"));
                     frmMan.FormPauseAction = frmMan.FormOnPause;
                     frmMan.FormResumeAction = frmMan.FormOnResume;
                     frmMan.FormStartAction = frmMan.FormOnStart;
@@ -1290,7 +1290,7 @@ namespace CoreForms
             else
             {
                 frmMainMenuMan frmMan = (frmMainMenuMan)CreateForm(typeof(frmMainMenuMan));
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Info, "Main Form with overlay"));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Main Form with overlay"));
                 frmMan.FormPauseAction = frmMan.FormOnPause;
                 frmMan.FormResumeAction = frmMan.FormOnResume;
                 frmMan.FormStartAction = frmMan.FormOnStart;
@@ -1320,7 +1320,7 @@ namespace CoreForms
             }
 
             frmMainMenuMan frmMan = (frmMainMenuMan)CreateForm(typeof(frmMainMenuMan));
-            Logging.AddMessage(new LogMessage(Logging.LogLevel.Info, "Main Form with overlay"));
+            Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Main Form with overlay"));
             frmMan.FormPauseAction = frmMan.FormOnPause;
             frmMan.FormResumeAction = frmMan.FormOnResume;
             frmMan.FormStartAction = frmMan.FormOnStart;

@@ -124,13 +124,13 @@ namespace CoreForms
                         mDriver.pbAutoLogin = true;
                         PIDevice.SetPreference("PREF_LOGIN_AUTO", true);
                         cfgpre.pbAutoLogin = true;
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.logInfo, "Auto login true"));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Auto login true"));
                     }
                     else
                     {
                         cfgpre.pbAutoLogin = true;
                         PIDevice.SetPreference("PREF_LOGIN_AUTO", true);
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.logInfo, "Auto login true"));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Auto login true"));
                     }
                 }
                 else
@@ -139,13 +139,13 @@ namespace CoreForms
                     {
                         mDriver.pbAutoLogin = false;
                         PIDevice.SetPreference("PREF_LOGIN_AUTO", false);
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.logInfo, "Auto login false"));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Auto login false"));
                         cfgpre.pbAutoLogin = false;
                     }
                     else
                     {
                         PIDevice.SetPreference("PREF_LOGIN_AUTO", false);
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.logInfo, "Auto login false"));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Auto login false"));
                         cfgpre.pbAutoLogin = false;
                     }
                 }
@@ -154,7 +154,7 @@ namespace CoreForms
                 using (CSQL.LockDb())
                 {
                     CSQL.pDBLocked.Update(cfgpre);
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.logInfo, "DB Config update "));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "DB Config update "));
                 }
             };
             using (CSQL.LockDb())
@@ -163,10 +163,10 @@ namespace CoreForms
                 // place. The driver lookup below depends on the table existing.
                 CSQL.pDBLocked.CreateTable<CDevice>(CreateFlags.None);
                 CSQL.pDBLocked.CreateTable<CDriver>(CreateFlags.None);
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.logInfo, "DB Driver table create if not exists"));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "DB Driver table create if not exists"));
             }
             deviceID = PIDevice.GetDeviceId();
-            Logging.AddMessage(new LogMessage(Logging.LogLevel.logInfo, string.Format("Device id is {0}",
+            Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, string.Format("Device id is {0}",
                 deviceID)));
             mydriver = null;
             using (CSQL.LockDb())
@@ -182,12 +182,12 @@ namespace CoreForms
             // not taken over.
             if (mydriver != null && mydriver.psReleaseNumber == txtDriverId.pText)
             {
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.logInfo, "DB driver is available"));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "DB driver is available"));
                 txtDriverId.pText = mydriver.psReleaseNumber;
                 using (CSQL.LockDb())
                 {
                     CSQL.pDBLocked.Update(mydriver);
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.logInfo, "DB Driver update"));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "DB Driver update"));
                 }
                 mDriver = mydriver;
                 isDriverAuth = true;
@@ -213,8 +213,8 @@ namespace CoreForms
                 Application.pbIsConfigInitialized = false;
                 if (txtDriverId.pText == "")
                 {
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.logError, "No driver id set"));
-                    StandardAlertBox("Fehler", "Keine Fahrzeugnummer eingegeben", GUILayer.PIAlertBox.EAlertBoxButtons.eOKButton, GUILayer.PIAlertBox.EDialogIcons.eDialogWarning);
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, "No driver id set"));
+                    StandardAlertBox("Fehler", "Keine Fahrzeugnummer eingegeben", GUILayer.PIAlertBox.EAlertBoxButtons.Ok, GUILayer.PIAlertBox.EDialogIcons.Warning);
                     return;
                 }
                 Application.psRelNo = txtDriverId.pText;
@@ -242,9 +242,9 @@ namespace CoreForms
             }
             catch (Exception ex)
             {
-                StandardAlertBox("Fehler", "Beim Login ist folgender Fehler aufgetreten:\n" + ex.Message, GUILayer.PIAlertBox.EAlertBoxButtons.eOKButton, GUILayer.PIAlertBox.EDialogIcons.eDialogWarning);
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.logWarning, "Login Exception " + ex.Message));
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.logInfo, "DB Login Rollback"));
+                StandardAlertBox("Fehler", "Beim Login ist folgender Fehler aufgetreten:\n" + ex.Message, GUILayer.PIAlertBox.EAlertBoxButtons.Ok, GUILayer.PIAlertBox.EDialogIcons.Warning);
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.WARNING, "Login Exception " + ex.Message));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "DB Login Rollback"));
                 MasterData.FallbackLogin();
             }
         }
@@ -265,31 +265,31 @@ namespace CoreForms
         /// </summary>
         private bool LoginActionMain(frmWaitingDialog dialog)
         {
-            PIDevice.EResultCodes res = PIDevice.EResultCodes.Success;
-            Logging.AddMessage(new LogMessage(Logging.LogLevel.logInfo, "Init master data"));
+            PIDevice.EResultCodes res = PIDevice.EResultCodes.Ok;
+            Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Init master data"));
             res = MasterData.FillMasterData(this);
-            if (res != PIDevice.EResultCodes.Success)
+            if (res != PIDevice.EResultCodes.Ok)
             {
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.logError, GetRes("ResultCode_" + (int)res)));
-                this.StandardAlertBox(GetRes("ResultCodeErrorLabel"), GetRes("ResultCode_" + (int)res), PIAlertBox.EAlertBoxButtons.eOKButton, PIAlertBox.EDialogIcons.eDialogWarning,
-                    CBClickOK: args =>
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, GetRes("ResultCode_" + (int)res)));
+                this.StandardAlertBox(GetRes("ResultCodeErrorLabel"), GetRes("ResultCode_" + (int)res), PIAlertBox.EAlertBoxButtons.Ok, PIAlertBox.EDialogIcons.Warning,
+                    ButtonPressed: args =>
                     {
-                        if (args.peButton == PIAlertBox.EAlertBoxButtons.eOKButton)
+                        if (args.peButton == PIAlertBox.EAlertBoxButtons.Ok)
                         {
                             dialog.Close(true);
                         }
                     });
                 return false;
             }
-            Logging.AddMessage(new LogMessage(Logging.LogLevel.logInfo, "Get HandlingInstructions"));
+            Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Get HandlingInstructions"));
             res = MasterData.FillHandlingInstructions();
-            if (res != PIDevice.EResultCodes.Success)
+            if (res != PIDevice.EResultCodes.Ok)
             {
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.logError, GetRes("ResultCode_" + (int)res)));
-                this.StandardAlertBox(GetRes("ResultCodeErrorLabel"), GetRes("ResultCode_" + (int)res), PIAlertBox.EAlertBoxButtons.eOKButton, PIAlertBox.EDialogIcons.eDialogWarning,
-                    CBClickOK: args =>
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, GetRes("ResultCode_" + (int)res)));
+                this.StandardAlertBox(GetRes("ResultCodeErrorLabel"), GetRes("ResultCode_" + (int)res), PIAlertBox.EAlertBoxButtons.Ok, PIAlertBox.EDialogIcons.Warning,
+                    ButtonPressed: args =>
                     {
-                        if (args.peButton == PIAlertBox.EAlertBoxButtons.eOKButton)
+                        if (args.peButton == PIAlertBox.EAlertBoxButtons.Ok)
                         {
                             dialog.Close(true);
                         }
@@ -297,15 +297,15 @@ namespace CoreForms
                 return false;
             }
 
-            Logging.AddMessage(new LogMessage(Logging.LogLevel.logInfo, "Get HandlingInstructionsPics"));
+            Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Get HandlingInstructionsPics"));
             res = MasterData.FillHandlingInstructionsPics();
-            if (res != PIDevice.EResultCodes.Success)
+            if (res != PIDevice.EResultCodes.Ok)
             {
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.logError, GetRes("ResultCode_" + (int)res)));
-                this.StandardAlertBox(GetRes("ResultCodeErrorLabel"), GetRes("ResultCode_" + (int)res), PIAlertBox.EAlertBoxButtons.eOKButton, PIAlertBox.EDialogIcons.eDialogWarning,
-                    CBClickOK: args =>
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, GetRes("ResultCode_" + (int)res)));
+                this.StandardAlertBox(GetRes("ResultCodeErrorLabel"), GetRes("ResultCode_" + (int)res), PIAlertBox.EAlertBoxButtons.Ok, PIAlertBox.EDialogIcons.Warning,
+                    ButtonPressed: args =>
                     {
-                        if (args.peButton == PIAlertBox.EAlertBoxButtons.eOKButton)
+                        if (args.peButton == PIAlertBox.EAlertBoxButtons.Ok)
                         {
                             dialog.Close(true);
                         }
@@ -313,15 +313,15 @@ namespace CoreForms
                 return false;
             }
 
-            Logging.AddMessage(new LogMessage(Logging.LogLevel.logInfo, "Get storage means"));
+            Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Get storage means"));
             res = MasterData.FillStorageMeans();
-            if (res != PIDevice.EResultCodes.Success)
+            if (res != PIDevice.EResultCodes.Ok)
             {
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.logError, GetRes("ResultCode_" + (int)res)));
-                this.StandardAlertBox(GetRes("ResultCodeErrorLabel"), GetRes("ResultCode_" + (int)res), PIAlertBox.EAlertBoxButtons.eOKButton, PIAlertBox.EDialogIcons.eDialogWarning,
-                    CBClickOK: args =>
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, GetRes("ResultCode_" + (int)res)));
+                this.StandardAlertBox(GetRes("ResultCodeErrorLabel"), GetRes("ResultCode_" + (int)res), PIAlertBox.EAlertBoxButtons.Ok, PIAlertBox.EDialogIcons.Warning,
+                    ButtonPressed: args =>
                     {
-                        if (args.peButton == PIAlertBox.EAlertBoxButtons.eOKButton)
+                        if (args.peButton == PIAlertBox.EAlertBoxButtons.Ok)
                         {
                             dialog.Close(true);
                         }
@@ -372,7 +372,7 @@ namespace CoreForms
             }
             AlertBoxWithGridLayout(_gridItems, (args) =>
             {
-                if (args.peButton == PIAlertBoxBase.EAlertBoxButtons.eOKButton)
+                if (args.peButton == PIAlertBoxBase.EAlertBoxButtons.Ok)
                 {
                     PIAlertBox.Close();
                 }
@@ -469,10 +469,10 @@ namespace CoreForms
 
         public void ExitApp()
         {
-            StandardAlertBox(GetRes("Main_Exit"), GetRes("Main_ExitMsg"), PIAlertBox.EAlertBoxButtons.eYesNoButtons, PIAlertBox.EDialogIcons.eDialogQuestion,
-                CBClickYes: args =>
+            StandardAlertBox(GetRes("Main_Exit"), GetRes("Main_ExitMsg"), PIAlertBox.EAlertBoxButtons.Yes | PIAlertBox.EAlertBoxButtons.No, PIAlertBox.EDialogIcons.Question,
+                ButtonPressed: args =>
                 {
-                    if (args.peButton == PIAlertBox.EAlertBoxButtons.eYesButton)
+                    if (args.peButton == PIAlertBox.EAlertBoxButtons.Yes)
                     {
                         // The app exits even if finishing the activities throws.
                         try
@@ -482,7 +482,7 @@ namespace CoreForms
                         }
                         catch (Exception ex)
                         {
-                            Logging.AddMessage(new LogMessage(Logging.LogLevel.logWarning, "Exception:" + ex.StackTrace));
+                            Logging.AddMessage(new LogMessage(Logging.LogLevel.WARNING, "Exception:" + ex.StackTrace));
                             PIDevice.ExitApp();
                         }
                         PIAlertBox.Close();
@@ -505,13 +505,13 @@ namespace CoreForms
 
         public void BackAction_Click()
         {
-            StandardAlertBox(GetRes("Main_Exit"), GetRes("Main_ExitMsg"), PIAlertBox.EAlertBoxButtons.eYesNoButtons, PIAlertBox.EDialogIcons.eDialogQuestion,
-                CBClickYes: args =>
+            StandardAlertBox(GetRes("Main_Exit"), GetRes("Main_ExitMsg"), PIAlertBox.EAlertBoxButtons.Yes | PIAlertBox.EAlertBoxButtons.No, PIAlertBox.EDialogIcons.Question,
+                ButtonPressed: args =>
                 {
-                    if (args.peButton == PIAlertBox.EAlertBoxButtons.eYesButton)
+                    if (args.peButton == PIAlertBox.EAlertBoxButtons.Yes)
                     {
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.logInfo, "Finish all activities"));
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.logInfo, "Exit MobileTrack"));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Finish all activities"));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Exit MobileTrack"));
                         GUILayer.ELActivity.FinishAllActivities();
                         PIDevice.ExitApp();
                     }
@@ -526,9 +526,9 @@ namespace CoreForms
         private void FinishBarcodeRead(List<CBarcode> barcodes)
         {
             // On Motorola devices the separate barcode form is closed once a result arrives.
-            if (Application.peManufacturer == PIDevice.EDeviceManufacturers.MOTOROLA && frmBar != null)
+            if (Application.peManufacturer == Application.EManufacturer.Symbol && frmBar != null)
             {
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.logInfo, "Barcode reader ui closed"));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Barcode reader ui closed"));
                 frmBar.Close(true);
             }
             // Only the first barcode is used. One leading and one trailing asterisk are removed,
@@ -540,7 +540,7 @@ namespace CoreForms
                     barcode = barcode.Substring(1);
                 if (barcode.EndsWith("*"))
                     barcode = barcode.Substring(0, barcode.Length - 1);
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.logInfo, string.Format("Barcode scan driver id is {0}",
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, string.Format("Barcode scan driver id is {0}",
                    barcode)));
                 this.txtDriverId.pText = barcode;
             }
@@ -571,8 +571,8 @@ namespace CoreForms
                     {
                         if (txtDriverId.pText == "")
                         {
-                            Logging.AddMessage(new LogMessage(Logging.LogLevel.logError, "No driver id set"));
-                            StandardAlertBox("Fehler", "Keine Fahrzeugnummer eingegeben", GUILayer.PIAlertBox.EAlertBoxButtons.eOKButton, GUILayer.PIAlertBox.EDialogIcons.eDialogWarning);
+                            Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, "No driver id set"));
+                            StandardAlertBox("Fehler", "Keine Fahrzeugnummer eingegeben", GUILayer.PIAlertBox.EAlertBoxButtons.Ok, GUILayer.PIAlertBox.EDialogIcons.Warning);
                             return;
                         }
                         Application.psRelNo = txtDriverId.pText;
@@ -587,21 +587,21 @@ namespace CoreForms
                         if (MasterData.IsDriverOfflineAuhorized(txtDriverId.pText, currentDriver))
                         {
                             Application.pbIsConfigInitialized = true;
-                            Logging.AddMessage(new LogMessage(Logging.LogLevel.logInfo, "Config is initalized"));
+                            Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Config is initalized"));
                             StartMainForm();
-                            Logging.AddMessage(new LogMessage(Logging.LogLevel.logInfo, "Starting Main UI in offline mode"));
+                            Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Starting Main UI in offline mode"));
                         }
                     }
                     else
                     {
-                        this.StandardAlertBox(GetRes("NoConnectionLabel"), GetRes("NoConnectionText"), GUILayer.PIAlertBox.EAlertBoxButtons.eOKButton, GUILayer.PIAlertBox.EDialogIcons.eDialogWarning);
+                        this.StandardAlertBox(GetRes("NoConnectionLabel"), GetRes("NoConnectionText"), GUILayer.PIAlertBox.EAlertBoxButtons.Ok, GUILayer.PIAlertBox.EDialogIcons.Warning);
                         return;
                     }
                 }
                 else
                 {
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.logDebug, "No network connection to service"));
-                    this.StandardAlertBox(GetRes("NoConnectionLabel"), GetRes("NoConnectionText"), GUILayer.PIAlertBox.EAlertBoxButtons.eOKButton, GUILayer.PIAlertBox.EDialogIcons.eDialogWarning);
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "No network connection to service"));
+                    this.StandardAlertBox(GetRes("NoConnectionLabel"), GetRes("NoConnectionText"), GUILayer.PIAlertBox.EAlertBoxButtons.Ok, GUILayer.PIAlertBox.EDialogIcons.Warning);
                     return;
                 }
             }
@@ -612,8 +612,8 @@ namespace CoreForms
                 Application.pbIsConfigInitialized = false;
                 if (txtDriverId.pText == "")
                 {
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.logError, "No driver id set"));
-                    StandardAlertBox("Fehler", "Keine Fahrzeugnummer eingegeben", GUILayer.PIAlertBox.EAlertBoxButtons.eOKButton, GUILayer.PIAlertBox.EDialogIcons.eDialogWarning);
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, "No driver id set"));
+                    StandardAlertBox("Fehler", "Keine Fahrzeugnummer eingegeben", GUILayer.PIAlertBox.EAlertBoxButtons.Ok, GUILayer.PIAlertBox.EDialogIcons.Warning);
                     return;
                 }
                 string deviceID;
@@ -634,15 +634,15 @@ namespace CoreForms
         private void RegisterAndLoadMasterdateAction()
         {
             bool pbRegisterResult = false;
-            PIDevice.EResultCodes resultCode = PIDevice.EResultCodes.Success;
-            Logging.AddMessage(new LogMessage(Logging.LogLevel.logInfo, "Register device"));
+            PIDevice.EResultCodes resultCode = PIDevice.EResultCodes.Ok;
+            Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Register device"));
             string name = txtDriverId.pText;
             // All further loading happens in the registration callback. Each step runs only after
             // the previous one succeeded, and a failure shows its result code and closes the
             // dialog on OK.
             MasterData.RegisterDevice(txtDriverId.pText, (resultC, sNewHashKey, cdriver) =>
             {
-                if (resultC != PIDevice.EResultCodes.Success)
+                if (resultC != PIDevice.EResultCodes.Ok)
                 {
                     pbRegisterResult = false;
                 }
@@ -652,15 +652,15 @@ namespace CoreForms
                 }
                 if (pbRegisterResult)
                 {
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.logInfo, "Init master data"));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Init master data"));
                     resultCode = MasterData.FillMasterData(this);
-                    if (resultCode != PIDevice.EResultCodes.Success)
+                    if (resultCode != PIDevice.EResultCodes.Ok)
                     {
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.logError, GetRes("ResultCode_" + (int)resultCode)));
-                        this.StandardAlertBox(GetRes("ResultCodeErrorLabel"), GetRes("ResultCode_" + (int)resultCode), PIAlertBox.EAlertBoxButtons.eOKButton, PIAlertBox.EDialogIcons.eDialogWarning,
-                            CBClickOK: args =>
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, GetRes("ResultCode_" + (int)resultCode)));
+                        this.StandardAlertBox(GetRes("ResultCodeErrorLabel"), GetRes("ResultCode_" + (int)resultCode), PIAlertBox.EAlertBoxButtons.Ok, PIAlertBox.EDialogIcons.Warning,
+                            ButtonPressed: args =>
                             {
-                                if (args.peButton == PIAlertBox.EAlertBoxButtons.eOKButton)
+                                if (args.peButton == PIAlertBox.EAlertBoxButtons.Ok)
                                 {
                                     waitingDialog.Close(true);
                                 }
@@ -668,15 +668,15 @@ namespace CoreForms
                     }
                     else
                     { 
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.logInfo, "Get HandlingInstructions"));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Get HandlingInstructions"));
                         resultCode = MasterData.FillHandlingInstructions();
-                        if (resultCode != PIDevice.EResultCodes.Success)
+                        if (resultCode != PIDevice.EResultCodes.Ok)
                         {
-                            Logging.AddMessage(new LogMessage(Logging.LogLevel.logError, GetRes("ResultCode_" + (int)resultCode)));
-                            this.StandardAlertBox(GetRes("ResultCodeErrorLabel"), GetRes("ResultCode_" + (int)resultCode), PIAlertBox.EAlertBoxButtons.eOKButton, PIAlertBox.EDialogIcons.eDialogWarning,
-                                CBClickOK: args =>
+                            Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, GetRes("ResultCode_" + (int)resultCode)));
+                            this.StandardAlertBox(GetRes("ResultCodeErrorLabel"), GetRes("ResultCode_" + (int)resultCode), PIAlertBox.EAlertBoxButtons.Ok, PIAlertBox.EDialogIcons.Warning,
+                                ButtonPressed: args =>
                                 {
-                                    if (args.peButton == PIAlertBox.EAlertBoxButtons.eOKButton)
+                                    if (args.peButton == PIAlertBox.EAlertBoxButtons.Ok)
                                     {
                                         waitingDialog.Close(true);
                                     }
@@ -684,15 +684,15 @@ namespace CoreForms
                         }
                         else
                         {
-                            Logging.AddMessage(new LogMessage(Logging.LogLevel.logInfo, "Get HandlingInstructionsPics"));
+                            Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Get HandlingInstructionsPics"));
                             resultCode = MasterData.FillHandlingInstructionsPics();
-                            if (resultCode != PIDevice.EResultCodes.Success)
+                            if (resultCode != PIDevice.EResultCodes.Ok)
                             {
-                                Logging.AddMessage(new LogMessage(Logging.LogLevel.logError, GetRes("ResultCode_" + (int)resultCode)));
-                                this.StandardAlertBox(GetRes("ResultCodeErrorLabel"), GetRes("ResultCode_" + (int)resultCode), PIAlertBox.EAlertBoxButtons.eOKButton, PIAlertBox.EDialogIcons.eDialogWarning,
-                                CBClickOK: args =>
+                                Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, GetRes("ResultCode_" + (int)resultCode)));
+                                this.StandardAlertBox(GetRes("ResultCodeErrorLabel"), GetRes("ResultCode_" + (int)resultCode), PIAlertBox.EAlertBoxButtons.Ok, PIAlertBox.EDialogIcons.Warning,
+                                ButtonPressed: args =>
                                 {
-                                    if (args.peButton == PIAlertBox.EAlertBoxButtons.eOKButton)
+                                    if (args.peButton == PIAlertBox.EAlertBoxButtons.Ok)
                                     {
                                         waitingDialog.Close(true);
                                     }
@@ -700,15 +700,15 @@ namespace CoreForms
                             }
                             else
                             {
-                                Logging.AddMessage(new LogMessage(Logging.LogLevel.logInfo, "Get storage means"));
+                                Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Get storage means"));
                                 resultCode = MasterData.FillStorageMeans();
-                                if (resultCode != PIDevice.EResultCodes.Success)
+                                if (resultCode != PIDevice.EResultCodes.Ok)
                                 {
-                                    Logging.AddMessage(new LogMessage(Logging.LogLevel.logError, GetRes("ResultCode_" + (int)resultCode)));
-                                    this.StandardAlertBox(GetRes("ResultCodeErrorLabel"), GetRes("ResultCode_" + (int)resultCode), PIAlertBox.EAlertBoxButtons.eOKButton, PIAlertBox.EDialogIcons.eDialogWarning,
-                                CBClickOK: args =>
+                                    Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, GetRes("ResultCode_" + (int)resultCode)));
+                                    this.StandardAlertBox(GetRes("ResultCodeErrorLabel"), GetRes("ResultCode_" + (int)resultCode), PIAlertBox.EAlertBoxButtons.Ok, PIAlertBox.EDialogIcons.Warning,
+                                ButtonPressed: args =>
                                 {
-                                    if (args.peButton == PIAlertBox.EAlertBoxButtons.eOKButton)
+                                    if (args.peButton == PIAlertBox.EAlertBoxButtons.Ok)
                                     {
                                         waitingDialog.Close(true);
                                     }
@@ -726,8 +726,8 @@ namespace CoreForms
                     // on another thread.
                     RunOnUiThread(() =>
                     {
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.logError, "Error Register device not ok"));
-                        this.StandardAlertBox(GetRes("ResultCodeErrorLabel"), "error", PIAlertBox.EAlertBoxButtons.eOKButton, PIAlertBox.EDialogIcons.eDialogWarning);
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, "Error Register device not ok"));
+                        this.StandardAlertBox(GetRes("ResultCodeErrorLabel"), "error", PIAlertBox.EAlertBoxButtons.Ok, PIAlertBox.EDialogIcons.Warning);
                         waitingDialog.Close(true);
                     }
                     );
@@ -741,11 +741,11 @@ namespace CoreForms
         private void RegisterLoginAction()
         {
             bool pbRegisterResult = false;
-            Logging.AddMessage(new LogMessage(Logging.LogLevel.logInfo, "Register device"));
+            Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Register device"));
             string name = txtDriverId.pText;
             MasterData.RegisterDevice(txtDriverId.pText, (resultC, sNewHashKey, cdriver) =>
             {
-                if (resultC != PIDevice.EResultCodes.Success)
+                if (resultC != PIDevice.EResultCodes.Ok)
                 {
                     pbRegisterResult = false;
                 }
@@ -759,8 +759,8 @@ namespace CoreForms
                 {
                     RunOnUiThread(() =>
                     {
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.logError, "Error Register device not ok"));
-                        this.StandardAlertBox(GetRes("ResultCodeErrorLabel"), "error", PIAlertBox.EAlertBoxButtons.eOKButton, PIAlertBox.EDialogIcons.eDialogWarning);
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, "Error Register device not ok"));
+                        this.StandardAlertBox(GetRes("ResultCodeErrorLabel"), "error", PIAlertBox.EAlertBoxButtons.Ok, PIAlertBox.EDialogIcons.Warning);
 
                         waitingDialog.Close(true);
                     }
@@ -786,12 +786,12 @@ namespace CoreForms
 
         public void StartMainForm()
         {
-            Logging.AddMessage(new LogMessage(Logging.LogLevel.logInfo, "Start Main Form"));
+            Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Start Main Form"));
             // The flag is set before the main form is created, so the main form sees the config as
             // initialized.
             Application.pbIsConfigInitialized = true;
             frmMainMenuMan frmMainMenuMan = (CoreForms.frmMainMenuMan)CreateForm(typeof(frmMainMenuMan));
-            Logging.AddMessage(new LogMessage(Logging.LogLevel.logInfo, "Main Form with overlay"));
+            Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Main Form with overlay"));
 
             // The lifecycle and back handlers are wired before Show so the main form has them from
             // its first event.

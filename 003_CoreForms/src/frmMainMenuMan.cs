@@ -241,19 +241,19 @@ namespace CoreForms
             {
                 int icurrentDriverOId = CDriver.GetCurrentDriver().pi4OId;
                 list = (from t in CSQL.pDBLocked.Table<CTransportOrder>()
-                        where t.pi4DriverOId == icurrentDriverOId && (t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.neu || t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.zugeordnet || t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.acceptedStarted)
+                        where t.pi4DriverOId == icurrentDriverOId && (t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.New || t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.Accept || t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.Active)
                         select t).ToList();
             }
             // An order that is already started (acceptedStarted) wins. Only when there is none is
             // the first new or assigned order taken. The same rule is repeated in the import
             // handlers and in MainFormShown.
-            if (list.Any((CTransportOrder t) => t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.acceptedStarted))
+            if (list.Any((CTransportOrder t) => t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.Active))
             {
-                cTransportOrder = list.Where((CTransportOrder t) => t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.acceptedStarted).FirstOrDefault();
+                cTransportOrder = list.Where((CTransportOrder t) => t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.Active).FirstOrDefault();
             }
             else
             {
-                cTransportOrder = list.Where((CTransportOrder t) => t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.zugeordnet || t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.neu).FirstOrDefault();
+                cTransportOrder = list.Where((CTransportOrder t) => t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.Accept || t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.New).FirstOrDefault();
             }
             if (cTransportOrder != null)
             {
@@ -328,10 +328,10 @@ namespace CoreForms
                     RunOnUiThread(delegate
                     {
                         int icurrentDriverOId = CDriver.GetCurrentDriver().pi4OId;
-                        if (CSQL.pDBLocked.Table<CMessage>().Where((CMessage m) => m.pi4DriverOId == icurrentDriverOId && m.peMessageBadgeState == CMessage.EMessageBadgeState.neu).ToList().Count > 0)
+                        if (CSQL.pDBLocked.Table<CMessage>().Where((CMessage m) => m.pi4DriverOId == icurrentDriverOId && m.peMessageBadgeState == EMessageBadgeState.New).ToList().Count > 0)
                         {
-                            btnMessages.SetStatusImageVisible(state: true);
-                            btnMessages.BlinkImage(state: true);
+                            btnMessages.SetStatusImageVisible(visible: true);
+                            btnMessages.BlinkImage(start: true);
                         }
                     });
                 }
@@ -412,7 +412,7 @@ namespace CoreForms
                 RunOnUiThread(delegate
                 {
                     // Started orders show the tour view with isFinish true.
-                    if (tOrder.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.acceptedStarted)
+                    if (tOrder.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.Active)
                     {
                         vFlipper.SetTourDataView(currentStop.psName, currentStop.GetShortAddressString(), currentStop.pi4Sequence, isFinish: true);
                     }
@@ -480,16 +480,16 @@ namespace CoreForms
             {
                 int icurrentDriverOId = CDriver.GetCurrentDriver().pi4OId;
                 source = (from t in CSQL.pDBLocked.Table<CTransportOrder>()
-                          where t.pi4DriverOId == icurrentDriverOId && (t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.neu || t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.zugeordnet || t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.acceptedStarted)
+                          where t.pi4DriverOId == icurrentDriverOId && (t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.New || t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.Accept || t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.Active)
                           select t).ToList();
             }
-            if (source.Any((CTransportOrder t) => t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.acceptedStarted))
+            if (source.Any((CTransportOrder t) => t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.Active))
             {
-                cTransportOrder = source.Where((CTransportOrder t) => t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.acceptedStarted).FirstOrDefault();
+                cTransportOrder = source.Where((CTransportOrder t) => t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.Active).FirstOrDefault();
             }
             else
             {
-                cTransportOrder = source.Where((CTransportOrder t) => t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.zugeordnet || t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.neu).FirstOrDefault();
+                cTransportOrder = source.Where((CTransportOrder t) => t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.Accept || t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.New).FirstOrDefault();
             }
             if (cTransportOrder != null)
             {
@@ -545,16 +545,16 @@ namespace CoreForms
             {
                 int icurrentDriverOId = CDriver.GetCurrentDriver().pi4OId;
                 source = (from t in CSQL.pDBLocked.Table<CTransportOrder>()
-                          where t.pi4DriverOId == icurrentDriverOId && (t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.neu || t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.zugeordnet || t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.acceptedStarted)
+                          where t.pi4DriverOId == icurrentDriverOId && (t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.New || t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.Accept || t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.Active)
                           select t).ToList();
             }
-            if (source.Any((CTransportOrder t) => t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.acceptedStarted))
+            if (source.Any((CTransportOrder t) => t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.Active))
             {
-                tOrder = source.Where((CTransportOrder t) => t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.acceptedStarted).FirstOrDefault();
+                tOrder = source.Where((CTransportOrder t) => t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.Active).FirstOrDefault();
             }
             else
             {
-                tOrder = source.Where((CTransportOrder t) => t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.zugeordnet || t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.neu).FirstOrDefault();
+                tOrder = source.Where((CTransportOrder t) => t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.Accept || t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.New).FirstOrDefault();
             }
             if (tOrder != null)
             {
@@ -566,7 +566,7 @@ namespace CoreForms
                     {
                         RunOnUiThread(delegate
                         {
-                            if (tOrder.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.acceptedStarted)
+                            if (tOrder.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.Active)
                             {
                                 vFlipper.SetTourDataView(currentStop.psName, currentStop.GetShortAddressString(), currentStop.pi4Sequence, isFinish: true);
                             }
@@ -642,7 +642,7 @@ namespace CoreForms
             if (tOrder != null)
             {
                 result = (from t in tOrder.pxlTourStops
-                          where t.peStatus == CTourStop.EStatus.entladeSchritt1
+                          where t.peStatus == CTourStop.EStatus.NEW
                           orderby t.pi4Sequence
                           select t).FirstOrDefault();
             }
@@ -651,7 +651,7 @@ namespace CoreForms
                 using (CSQL.LockDb())
                 {
                     result = (from t in CSQL.pDBLocked.Table<CTourStop>()
-                              where t.peStatus == CTourStop.EStatus.entladeSchritt1
+                              where t.peStatus == CTourStop.EStatus.NEW
                               orderby t.pi4Sequence
                               select t).FirstOrDefault();
                 }
@@ -734,7 +734,7 @@ namespace CoreForms
             // GetTransportOrderAction uses pScanBarcode and waitingDialog, so both must be set
             // before it runs.
             string transportOrderWithSearchFromService = PIDevice.GetTransportOrderWithSearchFromService(pScanBarcode.psBarcode);
-            if (PIDevice.GetReturnCode(transportOrderWithSearchFromService) == PIDevice.EResultCodes.OK)
+            if (PIDevice.GetReturnCode(transportOrderWithSearchFromService) == PIDevice.EResultCodes.Ok)
             {
                 if (string.IsNullOrEmpty(transportOrderWithSearchFromService))
                 {
@@ -796,7 +796,7 @@ namespace CoreForms
 
         private List<string> ImportOrdersXMLTour(string resultXML)
         {
-            Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "Import transportorder with tour stopsxml"));
+            Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Import transportorder with tour stopsxml"));
             List<string> list = new List<string>();
             try
             {
@@ -823,7 +823,7 @@ namespace CoreForms
                     {
                         pi4DriverOId = CDriver.GetCurrentDriver().pi4OId,
                         pi4GeoUpdateInterval = ((item.GetTextSafe("GeoTrackInterval") == null) ? 900000 : item.GetTextSafe("GeoTrackInterval").ToInt(900000)),
-                        peTransportOrderStatus = CTransportOrder.ETransportOrderStatus.neu,
+                        peTransportOrderStatus = CTransportOrder.ETransportOrderStatus.New,
                         psReference = sReference,
                         psTrailerID = item.GetTextSafe("TrailerID"),
                         psVehicleID = item.GetTextSafe("VehicleID"),
@@ -843,27 +843,27 @@ namespace CoreForms
                         switch (textSafe)
                         {
                             case "Z":
-                                to.peRollcardType = CTransportOrder.ERollcardType.zurückgebuchtezeitungspakete;
+                                to.peRollcardType = CTransportOrder.ERollcardType.Z;
                                 break;
                             case "V":
-                                to.peRollcardType = CTransportOrder.ERollcardType.abbuchungvollrollkartenundzeitungspakete;
+                                to.peRollcardType = CTransportOrder.ERollcardType.V;
                                 break;
                             case "D":
-                                to.peRollcardType = CTransportOrder.ERollcardType.nureinziehenderzeitungspakete;
+                                to.peRollcardType = CTransportOrder.ERollcardType.D;
                                 break;
                             default:
-                                to.peRollcardType = CTransportOrder.ERollcardType.keinepaketübermittlung;
+                                to.peRollcardType = CTransportOrder.ERollcardType.NONE;
                                 break;
                         }
                     }
                     else
                     {
-                        to.peRollcardType = CTransportOrder.ERollcardType.keinepaketübermittlung;
+                        to.peRollcardType = CTransportOrder.ERollcardType.NONE;
                     }
-                    to.peTransportOrderType = CTransportOrder.ETransportOrderType.aufTour;
+                    to.peTransportOrderType = CTransportOrder.ETransportOrderType.None;
                     using (CSQL.LockDb())
                     {
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "DB Insert new transport order"));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB Insert new transport order"));
                         CSQL.pDBLocked.Insert(to);
                     }
                     bool flag = false;
@@ -871,7 +871,7 @@ namespace CoreForms
                     {
                         foreach (CTransportOrder item2 in CSQL.pDBLocked.Table<CTransportOrder>().ToList())
                         {
-                            if (item2.peTransportOrderType == CTransportOrder.ETransportOrderType.freieFahrt)
+                            if (item2.peTransportOrderType == CTransportOrder.ETransportOrderType.DirectAssignLoad)
                             {
                                 flag = true;
                                 break;
@@ -934,14 +934,14 @@ namespace CoreForms
                         // list.
                         list.Add($"{pi4ObjectId}|1");
                         cOrder.pi4OTransportOrderId = to.pi4OId;
-                        cOrder.peOrderBadgeState = COrder.EOrderBadgeState.neu;
+                        cOrder.peOrderBadgeState = COrder.EOrderBadgeState.New;
                         cOrder.pi4SequenceOnTransportOrder = item4.GetTextSafe("SequenceOnTransportOrder").ToInt();
                         COrder.EOrderType peOrderType = (COrder.EOrderType)item4.SelectSingleNode("ShipmentType").GetTextSafe("Code").ToInt();
                         // Any shipment type code other than avisieren or zustellen is stored as
                         // avisieren.
-                        if (peOrderType != COrder.EOrderType.avisieren && peOrderType != COrder.EOrderType.zustellen)
+                        if (peOrderType != COrder.EOrderType.Pickup && peOrderType != COrder.EOrderType.Shipment)
                         {
-                            peOrderType = COrder.EOrderType.avisieren;
+                            peOrderType = COrder.EOrderType.Pickup;
                         }
                         cOrder.peOrderType = peOrderType;
                         string textSafe2 = item4.GetTextSafe("ModeOfTransportation");
@@ -950,40 +950,40 @@ namespace CoreForms
                             switch (textSafe2)
                             {
                                 case "V":
-                                    cOrder.peModeOfTransportation = COrder.EModeOfTransportation.Vehicle;
+                                    cOrder.peModeOfTransportation = COrder.EModeOfTransportation.V;
                                     break;
                                 case "L":
-                                    cOrder.peModeOfTransportation = COrder.EModeOfTransportation.Ladder;
+                                    cOrder.peModeOfTransportation = COrder.EModeOfTransportation.L;
                                     break;
                                 default:
-                                    cOrder.peModeOfTransportation = COrder.EModeOfTransportation.Forklift;
+                                    cOrder.peModeOfTransportation = COrder.EModeOfTransportation.NONE;
                                     break;
                             }
                         }
                         else
                         {
-                            cOrder.peModeOfTransportation = COrder.EModeOfTransportation.Forklift;
+                            cOrder.peModeOfTransportation = COrder.EModeOfTransportation.NONE;
                         }
                         // AutoAccept decides the record state. A missing value or the text "null"
                         // leaves the order unprocessed. "N" leaves it unprocessed except for
                         // zustellen orders. Any other value accepts the order.
                         if (item4.GetTextSafe("AutoAccept") == null || item4.GetTextSafe("AutoAccept").ToLower() == "null")
                         {
-                            cOrder.peRecordState = COrder.ERecordState.nichtBearbeitet;
+                            cOrder.peRecordState = COrder.ERecordState.New;
                         }
-                        else if (item4.GetTextSafe("AutoAccept") != "N" || cOrder.peOrderType == COrder.EOrderType.zustellen)
+                        else if (item4.GetTextSafe("AutoAccept") != "N" || cOrder.peOrderType == COrder.EOrderType.Shipment)
                         {
-                            cOrder.peRecordState = COrder.ERecordState.angenommen;
+                            cOrder.peRecordState = COrder.ERecordState.Accept;
                         }
                         else
                         {
-                            cOrder.peRecordState = COrder.ERecordState.nichtBearbeitet;
+                            cOrder.peRecordState = COrder.ERecordState.New;
                         }
                         // A transport order setting with pbPickupPVAutoAccept overrides the
                         // AutoAccept result above and always accepts the order.
                         if (to.pSetting != null && to.pSetting.pbPickupPVAutoAccept)
                         {
-                            cOrder.peRecordState = COrder.ERecordState.angenommen;
+                            cOrder.peRecordState = COrder.ERecordState.Accept;
                         }
                         string textSafe3 = item4.GetTextSafe("ShipmentNo");
                         cOrder.psReference = textSafe3;
@@ -1121,10 +1121,10 @@ namespace CoreForms
                         // each type.
                         COrder cOrder2 = COrder.Clone(cOrder);
                         cOrder2.pbIsClone = true;
-                        cOrder2.peOrderType = ((cOrder2.peOrderType == COrder.EOrderType.avisieren) ? COrder.EOrderType.zustellen : COrder.EOrderType.avisieren);
+                        cOrder2.peOrderType = ((cOrder2.peOrderType == COrder.EOrderType.Pickup) ? COrder.EOrderType.Shipment : COrder.EOrderType.Pickup);
                         using (CSQL.LockDb())
                         {
-                            Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "DB Insert new order"));
+                            Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB Insert new order"));
                             CSQL.pDBLocked.Insert(cOrder);
                             // The clone points to its master through pi4OId, which is read here,
                             // after the master has been inserted. Moving this above the first
@@ -1186,7 +1186,7 @@ namespace CoreForms
                             cPosition.pr8FreightWeight = item8.GetTextSafe("PosWeight").ToFloat();
                             cPosition.pi4PosNo = item8.GetTextSafe("NumPu").ToInt();
                             cPosition.pi4Server4OId = item8.Attributes["ObjectId"].InnerText.ToInt();
-                            if (CConfig.pCurrent.peAppMode == CConfig.EApplicationMode.eMode4)
+                            if (CConfig.pCurrent.peAppMode == CConfig.EApplicationMode.PickupSheet)
                             {
                                 cPosition.psLoadUnit = item8.GetTextSafe("ContainerType");
                                 cPosition.pi4Amount = item8.GetTextSafe("NumContainer").ToInt();
@@ -1199,7 +1199,7 @@ namespace CoreForms
                             cPosition2.pi4OrderOId = cOrder2.pi4OId;
                             using (CSQL.LockDb())
                             {
-                                Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "DB Insert position"));
+                                Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB Insert position"));
                                 CSQL.pDBLocked.Insert(cPosition);
                                 CSQL.pDBLocked.Insert(cPosition2);
                             }
@@ -1221,7 +1221,7 @@ namespace CoreForms
                             }
                             using (CSQL.LockDb())
                             {
-                                Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "DB Insert package unit"));
+                                Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB Insert package unit"));
                                 CSQL.pDBLocked.InsertAll(list5);
                                 CSQL.pDBLocked.InsertAll(list6);
                             }
@@ -1232,7 +1232,7 @@ namespace CoreForms
                         CTourStop cTourStop = new CTourStop();
                         // Every imported stop starts as entladeSchritt1. GetCurrentActiveTourStop
                         // picks the lowest sequence among stops in that status.
-                        cTourStop.peStatus = CTourStop.EStatus.entladeSchritt1;
+                        cTourStop.peStatus = CTourStop.EStatus.NEW;
                         int num3 = item10.Attributes["ObjectId"].InnerText.ToInt();
                         cTourStop.piTransportOrderOId = to.pi4OId;
                         cTourStop.psFreetext = item10.GetTextSafe("RemarkText");
@@ -1297,13 +1297,13 @@ namespace CoreForms
                             // pickup.
                             if (xmlNode8.GetTextSafe("DroppedPickup") == "3" || xmlNode8.GetTextSafe("DroppedPickup") == "4")
                             {
-                                cTrailerChange.peChangeType = CTrailerChange.EChangeType.abstellen;
+                                cTrailerChange.peChangeType = CTrailerChange.EChangeType.SwapBody;
                             }
                             else
                             {
-                                cTrailerChange.peChangeType = CTrailerChange.EChangeType.aufnehmen;
+                                cTrailerChange.peChangeType = CTrailerChange.EChangeType.Normal;
                             }
-                            cTrailerChange.peType = CTrailerChange.EType.anlieferleer;
+                            cTrailerChange.peType = CTrailerChange.EType.DROP;
                             double dLatitude2 = 0.0;
                             double dLongitude2 = 0.0;
                             double.TryParse(xmlNode8.GetTextSafe("FixLatitude"), NumberStyles.Any, CultureInfo.InvariantCulture, out dLatitude2);
@@ -1346,14 +1346,14 @@ namespace CoreForms
                             }
                             CTrailerChange cTrailerChange2 = new CTrailerChange();
                             cTrailerChange2.pi4TourStopOId = cTourStop.pi4OId;
-                            cTrailerChange2.peType = CTrailerChange.EType.anlieferung_mit_wechsel;
+                            cTrailerChange2.peType = CTrailerChange.EType.DROP;
                             if (xmlNode10.GetTextSafe("DroppedPickup") == "3" || xmlNode10.GetTextSafe("DroppedPickup") == "4")
                             {
-                                cTrailerChange2.peChangeType = CTrailerChange.EChangeType.abstellen;
+                                cTrailerChange2.peChangeType = CTrailerChange.EChangeType.SwapBody;
                             }
                             else
                             {
-                                cTrailerChange2.peChangeType = CTrailerChange.EChangeType.aufnehmen;
+                                cTrailerChange2.peChangeType = CTrailerChange.EChangeType.Normal;
                             }
                             double dLatitude3 = 0.0;
                             double dLongitude3 = 0.0;
@@ -1392,7 +1392,7 @@ namespace CoreForms
                                 // and unloading stops only to the zustellen row. This is why the
                                 // clone above carries the opposite type.
                                 COrder cOrder3 = (from o in CSQL.pDBLocked.Table<COrder>()
-                                                  where o.pi4OIdServer == pi4ObjectId2 && o.peOrderType == COrder.EOrderType.avisieren
+                                                  where o.pi4OIdServer == pi4ObjectId2 && o.peOrderType == COrder.EOrderType.Pickup
                                                   select o).FirstOrDefault();
                                 if (cOrder3 != null)
                                 {
@@ -1412,7 +1412,7 @@ namespace CoreForms
                             using (CSQL.LockDb())
                             {
                                 COrder cOrder5 = (from o in CSQL.pDBLocked.Table<COrder>()
-                                                  where o.pi4OIdServer == pi4ObjectId3 && o.peOrderType == COrder.EOrderType.zustellen
+                                                  where o.pi4OIdServer == pi4ObjectId3 && o.peOrderType == COrder.EOrderType.Shipment
                                                   select o).FirstOrDefault();
                                 if (cOrder5 != null)
                                 {
@@ -1456,7 +1456,7 @@ namespace CoreForms
                 // Any exception ends the whole import. Orders, shipments and stops inserted before
                 // the failure remain in the database. The caller still receives the codes gathered
                 // up to this point. Only the stack trace is logged.
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Error, "Exception insert order xml: " + ex.StackTrace));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, "Exception insert order xml: " + ex.StackTrace));
             }
             return list;
         }
@@ -1530,11 +1530,11 @@ namespace CoreForms
         {
             if (status)
             {
-                CAppDB.CreateStatusTodo(-1, "5E", CStatusCode.EStatusType.Time, null, "", "", insertTodos: true, "", null, waitForService: false);
+                CAppDB.CreateStatusTodo(-1, "5E", CStatusCode.EStatusType.CustomerStatus, null);
             }
             else
             {
-                CAppDB.CreateStatusTodo(-1, "6E", CStatusCode.EStatusType.Time, null, "", "", insertTodos: true, "", null, waitForService: false);
+                CAppDB.CreateStatusTodo(-1, "6E", CStatusCode.EStatusType.CustomerStatus, null);
             }
         }
 
@@ -1545,14 +1545,14 @@ namespace CoreForms
             using (CSQL.LockDb())
             {
                 list = (from t in CSQL.pDBLocked.Table<CTransportOrder>()
-                        where t.peTransportOrderStatus != CTransportOrder.ETransportOrderStatus.fertig
+                        where t.peTransportOrderStatus != CTransportOrder.ETransportOrderStatus.End
                         select t).ToList();
             }
             if (list != null)
             {
-                if (list.Any((CTransportOrder t) => t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.acceptedStarted))
+                if (list.Any((CTransportOrder t) => t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.Active))
                 {
-                    CTransportOrder cTransportOrder = list.Where((CTransportOrder t) => t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.acceptedStarted).FirstOrDefault();
+                    CTransportOrder cTransportOrder = list.Where((CTransportOrder t) => t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.Active).FirstOrDefault();
                     frmTourDetails frmTourDetails = (frmTourDetails)CreateForm(typeof(frmTourDetails));
                     frmTourDetails.BurgerItemSelected = frmTourDetails.BurgerMenuItemSelected;
                     frmTourDetails.BackAction = frmTourDetails.BackAction_Click;
@@ -1618,7 +1618,7 @@ namespace CoreForms
                 using (CSQL.LockDb())
                 {
                     cTransportOrder = (from t in CSQL.pDBLocked.Table<CTransportOrder>()
-                                       where t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.zugeordnet || t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.neu || t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.acceptedStarted
+                                       where t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.Accept || t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.New || t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.Active
                                        select t).FirstOrDefault();
                 }
                 if (cTransportOrder == null)
@@ -1738,7 +1738,7 @@ namespace CoreForms
         {
             LayoutInflater system = LayoutInflater.From(GetMForm());
             View root = system.Inflate(PIResources.GetLayoutResource("navigation_view"), null);
-            navigationView = PINavigationImageView.pPINavigationImageView(this, root, create: true);
+            navigationView = PINavigationImageView.pPINavigationImageView(this, root, true);
             if (navigationView != null)
             {
                 navigationView.psClick_Method = elementNode.Attributes["click"].Value;
@@ -1802,7 +1802,7 @@ namespace CoreForms
             // QUAVEVIO uses its own tour data layout. All other settings share
             // view_flipper_tourdata.
             View root = ((Application.peCustomerSetting != Application.ECustomerSetting.QUAVEVIO) ? system.Inflate(PIResources.GetLayoutResource("view_flipper_tourdata"), null) : system.Inflate(PIResources.GetLayoutResource("view_flipper_tourdatappt"), null));
-            vFlipper = PIViewFlipper.pPIViewFlipper(this, root, create: true);
+            vFlipper = PIViewFlipper.pPIViewFlipper(this, root, true);
             GridLayout.LayoutParams layoutParams = new GridLayout.LayoutParams();
             int result = 0;
             int result2 = 0;
@@ -1852,7 +1852,7 @@ namespace CoreForms
         private View CreateELLinearLayout(XmlNode elementNode)
         {
             LinearLayout linearLayout = (LinearLayout)MagicallyCreateInstance("LinearLayout");
-            PILinearLayout pILinearLayout = PILinearLayout.pPILinearLayout(this, linearLayout, create: true);
+            PILinearLayout pILinearLayout = PILinearLayout.pPILinearLayout(this, linearLayout, true);
             if (pILinearLayout != null)
             {
                 if (elementNode.Attributes["orientation"].Value.Equals("vertical"))
@@ -1900,7 +1900,7 @@ namespace CoreForms
         private PILabel CreateELLabel(XmlNode elementNode)
         {
             TextView targetComponent = (TextView)MagicallyCreateInstance("TextView");
-            PILabel pILabel = PILabel.pPILabel(this, targetComponent, create: true);
+            PILabel pILabel = PILabel.pPILabel(this, targetComponent, true);
             if (pILabel != null)
             {
                 pILabel.pText = elementNode.Attributes["text"].Value;
@@ -1912,7 +1912,7 @@ namespace CoreForms
         {
             LayoutInflater system = LayoutInflater.From(GetMForm());
             View root = system.Inflate(PIResources.GetLayoutResource("textwithbutton"), null);
-            PIButtonWithText pIButtonWithText = PIButtonWithText.pPIButton(this, root, create: true);
+            PIButtonWithText pIButtonWithText = PIButtonWithText.pPIButton(this, root, true);
             if (pIButtonWithText != null)
             {
                 pIButtonWithText.psClick_Method = elementNode.Attributes["click"].Value;
@@ -1978,7 +1978,7 @@ namespace CoreForms
         {
             LayoutInflater system = LayoutInflater.From(GetMForm());
             View root = system.Inflate(PIResources.GetLayoutResource("textwithbuttonandimageneu"), null);
-            PIButtonWithTextAndStatusImage pIButtonWithTextAndStatusImage = PIButtonWithTextAndStatusImage.pPIButton(this, root, create: true);
+            PIButtonWithTextAndStatusImage pIButtonWithTextAndStatusImage = PIButtonWithTextAndStatusImage.pPIButton(this, root, true);
             if (pIButtonWithTextAndStatusImage != null)
             {
                 pIButtonWithTextAndStatusImage.psClick_Method = elementNode.Attributes["click"].Value;
@@ -2085,12 +2085,12 @@ namespace CoreForms
                         using (CSQL.LockDb())
                         {
                             list = (from t in CSQL.pDBLocked.Table<CTransportOrder>()
-                                    where t.peTransportOrderStatus != CTransportOrder.ETransportOrderStatus.fertig
+                                    where t.peTransportOrderStatus != CTransportOrder.ETransportOrderStatus.End
                                     select t).ToList();
                         }
                         if (list != null)
                         {
-                            if (list.Any((CTransportOrder t) => t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.acceptedStarted))
+                            if (list.Any((CTransportOrder t) => t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.Active))
                             {
                                 frmTourDetails frmTourDetails = (frmTourDetails)CreateForm(typeof(frmTourDetails));
                                 frmTourDetails.BurgerItemSelected = frmTourDetails.BurgerMenuItemSelected;
@@ -2140,7 +2140,7 @@ namespace CoreForms
                     break;
                 case 4:
                     RemoveEventHandler();
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "Starting finished stops"));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Starting finished stops"));
                     frmFinishedStops = (frmFinishedStops)CreateForm(typeof(frmFinishedStops));
                     frmFinishedStops.FormResumeAction = frmFinishedStops.FormOnResume;
                     frmFinishedStops.BurgerItemSelected = frmFinishedStops.BurgerMenuItemSelected;
@@ -2149,7 +2149,7 @@ namespace CoreForms
                     break;
                 case 5:
                     RemoveEventHandler();
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "Starting settings"));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Starting settings"));
                     frmSettings = (frmSettings)CreateForm(typeof(frmSettings));
                     frmSettings.BurgerItemSelected = frmSettings.BurgerMenuItemSelected;
                     frmSettings.FormResumeAction = frmSettings.FormOnResume;
@@ -2163,7 +2163,7 @@ namespace CoreForms
                 case 7:
                     {
                         RemoveEventHandler();
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "Starting messages"));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Starting messages"));
                         frmMessages frmMessages = (frmMessages)CreateForm(typeof(frmMessages));
                         frmMessages.FormPauseAction = frmMessages.FormOnPause;
                         frmMessages.FormResumeAction = frmMessages.FormOnResume;
@@ -2174,7 +2174,7 @@ namespace CoreForms
                     }
                 case 8:
                     RemoveEventHandler();
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "Starting trailertausch"));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Starting trailertausch"));
                     frmTrailerChange = (frmTrailerChange)CreateForm(typeof(frmTrailerChange));
                     frmTrailerChange.pbInitialPick = true;
                     frmTrailerChange.CloseAction = (frmTrailerChange tChange) => CloseAction(tChange);
@@ -2185,7 +2185,7 @@ namespace CoreForms
                 case 9:
                     {
                         RemoveEventHandler();
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "Starting help menu"));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Starting help menu"));
                         frmTutorialOverview frmTutorialOverview = (frmTutorialOverview)CreateForm(typeof(frmTutorialOverview));
                         frmTutorialOverview.pbIsDefaultHelp = false;
                         frmTutorialOverview.Show(showModal: false);
@@ -2211,7 +2211,7 @@ namespace CoreForms
             DateTime dtEventTime = DateTime.Now;
             string xml = PIDevice.SendTrailerChangePick(sLicPlate, sLatitude, sLongitude, dtEventTime, desc);
             PIDevice.EResultCodes returnCode = PIDevice.GetReturnCode(xml);
-            if (returnCode == PIDevice.EResultCodes.OK)
+            if (returnCode == PIDevice.EResultCodes.Ok)
             {
                 XmlDocument xmlDocument = new XmlDocument();
                 xmlDocument.XmlResolver = null;
@@ -2282,12 +2282,12 @@ namespace CoreForms
 
         public void BackAction_Click()
         {
-            StandardAlertBox(GetRes("Main_Exit"), GetRes("Main_ExitMsg"), PIAlertBox.EAlertBoxButtons.Yes_No, PIAlertBox.EDialogIcons.Question, delegate (AlertBoxEventArgs args)
+            StandardAlertBox(GetRes("Main_Exit"), GetRes("Main_ExitMsg"), PIAlertBox.EAlertBoxButtons.Yes | PIAlertBox.EAlertBoxButtons.No, PIAlertBox.EDialogIcons.Question, delegate (AlertBoxEventArgs args)
             {
                 if (args.peButton == PIAlertBox.EAlertBoxButtons.Yes)
                 {
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "Close all threads"));
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "Exit application"));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Close all threads"));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Exit application"));
                     try
                     {
                         // All registered threads are aborted before the activities are finished.
@@ -2297,16 +2297,16 @@ namespace CoreForms
                         {
                             thread.Abort();
                         });
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "Application threads abort"));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Application threads abort"));
                         Application.pOfflineStatusIcon.RemoveIcon();
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "Application icon remove"));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Application icon remove"));
                         ELActivity.FinishAllActivities();
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "Application activities finish"));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Application activities finish"));
                         PIDevice.ExitApp();
                     }
                     catch (Exception ex)
                     {
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Error, "Exception Exit app Mainmenu:" + ex.StackTrace));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, "Exception Exit app Mainmenu:" + ex.StackTrace));
                         Application.allThreads.ForEach(delegate (Thread thread)
                         {
                             thread.Abort();
@@ -2332,35 +2332,35 @@ namespace CoreForms
             using (CSQL.LockDb())
             {
                 cTransportOrder = (from t in CSQL.pDBLocked.Table<CTransportOrder>()
-                                   where t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.neu || t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.zugeordnet || t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.acceptedStarted
+                                   where t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.New || t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.Accept || t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.Active
                                    select t).FirstOrDefault();
             }
             List<CTourStop> list = new List<CTourStop>();
             using (CSQL.LockDb())
             {
                 list = (from t in CSQL.pDBLocked.Table<CTourStop>()
-                        where t.peStatus == CTourStop.EStatus.fertig
+                        where t.peStatus == CTourStop.EStatus.END
                         orderby t.pi4Sequence
                         select t).ToList();
             }
             // The numeric ids here must match the cases in ClickMenu: 2 tours, 4 finished stops, 5
             // settings, 6 exit, 7 messages, 9 help. Id 1 has no case.
-            left_drawer.Add(new BurgerListViewItem(1, "burgermenue_bms_start_base", GetRes("AppMainMenu"), leftIcon: true, pItemColor, pTextColor));
+            left_drawer.Add(new BurgerListViewItem(1, "burgermenue_bms_start_base", GetRes("AppMainMenu"), first: true, pItemColor, pTextColor));
             if (cTransportOrder != null)
             {
-                left_drawer.Add(new BurgerListViewItem(2, "burgermenue_mt_lkw_base", GetRes("TitleLabelTourOverview"), leftIcon: false, pItemColor, pTextColor));
+                left_drawer.Add(new BurgerListViewItem(2, "burgermenue_mt_lkw_base", GetRes("TitleLabelTourOverview"), first: false, pItemColor, pTextColor));
             }
             if (list != null && list.Count > 0)
             {
-                left_drawer.Add(new BurgerListViewItem(4, "burgermenue_mt_finishedstops_base", GetRes("TitleLabelFinishedStops"), leftIcon: false, pItemColor, pTextColor));
+                left_drawer.Add(new BurgerListViewItem(4, "burgermenue_mt_finishedstops_base", GetRes("TitleLabelFinishedStops"), first: false, pItemColor, pTextColor));
             }
-            left_drawer.Add(new BurgerListViewItem(7, "nachricht_senden_base", GetRes("TitleLabelMessages"), leftIcon: false, pItemColor, pTextColor));
-            left_drawer.Add(new BurgerListViewItem(5, "burgermenue_bms_einstellungen_base", GetRes("TitleLabelSettings"), leftIcon: false, pItemColor, pTextColor));
+            left_drawer.Add(new BurgerListViewItem(7, "nachricht_senden_base", GetRes("TitleLabelMessages"), first: false, pItemColor, pTextColor));
+            left_drawer.Add(new BurgerListViewItem(5, "burgermenue_bms_einstellungen_base", GetRes("TitleLabelSettings"), first: false, pItemColor, pTextColor));
             if (Application.peCustomerSetting == Application.ECustomerSetting.BRIVEVIO || Application.peCustomerSetting == Application.ECustomerSetting.JALVARO)
             {
-                left_drawer.Add(new BurgerListViewItem(9, "help", GetRes("HelpTitle"), leftIcon: false, pItemColor, pTextColor));
+                left_drawer.Add(new BurgerListViewItem(9, "help", GetRes("HelpTitle"), first: false, pItemColor, pTextColor));
             }
-            left_drawer.Add(new BurgerListViewItem(6, "burgermenue_bms_beenden_base", GetRes("TitleLabelExit"), leftIcon: false, pItemColor, pTextColor));
+            left_drawer.Add(new BurgerListViewItem(6, "burgermenue_bms_beenden_base", GetRes("TitleLabelExit"), first: false, pItemColor, pTextColor));
         }
 
         public int getFullScreenWidth()
@@ -2420,15 +2420,15 @@ namespace CoreForms
                 using (CSQL.LockDb())
                 {
                     int icurrentDriverOId = CDriver.GetCurrentDriver().pi4OId;
-                    if (CSQL.pDBLocked.Table<CMessage>().Where((CMessage m) => m.pi4DriverOId == icurrentDriverOId && m.peMessageBadgeState == CMessage.EMessageBadgeState.neu).ToList().Count > 0)
+                    if (CSQL.pDBLocked.Table<CMessage>().Where((CMessage m) => m.pi4DriverOId == icurrentDriverOId && m.peMessageBadgeState == EMessageBadgeState.New).ToList().Count > 0)
                     {
-                        pIButtonWithTextAndStatusImage.SetStatusImageVisible(state: true);
-                        pIButtonWithTextAndStatusImage.BlinkImage(state: true);
+                        pIButtonWithTextAndStatusImage.SetStatusImageVisible(visible: true);
+                        pIButtonWithTextAndStatusImage.BlinkImage(start: true);
                     }
                     else
                     {
-                        pIButtonWithTextAndStatusImage.BlinkImage(state: false);
-                        pIButtonWithTextAndStatusImage.SetStatusImageVisible(state: false);
+                        pIButtonWithTextAndStatusImage.BlinkImage(start: false);
+                        pIButtonWithTextAndStatusImage.SetStatusImageVisible(visible: false);
                     }
                 }
             }
@@ -2453,7 +2453,7 @@ namespace CoreForms
             }
             catch (Exception ex)
             {
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Error, "MainFormShow:" + ex.StackTrace));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, "MainFormShow:" + ex.StackTrace));
             }
             Console.WriteLine("BMS MainForm show");
             BurgerAdapter_Base.EditClick = (Action<int>)ClickMenu;
@@ -2462,7 +2462,7 @@ namespace CoreForms
             {
                 int icurrentDriverOId = CDriver.GetCurrentDriver().pi4OId;
                 List<CTransportOrder> list = (from t in CSQL.pDBLocked.Table<CTransportOrder>()
-                                              where t.pi4DriverOId == icurrentDriverOId && (t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.neu || t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.zugeordnet || t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.acceptedStarted)
+                                              where t.pi4DriverOId == icurrentDriverOId && (t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.New || t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.Accept || t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.Active)
                                               select t).ToList();
                 // With no open order for this driver, the loading view is shown and a fresh order
                 // import is started.
@@ -2476,13 +2476,13 @@ namespace CoreForms
                         });
                     }
                 }
-                else if (list.Any((CTransportOrder t) => t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.acceptedStarted))
+                else if (list.Any((CTransportOrder t) => t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.Active))
                 {
-                    cTransportOrder = list.Where((CTransportOrder t) => t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.acceptedStarted).FirstOrDefault();
+                    cTransportOrder = list.Where((CTransportOrder t) => t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.Active).FirstOrDefault();
                 }
                 else
                 {
-                    cTransportOrder = list.Where((CTransportOrder t) => t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.zugeordnet || t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.neu).FirstOrDefault();
+                    cTransportOrder = list.Where((CTransportOrder t) => t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.Accept || t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.New).FirstOrDefault();
                 }
             }
             if (cTransportOrder != null)

@@ -19,14 +19,11 @@ using System.Threading;
 using System.IO;
 using DatabaseLib;
 using Android.Graphics;
-using Android.Renderscripts;
 using PermissionLibrary;
-using RalleVo.GARRALIABarcode;
 using Java.Util.Regex;
 using Android.Locations;
 using Exception = System.Exception;
 using Android.Text;
-using Android.Text.Style;
 using Android.Webkit;
 using Android.Content.Res;
 using ZXing.Client.Result;
@@ -231,7 +228,7 @@ namespace CoreForms
                 DatabaseLib.CMessage msg = (DatabaseLib.CMessage)message.pMessage;
                 // Incoming messages show only date and text; outgoing ones may carry a photo as
                 // well.
-                if (message.eMessageType == PILayoutListForMessage.EMessageViewType.eIncomingMessage)
+                if (message.eMessageType == PILayoutListForMessage.EMessageViewType.Incomming)
                 {
                     view.GetControl<PILabel>("lblDate").pText = msg.pxtCreationDate.ToString("dd.MM.yyyy HH:mm");
                     view.GetControl<PILabel>("lblMessage").pText = msg.psMsgText;
@@ -243,7 +240,7 @@ namespace CoreForms
                     PIImage image = view.GetControl<PIImage>("imgPhoto");
                     PILabel lblMessage = view.GetControl<PILabel>("lblMessage");
                     lblMessage.pText = msg.psMsgText;
-                    if (msg.peMessageType == EMessageType.eImageMsg)
+                    if (msg.peMessageType == EMessageType.OutgoingWithPhoto)
                     {
                         image.pbVisible = true;
 
@@ -300,9 +297,9 @@ namespace CoreForms
                 this.GetControl<PILabel>("lblSenderName").pText = lMessages.FirstOrDefault().psSenderName;
                 foreach (CMessage item in lMessages)
                 {
-                    if (item.peMessageBadgeState == EMessageBadgeState.eNew)
+                    if (item.peMessageBadgeState == EMessageBadgeState.New)
                     {
-                        item.peMessageBadgeState = EMessageBadgeState.eImported;
+                        item.peMessageBadgeState = EMessageBadgeState.Read;
                         // Each new message is updated under its own short lock instead of one lock
                         // around the whole loop.
                         using (var iDisp = CSQL.LockDb())
@@ -310,7 +307,7 @@ namespace CoreForms
                             CSQL.pDBLocked.Update(item);
                         }
                     }
-                    lstMessages.Add(new PILayoutListForMessage.DataItemMessage(item, item.peMessageType));
+                    lstMessages.Add(new PILayoutListForMessage.DataItemMessage(item, (PILayoutListForMessage.EMessageViewType)item.peMessageType));
                 }
             }
         }
@@ -322,13 +319,13 @@ namespace CoreForms
             // time does not affect this check.
             if (SystemClock.ElapsedRealtime() - mLastClickTime < 1000)
             {
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, $"ElapsedRealtime ={SystemClock.ElapsedRealtime()}, lastclicktime={mLastClickTime}"));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, $"ElapsedRealtime ={SystemClock.ElapsedRealtime()}, lastclicktime={mLastClickTime}"));
                 return;
             }
 
             mLastClickTime = SystemClock.ElapsedRealtime();
             CPermissionItem permission = null;
-            if (ELPermission.CheckPermissionAndShowDialog(GetMForm(), CPermissionItem.EELPermissionType.CAMERA, ref permission))
+            if (ELPermission.CheckPermissionAndShowDialog(GetMForm(), CPermissionItem.EELPermissionType.CAMERA, out permission))
             {
                 camera = (frmCameraMessage)CreateForm(typeof(frmCameraMessage));
                 camera.pClosingAction = CameraClosingAction;
@@ -367,7 +364,7 @@ namespace CoreForms
 
         private string CreateMessageXML(DatabaseLib.CMessage message)
         {
-            Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "Create message xml"));
+            Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Create message xml"));
 
             XmlDocument doc = new XmlDocument();
             doc.LoadXml("<Rollcard></Rollcard>");
@@ -388,7 +385,7 @@ namespace CoreForms
                 xmlMessageData.AddValue("Longitude", location.Longitude.ToString());
             }
 
-            if (message.peMessageType == EMessageType.eImageMsg)
+            if (message.peMessageType == EMessageType.OutgoingWithPhoto)
             {
                 xmlMessageData.AddValue("MsgText", message.psMsgText);
                 // The image is embedded as Base64 in the XML, so psAdditionalInfo holds the whole
@@ -396,7 +393,7 @@ namespace CoreForms
                 xmlMessageData.AddValue("ImageBlob", CreateImageBlob(message.psPhotoGuid));
                 xmlMessageData.AddValue("ImageGuid", message.psPhotoGuid);
             }
-            else if (message.peMessageType == EMessageType.eMessage)
+            else if (message.peMessageType == EMessageType.Outgoing)
             {
                 xmlMessageData.AddValue("MsgText", message.psMsgText);
             }
@@ -452,8 +449,8 @@ namespace CoreForms
                             // The typed text is copied into every selected photo message, so one
                             // caption applies to all of them.
                             message.psMsgText = txtMessage.pText;
-                            message.peMessageState = EMessageState.eProcessing;
-                            message.peMessageType = EMessageType.eImageMsg;
+                            message.peMessageState = EMessageState.ReadyToSend;
+                            message.peMessageType = EMessageType.OutgoingWithPhoto;
                             using (var iDisp = CSQL.LockDb())
                             {
                                 CSQL.pDBLocked.Insert(message);
@@ -464,7 +461,7 @@ namespace CoreForms
 
                             CToDo todo = new CToDo();
                             todo.pi4Type = 791;
-                            todo.eMessageType = DatabaseLib.CToDo.EMessageType.eSendMessage;
+                            todo.eMessageType = DatabaseLib.CToDo.EMessageType.UserMessage;
                             // The XML is built from the message after its insert, so it reflects
                             // the values stored for that row.
                             todo.psAdditionalInfo = CreateMessageXML(message);
@@ -488,9 +485,9 @@ namespace CoreForms
                 DatabaseLib.CMessage message = new DatabaseLib.CMessage();
                 message.pi4DriverOId = CDriver.GetCurrentDriver().pi4OId;
                 message.pxtCreationDate = DateTime.Now;
-                message.peMessageState = EMessageState.eProcessing;
+                message.peMessageState = EMessageState.ReadyToSend;
                 message.psMsgText = txtMessage.pText;
-                message.peMessageType = EMessageType.eMessage;
+                message.peMessageType = EMessageType.Outgoing;
                 using (var iDisp = CSQL.LockDb())
                 {
                     CSQL.pDBLocked.Insert(message);
@@ -499,7 +496,7 @@ namespace CoreForms
 
                 CToDo todo = new CToDo();
                 todo.pi4Type = 791;
-                todo.eMessageType = DatabaseLib.CToDo.EMessageType.eSendMessage;
+                todo.eMessageType = DatabaseLib.CToDo.EMessageType.UserMessage;
                 todo.psAdditionalInfo = CreateMessageXML(message);
                 todo.pi4Status = 9;
 
@@ -564,15 +561,15 @@ namespace CoreForms
                 this.GetControl<PILabel>("lblSenderName").pText = lMessages.FirstOrDefault().psSenderName;
                 foreach (CMessage item in lMessages)
                 {
-                    if (item.peMessageBadgeState == EMessageBadgeState.eNew)
+                    if (item.peMessageBadgeState == EMessageBadgeState.New)
                     {
-                        item.peMessageBadgeState = EMessageBadgeState.eImported;
+                        item.peMessageBadgeState = EMessageBadgeState.Read;
                         using (var iDisp = CSQL.LockDb())
                         {
                             CSQL.pDBLocked.Update(item);
                         }
                     }
-                    lstMessages.Add(new PILayoutListForMessage.DataItemMessage(item, item.peMessageType));
+                    lstMessages.Add(new PILayoutListForMessage.DataItemMessage(item, (PILayoutListForMessage.EMessageViewType)item.peMessageType));
                 }
             }
 
@@ -589,13 +586,13 @@ namespace CoreForms
             using (IDisposable iDisp = CSQL.LockDb())
             {
                 transportOrderFromSQLite = CSQL.pDBLocked.Table<CTransportOrder>().Where(t => t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.New
-                                                                 || t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.Incomplete).FirstOrDefault();
+                                                                 || t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.Active).FirstOrDefault();
             }
 
             List<CTourStop> notFinishedStops = new List<CTourStop>();
             using (IDisposable iDisp = CSQL.LockDb())
             {
-                notFinishedStops = CSQL.pDBLocked.Table<CTourStop>().Where(t => t.peStatus == CTourStop.ETourStopStatus.READY)
+                notFinishedStops = CSQL.pDBLocked.Table<CTourStop>().Where(t => t.peStatus == CTourStop.EStatus.NEW)
                     .OrderBy(t => t.pi4Sequence).ToList();
             }
 
@@ -645,7 +642,7 @@ namespace CoreForms
                     frmTourDetails.Show(false);
                     break;
                 case 4:
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "Starting finished stops"));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Starting finished stops"));
                     frmFinishedStops finishedStops = (frmFinishedStops)CreateForm(typeof(frmFinishedStops));
                     finishedStops.FormResumeAction = new Action(finishedStops.FormOnResume);
                     finishedStops.BurgerItemSelected = new Action<IMenuItem>(finishedStops.BurgerMenuItemSelected);
@@ -653,7 +650,7 @@ namespace CoreForms
                     finishedStops.Show(false);
                     break;
                 case 5:
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "Starting settings"));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Starting settings"));
                     frmSettings settings = (frmSettings)CreateForm(typeof(frmSettings));
                     settings.BurgerItemSelected = new Action<IMenuItem>(settings.BurgerMenuItemSelected);
                     settings.FormResumeAction = new Action(settings.FormOnResume);
@@ -677,13 +674,13 @@ namespace CoreForms
 
         public void BackAction_Click()
         {
-            this.StandardAlertBox(GetRes("Main_Exit"), GetRes("Main_ExitMsg"), PIAlertBox.EAlertBoxButtons.eYesNo, PIAlertBox.EDialogIcons.NONE,
+            this.StandardAlertBox(GetRes("Main_Exit"), GetRes("Main_ExitMsg"), PIAlertBox.EAlertBoxButtons.Yes | PIAlertBox.EAlertBoxButtons.No, PIAlertBox.EDialogIcons.None,
                 args =>
                 {
-                    if (args.peButton == PIAlertBox.EAlertBoxButtons.eYes)
+                    if (args.peButton == PIAlertBox.EAlertBoxButtons.Yes)
                     {
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "Close all threads"));
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "Exit application"));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Close all threads"));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Exit application"));
                         try
                         {
                             // Every app thread is aborted before the activities finish; if that
@@ -698,7 +695,7 @@ namespace CoreForms
                         }
                         catch (Exception exc)
                         {
-                            Logging.AddMessage(new LogMessage(Logging.LogLevel.Error, "Exception Exit app:" + exc.StackTrace));
+                            Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, "Exception Exit app:" + exc.StackTrace));
                             Application.allThreads.ForEach(thread =>
                             {
                                 thread.Abort();

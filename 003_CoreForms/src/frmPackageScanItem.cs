@@ -140,7 +140,7 @@ namespace CoreForms
         private void BtnCamera_Click(object sender, EventArgs e)
         {
             CPermissionItem pi = null;
-            if (ELPermission.CheckPermissionAndShowDialog((Android.App.Activity)GetMForm(), CPermissionItem.EELPermissionType.CAMERA_PICTURE, ref pi))
+            if (ELPermission.CheckPermissionAndShowDialog((Android.App.Activity)GetMForm(), CPermissionItem.EELPermissionType.CAMERA, out pi))
             {
                 camera = (frmCamera)CreateForm(typeof(frmCamera));
                 camera.pbIsDmagePackagePhoto = true;
@@ -174,7 +174,7 @@ namespace CoreForms
                     todoImage.psOrderOIds = pi4PuOId.ToString();  // es sollen nur package unit Id's übergeben werden, keine Orders!
                     todoImage.pi4Status = 1;
 
-                    todoImage.peImageType = CToDoImage.EImageType.EIMG_DAMAGE_UNIT;
+                    todoImage.peImageType = CToDoImage.EImageType.Damage;
 
                     todoImage.psImagePath = pi.psGuid;
                     todoImage.psDescription = sDescription;
@@ -182,7 +182,7 @@ namespace CoreForms
                 }
                 using (CSQL.LockDb())
                 {
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.LVL_INFO,
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO,
                         "DB Insert all Image Todos for pu"));
                     CSQL.pDBLocked.InsertAll(xlToDoImages);
                 }

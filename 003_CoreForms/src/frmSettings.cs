@@ -10,7 +10,6 @@ using Android.Views;
 using Android.Widget;
 using Fennenix.Mobil.BaseLib;
 using DatabaseLib;
-using Fennenix.Mobil.BaseLib.DataObjects;
 using GUILayer;
 using Java.IO;
 using SQLite;
@@ -154,16 +153,16 @@ namespace CoreForms
                 string settingPassword = settings.pdxlMultiSetting.TryGetValue("SettingDemoPassword");
                 bool isPasswordOk = false;
 
-                AlertBoxWithPasswordTextInput(GetRes("SettingDemoPassword"), GetRes("SettingDemoPasswordInput"), PIAlertBoxBase.EAlertBoxButtons.eOkCancel, PIAlertBoxBase.EDialogIcons.eInformation, new Action<AlertBoxBaseEventArgs>((args) =>
+                AlertBoxWithPasswordTextInput(GetRes("SettingDemoPassword"), GetRes("SettingDemoPasswordInput"), PIAlertBoxBase.EAlertBoxButtons.Ok | PIAlertBoxBase.EAlertBoxButtons.Cancel, PIAlertBoxBase.EDialogIcons.Info, new Action<AlertBoxBaseEventArgs>((args) =>
                 {
-                    if (args.peButton == PIAlertBoxBase.EAlertBoxButtons.eOk)
+                    if (args.peButton == PIAlertBoxBase.EAlertBoxButtons.Ok)
                     {
                         // Exact, case-sensitive comparison with the text of the current password
                         // dialog instance.
                         if (settingPassword.Equals(PIAlertBoxWithPasswordTextInput.m_cInstance.GetTextInput()))
                         {
                             isPasswordOk = true;
-                            Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "Password fro settings match"));
+                            Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Password fro settings match"));
 
                             if (CAppDB.ImportDemoOrdersXMLTour())
                             {
@@ -200,7 +199,7 @@ namespace CoreForms
 
         private void PasswordIsWrong()
         {
-            StandardAlertBox(GetRes("SettingDemoPassword"), GetRes("SettingDemoPasswordNotOk"), PIAlertBox.EAlertBoxButtons.eOk, PIAlertBox.EDialogIcons.eError, new Action<AlertBoxEventArgs>((args) =>
+            StandardAlertBox(GetRes("SettingDemoPassword"), GetRes("SettingDemoPasswordNotOk"), PIAlertBox.EAlertBoxButtons.Ok, PIAlertBox.EDialogIcons.Warning, new Action<AlertBoxEventArgs>((args) =>
             {
                 PIAlertBox.Close();
             }), -1);
@@ -280,7 +279,7 @@ namespace CoreForms
 
                     // Only an eOk result code counts as a successful upload. Any other code shows
                     // the error toast.
-                    if (PIDevice.GetReturnCode(PIDevice.SendBackupToLANTEBEX(sd.AbsolutePath + "//" + destinationstring, "")) == PIDevice.EResultCodes.eOk)
+                    if (PIDevice.GetReturnCode(PIDevice.SendBackupToLANTEBEX(sd.AbsolutePath + "//" + destinationstring, "")) == PIDevice.EResultCodes.Ok)
                     {
                         backupVersand = true;
                     }
@@ -329,9 +328,9 @@ namespace CoreForms
                         // Only shipments in state eToBeDeleted are deleted one by one here,
                         // together with their links. All other COrder rows are removed by the bulk
                         // DeleteAll below.
-                        foreach (COrder tOrderOrder in tOrder.pxlShipments.Where(o => o.peRecordState == COrder.ERecordState.eToBeDeleted))
+                        foreach (COrder tOrderOrder in tOrder.pxlShipments.Where(o => o.peRecordState == COrder.ERecordState.Cancel))
                         {
-                            Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "Delete order with oid " + tOrderOrder.pi4OIdServer));
+                            Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Delete order with oid " + tOrderOrder.pi4OIdServer));
                             tOrderOrder.DeleteOrderLinks();
                             CSQL.pDBLocked.Delete(tOrderOrder);
                         }
@@ -397,7 +396,7 @@ namespace CoreForms
                 checkBox.pChecked = false;
                 PIDevice.SetPreference("PREF_LOGIN_AUTO", false);
                 configPref.pbAutoLogin = false;
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "Auto login false"));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Auto login false"));
             }
             else
             {
@@ -405,7 +404,7 @@ namespace CoreForms
                 checkBox.pChecked = true;
                 PIDevice.SetPreference("PREF_LOGIN_AUTO", true);
                 configPref.pbAutoLogin = true;
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "Auto login true"));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Auto login true"));
             }
 
             using (CSQL.LockDb())
@@ -489,7 +488,7 @@ namespace CoreForms
                         using (CSQL.LockDb())
                         {
                             // Only transport orders that are not yet delivered are offered.
-                            tOrdList = CSQL.pDBLocked.Table<CTransportOrder>().Where(t => t.peTransportOrderStatus != CTransportOrder.ETransportOrderStatus.eDelivered).ToList();
+                            tOrdList = CSQL.pDBLocked.Table<CTransportOrder>().Where(t => t.peTransportOrderStatus != CTransportOrder.ETransportOrderStatus.End).ToList();
                         }
 
                         if (tOrdList != null)
@@ -518,13 +517,13 @@ namespace CoreForms
                                             // Alle nicht gelieferten Aufträge auf Kommissioniert setzen
                                             foreach (CTransportOrder tOrdOther in tOrdList)
                                             {
-                                                tOrdOther.peTransportOrderStatus = CTransportOrder.ETransportOrderStatus.eCompleted;
+                                                tOrdOther.peTransportOrderStatus = CTransportOrder.ETransportOrderStatus.End;
                                                 CSQL.pDBLocked.Update(tOrdOther);
                                             }
 
                                             // Jetzt den selektierten Tourenauftrag auf Fahrt gesetzt um den Status des 
                                             // Tour selbst ändern zu können.
-                                            tOrder.peTransportOrderStatus = CTransportOrder.ETransportOrderStatus.eOnRouteToDestination;
+                                            tOrder.peTransportOrderStatus = CTransportOrder.ETransportOrderStatus.Active;
                                             CSQL.pDBLocked.Update(tOrder);
                                         }
 
@@ -558,7 +557,7 @@ namespace CoreForms
                     }
                 case 4:
                     {
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "Starting finished stops"));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Starting finished stops"));
 
                         frmFinishedStops finishedStops = (frmFinishedStops)CreateForm(typeof(frmFinishedStops));
                         finishedStops.FormResumeAction = finishedStops.FormOnResume;
@@ -601,12 +600,12 @@ namespace CoreForms
         /// </summary>
         public void BackAction_Click()
         {
-            StandardAlertBox(GetRes("Main_Exit"), GetRes("Main_ExitMsg"), PIAlertBox.EAlertBoxButtons.eOkCancel, PIAlertBox.EDialogIcons.eError, new Action<AlertBoxEventArgs>((args) =>
+            StandardAlertBox(GetRes("Main_Exit"), GetRes("Main_ExitMsg"), PIAlertBox.EAlertBoxButtons.Ok | PIAlertBox.EAlertBoxButtons.Cancel, PIAlertBox.EDialogIcons.Warning, new Action<AlertBoxEventArgs>((args) =>
             {
-                if (args.peButton == PIAlertBox.EAlertBoxButtons.eOk)
+                if (args.peButton == PIAlertBox.EAlertBoxButtons.Ok)
                 {
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "Close all threads"));
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "Exit application"));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Close all threads"));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Exit application"));
 
                     try
                     {
@@ -621,7 +620,7 @@ namespace CoreForms
                     }
                     catch (Exception e)
                     {
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Error, "Exception Exit app:" + e.StackTrace));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, "Exception Exit app:" + e.StackTrace));
 
                         Application.allThreads.ForEach((thread) =>
                         {

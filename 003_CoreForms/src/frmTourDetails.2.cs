@@ -31,7 +31,7 @@ namespace CoreForms
                 // Only OPEN stops are reordered. Cancelled or finished stops keep their sequence
                 // numbers and are not included in the list written back.
                 psStopsOldSequence = tOrder.pxlTourStops
-                .Where(t => t.peStatus == CTourStop.EStatus.OPEN)
+                .Where(t => t.peStatus == CTourStop.EStatus.NEW)
                 .OrderBy(t => t.pi4Sequence)
                 .ToList();
             }
@@ -97,7 +97,7 @@ namespace CoreForms
                 {
                     pi4Type = 791,
                     pdtCreationDate = DateTime.Now,
-                    eMessageType = CToDo.EMessageType.WITHOUT_RESPONSE,
+                    eMessageType = CToDo.EMessageType.TourStopOrder,
                     psAdditionalInfo = psSequenceValue,
                     psLANTEBEXIds = tOrder.pi4ServerOId.ToString(),
                     pi4Status = 1
@@ -199,7 +199,7 @@ namespace CoreForms
                         }
                     }
 
-                    foreach (CTourStop tstop in pSelectedTransportOrder.pxlTourStops.Where(t => t.peStatus == CTourStop.EStatus.OPEN || t.peStatus == CTourStop.EStatus.STORNO).OrderBy(t => t.pi4Sequence))
+                    foreach (CTourStop tstop in pSelectedTransportOrder.pxlTourStops.Where(t => t.peStatus == CTourStop.EStatus.NEW || t.peStatus == CTourStop.EStatus.STORNO).OrderBy(t => t.pi4Sequence))
                     {
                         if (hidden)
                         {
@@ -338,7 +338,7 @@ namespace CoreForms
                 pButton.SetDrawableResource("startseite_mt_abbrechen_grau");
                 // Empty (LEER) orders open the delivery page, while all other order types open the
                 // acceptance page.
-                if (dataItem.pOrder.peOrderType == COrder.EOrderType.LEER)
+                if (dataItem.pOrder.peOrderType == COrder.EOrderType.None)
                 {
                     pager.SetCurrentItem(7, true); // Anlieferung
                 }

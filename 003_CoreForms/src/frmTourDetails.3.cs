@@ -34,7 +34,7 @@ namespace CoreForms
             // the others for one second.
             if (SystemClock.ElapsedRealtime() - mLastClickTime < 1000)
             {
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Verbose, string.Format("ElapsedRealtime ={0}, lastclicktime={1}", SystemClock.ElapsedRealtime(), mLastClickTime)));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, string.Format("ElapsedRealtime ={0}, lastclicktime={1}", SystemClock.ElapsedRealtime(), mLastClickTime)));
                 return;
             }
             // The timestamp is taken only after the debounce check passes, so rejected taps do not
@@ -63,7 +63,7 @@ namespace CoreForms
         {
             if (SystemClock.ElapsedRealtime() - mLastClickTime < 1000)
             {
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Verbose, string.Format("ElapsedRealtime ={0}, lastclicktime={1}", SystemClock.ElapsedRealtime(), mLastClickTime)));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, string.Format("ElapsedRealtime ={0}, lastclicktime={1}", SystemClock.ElapsedRealtime(), mLastClickTime)));
                 return;
             }
             mLastClickTime = SystemClock.ElapsedRealtime();
@@ -211,7 +211,7 @@ namespace CoreForms
                                         if (statusCode != null)
                                         {
                                             m_psShipmentStatusPara.psStatusCode = statusCode.ps4StatusCode;
-                                            m_psShipmentStatusPara.peStatusType = CStatusCode.EStatusType.Delivery;
+                                            m_psShipmentStatusPara.peStatusType = CStatusCode.EStatusType.OrderStatus;
                                         }
 
                                         // The New variant builds its XML from each unit's own
@@ -330,7 +330,7 @@ namespace CoreForms
                                         if (statusCode != null)
                                         {
                                             m_psShipmentStatusPara.psStatusCode = statusCode.ps4StatusCode;
-                                            m_psShipmentStatusPara.peStatusType = CStatusCode.EStatusType.Delivery;
+                                            m_psShipmentStatusPara.peStatusType = CStatusCode.EStatusType.OrderStatus;
                                         }
 
                                         // Unlike the New variant, this one sends the items list
@@ -453,7 +453,7 @@ namespace CoreForms
                                         if (statusCode != null)
                                         {
                                             m_psShipmentStatusPara.psStatusCode = statusCode.ps4StatusCode;
-                                            m_psShipmentStatusPara.peStatusType = CStatusCode.EStatusType.Delivery;
+                                            m_psShipmentStatusPara.peStatusType = CStatusCode.EStatusType.OrderStatus;
                                         }
 
                                         SendPackageStatusToLANTEBEX(items, actuellTour.pTourStop);
@@ -569,7 +569,7 @@ namespace CoreForms
             {
                 pi4Type = 791,
                 pdtCreationDate = DateTime.Now,
-                eMessageType = CToDo.EMessageType.DispatchStatusChange,
+                eMessageType = CToDo.EMessageType.PuScanXml,
                 psAdditionalInfo = xml.ToString(),
                 pi4Status = 1
             };
@@ -580,7 +580,7 @@ namespace CoreForms
             {
                 CSQL.pDBLocked.Insert(newToDo);
 
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Verbose, "DB Insert new todo"));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB Insert new todo"));
             }
         }
 
@@ -625,7 +625,7 @@ namespace CoreForms
             {
                 pi4Type = 791,
                 pdtCreationDate = DateTime.Now,
-                eMessageType = CToDo.EMessageType.DispatchStatusChange,
+                eMessageType = CToDo.EMessageType.PuScanXml,
                 psAdditionalInfo = xml.ToString(),
                 pi4Status = 1
             };
@@ -634,7 +634,7 @@ namespace CoreForms
             {
                 CSQL.pDBLocked.Insert(newToDo);
 
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Verbose, "DB Insert new todo"));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB Insert new todo"));
             }
         }
 
@@ -691,7 +691,7 @@ namespace CoreForms
         /// </summary>
         public void SendSingleStatus(int tStopOId, string sStatusCode, List<COrder> choosenOrders)
         {
-            CAppDB.CreateStatusTodo(tStopOId, sStatusCode, CStatusCode.EStatusType.Delivery, choosenOrders);
+            CAppDB.CreateStatusTodo(tStopOId, sStatusCode, CStatusCode.EStatusType.OrderStatus, choosenOrders);
         }
 
         /// <summary>
@@ -723,7 +723,7 @@ namespace CoreForms
         {
             if (SystemClock.ElapsedRealtime() - mLastClickTime < 1000)
             {
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Verbose, string.Format("ElapsedRealtime ={0}, lastclicktime={1}", SystemClock.ElapsedRealtime(), mLastClickTime)));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, string.Format("ElapsedRealtime ={0}, lastclicktime={1}", SystemClock.ElapsedRealtime(), mLastClickTime)));
                 return;
             }
             mLastClickTime = SystemClock.ElapsedRealtime();
@@ -745,7 +745,7 @@ namespace CoreForms
         {
             if (SystemClock.ElapsedRealtime() - mLastClickTime < 1000)
             {
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Verbose, string.Format("ElapsedRealtime ={0}, lastclicktime={1}", SystemClock.ElapsedRealtime(), mLastClickTime)));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, string.Format("ElapsedRealtime ={0}, lastclicktime={1}", SystemClock.ElapsedRealtime(), mLastClickTime)));
                 return;
             }
             mLastClickTime = SystemClock.ElapsedRealtime();
@@ -761,7 +761,7 @@ namespace CoreForms
         {
             if (SystemClock.ElapsedRealtime() - mLastClickTime < 1000)
             {
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Verbose, string.Format("ElapsedRealtime ={0}, lastclicktime={1}", SystemClock.ElapsedRealtime(), mLastClickTime)));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, string.Format("ElapsedRealtime ={0}, lastclicktime={1}", SystemClock.ElapsedRealtime(), mLastClickTime)));
                 return;
             }
             mLastClickTime = SystemClock.ElapsedRealtime();
@@ -806,9 +806,9 @@ namespace CoreForms
 
                     // A recipient signature is replaced with the typed signer name only if one
                     // already exists. None is added otherwise.
-                    if (m_psShipmentStatusPara.pxlSignatures.ContainsKey(PISignature.ESignatureType.recipient))
+                    if (m_psShipmentStatusPara.pxlSignatures.ContainsKey(PISignature.ESignatureType.Receipient))
                     {
-                        m_psShipmentStatusPara.pxlSignatures[PISignature.ESignatureType.recipient] = new ELSignature(txtSigner.Text);
+                        m_psShipmentStatusPara.pxlSignatures[PISignature.ESignatureType.Receipient] = new ELSignature(txtSigner.Text);
                     }
 
                     lblShipmentAdress = viewFlipper.FindViewById<TextView>(PIResourceExternal.GetId("lblShipmentAdress"));
@@ -840,7 +840,7 @@ namespace CoreForms
 
             if (SystemClock.ElapsedRealtime() - mLastClickTime < 1000)
             {
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Verbose, string.Format("ElapsedRealtime ={0}, lastclicktime={1}", SystemClock.ElapsedRealtime(), mLastClickTime)));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, string.Format("ElapsedRealtime ={0}, lastclicktime={1}", SystemClock.ElapsedRealtime(), mLastClickTime)));
                 return;
             }
             mLastClickTime = SystemClock.ElapsedRealtime();

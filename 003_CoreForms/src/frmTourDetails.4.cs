@@ -23,7 +23,7 @@ namespace CoreForms
         void CloseAction(frmTrailerChange trailerChange)
         {
             trailerChange.Close(true);
-            if (actuellTour.pTourStop.pTrailerChange.peType == CTrailerChange.EType.AbholungUndAbladung)
+            if (actuellTour.pTourStop.pTrailerChange.peType == CTrailerChange.EType.PICK)
             {
                 pager.SetCurrentItem((int)EPage.PageTourStop, true);
             }
@@ -72,7 +72,7 @@ namespace CoreForms
                     ButtonEventWithParameter hstopFullButton = new ButtonEventWithParameter();
                     hstopFullButton.pbCreateStatus = true;
                     hstopFullButton.psStatusCode = "15S";
-                    hstopFullButton.peStatusType = CStatusCode.EStatusType.Statuscode; ;
+                    hstopFullButton.peStatusType = CStatusCode.EStatusType.OrderStatus; ;
                     // The reason comes from withPara, which holds the same object as
                     // m_psShipmentStatusPara when the method started.
                     SendStatus(hstopFullButton, actuellTour.pTourStop.pxlShipments, false, withPara.psReason);
@@ -87,14 +87,14 @@ namespace CoreForms
                         pager.SetCurrentItem((int)EPage.PageTourStop, true);
                     }
                     actuellTour.pTourStop.isSelected = false;
-                    actuellTour.pTourStop.peStatus = CTourStop.EStatus.Send;
+                    actuellTour.pTourStop.peStatus = CTourStop.EStatus.END;
                     // pxlTourStops may hold its own instance of this stop, so the list entry is
                     // matched by server id and marked Send as well, keeping list and detail in
                     // step.
                     CTourStop tourStop = pxlTourStops.Where(s => s.pi4ServerOId == actuellTour.pTourStop.pi4ServerOId).FirstOrDefault();
                     if (tourStop != null)
                     {
-                        tourStop.peStatus =  CTourStop.EStatus.Send;
+                        tourStop.peStatus =  CTourStop.EStatus.END;
                         tourStop.isSelected = false;
                     }
 
@@ -155,7 +155,7 @@ namespace CoreForms
             // share mLastClickTime, so the guard applies across buttons too.
             if (SystemClock.ElapsedRealtime() - mLastClickTime < 1000L)
             {
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, $"ElapsedRealtime ={ SystemClock.ElapsedRealtime()}, lastclicktime={mLastClickTime}"));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, $"ElapsedRealtime ={ SystemClock.ElapsedRealtime()}, lastclicktime={mLastClickTime}"));
                 return;
             }
             mLastClickTime = SystemClock.ElapsedRealtime();
@@ -173,7 +173,7 @@ namespace CoreForms
         {
             if (SystemClock.ElapsedRealtime() - mLastClickTime < 1000L)
             {
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, $"ElapsedRealtime ={ SystemClock.ElapsedRealtime()}, lastclicktime={mLastClickTime}"));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, $"ElapsedRealtime ={ SystemClock.ElapsedRealtime()}, lastclicktime={mLastClickTime}"));
                 return;
             }
             mLastClickTime = SystemClock.ElapsedRealtime();
@@ -218,7 +218,7 @@ namespace CoreForms
         {
             if (SystemClock.ElapsedRealtime() - mLastClickTime < 1000L)
             {
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, $"ElapsedRealtime ={ SystemClock.ElapsedRealtime()}, lastclicktime={mLastClickTime}"));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, $"ElapsedRealtime ={ SystemClock.ElapsedRealtime()}, lastclicktime={mLastClickTime}"));
                 return;
             }
             mLastClickTime = SystemClock.ElapsedRealtime();
@@ -328,7 +328,7 @@ namespace CoreForms
         {
             if (SystemClock.ElapsedRealtime() - mLastClickTime < 1000L)
             {
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, $"ElapsedRealtime ={ SystemClock.ElapsedRealtime()}, lastclicktime={mLastClickTime}"));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, $"ElapsedRealtime ={ SystemClock.ElapsedRealtime()}, lastclicktime={mLastClickTime}"));
                 return;
             }
             mLastClickTime = SystemClock.ElapsedRealtime();
@@ -338,7 +338,7 @@ namespace CoreForms
             var selectedOrder = actuellTour.pTourItem.pxlDataItemOrderView.Where(o => o.isSelected == true).FirstOrDefault().pOrder;
             // Delivery orders go back to the stop detail page; all other order types go back to
             // the item list.
-            if (selectedOrder.peOrderType == COrder.EOrderType.Delivery)
+            if (selectedOrder.peOrderType == COrder.EOrderType.Shipment)
             {
                 pager.SetCurrentItem((int)EPage.PageTourStopDetai, true);
             }
@@ -353,7 +353,7 @@ namespace CoreForms
         {
             if (SystemClock.ElapsedRealtime() - mLastClickTime < 1000L)
             {
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, $"ElapsedRealtime ={ SystemClock.ElapsedRealtime()}, lastclicktime={mLastClickTime}"));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, $"ElapsedRealtime ={ SystemClock.ElapsedRealtime()}, lastclicktime={mLastClickTime}"));
                 return;
             }
             mLastClickTime = SystemClock.ElapsedRealtime();
@@ -371,7 +371,7 @@ namespace CoreForms
         {
             if (SystemClock.ElapsedRealtime() - mLastClickTime < 1000L)
             {
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, $"ElapsedRealtime ={ SystemClock.ElapsedRealtime()}, lastclicktime={mLastClickTime}"));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, $"ElapsedRealtime ={ SystemClock.ElapsedRealtime()}, lastclicktime={mLastClickTime}"));
                 return;
             }
             mLastClickTime = SystemClock.ElapsedRealtime();
@@ -383,10 +383,10 @@ namespace CoreForms
             {
                 // Only the first order that is in pick, delivery or pause state is used. With
                 // none, the list stays empty and the view below is rebuilt with no stops.
-                selectedTourOrder = CSQL.pDBLocked.Table<CTransportOrder>().Where(t => t.peTransportOrderStatus == (int)CTransportOrder.EStatus.PickStart || t.peTransportOrderStatus == (int)CTransportOrder.EStatus.DeliveryStart || t.peTransportOrderStatus == (int)CTransportOrder.EStatus.Pause).FirstOrDefault();
+                selectedTourOrder = CSQL.pDBLocked.Table<CTransportOrder>().Where(t => t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.Active || t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.LoadingFinish || t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.Accept).FirstOrDefault();
                 if (selectedTourOrder != null)
                 {
-                    changedTourStops = selectedTourOrder.pxlTourStops.Where(t => t.peStatus == CTourStop.EStatus.ReadyForSend).OrderBy(t => t.pi4Sequence).ToList();
+                    changedTourStops = selectedTourOrder.pxlTourStops.Where(t => t.peStatus == CTourStop.EStatus.NEW).OrderBy(t => t.pi4Sequence).ToList();
                 }
             }
 
@@ -397,7 +397,7 @@ namespace CoreForms
                 tourStop.psLastStatusIcon = null; 
                 // The status stays ReadyForSend; the reset comes from the cleared icon, the
                 // cleared selection and the deleted statuses.
-                tourStop.peStatus = CTourStop.EStatus.ReadyForSend;
+                tourStop.peStatus = CTourStop.EStatus.NEW;
                 List<COrder> listOrders = new List<COrder>();
                 listOrders = tourStop.pxlShipments;
                 foreach (COrder order in listOrders)
@@ -479,7 +479,7 @@ namespace CoreForms
             pager.SetCurrentItem((int)EPage.PageChangePosNum, true);
             View changePosLayout = pager.pView.FindViewById(PIResourceExternal.GetId("layListLE"));
             layListLE = PILayoutListLE.pPILayoutListLE(this, changePosLayout, true);
-            layListLE.InitLayout("pu_list_item", PILayoutListLE.EOrderViewType.PositionList);
+            layListLE.InitLayout("pu_list_item", PILayoutListLE.EOrderViewType.Normal);
             // Runs for each position row as it is drawn. posCount is captured per row and shared
             // by the text box and the +/- buttons, so all three change the same counter.
             layListLE.pShowNormalViewAction = (orderItem, orderView) =>
@@ -588,6 +588,21 @@ namespace CoreForms
             {
                 layListLE.Add(new DataItemLEView(position.pi4OId) );
             }
+        }
+
+        /// <summary>
+        /// Pages of the tour stop pager, in the order of the layouts in the flipper XML.
+        /// </summary>
+        internal enum EPage
+        {
+            PageTourStop = 0,
+            PageTourStopItemList = 3,
+            PageInfo = 4,
+            PagePause = 6,
+            PageTourStopDetai = 7,
+            PageChangePosNum = 8,
+            PageSignature = 9,
+            PageTourBack = 10,
         }
     }
 }

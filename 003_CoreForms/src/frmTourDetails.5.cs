@@ -9,10 +9,8 @@ using Android.Views.InputMethods;
 using Android.Widget;
 using AndroidX.ViewPager.Widget;
 using CoreForms;
-using CoreForms.CellViewController;
 using DatabaseLib;
 using Fennenix.Mobil.BaseLib;
-using Fennenix.Mobil.BaseLib.LanguageControl;
 using GUILayer;
 using PermissionLibrary;
 using Java.Lang;
@@ -55,7 +53,7 @@ namespace CoreForms
             if (m_psShipmentStatusPara.pbShowCamera)
             {
                 CPermissionItem errPermission = null;
-                if (ELPermission.CheckPermissionAndShowDialog(this.GetMForm(), CPermissionItem.EELPermissionType.PT_Camera, ref errPermission))
+                if (ELPermission.CheckPermissionAndShowDialog(this.GetMForm(), CPermissionItem.EELPermissionType.CAMERA, out errPermission))
                 {
                     camera = (frmCamera)CreateForm(typeof(frmCamera));
                     // The closing action takes the parameter, so the reason stored above reaches
@@ -119,7 +117,7 @@ namespace CoreForms
             else if (withPara.pbShowCamera)
             {
                 CPermissionItem errPermission = null;
-                if (ELPermission.CheckPermissionAndShowDialog(this.GetMForm(), CPermissionItem.EELPermissionType.PT_Camera, ref errPermission))
+                if (ELPermission.CheckPermissionAndShowDialog(this.GetMForm(), CPermissionItem.EELPermissionType.CAMERA, out errPermission))
                 {
                     camera = (frmCamera)CreateForm(typeof(frmCamera));
                     camera.pClosingActionWithPara = this.CameraClosingDamageAction;
@@ -317,9 +315,9 @@ namespace CoreForms
             // An existing receiver entry is replaced with a fresh one that has only the typed
             // name, dropping any earlier signature. A new entry is added later in
             // btnSignatureScanOK_Click.
-            if (m_psShipmentStatusPara.pxlSignatures.ContainsKey(PISignature.ESignatureType.ST_Receiver))
+            if (m_psShipmentStatusPara.pxlSignatures.ContainsKey(PISignature.ESignatureType.Receipient))
             {
-                m_psShipmentStatusPara.pxlSignatures[PISignature.ESignatureType.ST_Receiver] = new ELSignature(txtSigner.Text);
+                m_psShipmentStatusPara.pxlSignatures[PISignature.ESignatureType.Receipient] = new ELSignature(txtSigner.Text);
             }
             // With document and photo, the camera is opened and the stop is not processed here.
             // With document only, the status is set directly. Any other mode opens the full-screen
@@ -327,7 +325,7 @@ namespace CoreForms
             if (m_psShipmentStatusPara.peSignatureView == ESignatureView.SIGNATUREWITHDOCANDPHOTO)
             {
                 CPermissionItem errPermission = null;
-                if (ELPermission.CheckPermissionAndShowDialog(this.GetMForm(), CPermissionItem.EELPermissionType.PT_Camera, ref errPermission))
+                if (ELPermission.CheckPermissionAndShowDialog(this.GetMForm(), CPermissionItem.EELPermissionType.CAMERA, out errPermission))
                 {
                     camera = (frmCamera)CreateForm(typeof(frmCamera));
                     // A signature photo uses the closing action without a parameter, because the
@@ -383,15 +381,15 @@ namespace CoreForms
             imgSignature = GetControl<PISignature>("imgSignature");
             // A new receiver entry takes both name and strokes from the pad. An existing entry
             // keeps its object but gets both values overwritten.
-            if (!m_psShipmentStatusPara.pxlSignatures.ContainsKey(PISignature.ESignatureType.ST_Receiver))
+            if (!m_psShipmentStatusPara.pxlSignatures.ContainsKey(PISignature.ESignatureType.Receipient))
             {
-                m_psShipmentStatusPara.pxlSignatures.Add(PISignature.ESignatureType.ST_Receiver, new ELSignature(imgSignature.pSignerName));
-                m_psShipmentStatusPara.pxlSignatures[PISignature.ESignatureType.ST_Receiver].pSignature = imgSignature.pData;
+                m_psShipmentStatusPara.pxlSignatures.Add(PISignature.ESignatureType.Receipient, new ELSignature(imgSignature.pSignerName));
+                m_psShipmentStatusPara.pxlSignatures[PISignature.ESignatureType.Receipient].pSignature = imgSignature.pData;
             }
             else
             {
-                m_psShipmentStatusPara.pxlSignatures[PISignature.ESignatureType.ST_Receiver].pSignature = imgSignature.pData;
-                m_psShipmentStatusPara.pxlSignatures[PISignature.ESignatureType.ST_Receiver].psSignerName = imgSignature.pSignerName;
+                m_psShipmentStatusPara.pxlSignatures[PISignature.ESignatureType.Receipient].pSignature = imgSignature.pData;
+                m_psShipmentStatusPara.pxlSignatures[PISignature.ESignatureType.Receipient].psSignerName = imgSignature.pSignerName;
             }
 
             // When a driver signature is required, the pad is cleared before it is shown.
@@ -421,9 +419,9 @@ namespace CoreForms
             mLastClickTime = SystemClock.ElapsedRealtime();
             ELViewPager secondPager = (ELViewPager)pager.pView.FindViewById(PIResourceExternal.GetId("view_pagerall"));
             imgSignature = GetControl<PISignature>("imgSignature");
-            if (dictSignatures.ContainsKey(PISignature.ESignatureType.ST_Receiver))
+            if (dictSignatures.ContainsKey(PISignature.ESignatureType.Receipient))
             {
-                dictSignatures.Remove(PISignature.ESignatureType.ST_Receiver);
+                dictSignatures.Remove(PISignature.ESignatureType.Receipient);
             }
             // Clearing the pad leaves the current page unchanged, so the receiver can sign again.
             imgSignature.pData = new PISignature.CSignaturePoints("");
@@ -468,14 +466,14 @@ namespace CoreForms
             ELViewPager secondPager = (ELViewPager)pager.pView.FindViewById(PIResourceExternal.GetId("view_pagerall"));
             imgSignatureDriver = GetControl<PISignature>("imgSignatureDriver");
             // The driver entry has an empty signer name; only the strokes are stored.
-            if (!m_psShipmentStatusPara.pxlSignatures.ContainsKey(PISignature.ESignatureType.ST_Driver))
+            if (!m_psShipmentStatusPara.pxlSignatures.ContainsKey(PISignature.ESignatureType.Driver))
             {
-                m_psShipmentStatusPara.pxlSignatures.Add(PISignature.ESignatureType.ST_Driver, new ELSignature(""));
-                m_psShipmentStatusPara.pxlSignatures[PISignature.ESignatureType.ST_Driver].pSignature = imgSignatureDriver.pData;
+                m_psShipmentStatusPara.pxlSignatures.Add(PISignature.ESignatureType.Driver, new ELSignature(""));
+                m_psShipmentStatusPara.pxlSignatures[PISignature.ESignatureType.Driver].pSignature = imgSignatureDriver.pData;
             }
             else
             {
-                m_psShipmentStatusPara.pxlSignatures[PISignature.ESignatureType.ST_Driver].pSignature = imgSignatureDriver.pData;
+                m_psShipmentStatusPara.pxlSignatures[PISignature.ESignatureType.Driver].pSignature = imgSignatureDriver.pData;
             }
             SetScanShipmentStatus(m_psShipmentStatusPara);
         }
@@ -542,9 +540,9 @@ namespace CoreForms
             mLastClickTime = SystemClock.ElapsedRealtime();
             ELViewPager secondPager = (ELViewPager)pager.pView.FindViewById(PIResourceExternal.GetId("view_pagerall"));
             imgSignatureDriver = GetControl<PISignature>("imgSignatureDriver");
-            if (dictSignatures.ContainsKey(PISignature.ESignatureType.ST_Driver))
+            if (dictSignatures.ContainsKey(PISignature.ESignatureType.Driver))
             {
-                dictSignatures.Remove(PISignature.ESignatureType.ST_Driver);
+                dictSignatures.Remove(PISignature.ESignatureType.Driver);
             }
             imgSignatureDriver.pData = new PISignature.CSignaturePoints("");
         }

@@ -14,9 +14,7 @@ using AndroidX.Core.Content;
 using DatabaseLib;
 using GUILayer;
 using Fennenix.Mobil.BaseLib;
-using StreetMap;
 using ThreadInterface;
-using DolphinBinding;
 
 namespace CoreForms
 {
@@ -49,18 +47,18 @@ namespace CoreForms
                 m_psShipmentStatusPara.pxlSignatures = new Dictionary<PISignature.ESignatureType, ELSignature>();
             }
             EditText txtSigner = (EditText)viewPager.FindViewById(GUILayer.PIResourceExternal.GetId("txtSigner"));
-            if (m_psShipmentStatusPara.pxlSignatures.ContainsKey(PISignature.ESignatureType.Client))
+            if (m_psShipmentStatusPara.pxlSignatures.ContainsKey(PISignature.ESignatureType.Receipient))
             {
                 // Only an existing Client entry is replaced. The new ELSignature holds just the
                 // typed name, so any earlier signature points are dropped until
                 // btnSignatureOK_Click stores the pad data again. When there is no entry yet, none
                 // is added here.
-                m_psShipmentStatusPara.pxlSignatures[PISignature.ESignatureType.Client] = new ELSignature(txtSigner.Text);
+                m_psShipmentStatusPara.pxlSignatures[PISignature.ESignatureType.Receipient] = new ELSignature(txtSigner.Text);
             }
             if (m_psShipmentStatusPara.peSignatureView == ESignatureView.SIGNATUREWITHDOCANDPHOTO)
             {
                 PermissionLibrary.CPermissionItem xlResult = null;
-                if (PermissionLibrary.ELPermission.CheckPermissionAndShowDialog(GetMForm(), PermissionLibrary.CPermissionItem.EELPermissionType.Camera, out xlResult))
+                if (PermissionLibrary.ELPermission.CheckPermissionAndShowDialog(GetMForm(), PermissionLibrary.CPermissionItem.EELPermissionType.CAMERA, out xlResult))
                 {
                     // In the photo mode, the status is not sent from here. The flow continues in
                     // CameraClosingAction once the camera form closes.
@@ -200,7 +198,7 @@ namespace CoreForms
 
             //Status
             string sStatus = GUILayer.PIResourceStrings.GetStringResForLanguage("OrderDetail_StatusLabel", CDefLanguage.GetLanguageCode(CDriver.GetCurrentDriver().GetCustomerLanguageCode));
-            CStatusCode xlStatus = CStatusCode.GetStatusForCodeWithLanguage(m_psShipmentStatusPara.psStatusCode, CStatusCode.EStatusType.Driver, CDriver.GetCurrentDriver().GetCustomerLanguageCode);
+            CStatusCode xlStatus = CStatusCode.GetStatusForCodeWithLanguage(m_psShipmentStatusPara.psStatusCode, CStatusCode.EStatusType.CustomerStatus, CDriver.GetCurrentDriver().GetCustomerLanguageCode);
             // The cast to object makes this a reference null check and bypasses any overloaded ==
             // on CStatusCode. An unknown status code shows an empty description.
             string sStatusDesc = ((object)xlStatus == null ? "" : xlStatus.psDescription);
@@ -231,19 +229,19 @@ namespace CoreForms
             imgSignature = GetControl<PISignature>("imgSignature");
             // pxlSignatures is expected to exist here. It is created in btnSignerOK_Click, which
             // has to run first.
-            if (!m_psShipmentStatusPara.pxlSignatures.ContainsKey(PISignature.ESignatureType.Client))
+            if (!m_psShipmentStatusPara.pxlSignatures.ContainsKey(PISignature.ESignatureType.Receipient))
             {
-                m_psShipmentStatusPara.pxlSignatures.Add(PISignature.ESignatureType.Client, new ELSignature(imgSignature.pSignerName));
+                m_psShipmentStatusPara.pxlSignatures.Add(PISignature.ESignatureType.Receipient, new ELSignature(imgSignature.pSignerName));
                 // The entry is added with the signer name first, and the drawn points are attached
                 // afterwards.
-                m_psShipmentStatusPara.pxlSignatures[PISignature.ESignatureType.Client].pSignature = imgSignature.pData;
+                m_psShipmentStatusPara.pxlSignatures[PISignature.ESignatureType.Receipient].pSignature = imgSignature.pData;
             }
             else
             {
-                m_psShipmentStatusPara.pxlSignatures[PISignature.ESignatureType.Client].pSignature = imgSignature.pData;
+                m_psShipmentStatusPara.pxlSignatures[PISignature.ESignatureType.Receipient].pSignature = imgSignature.pData;
                 // The name is copied again because the entry may still carry the name from an
                 // earlier pass.
-                m_psShipmentStatusPara.pxlSignatures[PISignature.ESignatureType.Client].psSignerName = imgSignature.pSignerName;
+                m_psShipmentStatusPara.pxlSignatures[PISignature.ESignatureType.Receipient].psSignerName = imgSignature.pSignerName;
             }
             // With a driver signature required, sending is postponed to
             // btnSignatureDriverOK_Click.
@@ -281,9 +279,9 @@ namespace CoreForms
             // This removes from dictSignatures, not from m_psShipmentStatusPara.pxlSignatures. A
             // Client signature already stored in the status parameter stays until the next OK
             // click overwrites it.
-            if (dictSignatures.ContainsKey(PISignature.ESignatureType.Client))
+            if (dictSignatures.ContainsKey(PISignature.ESignatureType.Receipient))
             {
-                dictSignatures.Remove(PISignature.ESignatureType.Client);
+                dictSignatures.Remove(PISignature.ESignatureType.Receipient);
             }
             imgSignature.pData = new PISignature.CSignaturePoints("");
         }
@@ -408,9 +406,9 @@ namespace CoreForms
             // txtSigner is searched for in pager.pView here, whereas btnSignerOK_Click searches
             // viewPager.
             EditText txtSigner = (EditText)pager.pView.FindViewById(GUILayer.PIResourceExternal.GetId("txtSigner"));
-            if (m_psShipmentStatusPara.pxlSignatures.ContainsKey(PISignature.ESignatureType.Client))
+            if (m_psShipmentStatusPara.pxlSignatures.ContainsKey(PISignature.ESignatureType.Receipient))
             {
-                m_psShipmentStatusPara.pxlSignatures[PISignature.ESignatureType.Client] = new ELSignature(txtSigner.Text);
+                m_psShipmentStatusPara.pxlSignatures[PISignature.ESignatureType.Receipient] = new ELSignature(txtSigner.Text);
             }
             imgSignature = GetControl<PISignature>("imgSignature");
             imgSignature.pData = new PISignature.CSignaturePoints("");
@@ -435,15 +433,15 @@ namespace CoreForms
                 mLastClickTime = SystemClock.ElapsedRealtime();
             }
             imgSignature = GetControl<PISignature>("imgSignature");
-            if (!m_psShipmentStatusPara.pxlSignatures.ContainsKey(PISignature.ESignatureType.Client))
+            if (!m_psShipmentStatusPara.pxlSignatures.ContainsKey(PISignature.ESignatureType.Receipient))
             {
-                m_psShipmentStatusPara.pxlSignatures.Add(PISignature.ESignatureType.Client, new ELSignature(imgSignature.pSignerName));
-                m_psShipmentStatusPara.pxlSignatures[PISignature.ESignatureType.Client].pSignature = imgSignature.pData;
+                m_psShipmentStatusPara.pxlSignatures.Add(PISignature.ESignatureType.Receipient, new ELSignature(imgSignature.pSignerName));
+                m_psShipmentStatusPara.pxlSignatures[PISignature.ESignatureType.Receipient].pSignature = imgSignature.pData;
             }
             else
             {
-                m_psShipmentStatusPara.pxlSignatures[PISignature.ESignatureType.Client].pSignature = imgSignature.pData;
-                m_psShipmentStatusPara.pxlSignatures[PISignature.ESignatureType.Client].psSignerName = imgSignature.pSignerName;
+                m_psShipmentStatusPara.pxlSignatures[PISignature.ESignatureType.Receipient].pSignature = imgSignature.pData;
+                m_psShipmentStatusPara.pxlSignatures[PISignature.ESignatureType.Receipient].psSignerName = imgSignature.pSignerName;
             }
             if (withPara.pbShowDriverSignature)
             {
@@ -480,9 +478,9 @@ namespace CoreForms
             imgSignature = GetControl<PISignature>("imgSignature");
             // Like the normal refresh, this clears dictSignatures only. The entry in the status
             // parameter is kept until the next OK click.
-            if (dictSignatures.ContainsKey(PISignature.ESignatureType.Client))
+            if (dictSignatures.ContainsKey(PISignature.ESignatureType.Receipient))
             {
-                dictSignatures.Remove(PISignature.ESignatureType.Client);
+                dictSignatures.Remove(PISignature.ESignatureType.Receipient);
             }
             imgSignature.pData = new PISignature.CSignaturePoints("");
         }
@@ -595,11 +593,11 @@ namespace CoreForms
                 m_psShipmentStatusPara.pxlSignatures = new Dictionary<PISignature.ESignatureType, ELSignature>();
             }
             EditText txtSigner = (EditText)pager.pView.FindViewById(GUILayer.PIResourceExternal.GetId("txtSigner"));
-            if (m_psShipmentStatusPara.pxlSignatures.ContainsKey(PISignature.ESignatureType.Client))
+            if (m_psShipmentStatusPara.pxlSignatures.ContainsKey(PISignature.ESignatureType.Receipient))
             {
                 // As in the normal flow, an existing Client entry is reset to just the typed name,
                 // and nothing is added when it is missing.
-                m_psShipmentStatusPara.pxlSignatures[PISignature.ESignatureType.Client] = new ELSignature(txtSigner.Text);
+                m_psShipmentStatusPara.pxlSignatures[PISignature.ESignatureType.Receipient] = new ELSignature(txtSigner.Text);
             }
             imgSignature = GetControl<PISignature>("imgSignature");
             imgSignature.pData = new PISignature.CSignaturePoints("");

@@ -34,13 +34,13 @@ namespace CoreForms
 			// The entry is created only once per status parameter. Later confirms overwrite both
 			// the points and the signer name, so a re-signed page replaces the earlier capture and
 			// never adds a duplicate key.
-			if (!m_psShipmentStatusPara.pxlSignatures.ContainsKey (PISignature.ESignatureType.DriverShipping)) 
+			if (!m_psShipmentStatusPara.pxlSignatures.ContainsKey (PISignature.ESignatureType.Driver)) 
 			{
-				m_psShipmentStatusPara.pxlSignatures.Add (PISignature.ESignatureType.DriverShipping, new ELSignature (imgSignature.pSignerName));
-				m_psShipmentStatusPara.pxlSignatures [PISignature.ESignatureType.DriverShipping].pSignature = imgSignature.pData;
+				m_psShipmentStatusPara.pxlSignatures.Add (PISignature.ESignatureType.Driver, new ELSignature (imgSignature.pSignerName));
+				m_psShipmentStatusPara.pxlSignatures [PISignature.ESignatureType.Driver].pSignature = imgSignature.pData;
 			} else {
-				m_psShipmentStatusPara.pxlSignatures [PISignature.ESignatureType.DriverShipping].pSignature = imgSignature.pData;
-				m_psShipmentStatusPara.pxlSignatures [PISignature.ESignatureType.DriverShipping].psSignerName = imgSignature.pSignerName;
+				m_psShipmentStatusPara.pxlSignatures [PISignature.ESignatureType.Driver].pSignature = imgSignature.pData;
+				m_psShipmentStatusPara.pxlSignatures [PISignature.ESignatureType.Driver].psSignerName = imgSignature.pSignerName;
 			}
 
 			// When a driver signature is also required, the status is not sent here. The pager
@@ -118,9 +118,9 @@ namespace CoreForms
 			this.imgSignature = GetControl<PISignature> ("imgSignature");
 
 			// Unterschrift löschen
-			if (dictSignatures.ContainsKey (PISignature.ESignatureType.DriverShipping)) 
+			if (dictSignatures.ContainsKey (PISignature.ESignatureType.Driver)) 
 			{
-				dictSignatures.Remove (PISignature.ESignatureType.DriverShipping);
+				dictSignatures.Remove (PISignature.ESignatureType.Driver);
 			}
 			imgSignature.pData = new PISignature.CSignaturePoints ("");
 
@@ -403,7 +403,7 @@ namespace CoreForms
                     m_psShipmentStatusPara = withPara;
 
                     actuellTour.pTourStop.isSelected = false;
-                    actuellTour.pTourStop.peStatus = CTourStop.EStatus.storniert;
+                    actuellTour.pTourStop.peStatus = CTourStop.EStatus.STORNO;
 
                     // Update TourStopStatus in TourStop List of OrderOverview.
                     CTourStop tourStop = pxlTourStops.Where(s => s.pi4ServerOId == actuellTour.pTourStop.pi4ServerOId).FirstOrDefault();
@@ -412,7 +412,7 @@ namespace CoreForms
                     // objects are updated separately because they can be different instances.
                     if (tourStop != null)
                     {
-                        tourStop.peStatus = CTourStop.EStatus.storniert;
+                        tourStop.peStatus = CTourStop.EStatus.STORNO;
                         tourStop.isSelected = false;
                     }
                     using (CSQL.LockDb())
@@ -621,7 +621,7 @@ namespace CoreForms
                 para.pbCreateStatus = true;
                 // here 15S is status code for tourstop finished.
                 para.psStatusCode = "15S";
-                para.peStatusType = CStatusCode.EStatusType.Ereignis;
+                para.peStatusType = CStatusCode.EStatusType.Reason;
 
                 this.SendStatus(para, actuellTour.pTourStop.pxlShipments, false, currentWithParaFromShipment.psReason);
 
@@ -641,13 +641,13 @@ namespace CoreForms
 				// The stop is marked finished in memory and in the database only after both status
 				// sends have returned.
 				actuellTour.pTourStop.isSelected = false;
-				actuellTour.pTourStop.peStatus = CTourStop.EStatus.abgeschlossen;
+				actuellTour.pTourStop.peStatus = CTourStop.EStatus.END;
 
 				// Update TourStopStatus in TourStop List of tourItems.
 				CTourStop tourStop = pxlTourStops.Where(s => s.pi4ServerOId == actuellTour.pTourStop.pi4ServerOId).FirstOrDefault();
 				if (tourStop != null)
                 {
-					tourStop.peStatus = CTourStop.EStatus.abgeschlossen;
+					tourStop.peStatus = CTourStop.EStatus.END;
 					tourStop.isSelected = false;
 				}
                 using (CSQL.LockDb())
@@ -710,6 +710,25 @@ namespace CoreForms
 				if (waitingDialog != null)
 					waitingDialog.Close(true);
 			});
+		}
+
+		/// <summary>
+		/// Pages of the tour pagers, in the order of the layouts in the flipper XML.
+		/// </summary>
+		internal enum EViewPages
+		{
+			frmPagerTourLayoutMain = 0,
+			frmPagerTourLayoutSecond = 1,
+			frmPagerTourLayoutTour = 1,
+			frmEditDelay = 2,
+			frmInfoDialog = 4,
+			frmShowAllOrders = 5,
+			frmPagerTourLayoutPause = 6,
+			frmCancelTourStop = 11,
+			frmWarningNotSignatured = 12,
+			frmPagerTourFreeText = 14,
+			frmEditTrailer = 15,
+			frmShowSignatureDriver = 19,
 		}
 	}
 }

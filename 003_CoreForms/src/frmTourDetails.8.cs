@@ -18,17 +18,13 @@ namespace CoreForms
     using GUILayer;
     using BaseLib;
     using Android.OS;
-    using Database;
     using Android.Graphics;
-    using TicketPrint;
-    using static DatabaseLib.CMessurement.LogTypes;
     using DatabaseLib;
     using Fennenix.Mobil.BaseLib;
     using Android.Graphics.Drawables;
     using GeoLocationService;
     using AndroidX.GridLayout.Widget;
     using AndroidX.Fragment.App;
-    using CoreForms.UserControl;
 
     #endregion Using Directives
 
@@ -56,7 +52,7 @@ namespace CoreForms
                     ButtonEventWithParameter withPara1 = new ButtonEventWithParameter();
                     withPara1.pbCreateStatus = true;
                     withPara1.psStatusCode = "15S";
-                    withPara1.peStatusType = CStatusCode.EStatusType.Finished;
+                    withPara1.peStatusType = CStatusCode.EStatusType.PositionStatus;
 
                     // The finish status covers every shipment of the stop, not only the selected
                     // ones, and carries the reason the user gave for the first status.
@@ -90,14 +86,14 @@ namespace CoreForms
                     // The stop is marked Finished here, before CheckForRollcardEnd runs. That
                     // check requires every stop of the transport order to be Finished or
                     // Overtaken, so this stop has to be finished first.
-                    actuellTour.pTourStop.peStatus = CTourStop.EStatus.Finished;
+                    actuellTour.pTourStop.peStatus = CTourStop.EStatus.END;
 
                     // pxlTourStops can hold a different object for the same server stop. Both
                     // copies are updated so the list and the current stop agree.
                     CTourStop item = pxlTourStops.Where(s => s.pi4ServerOId == actuellTour.pTourStop.pi4ServerOId).FirstOrDefault();
                     if (item != null)
                     {
-                        item.peStatus = CTourStop.EStatus.Finished;
+                        item.peStatus = CTourStop.EStatus.END;
                         item.isSelected = false;
                     }
 
@@ -186,7 +182,7 @@ namespace CoreForms
         {
             if ((SystemClock.ElapsedRealtime() - mLastClickTime) < 1500L)
             {
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, string.Format("ElapsedRealtime ={0}, lastclicktime={1}", SystemClock.ElapsedRealtime(),mLastClickTime)));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, string.Format("ElapsedRealtime ={0}, lastclicktime={1}", SystemClock.ElapsedRealtime(),mLastClickTime)));
                 return;
             }
             mLastClickTime = SystemClock.ElapsedRealtime();
@@ -221,7 +217,7 @@ namespace CoreForms
         {
             if (Android.OS.SystemClock.ElapsedRealtime() - mLastClickTime < 1500L)
             {
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, string.Format("ElapsedRealtime ={0}, lastclicktime={1}", SystemClock.ElapsedRealtime(), mLastClickTime)));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, string.Format("ElapsedRealtime ={0}, lastclicktime={1}", SystemClock.ElapsedRealtime(), mLastClickTime)));
                 return;
             }
             mLastClickTime = SystemClock.ElapsedRealtime();
@@ -254,9 +250,9 @@ namespace CoreForms
             {
                 // All() returns true for an empty stop list, so an order with no stops also counts
                 // as finished.
-                if (tActiveOrder.pxlTourStops.All(ts => ts.peStatus == CTourStop.EStatus.Finished || ts.peStatus == CTourStop.EStatus.Overtaken))
+                if (tActiveOrder.pxlTourStops.All(ts => ts.peStatus == CTourStop.EStatus.END || ts.peStatus == CTourStop.EStatus.END))
                 {
-                    tActiveOrder.peTransportOrderStatus = CTransportOrder.ETransportOrderStatus.Finished;
+                    tActiveOrder.peTransportOrderStatus = CTransportOrder.ETransportOrderStatus.End;
                     using (CSQL.LockDb())
                     {
                         CSQL.pDBLocked.Update(tActiveOrder);
@@ -278,7 +274,7 @@ namespace CoreForms
         {
             if ((SystemClock.ElapsedRealtime() - mLastClickTime) < 1000L)
             {
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, string.Format("ElapsedRealtime ={0}, lastclicktime={1}", SystemClock.ElapsedRealtime(), mLastClickTime)));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, string.Format("ElapsedRealtime ={0}, lastclicktime={1}", SystemClock.ElapsedRealtime(), mLastClickTime)));
                 return;
             }
             mLastClickTime = SystemClock.ElapsedRealtime();
@@ -296,7 +292,7 @@ namespace CoreForms
         {
             if ((SystemClock.ElapsedRealtime() - mLastClickTime) < 1000L)
             {
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, string.Format("ElapsedRealtime ={0}, lastclicktime={1}", SystemClock.ElapsedRealtime(), mLastClickTime)));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, string.Format("ElapsedRealtime ={0}, lastclicktime={1}", SystemClock.ElapsedRealtime(), mLastClickTime)));
                 return;
             }
             mLastClickTime = SystemClock.ElapsedRealtime();
@@ -312,7 +308,7 @@ namespace CoreForms
         {
             if ((SystemClock.ElapsedRealtime() - mLastClickTime) < 1000L)
             {
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, string.Format("ElapsedRealtime ={0}, lastclicktime={1}", SystemClock.ElapsedRealtime(), mLastClickTime)));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, string.Format("ElapsedRealtime ={0}, lastclicktime={1}", SystemClock.ElapsedRealtime(), mLastClickTime)));
                 return;
             }
             mLastClickTime = SystemClock.ElapsedRealtime();
@@ -365,7 +361,7 @@ namespace CoreForms
                     CTourStop tourStop = actuellTour.pTourStop;
                     // Finished statuses save their icon on the stop. Arrived statuses save it on
                     // each chosen order. Other status types change no icon.
-                    if (tourStop != null && withPara.peStatusType == CStatusCode.EStatusType.Finished)
+                    if (tourStop != null && withPara.peStatusType == CStatusCode.EStatusType.PositionStatus)
                     {
                         tourStop.psLastStatusIcon = withPara.psNormalResourceIcon;
                         using (CSQL.LockDb())
@@ -373,7 +369,7 @@ namespace CoreForms
                             CSQL.pDBLocked.Update(tourStop);
                         }
                     }
-                    else if (withPara.peStatusType == CStatusCode.EStatusType.Arrived)
+                    else if (withPara.peStatusType == CStatusCode.EStatusType.Reason)
                     {
                         foreach (COrder v in choosenOrders)
                         {
@@ -396,9 +392,9 @@ namespace CoreForms
                         using (CSQL.LockDb())
                         {
                             SelectedOrders = tOrder.pxlShipments.Where(s => !s.pbIsClone).ToList();
-                            if (tOrder.peTransportOrderStatus != CTransportOrder.ETransportOrderStatus.RollCardTerminated)
+                            if (tOrder.peTransportOrderStatus != CTransportOrder.ETransportOrderStatus.End)
                             {
-                                tOrder.peTransportOrderStatus = CTransportOrder.ETransportOrderStatus.Loading;
+                                tOrder.peTransportOrderStatus = CTransportOrder.ETransportOrderStatus.Active;
                                 CSQL.pDBLocked.Update(tOrder);
                             }
                         }
@@ -445,7 +441,7 @@ namespace CoreForms
         {
             if ((SystemClock.ElapsedRealtime() - mLastClickTime) < 1000L)
             {
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, string.Format("ElapsedRealtime ={0}, lastclicktime={1}", SystemClock.ElapsedRealtime(), mLastClickTime)));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, string.Format("ElapsedRealtime ={0}, lastclicktime={1}", SystemClock.ElapsedRealtime(), mLastClickTime)));
                 return;
             }
             mLastClickTime = SystemClock.ElapsedRealtime();
@@ -493,7 +489,7 @@ namespace CoreForms
                         {
                             CTourStop currentTourStopView = tItem.pTourStop;
                             PIButton button = tItem.btnTourstop;
-                            if (transportOrder.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.WithStat)
+                            if (transportOrder.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.Active)
                             { //transport order was in status "WithStat"
                                 if (button != null)
                                 {
@@ -501,7 +497,7 @@ namespace CoreForms
                                 }
 
                             }
-                            else if (transportOrder.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.Loading)
+                            else if (transportOrder.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.Active)
                             {   //status wich has to be changed is "Loading"
                                 if (null != button)
                                 {
@@ -512,7 +508,7 @@ namespace CoreForms
 
                         using (CSQL.LockDb())
                         {
-                            transportOrder.peTransportOrderStatus = CTransportOrder.ETransportOrderStatus.RollCardTerminated;
+                            transportOrder.peTransportOrderStatus = CTransportOrder.ETransportOrderStatus.End;
                             CSQL.pDBLocked.Update(transportOrder);
                         }
                     }
@@ -591,7 +587,7 @@ namespace CoreForms
                 bool bOrderIsFinished = false;
                 foreach (DatabaseLib.COrder o in newR)
                 {
-                    if (o.pTourStop != null && o.pTourStop.peStatus == CTourStop.EStatus.Overtaken)
+                    if (o.pTourStop != null && o.pTourStop.peStatus == CTourStop.EStatus.END)
                     {
                         bOrderIsFinished = true;
                         break;
@@ -619,7 +615,7 @@ namespace CoreForms
                     {
                         // The abbreviation comes from looking up the status code as an Arrived
                         // type. If there is no match, the abbreviation is left empty.
-                        CStatusCode foundStatusCode = CStatusCode.GetStatusForCode(stateToViewInList.ps4StatusCode, CStatusCode.EStatusType.Arrived);
+                        CStatusCode foundStatusCode = CStatusCode.GetStatusForCode(stateToViewInList.ps4StatusCode, CStatusCode.EStatusType.Reason);
                         if (foundStatusCode != null)
                         {
                             window = new DataItemOrderView(order.pi4OId, DataItemOrderView.EOrderViewType.Normal,
@@ -701,7 +697,7 @@ namespace CoreForms
 
                     break;
                 case 3:
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "Starting finished stops"));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Starting finished stops"));
                     frmFinishedStops forms = (frmFinishedStops)this.CreateForm(typeof(frmFinishedStops));
                     forms.FormResumeAction = new Action(forms.FormOnResume);
                     forms.BurgerItemSelected = new Action<IMenuItem>(forms.BurgerMenuItemSelected);
@@ -709,7 +705,7 @@ namespace CoreForms
                     forms.Show(false);
                     break;
                 case 4:
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "Starting settings"));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Starting settings"));
                     frmSettings frm2 = (frmSettings)this.CreateForm(typeof(frmSettings));
                     frm2.FormResumeAction = new Action(frm2.FormOnResume);
                     frm2.BurgerItemSelected = new Action<IMenuItem>(frm2.BurgerMenuItemSelected);

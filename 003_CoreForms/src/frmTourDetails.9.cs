@@ -17,15 +17,15 @@ namespace CoreForms
         public void BackAction_Click()
         {
             StandardAlertBox(GetRes("Main_Exit"), GetRes("Main_ExitMsg"),
-                PIAlertBox.EAlertBoxButtons.OKCancel, PIAlertBox.EDialogIcons.Question,
+                PIAlertBox.EAlertBoxButtons.Ok | PIAlertBox.EAlertBoxButtons.Cancel, PIAlertBox.EDialogIcons.Question,
                 (args) =>
                 {
-                    if (args.peButton == PIAlertBox.EAlertBoxButtons.OK)
+                    if (args.peButton == PIAlertBox.EAlertBoxButtons.Ok)
                     {
-                        Logging.AddMessage(new LogMessage(severity: Logging.LogLevel.Info,
+                        Logging.AddMessage(new LogMessage(logLevel: Logging.LogLevel.INFO,
                                                         message: "Close all threads"));
 
-                        Logging.AddMessage(new LogMessage(severity: Logging.LogLevel.Info,
+                        Logging.AddMessage(new LogMessage(logLevel: Logging.LogLevel.INFO,
                                                         message: "Exit application"));
 
                         // Threads are aborted before the icon is removed and screens are finished,
@@ -45,7 +45,7 @@ namespace CoreForms
                         }
                         catch (Exception Eroor)
                         {
-                            Logging.AddMessage(new LogMessage(severity: Logging.LogLevel.Error,
+                            Logging.AddMessage(new LogMessage(logLevel: Logging.LogLevel.ERROR,
                                                            message: "Exception Exit app:" + Eroor.StackTrace));
 
                             Application.allThreads.ForEach(thread =>

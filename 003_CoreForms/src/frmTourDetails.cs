@@ -4,7 +4,6 @@ using System.Linq;
 using Android.OS;
 using Android.Widget;
 using Android.Content;
-using Android.Hardware.Display;
 using Fennenix.Mobil.BaseLib;
 using GUILayer;
 using Android.Graphics.Drawables;
@@ -176,7 +175,7 @@ namespace CoreForms
 				// Only NORMAL and STORNO stops are listed, ordered by pi4Sequence, but
 				// pi4AllStoppCount counts every stop. So a label can read "3 of 5" while only four
 				// stops are visible.
-				xlTourStops = pSelectedTransportOrder.pxlTourStops.Where(t => t.peStatus == CTourStop.EStatus.NORMAL || t.peStatus == CTourStop.EStatus.STORNO).OrderBy(t => t.pi4Sequence).ToList();
+				xlTourStops = pSelectedTransportOrder.pxlTourStops.Where(t => t.peStatus == CTourStop.EStatus.NEW || t.peStatus == CTourStop.EStatus.STORNO).OrderBy(t => t.pi4Sequence).ToList();
 
                 pi4AllStoppCount = pSelectedTransportOrder.pxlTourStops.ToList().Count;
             }
@@ -189,11 +188,11 @@ namespace CoreForms
 					// With no order passed in, the first order in LOADED status is taken. If there
 					// is none, the list stays empty and the screen shows no stops.
 					CTransportOrder txxx = CSQL.pDBLocked.Table<CTransportOrder>()
-                        .Where(t => t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.LOADED)
+                        .Where(t => t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.LoadingFinish)
 					.FirstOrDefault();
 					if (txxx != null)
 					{
-						xlTourStops = txxx.pxlTourStops.Where(t => t.peStatus == CTourStop.EStatus.NORMAL || t.peStatus == CTourStop.EStatus.STORNO).OrderBy(t => t.pi4Sequence).ToList();
+						xlTourStops = txxx.pxlTourStops.Where(t => t.peStatus == CTourStop.EStatus.NEW || t.peStatus == CTourStop.EStatus.STORNO).OrderBy(t => t.pi4Sequence).ToList();
 						pi4AllStoppCount = txxx.pxlTourStops.ToList().Count;
 					}
 				}
@@ -272,7 +271,7 @@ namespace CoreForms
 					lblTrailer.pText =  tOrder.psTrailerID;
 					lblTruck.pText=tOrder.psVehicleID;					
 
-					if (tOrder.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.COMPLETE)
+					if (tOrder.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.End)
 					{
 
 						// status is reset just before it is tested, so for a completed order the
@@ -295,8 +294,8 @@ namespace CoreForms
 							ClosePopUpDialog();
 						}
 					}
-                    else if (tOrder.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.IN_WORK
-						|| tOrder.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.LOADED)
+                    else if (tOrder.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.Active
+						|| tOrder.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.LoadingFinish)
                     {
 						// The tour timer is started only when it is not already running, so
 						// reopening the screen during an active tour does not restart it.
@@ -369,12 +368,12 @@ namespace CoreForms
 
 			// For a completed order both buttons are hidden. btnSelection is hidden again below in
 			// every case.
-			if (stop.pTransportOrder.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.COMPLETE)
+			if (stop.pTransportOrder.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.End)
 			{
 				btnStopStatus.pbVisible = false;
 				btnSelection.pbVisible = false;
 			}
-			else if (stop.pTransportOrder.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.IN_WORK)
+			else if (stop.pTransportOrder.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.Active)
 			{
 				btnStopStatus.pbVisible = true;
 				btnSelection.pbVisible = false;
@@ -405,7 +404,7 @@ namespace CoreForms
 				{
 					// Pager page 15 is used for a loaded trailer change and page 16 for any other
 					// type. Page 0 is the plain stop menu.
-					if (stop.pTrailerChange.peType == CTrailerChange.EType.LOADED)
+					if (stop.pTrailerChange.peType == CTrailerChange.EType.DROP)
 					{
 						pager.SetCurrentItem(15, true);
 					}
@@ -667,7 +666,7 @@ namespace CoreForms
                     }
 				}
 
-				if (type == COrder.EOrderType.Delivery)
+				if (type == COrder.EOrderType.Shipment)
 				{
 					pager.SetCurrentItem(7, true);
 				}

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using DatabaseLib;
 using GUILayer;
-using GUILayer.PILayoutListForAddTourStop;
+using static GUILayer.PILayoutListForAddTourStop;
 using Fennenix.Mobil.BaseLib;
 using System.Threading;
 using ThreadInterface;

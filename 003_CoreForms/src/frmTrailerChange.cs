@@ -111,7 +111,7 @@ namespace CoreForms
             }
             else
             {
-                if (pTrailerChange.peType == CTrailerChange.EType.daDrop)
+                if (pTrailerChange.peType == CTrailerChange.EType.DROP)
                 {
                     lblTitle.pText = GetRes("TrailerChangeDropTitle");
                 }
@@ -208,14 +208,14 @@ namespace CoreForms
                 // XML payload goes in psAdditionalInfo. The insert runs under the database lock so
                 // it doesn't interleave with other DB writers.
                 CToDo todo = new CToDo();
-                todo.pi4Status = (int)CToDo.EStatus.New;
+                todo.pi4Status = CToDo.EToDoStatus.New;
                 todo.pi4Type = 791;
                 todo.psAdditionalInfo = CreateXml();
-                todo.eMessageType = CToDo.EMessageType.MSG_CHANGE_TRAILER;
+                todo.eMessageType = CToDo.EMessageType.TrailerChange;
                 using (CSQL.LockDb())
                 {
                     CSQL.pDBLocked.Insert(todo);
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Info, "DB Insert new trailer change todo"));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "DB Insert new trailer change todo"));
                 }
                 CloseAction(this);
             }
@@ -510,14 +510,14 @@ namespace CoreForms
         {
             StandardAlertBox(GetRes("Main_Exit"),
                                                     GetRes("Main_ExitMsg"),
-                                                    PIAlertBox.EAlertBoxButtons.abYESNO,
-                                                    PIAlertBox.EDialogIcons.diInformation,
+                                                    PIAlertBox.EAlertBoxButtons.Yes | PIAlertBox.EAlertBoxButtons.No,
+                                                    PIAlertBox.EDialogIcons.Info,
                                                     (args) =>
                                                     {
-                                                        if (args.peButton == PIAlertBox.EAlertBoxButtons.abYES)
+                                                        if (args.peButton == PIAlertBox.EAlertBoxButtons.Yes)
                                                         {
-                                                            Logging.AddMessage(new LogMessage(Logging.LogLevel.Info, "Close all threads"));
-                                                            Logging.AddMessage(new LogMessage(Logging.LogLevel.Info, "Exit application"));
+                                                            Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Close all threads"));
+                                                            Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Exit application"));
                                                             // The catch repeats the same shutdown steps, so the
                                                             // app still exits even if one step throws.
                                                             try
@@ -533,7 +533,7 @@ namespace CoreForms
                                                             }
                                                             catch (Exception ex)
                                                             {
-                                                                Logging.AddMessage(new LogMessage(Logging.LogLevel.Error,
+                                                                Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR,
                                                                     "Exception Exit app:" + ex.StackTrace));
                                                                 Application.allThreads.ForEach
                                                                     (thread =>

@@ -15,12 +15,10 @@ using Android.OS;
 using Android.Hardware;
 using Android.Media;
 using Garralia.Brc.Android;
-using GARRALIABarcodeBinding;
 using Android.Views.InputMethods;
 using DatabaseLib;
 using Fennenix.Mobil.BaseLib;
 using System.Xml;
-using GARRALIAPermissionLibrary;
 using System.Timers;
 using SQLite;
 using System.Linq.Expressions;
@@ -247,7 +245,7 @@ namespace CoreForms
 
 			// This runs on the waiting dialog's action, not on the UI thread. For that reason
 			// every exit path closes the dialog and the scanner through RunOnUiThread.
-			if (PIDevice.GetReturnCode(res) == PIDevice.EResultCodes.SUCCESS)
+			if (PIDevice.GetReturnCode(res) == PIDevice.EResultCodes.Ok)
 			{
 				// An empty answer with a success code ends the scan without importing anything.
 				if (String.IsNullOrEmpty(res))
@@ -306,7 +304,7 @@ namespace CoreForms
 					// A transport order whose reference already exists locally is skipped
 					// entirely, together with its shipments and tour stops, and contributes no
 					// ids.
-					CTransportOrder transportOrder = SQLLite.db.Table<CTransportOrder>().Where(t => t.psReference == psReference).FirstOrDefault();
+					CTransportOrder transportOrder = CSQL.pDBLocked.Table<CTransportOrder>().Where(t => t.psReference == psReference).FirstOrDefault();
 
 					if (transportOrder == null)
 					{
@@ -320,7 +318,7 @@ namespace CoreForms
 						// The geo update interval falls back to 900000 when the element is missing
 						// or does not parse.
 						cTransportOrder.pi4GeoUpdateInterval = node.GetTextSafe("GeoTrackInterval") != null ? node.GetTextSafe("GeoTrackInterval").ToInt(900000) : 900000;
-						cTransportOrder.peTransportOrderStatus = CTransportOrder.ETransportOrderStatus.NEW;
+						cTransportOrder.peTransportOrderStatus = CTransportOrder.ETransportOrderStatus.New;
 
 						cTransportOrder.psReference = psReference;
 
@@ -355,13 +353,13 @@ namespace CoreForms
 							switch (sRollType)
 							{
 								case "Z":
-									cTransportOrder.peRollcardType = CTransportOrder.ERollcardType.ROLLCARD_ZWL;
+									cTransportOrder.peRollcardType = CTransportOrder.ERollcardType.Z;
 									break;
 								case "V":
-									cTransportOrder.peRollcardType = CTransportOrder.ERollcardType.ROLLCARD_VMLZ;
+									cTransportOrder.peRollcardType = CTransportOrder.ERollcardType.V;
 									break;
 								case "D":
-									cTransportOrder.peRollcardType = CTransportOrder.ERollcardType.ROLLCARD_DV;
+									cTransportOrder.peRollcardType = CTransportOrder.ERollcardType.D;
 									break;
 								default:
 									cTransportOrder.peRollcardType = CTransportOrder.ERollcardType.NONE;
@@ -373,23 +371,23 @@ namespace CoreForms
 							cTransportOrder.peRollcardType = CTransportOrder.ERollcardType.NONE;
 						}
 						XmlNode child = node.SelectSingleNode("TransportOrderType");
-						cTransportOrder.peTransportOrderType = CTransportOrder.ETransportOrderType.TOUR_DESTINATION;
+						cTransportOrder.peTransportOrderType = CTransportOrder.ETransportOrderType.None;
 
-						lock (SQLLite.db)
+						lock (CSQL.pDBLocked)
 						{
 							Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB Insert new transport order"));
-							SQLLite.db.Insert(cTransportOrder);
+							CSQL.pDBLocked.Insert(cTransportOrder);
 						}
 
 						// This scans every stored transport order, not just the new one. Because
 						// the order inserted just above is typed TOUR_DESTINATION, it never sets
 						// the flag by itself; only an existing TOUR order does.
 						bool bHasTourStopOrder = false;
-						lock (SQLLite.db)
+						lock (CSQL.pDBLocked)
 						{
-							foreach (var to in SQLLite.db.Table<CTransportOrder>().ToList())
+							foreach (var to in CSQL.pDBLocked.Table<CTransportOrder>().ToList())
 							{
-								if (to.peTransportOrderType == CTransportOrder.ETransportOrderType.TOUR)
+								if (to.peTransportOrderType == CTransportOrder.ETransportOrderType.None)
 								{
 									bHasTourStopOrder = true;
 									break;
@@ -408,7 +406,7 @@ namespace CoreForms
 
 								int shipmentId = shipmentNode.Attributes["ObjectId"].InnerText.ToInt(0);
 
-								toReturnIDs.Add(shipmentId + "|"+(int)EOrderTodoActionType.SAVE_SAVE);
+								toReturnIDs.Add(shipmentId + "|"+(int)EOrderImportResult.SUCCESS);
 							}
 
 						}
@@ -422,14 +420,14 @@ namespace CoreForms
 							// shipment a no-op.
 							int serverId = shipmentNode.Attributes["ObjectId"].InnerText.ToInt();
 
-							List<COrder> lTemp = SQLLite.db.Table<COrder>().Where(o => o.pi4OIdServer == serverId).ToList();
+							List<COrder> lTemp = CSQL.pDBLocked.Table<COrder>().Where(o => o.pi4OIdServer == serverId).ToList();
 							if (lTemp.Count > 0)
 							{
 								bTaken = true;
 							}
 							if (bTaken)
 							{
-								toReturnIDs.Add(serverId + "|"+(int)EOrderTodoActionType.SAVE_EXISTS);
+								toReturnIDs.Add(serverId + "|"+(int)EOrderImportResult.ORDER_IS_ALREADY_IMPORTED);
 								bTaken = false;
 								continue;
 							}
@@ -441,10 +439,10 @@ namespace CoreForms
 
 							// This loads the whole order table into memory for each shipment, and
 							// the filter is applied in LINQ to objects, not in SQL.
-							List<COrder> orderList = SQLLite.db.Table<COrder>().ToList();
+							List<COrder> orderList = CSQL.pDBLocked.Table<COrder>().ToList();
 							if (orderList != null && orderList.Count > 0 && orderList.Where(o => o.pi4OIdTranspoDispoServer == tdId).ToList().Count > 0)
 							{
-								toReturnIDs.Add(serverId + "|"+(int)EOrderTodoActionType.SAVE_EXISTS);
+								toReturnIDs.Add(serverId + "|"+(int)EOrderImportResult.ORDER_IS_ALREADY_IMPORTED);
 								bTaken = false;
 								continue;
 							}
@@ -457,19 +455,19 @@ namespace CoreForms
 							// The id is reported as saved before any insert is made. If a later
 							// step throws, the list already holds this entry, but the outer catch
 							// also discards the list, since nothing after the catch returns it.
-							toReturnIDs.Add(serverId + "|"+(int)EOrderTodoActionType.SAVE_SAVE);
+							toReturnIDs.Add(serverId + "|"+(int)EOrderImportResult.SUCCESS);
 
 							cOrder.pi4OTransportOrderId = cTransportOrder.pi4OId;
-							cOrder.peOrderBadgeState = COrder.EOrderBadgeState.BEFORE_LOADING;
+							cOrder.peOrderBadgeState = COrder.EOrderBadgeState.New;
 
 							cOrder.pi4SequenceOnTransportOrder = shipmentNode.GetTextSafe("SequenceOnTransportOrder").ToInt();
 
 							// A ShipmentType code other than PU or DEL, including a missing or
 							// non-numeric one, is forced to PU.
 							COrder.EOrderType eOrderType = (COrder.EOrderType)shipmentNode.SelectSingleNode("ShipmentType").GetTextSafe("Code").ToInt();
-							if ((eOrderType != COrder.EOrderType.PU) && eOrderType != COrder.EOrderType.DEL)
+							if ((eOrderType != COrder.EOrderType.Pickup) && eOrderType != COrder.EOrderType.Shipment)
 							{
-								eOrderType = COrder.EOrderType.PU;
+								eOrderType = COrder.EOrderType.Pickup;
 							}
 
 
@@ -482,10 +480,10 @@ namespace CoreForms
 								switch (sMOT)
 								{
 									case "V":
-										cOrder.peModeOfTransportation = COrder.EModeOfTransportation.TRKD;
+										cOrder.peModeOfTransportation = COrder.EModeOfTransportation.V;
 										break;
 									case "L":
-										cOrder.peModeOfTransportation = COrder.EModeOfTransportation.AIR;
+										cOrder.peModeOfTransportation = COrder.EModeOfTransportation.L;
 										break;
 									default:
 										cOrder.peModeOfTransportation = COrder.EModeOfTransportation.NONE;
@@ -501,17 +499,17 @@ namespace CoreForms
 							//To be sure AutoAccept is available, script shouldn't compare with string.Empty
 							if (shipmentNode.GetTextSafe("AutoAccept") == null || shipmentNode.GetTextSafe("AutoAccept").ToLower() == "null")
 							{
-								cOrder.peRecordState = COrder.ERecordState.TO_ACCEPT;
+								cOrder.peRecordState = COrder.ERecordState.New;
 							}
 							else
 							{
-								if (shipmentNode.GetTextSafe("AutoAccept") == "N" && cOrder.peOrderType != COrder.EOrderType.DEL)
+								if (shipmentNode.GetTextSafe("AutoAccept") == "N" && cOrder.peOrderType != COrder.EOrderType.Shipment)
 								{
-									cOrder.peRecordState = COrder.ERecordState.TO_ACCEPT;
+									cOrder.peRecordState = COrder.ERecordState.New;
 								}
 								else
 								{
-									cOrder.peRecordState = COrder.ERecordState.ACCEPTED;
+									cOrder.peRecordState = COrder.ERecordState.Accept;
 								}
 							}
 
@@ -520,7 +518,7 @@ namespace CoreForms
 							// never assigned in this method.
 							if (cTransportOrder.pSetting != null && cTransportOrder.pSetting.pbPickupPVAutoAccept)
 							{
-								cOrder.peRecordState = COrder.ERecordState.ACCEPTED;
+								cOrder.peRecordState = COrder.ERecordState.Accept;
 							}
 
 							string sShipmentNo = shipmentNode.GetTextSafe("ShipmentNo");
@@ -682,17 +680,17 @@ namespace CoreForms
 							// twice: a PU row and a DEL row. The tour stop loading and unloading
 							// lookups further down depend on this pair, since each matches by
 							// server id plus order type.
-							cOrderClone.peOrderType = cOrderClone.peOrderType == COrder.EOrderType.PU ? COrder.EOrderType.DEL : COrder.EOrderType.PU;
+							cOrderClone.peOrderType = cOrderClone.peOrderType == COrder.EOrderType.Pickup ? COrder.EOrderType.Shipment : COrder.EOrderType.Pickup;
 
 							// The master order must be inserted first so that its generated pi4OId
 							// exists before it is written into the clone's pi4MasterOrderId;
 							// SQLite-net fills the key on insert.
-							lock (SQLLite.db)
+							lock (CSQL.pDBLocked)
 							{
 								Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB Insert new order"));
-								SQLLite.db.Insert(cOrder);
+								CSQL.pDBLocked.Insert(cOrder);
 								cOrderClone.pi4MasterOrderId = cOrder.pi4OId;
-								SQLLite.db.Insert(cOrderClone);
+								CSQL.pDBLocked.Insert(cOrderClone);
 							}
 
 							int originalId = cOrderClone.pi4OId;
@@ -705,9 +703,9 @@ namespace CoreForms
 							{
 								inst.pi4OrderOId = cOrder.pi4OId;
 							}
-							lock (SQLLite.db)
+							lock (CSQL.pDBLocked)
 							{
-								SQLLite.db.InsertAll(Instructions);
+								CSQL.pDBLocked.InsertAll(Instructions);
 							}
 
 							XmlNode recipientAddressNode = null;
@@ -762,7 +760,7 @@ namespace CoreForms
 								cPos.pi4PosNo = posNode.GetTextSafe("NumPu").ToInt();
 								cPos.pi4Server4OId = posNode.Attributes["ObjectId"].InnerText.ToInt();
 
-								if (CConfig.pCurrent.peAppMode == CConfig.EApplicationMode.CONTAINER)
+								if (CConfig.pCurrent.peAppMode == CConfig.EApplicationMode.PickupSheet)
 								{
 									cPos.psLoadUnit = posNode.GetTextSafe("ContainerType");
 									cPos.pi4Amount = posNode.GetTextSafe("NumContainer").ToInt();
@@ -776,11 +774,11 @@ namespace CoreForms
 								CPosition cPosClone = CPosition.Clone(cPos);
 								cPosClone.pi4OrderOId = cOrderClone.pi4OId;
 
-								lock (SQLLite.db)
+								lock (CSQL.pDBLocked)
 								{
 									Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB Insert position"));
-									SQLLite.db.Insert(cPos);
-									SQLLite.db.Insert(cPosClone);
+									CSQL.pDBLocked.Insert(cPos);
+									CSQL.pDBLocked.Insert(cPosClone);
 								}
 
 								// Package units reference the position's generated key, so they
@@ -795,19 +793,19 @@ namespace CoreForms
 									cPU.pi4BarcodeType = puNode.GetTextSafe("BarcodeType").ToInt();
 									cPU.psBarcode = puNode.GetTextSafe("Barcode");
 
-									lock (SQLLite.db)
+									lock (CSQL.pDBLocked)
 									{
 										Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB Insert package unit"));
-										SQLLite.db.Insert(cPU);
+										CSQL.pDBLocked.Insert(cPU);
 									}
 
 									CPackageUnit cPUClone = CPackageUnit.Clone(cPU);
 									cPUClone.pi4PositionOId = cPosClone.pi4OId;
 
-									lock (SQLLite.db)
+									lock (CSQL.pDBLocked)
 									{
 										Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB Insert package unit"));
-										SQLLite.db.Insert(cPUClone);
+										CSQL.pDBLocked.Insert(cPUClone);
 									}
 								}
 							}
@@ -818,7 +816,7 @@ namespace CoreForms
 						foreach (XmlNode tourStopNode in node.SelectNodes("TourStop"))
 						{
 							CTourStop tourStop = new CTourStop();
-							tourStop.peStatus = CTourStop.EStatus.ACTIVE;
+							tourStop.peStatus = CTourStop.EStatus.NEW;
 
 							int serverId = tourStopNode.Attributes["ObjectId"].InnerText.ToInt();
 
@@ -880,9 +878,9 @@ namespace CoreForms
 							// The tour stop is inserted before trailer changes, shipments and its
 							// address are processed, because all of those need its generated
 							// pi4OId. Later changes to the stop are written back with Update.
-							lock (SQLLite.db)
+							lock (CSQL.pDBLocked)
 							{
-								SQLLite.db.Insert(tourStop);
+								CSQL.pDBLocked.Insert(tourStop);
 							}
 							XmlNode trailerChangePick = tourStopNode.SelectSingleNode("PickTrailerStopTourStopOfTrailerChange/TrailerChange");
 
@@ -892,9 +890,9 @@ namespace CoreForms
 								// with Update. Having both a pick and a drop change just updates
 								// the same row twice.
 								tourStop.pbHasTrailerChanges = true;
-								lock (SQLLite.db)
+								lock (CSQL.pDBLocked)
 								{
-									SQLLite.db.Update(tourStop);
+									CSQL.pDBLocked.Update(tourStop);
 								}
 								CTrailerChange trailerChange = new CTrailerChange();
 								trailerChange.pi4TourStopOId = tourStop.pi4OId;
@@ -902,10 +900,10 @@ namespace CoreForms
 								// including a missing one, maps to BREAK_LOAD.
 								if (trailerChangePick.GetTextSafe("DroppedPickup") == "3" || trailerChangePick.GetTextSafe("DroppedPickup") == "4")
 								{
-									trailerChange.peChangeType = CTrailerChange.EChangeType.BREAK;
+									trailerChange.peChangeType = CTrailerChange.EChangeType.Normal;
 								}
 								else {
-									trailerChange.peChangeType = CTrailerChange.EChangeType.BREAK_LOAD;
+									trailerChange.peChangeType = CTrailerChange.EChangeType.SwapBody;
 								}
 								trailerChange.peType = CTrailerChange.EType.PICK;
 								double fixedChangeLatitude = 0;
@@ -923,9 +921,9 @@ namespace CoreForms
 
 								trailerChange.pbIsFreeTrailerChange = trailerChangePick.GetTextSafe("IsFreeTrailerChange") == "1" ? true : false;
 								trailerChange.psRemarkDriver = trailerChangePick.GetTextSafe("RemarkDriver");
-								lock (SQLLite.db)
+								lock (CSQL.pDBLocked)
 								{
-									SQLLite.db.Insert(trailerChange);
+									CSQL.pDBLocked.Insert(trailerChange);
 								}
 
 								XmlNode trailerInfoNode = trailerChangePick.SelectSingleNode("Trailer");
@@ -942,9 +940,9 @@ namespace CoreForms
 								// This link uses the trailer change key, which exists only after
 								// the trailer change insert above.
 								trailerChangeInfo.piTrailerChangeOId = trailerChange.pi4OId;
-								lock (SQLLite.db)
+								lock (CSQL.pDBLocked)
 								{
-									SQLLite.db.Insert(trailerChangeInfo);
+									CSQL.pDBLocked.Insert(trailerChangeInfo);
 								}
 							}
 							XmlNode trailerChangeDrop = tourStopNode.SelectSingleNode("DropTrailerstopTourStopOfTrailerChange/TrailerChange");
@@ -952,9 +950,9 @@ namespace CoreForms
 							if (trailerChangeDrop != null)
 							{
 								tourStop.pbHasTrailerChanges = true;
-								lock (SQLLite.db)
+								lock (CSQL.pDBLocked)
 								{
-									SQLLite.db.Update(tourStop);
+									CSQL.pDBLocked.Update(tourStop);
 								}
 								CTrailerChange trailerChange = new CTrailerChange();
 								trailerChange.pi4TourStopOId = tourStop.pi4OId;
@@ -963,10 +961,10 @@ namespace CoreForms
 								trailerChange.peType = CTrailerChange.EType.DROP;
 								if (trailerChangeDrop.GetTextSafe("DroppedPickup") == "3" || trailerChangeDrop.GetTextSafe("DroppedPickup") == "4")
 								{
-									trailerChange.peChangeType = CTrailerChange.EChangeType.BREAK;
+									trailerChange.peChangeType = CTrailerChange.EChangeType.Normal;
 								}
 								else {
-									trailerChange.peChangeType = CTrailerChange.EChangeType.BREAK_LOAD;
+									trailerChange.peChangeType = CTrailerChange.EChangeType.SwapBody;
 								}
 								double fixedChangeLatitude = 0;
 								double fixedChangeLongitude = 0;
@@ -983,9 +981,9 @@ namespace CoreForms
 
 								trailerChange.pbIsFreeTrailerChange = trailerChangeDrop.GetTextSafe("IsFreeTrailerChange") == "1" ? true : false;
 								trailerChange.psRemarkDriver = trailerChangeDrop.GetTextSafe("RemarkDriver");
-								lock (SQLLite.db)
+								lock (CSQL.pDBLocked)
 								{
-									SQLLite.db.Insert(trailerChange);
+									CSQL.pDBLocked.Insert(trailerChange);
 								}
 
 								XmlNode trailerInfoNode = trailerChangeDrop.SelectSingleNode("Trailer");
@@ -996,9 +994,9 @@ namespace CoreForms
 								trailerChangeInfo.psRemarkDispo = trailerInfoNode.GetTextSafe("RemarkDispo");
 								trailerChangeInfo.pbLocked = trailerInfoNode.GetTextSafe("Locked") == "1" ? true : false;
 								trailerChangeInfo.piTrailerChangeOId = trailerChange.pi4OId;
-								lock (SQLLite.db)
+								lock (CSQL.pDBLocked)
 								{
-									SQLLite.db.Insert(trailerChangeInfo);
+									CSQL.pDBLocked.Insert(trailerChangeInfo);
 								}
 							}
 
@@ -1008,7 +1006,7 @@ namespace CoreForms
 								//read order
 								int serverIdLoadingShipment = tourStopLoadShipment.Attributes["ObjectId"].InnerText.ToInt();
 								//get the order from db by serverid
-								DatabaseLib.COrder foundOrderLoading = SQLLite.db.Table<COrder>().Where(o => o.pi4OIdServer == serverIdLoadingShipment && o.peOrderType == DatabaseLib.COrder.EOrderType.PU).FirstOrDefault();
+								DatabaseLib.COrder foundOrderLoading = CSQL.pDBLocked.Table<COrder>().Where(o => o.pi4OIdServer == serverIdLoadingShipment && o.peOrderType == DatabaseLib.COrder.EOrderType.Pickup).FirstOrDefault();
 
 								if(foundOrderLoading != null){
 									foundOrderLoading.pi4TourStopOId = tourStop.pi4OId;
@@ -1018,7 +1016,7 @@ namespace CoreForms
 									// as null, the concatenation treats null as empty.
 									foundOrderLoading.psTourStopOIds = foundOrderLoading.psTourStopOIds + tourStop.pi4OId + ",";
 									//save updated order
-									SQLLite.db.Update(foundOrderLoading);
+									CSQL.pDBLocked.Update(foundOrderLoading);
 								}
 							}
 
@@ -1028,12 +1026,12 @@ namespace CoreForms
 								//read order
 								int serverIdLoadingShipment = tourStopUnloadShipment.Attributes["ObjectId"].InnerText.ToInt();
 								//get the order from db by serverid
-								DatabaseLib.COrder foundOrderUnLoading = SQLLite.db.Table<COrder>().Where(o => o.pi4OIdServer == serverIdLoadingShipment && o.peOrderType == DatabaseLib.COrder.EOrderType.DEL).FirstOrDefault();
+								DatabaseLib.COrder foundOrderUnLoading = CSQL.pDBLocked.Table<COrder>().Where(o => o.pi4OIdServer == serverIdLoadingShipment && o.peOrderType == DatabaseLib.COrder.EOrderType.Shipment).FirstOrDefault();
 								if(foundOrderUnLoading != null){
 									foundOrderUnLoading.pi4TourStopOId = tourStop.pi4OId;
 									foundOrderUnLoading.psTourStopOIds = foundOrderUnLoading.psTourStopOIds + tourStop.pi4OId + ",";
 									//save updated order
-									SQLLite.db.Update(foundOrderUnLoading);
+									CSQL.pDBLocked.Update(foundOrderUnLoading);
 								}
 							}
 
@@ -1044,16 +1042,16 @@ namespace CoreForms
 								DatabaseLib.CAddress address = ImportAddress(tourStopAdress);
 								if (address != null)
 								{
-									lock (SQLLite.db)
+									lock (CSQL.pDBLocked)
 									{
-										SQLLite.db.Insert(address);
+										CSQL.pDBLocked.Insert(address);
 									}
 									// The address key exists only after the insert, so the stop is
 									// saved a second time to store the reference.
 									tourStop.pi4DefaultAddressOId = address.pi4OId;
-									lock (SQLLite.db)
+									lock (CSQL.pDBLocked)
 									{
-										SQLLite.db.Update(tourStop);
+										CSQL.pDBLocked.Update(tourStop);
 									}
 								}
 							}

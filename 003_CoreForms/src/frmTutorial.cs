@@ -18,7 +18,6 @@ using Android;
 using Android.Content.Res;
 using Android.Media;
 using Android.Graphics;
-using static Android.Views.SurfaceHolder;
 using static Android.Media.MediaPlayer;
 using Fennenix.Mobil.BaseLib;
 using Android.Util;

@@ -153,13 +153,13 @@ namespace DatabaseLib {
                 if (fileDeleteTE.Exists)
                 {
                     fileDeleteTE.Delete();
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Information, "Delete successfully wav file " + WavPath));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Delete successfully wav file " + WavPath));
                 }
             }
 
             catch (Exception ex)
             {
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Error, "Delete wav file is not finished: " + ex.StackTrace));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, "Delete wav file is not finished: " + ex.StackTrace));
             }
 
 
@@ -235,7 +235,7 @@ namespace DatabaseLib {
                     real.pbReadyToSent = true;
                     real.peRecordState = ERecordState.Sent;
                     CSQL.pDBLocked.Update(real);
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Information, "DB Update alrira order"));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "DB Update alrira order"));
                 }
             }
 
@@ -243,9 +243,9 @@ namespace DatabaseLib {
             // order.
             foreach (var real in pxlReapronetTransportOrder)
             {
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Information, "Create scan message for alrira order:" + real.psReference));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Create scan message for alrira order:" + real.psReference));
                 //StopStatus
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Information, "Create a new status for alrira"));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Create a new status for alrira"));
                 PIGeoCoordinateData location = PIDevice.GetLocation();
                 var newAlriraStatus = new CAlriraStatus();
                 newAlriraStatus.peStatusType = CAlriraStatus.EStatusType.CustomerStatus;
@@ -275,7 +275,7 @@ namespace DatabaseLib {
                 using (CSQL.LockDb())
                 {
                     CSQL.pDBLocked.Insert(newAlriraStatus);
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Information, "DB insert new alrira status"));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "DB insert new alrira status"));
                 }
 
                 CreateAlriraMessage(newAlriraStatus, real);
@@ -291,7 +291,7 @@ namespace DatabaseLib {
         /// </summary>
         internal static void CreateAlriraMessage(CAlriraStatus status, CAlriraTransportOrder real)
         {
-            Logging.AddMessage(new LogMessage(Logging.LogLevel.Information, "Create alrira status message"));
+            Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Create alrira status message"));
 
             var statuscode = CStatusCode.pDicCustomerStatusCodes.Where(c => c.Value.pxlSpecialMeaning.Contains("Stop")).FirstOrDefault();
             if (statuscode.Value != null)
@@ -300,7 +300,7 @@ namespace DatabaseLib {
                 {
                     using (CSQL.LockDb())
                     {
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Information, "Set alrira order to done"));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Set alrira order to done"));
                         real.peRecordState = CAlriraTransportOrder.ERecordState.Done;
                         CSQL.pDBLocked.Update(real);
                     }
@@ -328,14 +328,14 @@ namespace DatabaseLib {
 
                 using (CSQL.LockDb())
                 {
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Information, "DB Insert new todo"));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "DB Insert new todo"));
                     CSQL.pDBLocked.Insert(newtoDo);
                 }
             }
             catch (Exception xcp)
             {
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Error, "Status message for alrira cannot created."));
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Error, xcp.StackTrace));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, "Status message for alrira cannot created."));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, xcp.StackTrace));
             }
         }
 
@@ -345,7 +345,7 @@ namespace DatabaseLib {
         /// </summary>
         internal static void CreateAlriraMessage(CStatus status)
         {
-            Logging.AddMessage(new LogMessage(Logging.LogLevel.Information, "Create alrira status message"));
+            Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Create alrira status message"));
 
             try
             {
@@ -366,14 +366,14 @@ namespace DatabaseLib {
 
                 using (CSQL.LockDb())
                 {
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Information, "DB Insert new todo"));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "DB Insert new todo"));
                     CSQL.pDBLocked.Insert(newtoDo);
                 }
             }
             catch (Exception xcp)
             {
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Error, "Status message for alrira cannot created."));
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Error, xcp.StackTrace));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, "Status message for alrira cannot created."));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, xcp.StackTrace));
             }
         }
 

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Xml.Serialization;
 using Fennenix.Mobil.BaseLib;
 using SQLite;
-using Fennenix.Mobil.PersistentLib;
 using GUILayer;
 
 namespace DatabaseLib

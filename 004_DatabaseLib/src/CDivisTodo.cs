@@ -3,7 +3,6 @@ using System.Linq;
 using System.Xml.Serialization;
 using SQLite;
 using System.Collections.Generic;
-using Fennenix.Mobil.Components;
 using Fennenix.Mobil.BaseLib;
 
 namespace DatabaseLib

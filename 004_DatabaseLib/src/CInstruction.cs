@@ -35,7 +35,7 @@ namespace DatabaseLib
         {
             get
             {
-                CLanguage pLanguage = PIResourceStrings.GetActiveLanguage();
+                string pLanguage = PIResourceStrings.GetActiveLanguage();
                 using (CSQL.LockDb())
                 {
                     m_pHandlingInstractions = CSQL.pDBLocked.Table<CHandlingInstruction>().Where(hi => hi.psCode == psCode).FirstOrDefault();

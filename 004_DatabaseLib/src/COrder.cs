@@ -5,12 +5,9 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Xml;
-using Fennenix.Mobil.BaseLib.Exceptions;
 using SQLite;
 using Fennenix.Mobil.BaseLib;
 using System.Diagnostics;
-using Extensions = Fennenix.Mobil.BaseLib.CExtensions;
-using ExceptionHandler = Fennenix.Mobil.BaseLib.CExceptionHandler;
 
 namespace DatabaseLib
 {
@@ -99,6 +96,7 @@ namespace DatabaseLib
 
         public enum ERecordStateUnloading
         {
+            None = 0,
             UnloadingFinish = 1,
             Done = 2
         }
@@ -577,7 +575,7 @@ namespace DatabaseLib
         {
             get;
             set;
-        }
+        } = EOrderViewType.NORMAL;
         public bool pbIsClone
         {
             get;
@@ -906,7 +904,7 @@ namespace DatabaseLib
             if (settings.pdxlMultiSetting.ContainsKey("SendAcceptPickupMsg"))
             {
                 string statusCode = settings.pdxlMultiSetting.TryGetValue("SendAcceptPickupMsg");
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "Create a accept pickup status for order"));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Create a accept pickup status for order"));
                 PIGeoCoordinateData xPosition = PIDevice.GetLocation();
                 CStatus Status = new CStatus();
                 Status.pi4OrderOId = order.pi4OId;
@@ -929,7 +927,7 @@ namespace DatabaseLib
                 {
                     CSQL.pDBLocked.Insert(Status);
                     CSQL.pDBLocked.Update(order);
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "DB insert new accept pickup status"));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB insert new accept pickup status"));
                 }
 
 
@@ -958,7 +956,7 @@ namespace DatabaseLib
             // Demo orders and statuses without an order never produce a server message.
             if (Status.pOrder != null && !Status.pOrder.pbIsDemoData)
             {
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "Create status message"));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Create status message"));
 
                 // The message is built only when the status's address resolves to an order;
                 // otherwise nothing is queued and nothing is logged.
@@ -1029,15 +1027,15 @@ namespace DatabaseLib
                         };
                         using (CSQL.LockDb())
                         {
-                            Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "DB Insert new todo"));
+                            Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB Insert new todo"));
                             CSQL.pDBLocked.Insert(xToDo);
                         }
 
                     }
                     catch (Exception e)
                     {
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Error, "Status message cannot created."));
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Error, e.StackTrace));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, "Status message cannot created."));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, e.StackTrace));
                     }
                 }
             }
@@ -1052,7 +1050,7 @@ namespace DatabaseLib
                 // line prints the id of actuellOrder each time.
                 foreach (COrder shipment in transportOrder.pxlShipments)
                 {
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "Delete order with oid " + actuellOrder.pi4OIdServer.ToString()));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Delete order with oid " + actuellOrder.pi4OIdServer.ToString()));
                     shipment.DeleteOrderLinks();
                     CSQL.pDBLocked.Delete(shipment);
                 }
@@ -1075,7 +1073,7 @@ namespace DatabaseLib
             if (settings.pdxlMultiSetting.ContainsKey("SendNotAcceptPickupMsg"))
             {
                 string statusCode = settings.pdxlMultiSetting.TryGetValue("SendNotAcceptPickupMsg");
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "Create a accept pickup status for order"));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Create a accept pickup status for order"));
                 PIGeoCoordinateData xPosition = PIDevice.GetLocation();
                 CStatus Status = new CStatus();
                 Status.pi4AddressOId = order.GetVisitedAddress().pi4OId;
@@ -1097,7 +1095,7 @@ namespace DatabaseLib
                 {
                     CSQL.pDBLocked.Insert(Status);
                     CSQL.pDBLocked.Update(order);
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "DB insert new accept pickup status"));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB insert new accept pickup status"));
                 }
 
                 if (settings.pdxlMultiSetting.ContainsKey("SendAcceptPickupMsgScanXML") && settings.pdxlMultiSetting.TryGetValue("SendAcceptPickupMsgScanXML") == "1")
@@ -1757,7 +1755,7 @@ namespace DatabaseLib
             this.peRecordState = ERecordState.Cancel;
             using (CSQL.LockDb())
             {
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "DB Update order"));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB Update order"));
                 CSQL.pDBLocked.Update(this);
             }
             if (this.peOrderType == EOrderType.Pickup)
@@ -1775,7 +1773,7 @@ namespace DatabaseLib
             using (CSQL.LockDb())
             {
                 CSQL.pDBLocked.Update(this);
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "DB Update order"));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB Update order"));
             }
             if (this.peOrderType == EOrderType.Pickup)
             {
@@ -1786,7 +1784,7 @@ namespace DatabaseLib
         internal static void CreateMessage(IEnumerable<COrder> Orders, int i4MessageType, string sMessageText)
         {
 
-            Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "Create message for order"));
+            Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Create message for order"));
             XmlDocument xmlMessage = new XmlDocument();
             xmlMessage.LoadXml("<Messages></Messages>");
             XmlNode messagesNode = xmlMessage.SelectSingleNode("Messages");
@@ -1826,13 +1824,13 @@ namespace DatabaseLib
             using (CSQL.LockDb())
             {
                 CSQL.pDBLocked.Insert(xToDo);
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "DB Insert new todo"));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB Insert new todo"));
             }
         }
 
         internal static void CreateMessage(CMessage message)
         {
-            Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "Create message"));
+            Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Create message"));
             XmlDocument xmlMessage = new XmlDocument();
             xmlMessage.LoadXml("<Messages></Messages>");
             XmlNode messagesNode = xmlMessage.SelectSingleNode("Messages");
@@ -1869,12 +1867,12 @@ namespace DatabaseLib
             using (CSQL.LockDb())
             {
                 CSQL.pDBLocked.Insert(xToDo);
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "DB Insert new todo"));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB Insert new todo"));
                 CReference xReference = new CReference();
                 xReference.pi4ToDoId = xToDo.pi4OId;
                 xReference.pi4MessageOId = message.pi4OId;
                 CSQL.pDBLocked.Insert(xReference);
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "DB Insert new reference"));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB Insert new reference"));
             }
         }
 
@@ -1909,7 +1907,7 @@ namespace DatabaseLib
                     {
                         transportOrder.peTransportOrderStatus = CTransportOrder.ETransportOrderStatus.LoadingFinish;
                         CSQL.pDBLocked.Update(transportOrder);
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "DB Update transport order"));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB Update transport order"));
                     }
                 }
             }
@@ -1954,7 +1952,7 @@ namespace DatabaseLib
 
         internal static void CreateScanMessage(COrder order)
         {
-            Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "Create scan messgae for orders"));
+            Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Create scan messgae for orders"));
             XmlDocument scanDoc = new XmlDocument();
             scanDoc.LoadXml("<ScannerData></ScannerData>");
             XmlNode completeScanDocNode = scanDoc.SelectSingleNode("ScannerData");
@@ -2024,7 +2022,7 @@ namespace DatabaseLib
                 using (CSQL.LockDb())
                 {
                     CSQL.pDBLocked.UpdateAll(statusTransmittedList);
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "DB Update status"));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB Update status"));
                 }
             }
             // The shipment-level node uses the order's newest status row, so an order needs at
@@ -2057,7 +2055,7 @@ namespace DatabaseLib
             using (CSQL.LockDb())
             {
                 CSQL.pDBLocked.Update(lastStatus);
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "DB Update status"));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB Update status"));
             }
 
             XmlNode shipmentNode = targetListNode.AppendChild(scanDoc.CreateElement("Shipment"));
@@ -2152,7 +2150,7 @@ namespace DatabaseLib
                 using (CSQL.LockDb())
                 {
                     CSQL.pDBLocked.Insert(scanToDo);
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "DB Insert new todo"));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB Insert new todo"));
                     CReference reference = new CReference();
                     // pi4OId is read after Insert because SQLite-net fills the autoincrement key
                     // into the object on insert; before that it is 0.
@@ -2160,7 +2158,7 @@ namespace DatabaseLib
                     reference.pi4OrderOId = order.pi4OId;
                     reference.pi4OrderLANTEBEXId = order.pi4OIdServer;
                     CSQL.pDBLocked.Insert(reference);
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "DB Insert new reference"));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB Insert new reference"));
                 }
                 List<CToDoImage> toDoImageList = new List<CToDoImage>();
                 if (!string.IsNullOrEmpty(order.psSignatureMediaImagePath))
@@ -2245,13 +2243,13 @@ namespace DatabaseLib
                 }
                 using (CSQL.LockDb())
                 {
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "DB Insert all Image Todos for orders"));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB Insert all Image Todos for orders"));
                     CSQL.pDBLocked.InsertAll(toDoImageList);
                 }
             }
             catch (Exception ex)
             {
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Error, "Create ToDo Exception:" + ex.StackTrace));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, "Create ToDo Exception:" + ex.StackTrace));
                 // The flag is cleared only in memory; nothing here writes it back to the database.
                 order.pbReadOnly = false;
             }
@@ -2315,7 +2313,7 @@ namespace DatabaseLib
                         xOrder.peRecordState = ERecordState.Sent;
                     }
                     CSQL.pDBLocked.Update(xOrder);
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "DB Update order"));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB Update order"));
                 }
             }
 
@@ -2331,7 +2329,7 @@ namespace DatabaseLib
             {
                 if (!xOrder.pbIsDemoData)
                 {
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "Create scan message for order:" + xOrder.psReference));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Create scan message for order:" + xOrder.psReference));
                     CreateScanMessage(xOrder);
                 }
                 else
@@ -2368,7 +2366,7 @@ namespace DatabaseLib
                     {
                         CSQL.pDBLocked.Update(xOrder);
                     }
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "Demo Data no scan message created:" + xOrder.psReference));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Demo Data no scan message created:" + xOrder.psReference));
                 }
             }
         }
@@ -2380,7 +2378,7 @@ namespace DatabaseLib
         }
         private void SendPackageMessage(List<COrder> pxlOrder, bool special)
         {
-            Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "Create Package message"));
+            Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Create Package message"));
             XmlDocument xmlMessages = new XmlDocument();
             xmlMessages.LoadXml("<TransportOrders></TransportOrders>");
             XmlNode TransportOrdersNode = xmlMessages.SelectSingleNode("TransportOrders");
@@ -2513,7 +2511,7 @@ namespace DatabaseLib
             using (CSQL.LockDb())
             {
                 CSQL.pDBLocked.Update(this);
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "DB Update order"));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB Update order"));
             }
         }
 
@@ -2559,12 +2557,12 @@ namespace DatabaseLib
                             if (file.Exists)
                             {
                                 file.Delete();
-                                Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "Delete successfully image " + image.psImagePath));
+                                Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Delete successfully image " + image.psImagePath));
                             }
                         }
                         catch (Exception ex)
                         {
-                            Logging.AddMessage(new LogMessage(Logging.LogLevel.Error, "Delete Image is not finished: " + ex.StackTrace));
+                            Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, "Delete Image is not finished: " + ex.StackTrace));
                         }
 
                         // The image row is removed even if the file delete failed, so a file that
@@ -2591,13 +2589,13 @@ namespace DatabaseLib
                         if (file.Exists)
                         {
                             file.Delete();
-                            Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "Delete successfully image " + toDo.psImagePath));
+                            Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Delete successfully image " + toDo.psImagePath));
                         }
                     }
                     catch (Exception ex)
                     {
 
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Error, "Delete Image is not finished: " + ex.StackTrace));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, "Delete Image is not finished: " + ex.StackTrace));
                     }
 
                     using (CSQL.LockDb())
@@ -2650,13 +2648,13 @@ namespace DatabaseLib
                                 if (file.Exists)
                                 {
                                     file.Delete();
-                                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "Delete successfully package unit image " + pUnit.psPictureString));
+                                    Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Delete successfully package unit image " + pUnit.psPictureString));
                                 }
                             }
                             catch (Exception ex)
                             {
 
-                                Logging.AddMessage(new LogMessage(Logging.LogLevel.Error, "Delete package unit Image is not finished: " + ex.StackTrace));
+                                Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, "Delete package unit Image is not finished: " + ex.StackTrace));
                             }
                         }
                     }
@@ -2673,13 +2671,13 @@ namespace DatabaseLib
                     if (file.Exists)
                     {
                         file.Delete();
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "Delete successfully signature image " + this.psSignatureMediaImagePath));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Delete successfully signature image " + this.psSignatureMediaImagePath));
                     }
                 }
                 catch (Exception ex)
                 {
 
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Error, "Delete signature Image is not finished: " + ex.StackTrace));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, "Delete signature Image is not finished: " + ex.StackTrace));
                 }
             }
 
@@ -2693,13 +2691,13 @@ namespace DatabaseLib
                     if (file.Exists)
                     {
                         file.Delete();
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "Delete successfully paper image " + this.psSignaturePaperImage));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Delete successfully paper image " + this.psSignaturePaperImage));
                     }
                 }
                 catch (Exception ex)
                 {
 
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Error, "Delete paper Image is not finished: " + ex.StackTrace));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, "Delete paper Image is not finished: " + ex.StackTrace));
                 }
             }
 
@@ -2719,18 +2717,18 @@ namespace DatabaseLib
                                 {
                                     CSQL.pDBLocked.Delete(packUnit);
                                 }
-                                Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "Delete package units finished"));
+                                Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Delete package units finished"));
                                 CSQL.pDBLocked.Delete(position);
                             }
                         }
 
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "Delete positions finished"));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Delete positions finished"));
                     }
                 }
             }
             catch (Exception ex)
             {
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Error, "Delete positions or package units is not finished: " + ex.StackTrace));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, "Delete positions or package units is not finished: " + ex.StackTrace));
             }
 
         }
@@ -2741,7 +2739,7 @@ namespace DatabaseLib
             using (CSQL.LockDb())
             {
                 CSQL.pDBLocked.Update(this);
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "DB Update order"));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB Update order"));
             }
         }
 
@@ -2751,7 +2749,7 @@ namespace DatabaseLib
             using (CSQL.LockDb())
             {
                 CSQL.pDBLocked.Update(this);
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "DB Update order"));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB Update order"));
             }
         }
 
@@ -2761,7 +2759,7 @@ namespace DatabaseLib
             using (CSQL.LockDb())
             {
                 CSQL.pDBLocked.Update(this);
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "DB Update order"));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB Update order"));
             }
         }
 
@@ -2796,10 +2794,10 @@ namespace DatabaseLib
                         foreach (CStatus xStatus in xPackUnit.pxlStatus)
                         {
                             CSQL.pDBLocked.Delete(xStatus);
-                            Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "DB delete status for order"));
+                            Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB delete status for order"));
                         }
                         CSQL.pDBLocked.Update(xPackUnit);
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "DB Update package units for order"));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB Update package units for order"));
                     }
                 }
 
@@ -2808,7 +2806,7 @@ namespace DatabaseLib
                     foreach (CPackageItem packItem in pxlPackageItems)
                     {
                         CSQL.pDBLocked.Delete(packItem);
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "DB delete packItems for order"));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB delete packItems for order"));
                     }
                 }
                 if (m_xlPositionList != null)
@@ -2820,10 +2818,10 @@ namespace DatabaseLib
                         foreach (CStatus xStatus in pos.pxlStatus)
                         {
                             CSQL.pDBLocked.Delete(xStatus);
-                            Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "DB delete status for order"));
+                            Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB delete status for order"));
                         }
                         CSQL.pDBLocked.Update(pos);
-                        Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "DB Update position for order"));
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB Update position for order"));
                     }
                 }
 
@@ -2858,7 +2856,7 @@ namespace DatabaseLib
                 pbReadyToSent = false;
 
                 CSQL.pDBLocked.Update(this);
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Debug, "DB Update order"));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB Update order"));
 
             }
         }

@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
 using Fennenix.Mobil.BaseLib;
-using Fennenix.Mobil.BaseLib.ComLib;
-using Fennenix.Mobil.BaseLib.ComLib.Messages.Container;
 using GUILayer;
 using SQLite;
 

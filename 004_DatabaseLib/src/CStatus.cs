@@ -1,13 +1,9 @@
 using System;
 using Fennenix.Mobil.BaseLib;
-using Fennenix.Mobil.BaseLib.GPSLib;
 using System.Linq;
 using SQLite;
-using Fennenix.Mobil.BaseLib.Interfaces.Data;
 using DatabaseLib;
-using Fennenix.Mobil.BaseLib.Enumerations;
 using System.Xml.Serialization;
-using Fennenix.Mobil.BaseLib.Data;
 namespace DatabaseLib
 {
     [Serializable()]

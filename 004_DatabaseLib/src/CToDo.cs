@@ -28,6 +28,14 @@ namespace DatabaseLib
             PuScanXml,
             TourStopOrder,
         }
+        /// <summary>
+        /// Values of pi4Status: 1 waiting to be sent, 2 being sent, 6 sent successfully.
+        /// </summary>
+        public static class EToDoStatus
+        {
+            public const int New = 1, Pending = 2, Done = 6;
+        }
+
         [PrimaryKey, AutoIncrement]
         public int pi4OId { get; set; }
         public int pi4Priority { get; set; }

@@ -249,12 +249,12 @@ namespace DatabaseLib
                 if (fwav.Exists)
                 {
                     fwav.Delete();
-                    Logging.AddMessage(new LogMessage(Logging.LogLevel.Info, "Delete successfully wav file " + filepath));
+                    Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Delete successfully wav file " + filepath));
                 }
             }
             catch (Exception e)
             {
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Error, "Delete wav file is not finished: " + e.StackTrace)); 
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, "Delete wav file is not finished: " + e.StackTrace)); 
             
             }
         }
@@ -274,7 +274,7 @@ namespace DatabaseLib
                     CSQL.pDBLocked.Update(lTrans);
                 }
 
-                Logging.AddMessage(new LogMessage(Logging.LogLevel.Info, "All TransportOrder flags (IsChecked) reset to <false>."));
+                Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "All TransportOrder flags (IsChecked) reset to <false>."));
             }
         }
         /// <summary>

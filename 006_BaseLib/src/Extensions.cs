@@ -66,7 +66,7 @@ public static class Extensions
         }
     }
 
-    public static int ToInt(this String sInput, int i4DefaultValue)
+    public static int ToInt(this String sInput, int i4DefaultValue = 0)
     {
         try
         {

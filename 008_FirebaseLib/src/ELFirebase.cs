@@ -59,10 +59,9 @@ namespace FirebaseLib
                 }
             }
 
-            // Construction only succeeds when the google_app_id resource still equals the
-            // placeholder text; any other value makes the constructor throw, so the object cannot
-            // be created.
-            if (!GetRes("google_app_id").Equals("YOUR_GOOGLE_APP_ID"))
+            // While the google_app_id resource still holds the placeholder text, Firebase is not
+            // configured and the constructor throws, so the object cannot be created.
+            if (GetRes("google_app_id").Equals("YOUR_GOOGLE_APP_ID"))
             {
                 throw new Exception("Invalid Json file");
             }

@@ -33,7 +33,7 @@ namespace de.fennenix.MobileTrack
 		/// <summary>
 		/// The layout resource name is spelled exactly as the generated resource id.
 		/// </summary>
-		protected override void OnCreateEL(Bundle bundle){        
+		protected internal override void OnCreateEL(Bundle bundle){        
 			SetContentView(Resource.Layout.activity_frmDataProtetion_DT);
 		}
 

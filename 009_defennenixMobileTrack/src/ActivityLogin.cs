@@ -11,8 +11,6 @@ using Android.Widget;
 using Android.OS;
 using Java.Lang;
 using Java.Util;
-using Java.Util.Jar;
-using Java.Util.Zip;
 using AlertDialog = Android.App.AlertDialog;
 using Application = CoreForms.Application;
 using Exception = System.Exception;
@@ -61,7 +59,7 @@ namespace de.fennenix.MobileTrack
         /// Applies the app language before restoring form data, so any text built from resources
         /// after this point uses that language.
         /// </summary>
-        protected override void OnCreateEL(Bundle bundle)
+        protected internal override void OnCreateEL(Bundle bundle)
         {
             SetContentView(Resource.Layout.activity_login_drawer);
 
@@ -228,16 +226,15 @@ namespace de.fennenix.MobileTrack
     
 
         /// <summary>
-        /// Releases the toggle and action bar each pause; mDrawerLayout and the toggle must already
-        /// be set, or this throws.
+        /// Releases the toggle and action bar each pause.
         /// </summary>
         protected override void OnPause()
         {
             base.OnPause();
 
             SupportActionBar.UnregisterFromRuntime();
-            mDrawerLayout.RemoveDrawerListener(mDrawerToggle);
-            mDrawerToggle.Dispose();
+            mDrawerLayout?.RemoveDrawerListener(mDrawerToggle);
+            mDrawerToggle?.Dispose();
             mDrawerToggle = null;
 
 

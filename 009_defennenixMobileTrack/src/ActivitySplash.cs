@@ -34,7 +34,7 @@ namespace de.fennenix.MobileTrack
         /// <summary>
         /// Only the layout is set here; the splash screen keeps no state of its own.
         /// </summary>
-        protected override void OnCreateEL(Bundle bundle)
+        protected internal override void OnCreateEL(Bundle bundle)
         {
             SetContentView(Resource.Layout.activity_SplashScreen);
         }

@@ -49,7 +49,7 @@ namespace de.fennenix.MobileTrack
 
         #endregion
 
-        protected override void OnCreateEL(Bundle bundle)
+        protected internal override void OnCreateEL(Bundle bundle)
         {           
 
             SetContentView(Resource.Layout.frmBarcodeScan);
@@ -191,9 +191,9 @@ namespace de.fennenix.MobileTrack
             // Once the toggle has been removed it is nulled, so the null checks in the other
             // handlers skip it until it is set again.
             this.SupportActionBar.UnregisterFromRuntime();
-            this.mDrawerLayout.RemoveDrawerListener(this.mDrawerToggle);
+            this.mDrawerLayout?.RemoveDrawerListener(this.mDrawerToggle);
 
-            this.mDrawerToggle.Dispose();
+            this.mDrawerToggle?.Dispose();
             this.mDrawerToggle = null;
             this.SupportActionBar.Dispose();
         }

@@ -11,8 +11,6 @@ using Android.Widget;
 using Android.OS;
 using Java.Lang;
 using Java.Util;
-using Java.Util.Jar;
-using Java.Util.Zip;
 using AlertDialog = Android.App.AlertDialog;
 using Application = CoreForms.Application;
 using Exception = System.Exception;
@@ -55,7 +53,7 @@ namespace de.fennenix.MobileTrack
         /// Applies the app language before restoring form data, so resource text uses that
         /// language.
         /// </summary>
-        protected override void OnCreateEL(Bundle bundle)
+        protected internal override void OnCreateEL(Bundle bundle)
         {
             theBundle = bundle;
 

@@ -44,7 +44,7 @@ namespace de.fennenix.MobileTrack
         /// Applies the app language, then rebuilds the shared data entries from the bundle when the
         /// activity is recreated.
         /// </summary>
-        protected override void OnCreateEL(Bundle bundle)
+        protected internal override void OnCreateEL(Bundle bundle)
         {
             SetContentView(Resource.Layout.activity_frmDolphinBarcodeScanMaster);
 

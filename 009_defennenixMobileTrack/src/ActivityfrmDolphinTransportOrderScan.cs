@@ -39,7 +39,7 @@ namespace de.fennenix.MobileTrack
             GUILayer.PIForm.PermissionGrantend(requestDict);
         }
 
-        protected override void OnCreateEL(Bundle bundle)
+        protected internal override void OnCreateEL(Bundle bundle)
         {           
 
             SetContentView(Resource.Layout.frmDolphinTransportOrderScan);

@@ -21,8 +21,8 @@ namespace de.fennenix.MobileTrack
     public class ActivityfrmDriverInfo : GUILayer.ELActivity
     {
         /// <summary>
-        /// Null until something assigns it and null again after OnPause, so every use except in
-        /// OnPause checks for null first.
+        /// Null until something assigns it and null again after OnPause, so every use checks for
+        /// null first.
         /// </summary>
         private global::AndroidX.AppCompat.Widget.Toolbar mToolbar;
         private MyActionBarDrawerToggle mDrawerToggle;
@@ -39,7 +39,7 @@ namespace de.fennenix.MobileTrack
         /// Applies the app language, then rebuilds the shared data entries from the bundle when the
         /// activity is recreated.
         /// </summary>
-        protected override void OnCreateEL(Bundle bundle)
+        protected internal override void OnCreateEL(Bundle bundle)
         {
             SetContentView(Resource.Layout.activity_frmDriverInfo);
 
@@ -169,10 +169,8 @@ namespace de.fennenix.MobileTrack
         {
             base.OnPause();
             this.SupportActionBar.UnregisterFromRuntime();
-            // Assumes the drawer layout and the toggle are set; if either is null, this line
-            // throws.
-            mDrawerLayout.RemoveDrawerListener(mDrawerToggle);
-            mDrawerToggle.Dispose();
+            mDrawerLayout?.RemoveDrawerListener(mDrawerToggle);
+            mDrawerToggle?.Dispose();
             mDrawerToggle = null;
             this.SupportActionBar.Dispose();
         }

@@ -44,7 +44,7 @@ namespace de.fennenix.MobileTrack
         /// Applies the app language, then swaps the shared data entries for the copies saved in the
         /// bundle. On a fresh start the bundle is null and the entries stay as they are.
         /// </summary>
-        protected override void OnCreateEL(Bundle bundle)
+        protected internal override void OnCreateEL(Bundle bundle)
         {
             theBundle = bundle;
             this.SetContentView(Resource.Layout.frmMainMenuMan);
@@ -143,8 +143,8 @@ namespace de.fennenix.MobileTrack
         {
             base.OnPause();
 			SupportActionBar.UnregisterFromRuntime();
-			mDrawerLayout.RemoveDrawerListener(mDrawerToggle);
-			mDrawerToggle.Dispose();
+			mDrawerLayout?.RemoveDrawerListener(mDrawerToggle);
+			mDrawerToggle?.Dispose();
 			mDrawerToggle = null;
 			SupportActionBar.Dispose();
          }

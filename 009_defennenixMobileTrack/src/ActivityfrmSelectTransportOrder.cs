@@ -34,7 +34,7 @@ namespace de.fennenix.MobileTrack
 		/// <summary>
 		/// The screen shows only its layout; the linked core form supplies the behaviour.
 		/// </summary>
-		protected override void OnCreateEL(Bundle bundle){        
+		protected internal override void OnCreateEL(Bundle bundle){        
 			SetContentView(Resource.Layout.activity_frmSelectTransportOrder);
 		}
     }

@@ -31,7 +31,7 @@ namespace de.fennenix.MobileTrack
 		/// <summary>
 		/// Sets only the layout; the behaviour lives in the linked core form.
 		/// </summary>
-		protected override void OnCreateEL(Bundle bundle){        
+		protected internal override void OnCreateEL(Bundle bundle){        
 			SetContentView(Resource.Layout.activity_frmTutorialContainer);
 		}
     }

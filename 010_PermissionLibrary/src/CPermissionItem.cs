@@ -40,6 +40,9 @@ namespace PermissionLibrary
             PHONESTATE = 13,
             READCALENDAR = 14,
             WRITECALENDAR = 15,
+            // permissions that ELActivity reports by name, beyond the Android ones above
+            WriteExternalStorage, ReadExternalStorage, WriteLogFile, MaskExportPath, BadgeLogicxPath, GlobalTSAccess, GlobalTSAccess2,
+            Zabbix_ReadLogFile, Zabbix_WriteFolder, Zabbix_ReadFolder, Zabbix_TSPuStatus,
         }
         #endregion
     }

@@ -3,7 +3,6 @@ using Java.IO;
 using Android.OS;
 using System.Data;
 using Android.Database;
-using Android.Database.Sqlite;
 using System;
 using Android.Content.Res;
 using Fennenix.Mobil.BaseLib;

@@ -93,10 +93,10 @@ namespace Fennenix.Mobil.BaseLib
         public static void Delete(object obj) { pDBLocked.Delete(obj); }
         public static void Close() { pDBLocked.Close(); }
         public static int GetTableInfoCount(String tableName) { return pDBLocked.GetTableInfo(tableName).Count; }
-        public static List<T> Table<T>() { return pDBLocked.Table<T>().ToList(); }
+        public static List<T> Table<T>() where T : new() { return pDBLocked.Table<T>().ToList(); }
         public static void DropTable<T>() { pDBLocked.DropTable<T>(); }
         public static void InsertAll(System.Collections.IEnumerable objects) { pDBLocked.InsertAll(objects); }
-        public static Boolean TableExists<T>()
+        public static Boolean TableExists<T>() where T : new()
         {
             // This is true only when the table has at least one row; an existing empty table
             // yields false.

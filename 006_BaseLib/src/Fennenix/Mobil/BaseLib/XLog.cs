@@ -114,13 +114,13 @@ namespace Fennenix.Mobil.BaseLib
             {
                 if (m_i4DebugLogLevel == (int)EDebugLogLevel.All)
                 {
-                    GUILayer.PIDevice.LogMessage(eLogLevel, System.Threading.Thread.CurrentThread.Name + "  " + sFormatString, pars);
+                    GUILayer.PIDevice.LogMessage((GUILayer.PIDevice.EDebugLogLevel)eLogLevel, System.Threading.Thread.CurrentThread.Name + "  " + sFormatString, pars);
                 }
                 else
                 {
                     if ((int)eLogLevel == m_i4DebugLogLevel)
                     {
-                        GUILayer.PIDevice.LogMessage(eLogLevel, System.Threading.Thread.CurrentThread.Name + "  " + sFormatString, pars);
+                        GUILayer.PIDevice.LogMessage((GUILayer.PIDevice.EDebugLogLevel)eLogLevel, System.Threading.Thread.CurrentThread.Name + "  " + sFormatString, pars);
                     }
                 }
             }

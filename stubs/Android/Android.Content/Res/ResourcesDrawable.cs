@@ -1,0 +1,9 @@
+// H2 addition, stand-in for Resources.GetDrawable: a drawable resource by id.
+namespace Android.Content.Res
+{
+    // H2 addition: a drawable resource by id.
+    public partial class Resources
+    {
+        public Android.Graphics.Drawables.Drawable GetDrawable(int id) => new Android.Graphics.Drawables.ResourceDrawable(id);
+    }
+}

@@ -1,0 +1,86 @@
+using System.IO;
+using System.Linq;
+using CoreForms;
+using DatabaseLib;
+using Fennenix.Mobil.BaseLib;
+using GUILayer;
+using Xunit;
+
+namespace MobileTrack.Tests
+{
+    public class CoreFormsTests
+    {
+        const string TOUR_XML =
+            "<TransportOrdersTourStop-XML><TransportOrder ObjectId=\"600\"><Reference>T-600</Reference>" +
+            "<TransportOrderType><NameResourceValue>TourStop Load</NameResourceValue></TransportOrderType>" +
+            "<Shipment ObjectId=\"4811\"><ServerOId>9101</ServerOId><ShipmentNo>S-7</ShipmentNo><ShipmentType><Code>2</Code></ShipmentType><AutoAccept>Y</AutoAccept></Shipment>" +
+            "<TourStop ObjectId=\"88\"><Name>Kunde</Name><Sequence>1</Sequence><Latitude>52.5</Latitude><Longitude>13.4</Longitude>" +
+            "<UnloadingShpShipment><Shipment ObjectId=\"4811\"/></UnloadingShpShipment></TourStop></TransportOrder></TransportOrdersTourStop-XML>";
+
+        static CDriver NewDatabaseWithDriver()
+        {
+            Logging.TryToCreate();
+            CSQL.CreateConnection(Path.Combine(Path.GetTempPath(), "mt-coreforms-" + System.Guid.NewGuid().ToString("N") + ".db"));
+            var db = CSQL.pDBLocked;
+            db.CreateTable<CDriver>(); db.CreateTable<CTransportOrder>(); db.CreateTable<COrder>(); db.CreateTable<CInstruction>();
+            db.CreateTable<CTourStop>(); db.CreateTable<CPosition>(); db.CreateTable<CPackageUnit>(); db.CreateTable<CAddress>();
+            db.CreateTable<CTrailerChange>(); db.CreateTable<CTrailer>(); db.CreateTable<CMTSettings>(); db.CreateTable<CStatus>();
+            db.CreateTable<CStatusCode>(); db.CreateTable<CToDo>(); db.CreateTable<CSLTransStatus>(); db.CreateTable<CGPSToDo>();
+            foreach (var t in new[] { "CDriver", "CTransportOrder", "COrder", "CTourStop", "CStatus", "CToDo", "CSLTransStatus" })
+                db.Execute("DELETE FROM " + t);
+            var driver = new CDriver { psName = "Test", pbIsCurrent = true, pbIsActive = true };
+            db.Insert(driver);
+            return driver;
+        }
+
+        [Fact]
+        public void TourStopXmlIsStoredAsTourWithItsStopAndShipment()
+        {
+            CDriver driver = NewDatabaseWithDriver();
+
+            Assert.True(CAppDB.ImportOrdersXMLTour(TOUR_XML, false));
+            CTransportOrder tour = CSQL.pDBLocked.Table<CTransportOrder>().Single();
+            Assert.Equal(600, tour.pi4ServerOId);
+            Assert.Equal(driver.pi4OId, tour.pi4DriverOId);
+            Assert.Equal(CTransportOrder.ETransportOrderStatus.New, tour.peTransportOrderStatus);
+            COrder order = CSQL.pDBLocked.Table<COrder>().Where(o => o.pi4OIdServer == 4811 && !o.pbIsClone).First();
+            Assert.Equal(COrder.EOrderType.Shipment, order.peOrderType);
+            Assert.Equal(COrder.ERecordState.Accept, order.peRecordState);
+            Assert.Equal(tour.pi4OId, order.pi4OTransportOrderId);
+            Assert.Equal(tour.pi4OId, CSQL.pDBLocked.Table<CTourStop>().Single(s => s.pi4ServerOId == 88).piTransportOrderOId);
+
+            // The same shipment is not stored twice.
+            CAppDB.ImportOrdersXMLTour(TOUR_XML, false);
+            Assert.Single(CSQL.pDBLocked.Table<COrder>().Where(o => o.pi4OIdServer == 4811 && !o.pbIsClone).ToList());
+        }
+
+        [Fact]
+        public void UnitLoadToursAreImportedAsUnitLoad()
+        {
+            NewDatabaseWithDriver();
+
+            Assert.True(CAppDB.ImportOrdersXMLUnitLoad(TOUR_XML.Replace("TourStop Load", "Unit Load")));
+            Assert.Equal(CTransportOrder.ETransportOrderType.UnitLoad, CSQL.pDBLocked.Table<CTransportOrder>().Single().peTransportOrderType);
+        }
+
+        [Fact]
+        public void TourStartStatusIsQueuedAsTheStatusMessageTheWorkerSends()
+        {
+            NewDatabaseWithDriver();
+            PIResourceStrings.m_Resources = Android.Content.Res.Resources.System;
+            Assert.True(CAppDB.ImportOrdersXMLTour(TOUR_XML, false));
+            CTransportOrder tour = CSQL.pDBLocked.Table<CTransportOrder>().Single();
+
+            var para = new ButtonEventWithParameter { peStatusType = CStatusCode.EStatusType.CustomerStatus, psStatusCode = "11T", pbCreateStatus = true };
+            new CoreForms.NonGUI.StatusSendManager().SendStatus(para, tour, "");
+
+            CToDo todo = CToDo.GetActiveToDos(791).Single();
+            Assert.Equal(CToDo.EMessageType.StatusMessage, todo.eMessageType);
+            CSLTransStatus transStatus = todo.pSLTransStatus;
+            Assert.Equal(CStatus.EInternStatusType.TransportOrderStatus, transStatus.peStatusType);
+            Assert.Equal("600", transStatus.psLANTEBEXIds);
+            Assert.Equal("11T", transStatus.pssStatusCode);
+            Assert.True(transStatus.pbCustomerMessageStatus);
+        }
+    }
+}

@@ -1,0 +1,89 @@
+using System.IO;
+using Android.Content.Res;
+using DatabaseLib;
+using Fennenix.Mobil.BaseLib;
+using GUILayer;
+using Java.Util;
+using Xunit;
+
+namespace MobileTrack.Tests
+{
+  // The platform parts under the forms: DatabaseLib's tables through CSQL on a real SQLite file,
+  // and the resource helpers over the app's resources.
+  public class PlatformTests
+  {
+    // Every test gets its own database: CSQL holds one static connection.
+    public PlatformTests()
+    {
+      CSQL.CreateConnection( Path.Combine( Path.GetTempPath(), "mt-platform-" + System.Guid.NewGuid().ToString( "N" ) + ".db3" ) );
+      CSQL.CreateTable<CScanToDo>();
+      CSQL.CreateTable<CDefLanguage>();
+      CSQL.CreateTable<CStatusCode>();
+      PIResources.m_Resources = PIResourceStrings.m_Resources = Resources.System;
+    }
+
+    [Fact]
+    public void ScanToDosAreSplitIntoActiveAndDoneByStatus()
+    {
+      foreach( int i4Status in new[] { CToDo.EToDoStatus.New, CToDo.EToDoStatus.Pending, CToDo.EToDoStatus.Done, 99 } )
+      {
+        CSQL.Insert( new CScanToDo { pi4Status = i4Status, pi4Type = 7 } );
+        CSQL.Insert( new CScanToDo { pi4Status = i4Status, pi4Type = 8 } );
+      }
+      Assert.Equal( new[] { CToDo.EToDoStatus.New, CToDo.EToDoStatus.Pending }, CScanToDo.GetActiveToDos( 7 ).ConvertAll( t => t.pi4Status ).ToArray() );
+      Assert.All( CScanToDo.GetDoneToDos( 7 ), t => Assert.Equal( 7, t.pi4Type ) );
+      Assert.Single( CScanToDo.GetDoneToDos( 8 ) );
+    }
+
+    [Fact]
+    public void LanguageCodeZeroMeansGermanAndUnknownIsEmpty()
+    {
+      CSQL.Insert( new CDefLanguage { piLanguageId = 1, psLanguage = "de" } );
+      CSQL.Insert( new CDefLanguage { piLanguageId = 2, psLanguage = "en" } );
+      Assert.Equal( "de", CDefLanguage.GetLanguageCode( 0 ) );
+      Assert.Equal( "en", CDefLanguage.GetLanguageCode( 2 ) );
+      Assert.Equal( "", CDefLanguage.GetLanguageCode( 42 ) );
+    }
+
+    [Fact]
+    public void StatusCodeIsReadInTheAppLanguageWithEnglishAsFallback()
+    {
+      CSQL.Insert( new CStatusCode { ps4StatusCode = "S1", psLanguage = "de", peStatusType = CStatusCode.EStatusType.OrderStatus } );
+      CSQL.Insert( new CStatusCode { ps4StatusCode = "S1", psLanguage = "en", peStatusType = CStatusCode.EStatusType.OrderStatus } );
+      CSQL.Insert( new CStatusCode { ps4StatusCode = "S2", psLanguage = "en", peStatusType = CStatusCode.EStatusType.OrderStatus } );
+      InLanguage( "de", () =>
+      {
+        Assert.Equal( "de", PIResourceStrings.GetActiveLanguage() );
+        Assert.Equal( "de", CStatusCode.GetStatusForCode( "S1", CStatusCode.EStatusType.OrderStatus ).psLanguage );
+        Assert.Equal( "en", CStatusCode.GetStatusForCode( "S2", CStatusCode.EStatusType.OrderStatus ).psLanguage );
+        Assert.Null( CStatusCode.GetStatusForCode( "S1", CStatusCode.EStatusType.PositionStatus ) );
+      } );
+    }
+
+    [Fact]
+    public void StringsAreLookedUpByNameInTheAskedLanguageWithoutChangingTheAppLanguage()
+    {
+      InLanguage( "de", () =>
+      {
+        string sYesEn = PIResourceStrings.GetStringResForLanguage( "Msg_Yes", "en" );
+        Assert.NotEqual( sYesEn, PIResourceStrings.GetStringResForLanguage( "Msg_Yes", "de" ) );
+        Assert.Equal( "de", PIResourceStrings.GetActiveLanguage() );
+        Assert.Equal( PIResourceStrings.GetStringResForLanguage( "Msg_Yes", "de" ), new PIResourceStrings().GetStringResource( "Msg_Yes" ) );
+        Assert.NotEqual( 0, PIResources.GetLayoutResource( "customdialog" ) );
+        Assert.Equal( 0, PIResources.GetIdResource( "no_such_view_anywhere" ) );
+      } );
+    }
+
+    // Runs the checks with the app language set, and puts the device's language back afterwards.
+    static void InLanguage( string sLanguage, System.Action checks )
+    {
+      lock( Resources.System )
+      {
+        Configuration confDevice = Resources.System.Configuration;
+        Resources.System.UpdateConfiguration( new Configuration { Locale = new Locale( sLanguage ) }, null );
+        try { checks(); }
+        finally { Resources.System.UpdateConfiguration( confDevice, null ); }
+      }
+    }
+  }
+}

@@ -1,0 +1,96 @@
+using System;
+using System.IO;
+using System.Linq;
+using CoreForms;
+using DatabaseLib;
+using Fennenix.Mobil.BaseLib;
+using Xunit;
+
+namespace MobileTrack.Tests
+{
+    public class WorkerTests
+    {
+        const string TOUR_XML =
+            "<TransportOrdersTourStop-XML><TransportOrder ObjectId=\"500\"><Reference>T-500</Reference>" +
+            "<TransportOrderType><NameResourceValue>TourStop Load</NameResourceValue></TransportOrderType>" +
+            "<Shipment ObjectId=\"4711\"><ServerOId>9001</ServerOId><ShipmentNo>S-1</ShipmentNo><ShipmentType><Code>1</Code></ShipmentType><AutoAccept>Y</AutoAccept></Shipment>" +
+            "<TourStop ObjectId=\"77\"><Name>Depot</Name><Sequence>1</Sequence><Latitude>52.5</Latitude><Longitude>13.4</Longitude>" +
+            "<LoadingShpShipment><Shipment ObjectId=\"4711\"/></LoadingShpShipment></TourStop></TransportOrder></TransportOrdersTourStop-XML>";
+
+        static CDriver NewDatabaseWithDriver()
+        {
+            Logging.TryToCreate();
+            CSQL.CreateConnection(Path.Combine(Path.GetTempPath(), "mt-worker-" + Guid.NewGuid().ToString("N") + ".db"));
+            var db = CSQL.pDBLocked;
+            db.CreateTable<CDriver>(); db.CreateTable<CTransportOrder>(); db.CreateTable<COrder>(); db.CreateTable<CInstruction>();
+            db.CreateTable<CTourStop>(); db.CreateTable<CPosition>(); db.CreateTable<CPackageUnit>(); db.CreateTable<CAddress>();
+            db.CreateTable<CTrailerChange>(); db.CreateTable<CTrailer>(); db.CreateTable<CMTSettings>(); db.CreateTable<CMessage>();
+            foreach (var t in new[] { "CDriver", "CTransportOrder", "COrder", "CTourStop", "CMessage" })
+                db.Execute("DELETE FROM " + t);
+            var driver = new CDriver { psName = "Test", pbIsCurrent = true, pbIsActive = true };
+            db.Insert(driver);
+            return driver;
+        }
+
+        [Fact]
+        public void TourImportStoresTheTourOnceAndConfirmsItsShipments()
+        {
+            CDriver driver = NewDatabaseWithDriver();
+
+            var ids = PushOrderWorkerProcess.ImportOrders(TOUR_XML, out bool bImported);
+            Assert.True(bImported);
+            Assert.Equal(new[] { "4711|1" }, ids);
+            COrder order = CSQL.pDBLocked.Table<COrder>().Where(o => o.pi4OIdServer == 4711 && !o.pbIsClone).First();
+            Assert.False(order.pbIsDemoData);
+            CTransportOrder tour = CSQL.pDBLocked.Table<CTransportOrder>().Single();
+            Assert.Equal(driver.pi4OId, tour.pi4DriverOId);
+            CTourStop stop = CSQL.pDBLocked.Table<CTourStop>().Single();
+            Assert.Equal(tour.pi4OId, stop.piTransportOrderOId);
+            Assert.Equal(stop.pi4OId, order.pi4TourStopOId);
+
+            // The same tour again is only confirmed, not stored a second time.
+            ids = PushOrderWorkerProcess.ImportOrders(TOUR_XML, out bImported);
+            Assert.False(bImported);
+            Assert.Equal(new[] { "4711|3" }, ids);
+            Assert.Equal(1, CSQL.pDBLocked.Table<CTransportOrder>().Count());
+        }
+
+        [Fact]
+        public void ServerErrorIsNoImport()
+        {
+            NewDatabaseWithDriver();
+            Assert.Null(PushOrderWorkerProcess.ImportOrders("<result>19</result>", out bool bImported));
+            Assert.False(bImported);
+        }
+
+        [Fact]
+        public void NewMessagesAreStoredOnceAsUnreadIncomingMessages()
+        {
+            CDriver driver = NewDatabaseWithDriver();
+            string xml = "<Messages><Message ObjectId=\"31\"><MsgText>Tor 7</MsgText><SenderName>Dispo</SenderName></Message></Messages>";
+
+            Assert.Equal(new[] { "31" }, PushMessageWorkerProcess.ImportMessages(xml, driver));
+            Assert.Equal(new[] { "31" }, PushMessageWorkerProcess.ImportMessages(xml, driver));
+            CMessage message = CSQL.pDBLocked.Table<CMessage>().Single();
+            Assert.Equal("Tor 7", message.psMsgText);
+            Assert.Equal(driver.pi4OId, message.pi4DriverOId);
+            Assert.Equal(EMessageType.Incomming, message.peMessageType);
+            Assert.Equal(EMessageBadgeState.New, message.peMessageBadgeState);
+        }
+
+        [Fact]
+        public void MasterDataElementsFillTheTableFieldsByName()
+        {
+            var doc = new System.Xml.XmlDocument();
+            doc.LoadXml("<GeneralSettings><OId>99</OId><ShowFreightTools>1</ShowFreightTools><DeviceStateInfoInterval>30</DeviceStateInfoInterval>" +
+                "<GPSAccurate>Exact</GPSAccurate><SettingMulti1>ShowDataProtection=1</SettingMulti1></GeneralSettings>");
+
+            CMTGeneralSettings settings = MasterData.Fill(doc.DocumentElement, new CMTGeneralSettings());
+            Assert.Equal(0, settings.pi4OId);
+            Assert.True(settings.pbShowFreightTools);
+            Assert.Equal(30, settings.pi4DeviceStateInfoInterval);
+            Assert.Equal(CMTGeneralSettings.EGPSAccurate.Exact, settings.peGPSAccurate);
+            Assert.Equal("1", settings.pdxlMultiSetting["ShowDataProtection"]);
+        }
+    }
+}
