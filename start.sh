@@ -5,8 +5,8 @@
 DATA=$(realpath -m "${1:-$(dirname "$0")/data}"); shift
 cd "$(dirname "$0")"
 PORT=8096
-dotnet build stubs/LantebexServer/LantebexServer.csproj -p:MTOut= -p:BuildTag=start -nologo -v q || exit 1
-dotnet build stubs/Android/Host/DeviceHost.csproj -p:MTOut= -p:BuildTag=start -nologo -v q || exit 1
+dotnet build stubs/LantebexServer/LantebexServer.csproj -p:BuildTag=start -nologo -v q || exit 1
+dotnet build stubs/Android/Host/DeviceHost.csproj -p:BuildTag=start -nologo -v q || exit 1
 export MONO_IOMAP=all
 mono /tmp/build-start/LantebexServer/bin/net48/LantebexServer.exe --port $PORT --data stubs/LantebexServer/data < /dev/null > "${DATA%/}.server.log" 2>&1 &
 SERVER=$!

@@ -170,6 +170,17 @@ namespace CoreForms
                 CSQL.pDBLocked.CreateTable<CReference>(CreateFlags.None);
                 CSQL.pDBLocked.CreateTable<CMainData>(CreateFlags.None);
                 CSQL.pDBLocked.CreateTable<CDefLanguage>(CreateFlags.None);
+                CSQL.pDBLocked.CreateTable<CTourStop>(CreateFlags.None);
+                CSQL.pDBLocked.CreateTable<CInstruction>(CreateFlags.None);
+                CSQL.pDBLocked.CreateTable<CTrailer>(CreateFlags.None);
+                CSQL.pDBLocked.CreateTable<CTrailerChange>(CreateFlags.None);
+                CSQL.pDBLocked.CreateTable<COrderImage>(CreateFlags.None);
+                CSQL.pDBLocked.CreateTable<CPackageItem>(CreateFlags.None);
+                CSQL.pDBLocked.CreateTable<CDeviceStateInfo>(CreateFlags.None);
+                CSQL.pDBLocked.CreateTable<CUpdateInstructions>(CreateFlags.None);
+                CSQL.pDBLocked.CreateTable<CChildUpdateInstructions>(CreateFlags.None);
+                CSQL.pDBLocked.CreateTable<CAlriraStatus>(CreateFlags.None);
+                CSQL.pDBLocked.CreateTable<CAlriraTransportOrder>(CreateFlags.None);
                 CSQL.pDBLocked.Insert(new CConfigEntry() { psKey = "VolumeBeep", psValue = "1" });
                 CSQL.pDBLocked.Insert(new CConfigEntry() { psKey = "AllowedBarcodes", psValue = "0x2" });
                 CSQL.pDBLocked.Insert(new CConfigEntry() { psKey = "LogLevel", psValue = "0x7FFFFFFF" });

@@ -79,6 +79,7 @@ quit";
                 if (line == "" || line.StartsWith("#")) continue;
                 if (line == "quit" || line == "exit") break;
                 try { Say(Do(line)); }
+                catch (ArgumentException e) { Say("! " + e.Message); }
                 catch (Exception e) { Say("! " + (e is TargetInvocationException && e.InnerException != null ? e.InnerException : e)); }
             }
             Environment.Exit(0); // the app's worker threads would keep the process alive
@@ -96,7 +97,13 @@ quit";
         // Waits until the UI thread and what it starts have done their work for now.
         public static void Settle(int ms = 400)
         {
-            for (int i = 0; i < 3; i++) { StandIn.WaitIdle(); System.Threading.Thread.Sleep(ms / 3); }
+            for (int i = 0; i < 3; i++)
+            {
+                StandIn.WaitIdle();
+                // The speech engine answers its data check at once (CHECK_VOICE_DATA_PASS), as on a device.
+                if (StandIn.PendingExternal?.Action == "android.speech.tts.engine.CHECK_TTS_DATA") StandIn.FeedActivityResult((Result)1, new Android.Content.Intent());
+                System.Threading.Thread.Sleep(ms / 3);
+            }
             StandIn.WaitIdle();
         }
 
@@ -121,7 +128,7 @@ quit";
                 case "check": ViewHost.Check(Find(a1), w.Length < 3 || w[2] != "off"); break;
                 case "pick": ViewHost.Pick(Find(a1), int.Parse(w[2])); break;
                 case "menu":
-                    if (a1 == null) return ViewHost.Menu(StandIn.CurrentActivity);
+                    if (a1 == null) { string m = ViewHost.Menu(StandIn.CurrentActivity); return m == "" ? "(no menu items)" : m.TrimEnd('\n'); }
                     ViewHost.PickMenu(StandIn.CurrentActivity, int.Parse(a1)); break;
                 case "back": StandIn.Back(); break;
                 case "grant": case "deny":

@@ -25,7 +25,7 @@ namespace Android.Content.Res
             if (metrics != null && metrics != DisplayMetrics) { DisplayMetrics.WidthPixels = metrics.WidthPixels; DisplayMetrics.HeightPixels = metrics.HeightPixels; DisplayMetrics.Density = metrics.Density; DisplayMetrics.DensityDpi = metrics.DensityDpi; DisplayMetrics.ScaledDensity = metrics.ScaledDensity; }
         }
 
-        public int GetIdentifier(string name, string defType, string defPackage) => StandIn.ResourceId(defType, name);
+        public int GetIdentifier(string name, string defType, string defPackage) => StandIn.ResourceId(defType == "anim" ? "animation" : defType == "dimen" ? "dimension" : defType == "attr" ? "attribute" : defType, name);
 
         // The string for id in the current locale: values-<lang>/strings.xml, else values/strings.xml.
         public string GetString(int id)
