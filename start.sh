@@ -4,11 +4,11 @@
 # gives a first start). Type commands on standard input; 'help' lists them.
 DATA=$(realpath -m "${1:-$(dirname "$0")/data}"); shift
 cd "$(dirname "$0")"
-PORT=8096
-dotnet build stubs/LantebexServer/LantebexServer.csproj -p:BuildTag=start -nologo -v q || exit 1
-dotnet build stubs/Android/Host/DeviceHost.csproj -p:BuildTag=start -nologo -v q || exit 1
+PORT=${PORT:-8096}; TAG=${TAG:-start}
+dotnet build stubs/LantebexServer/LantebexServer.csproj -p:BuildTag=$TAG -nologo -v q || exit 1
+dotnet build stubs/Android/Host/DeviceHost.csproj -p:BuildTag=$TAG -nologo -v q || exit 1
 export MONO_IOMAP=all
-mono /tmp/build-start/LantebexServer/bin/net48/LantebexServer.exe --port $PORT --data stubs/LantebexServer/data < /dev/null > "${DATA%/}.server.log" 2>&1 &
+mono /tmp/build-$TAG/LantebexServer/bin/net48/LantebexServer.exe --port $PORT --data stubs/LantebexServer/data < /dev/null > "${DATA%/}.server.log" 2>&1 &
 SERVER=$!
 trap 'kill $SERVER 2>/dev/null' EXIT
-http_proxy=http://127.0.0.1:$PORT mono /tmp/build-start/DeviceHost/bin/net48/DeviceHost.exe --data "$DATA" "$@"
+http_proxy=http://127.0.0.1:$PORT mono /tmp/build-$TAG/DeviceHost/bin/net48/DeviceHost.exe --data "$DATA" "$@"

@@ -45,12 +45,14 @@ namespace GUILayer
         /// </summary>
         public void SetIconAndText(string sIcon, string sTitle, string sText)
         {
-            m_parent.RunOnUiThread(() =>
+            // The form that made the icon may be closed by now (the splash); then the last created activity posts it.
+            ELActivity form = m_parent.m_form ?? ELActivity.pLastCreatedForm;
+            form.RunOnUiThread(() =>
             {
-                PendingIntent intent = PendingIntent.GetBroadcast(m_parent.m_form, 0, new Intent(), 0);
+                PendingIntent intent = PendingIntent.GetBroadcast(form, 0, new Intent(), 0);
                 int nIconId = PIResources.GetDrawableResource(sIcon);
                 m_Notificator.Icon = nIconId;
-                m_Notificator.SetLatestEventInfo(m_parent.m_form, sTitle, sText, intent);
+                m_Notificator.SetLatestEventInfo(form, sTitle, sText, intent);
 
                 m_Service.Notify(m_i4Id, m_Notificator);
             });

@@ -162,6 +162,9 @@ namespace CoreForms
                 CSQL.pDBLocked.Insert(driver);
             else
                 CSQL.pDBLocked.Update(driver);
+            // The preference row made before any driver existed (and written by the login's
+            // auto-login box) belongs to this driver from now on.
+            CSQL.pDBLocked.Execute("UPDATE CConfigPreference SET piDriverId = ? WHERE piDriverId = 0", driver.pi4OId);
         }
 
         #endregion
@@ -213,6 +216,7 @@ namespace CoreForms
                     db.Insert(ou);
                     driver.psOuName = ou.psName;
                     db.Update(driver);
+                    Application.peCustomerSetting = frmSplashScreen.GetCustomerSetting(ou.psName);
                     XmlNode nColor = docMaster.SelectSingleNode("//AppColor");
                     if (nColor != null)
                     {

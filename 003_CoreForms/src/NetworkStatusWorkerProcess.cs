@@ -24,6 +24,7 @@ namespace CoreForms
             bool bBackOnline = bOnline && Application.eConnectionModus == PIDevice.EConnectionModus.Offline;
             Application.eConnectionModus = eModus;
             PIDevice.SetOfflineModus(eModus);
+            Application.pOfflineStatusIcon?.SetIconAndText("online_i", "MOBILE TRACK", eModus.ToString());
             Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Connection mode " + eModus));
             if (bBackOnline)
             {

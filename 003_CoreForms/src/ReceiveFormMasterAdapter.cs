@@ -326,7 +326,7 @@ namespace CoreForms
 
     /// <summary>
     /// Row with barcode, photo marker and damage icon; unlike the overview it has no not-scanned
-    /// state and no click action.
+    /// state.
     /// </summary>
     public class BarcodeMasterAdapter<T> : BaseAdapter
     {
@@ -364,6 +364,9 @@ namespace CoreForms
                 holder.Barcode = view.FindViewById<TextView>(PIResourceExternal.GetId("lblBarcode"));
                 holder.Status = view.FindViewById<ImageButton>(PIResourceExternal.GetId("btnChangeStatus"));
                 holder.Camera = view.FindViewById<ImageButton>(PIResourceExternal.GetId("btnShowImage"));                
+                // As in the overview, the status button opens the row's unit (the scanners' BarcodeSelectAction).
+                BarcodeViewHolder rowHolder = holder;
+                holder.Status.Click += delegate { rowHolder.BarcodeSelectAction?.Invoke(rowHolder.psBarcode); };
                 view.Tag = holder;
             }
             else

@@ -32,7 +32,8 @@ namespace CoreForms
                     CSQL.pDBLocked.Update(appInfo);
                 }
             }
-            PIDevice.createUpdateNotification(new PIResourceStrings().GetStringResource("UpdateAvailable"), PIApp.AndroidApplication.GetAppBaseContext());
+            // The notification whose tap starts the update (UpdateActivity → Application.StartUpdate).
+            PIDevice.createNotification(new PIResourceStrings().GetStringResource("UpdateAvailable"), PIApp.AndroidApplication.GetAppBaseContext());
             return true;
         }
     }

@@ -2202,6 +2202,7 @@ namespace CoreForms
             {
                 return;
             }
+            tChange.Close(true);
             // The en-GB culture gives a '.' decimal separator, so the server always receives the
             // same format.
             string sLatitude = ((decimal)pCurrentLocation.Latitude).ToString(new CultureInfo("en-GB"));
@@ -2344,7 +2345,7 @@ namespace CoreForms
                         select t).ToList();
             }
             // The numeric ids here must match the cases in ClickMenu: 2 tours, 4 finished stops, 5
-            // settings, 6 exit, 7 messages, 9 help. Id 1 has no case.
+            // settings, 6 exit, 7 messages, 8 trailer pick, 9 help. Id 1 has no case.
             left_drawer.Add(new BurgerListViewItem(1, "burgermenue_bms_start_base", GetRes("AppMainMenu"), first: true, pItemColor, pTextColor));
             if (cTransportOrder != null)
             {
@@ -2355,6 +2356,7 @@ namespace CoreForms
                 left_drawer.Add(new BurgerListViewItem(4, "burgermenue_mt_finishedstops_base", GetRes("TitleLabelFinishedStops"), first: false, pItemColor, pTextColor));
             }
             left_drawer.Add(new BurgerListViewItem(7, "nachricht_senden_base", GetRes("TitleLabelMessages"), first: false, pItemColor, pTextColor));
+            left_drawer.Add(new BurgerListViewItem(8, "burgermenue_mt_lkw_base", GetRes("TrailerChangePickTitle"), first: false, pItemColor, pTextColor));
             left_drawer.Add(new BurgerListViewItem(5, "burgermenue_bms_einstellungen_base", GetRes("TitleLabelSettings"), first: false, pItemColor, pTextColor));
             if (Application.peCustomerSetting == Application.ECustomerSetting.BRIVEVIO || Application.peCustomerSetting == Application.ECustomerSetting.JALVARO)
             {

@@ -68,8 +68,8 @@ namespace CoreForms
 
             CDriver driver = CDriver.GetCurrentDriver();
             CConfigPreference preference = CConfigPreference.GetConfigPreference();
-            Application.peCustomerSetting = GetCustomerSetting(driver);
-            if (driver != null && preference != null && preference.pbAutoLogin && driver.pbAutoLogin)
+            Application.peCustomerSetting = GetCustomerSetting(driver?.pOU?.psName);
+            if (driver != null && preference != null && preference.pbAutoLogin)
             {
                 StartMainForm();
             }
@@ -83,13 +83,12 @@ namespace CoreForms
         }
 
         /// <summary>
-        /// The customer setting is the organisation unit's name of the stored driver, where it names
+        /// The customer setting is the organisation unit's name of the driver, where it names
         /// one of the known customers.
         /// </summary>
-        private static Application.ECustomerSetting GetCustomerSetting(CDriver driver)
+        internal static Application.ECustomerSetting GetCustomerSetting(string sName)
         {
             Application.ECustomerSetting eSetting;
-            string sName = driver?.pOU?.psName;
             if (!string.IsNullOrEmpty(sName) && Enum.TryParse(sName.Trim(), true, out eSetting))
             {
                 return eSetting;
@@ -108,6 +107,12 @@ namespace CoreForms
             Application.pImageWorkerThread.StartThread();
             Application.pDeleteTOrderWorkerThread.StartThread();
             new GeoTrackingToDoWorkerProcess().StartThread();
+            // Watchers of the device and housekeeping, also from start-up.
+            Application.pNetworkStatusWorkerThread.StartThread();
+            Application.pBatterieCheckWorkerThread.StartThread();
+            Application.pUpdateWorkerThread.StartThread();
+            Application.pMobileTrackPurger.StartThread();
+            Application.pMessagePurger.StartThread();
         }
 
         private void StartMainForm()

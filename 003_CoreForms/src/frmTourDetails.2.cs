@@ -336,9 +336,9 @@ namespace CoreForms
             if (pButton.IsSelected)
             {
                 pButton.SetDrawableResource("startseite_mt_abbrechen_grau");
-                // Empty (LEER) orders open the delivery page, while all other order types open the
+                // Delivery orders open the delivery page, while all other order types open the
                 // acceptance page.
-                if (dataItem.pOrder.peOrderType == COrder.EOrderType.None)
+                if (dataItem.pOrder.peOrderType == COrder.EOrderType.Shipment)
                 {
                     pager.SetCurrentItem(7, true); // Anlieferung
                 }

@@ -280,7 +280,7 @@ namespace DatabaseLib {
                 {
                     // Both sides are cast to int, so the filter compares the numeric type value
                     // stored in the row.
-                    m_xlShipments = CSQL.pDBLocked.Table<COrder>().Where(pitem => (int)pitem.peOrderType == (int)COrder.EOrderType.Loading && pitem.pi4TourStopOId == this.pi4OId && this.pi4OId > 0).ToList();
+                    m_xlShipments = CSQL.pDBLocked.Table<COrder>().Where(pitem => (int)pitem.peOrderType == (int)COrder.EOrderType.Pickup && pitem.pi4TourStopOId == this.pi4OId && this.pi4OId > 0).ToList();
                 }
 
                 return m_xlShipments;
@@ -296,7 +296,7 @@ namespace DatabaseLib {
                 {
                     // Same rules as pxlLoadingShipments, but for UNLOADING orders, and the result
                     // is kept in its own field.
-                    m_xlUnloadingShipments = CSQL.pDBLocked.Table<COrder>().Where(pitem => (int)pitem.peOrderType == (int)COrder.EOrderType.Unloading && pitem.pi4TourStopOId == this.pi4OId && this.pi4OId > 0).ToList();
+                    m_xlUnloadingShipments = CSQL.pDBLocked.Table<COrder>().Where(pitem => (int)pitem.peOrderType == (int)COrder.EOrderType.Shipment && pitem.pi4TourStopOId == this.pi4OId && this.pi4OId > 0).ToList();
                 }
 
                 return m_xlUnloadingShipments;

@@ -19,7 +19,7 @@ using GUILayer.LANTEBEXComServiceX;
 static class LantebexServer
 {
     class Device { public string Imei, Rel, Token, HashKey, Version; }
-    class Msg { public int Id; public string Rel, Sender, Text; public DateTime Created; public bool FromDriver, Delivered, Read; }
+    class Msg { public int Id; public string Rel, Sender, Text, Image; public DateTime Created; public bool FromDriver, Delivered, Read; }
     class Chunk { public string Guid, DeviceId, Data; public bool Confirmed; }
 
     static readonly ELCryptograph C = new ELCryptograph();
@@ -295,10 +295,15 @@ static class LantebexServer
                 {
                     // The text is a Rollcard or Messages document; its MsgText elements are the messages.
                     string text = Base64Text(D(P<CMTCSLMessage>(op, "SLMessage")?.psMessage));
-                    List<string> texts = text.TrimStart().StartsWith("<") ? XDocument.Parse(text).Root.Elements("Message").Select(m => (string)m.Element("MsgText")).ToList() : new List<string> { text };
-                    foreach (string t in texts)
-                        Msgs.Add(new Msg { Id = m_NextMsg++, Rel = rel0, Sender = drv.Element("Name").Value, Text = t, Created = DateTime.Now, FromDriver = true });
-                    note = "message from driver: " + string.Join(" | ", texts);
+                    List<XElement> sent = text.TrimStart().StartsWith("<") ? XDocument.Parse(text).Root.Elements("Message").ToList() : new List<XElement> { new XElement("Message", new XElement("MsgText", text)) };
+                    foreach (XElement m in sent)
+                    {
+                        Msgs.Add(new Msg { Id = m_NextMsg++, Rel = rel0, Sender = drv.Element("Name").Value, Text = (string)m.Element("MsgText"), Created = DateTime.Now, FromDriver = true });
+                        // A photo message carries its picture; it is kept as a file.
+                        if (!string.IsNullOrEmpty((string)m.Element("ImageBlob")))
+                            Msgs.Last().Image = Save("images", rel0 + "_message_" + Msgs.Last().Id + ".jpg", Convert.FromBase64String((string)m.Element("ImageBlob")));
+                    }
+                    note = "message from driver: " + string.Join(" | ", Msgs.Skip(Msgs.Count - sent.Count).Select(m => m.Text + (m.Image != null ? " (photo " + m.Image + ")" : "")));
                     return R(0);
                 }
             case "GetMessageFromLANTEBEX":
@@ -309,7 +314,11 @@ static class LantebexServer
                     return Rollcard(news);
                 }
             case "GetDriverMessages":
-                return Convert.ToBase64String(Encoding.UTF8.GetBytes(Rollcard(Msgs.Where(m => m.Rel == rel0 && !m.FromDriver))));
+                {
+                    List<int> blobs = Ints(D(P<CMTCSLMessage>(op, "SLMessage")?.psMessageOIdsToSendWithImageBlobs));
+                    if (blobs.Count > 0) note = "message(s) " + string.Join(",", blobs) + " with picture";
+                    return Convert.ToBase64String(Encoding.UTF8.GetBytes(Rollcard(Msgs.Where(m => m.Rel == rel0 && !m.FromDriver), blobs)));
+                }
             case "UpdateMessagesForDriver":
                 {
                     List<int> ids = Ints(D(sl.psDeviceInfoDoc));
@@ -451,12 +460,13 @@ static class LantebexServer
         })).ToString();
     }
 
-    static string Rollcard(IEnumerable<Msg> msgs)
+    static string Rollcard(IEnumerable<Msg> msgs, List<int> blobs = null)
     {
         return new XElement("Rollcard", msgs.Select(m => new XElement("Message", new XAttribute("ObjectId", m.Id), new XElement("MsgType", 1),
             new XElement("TNSender", m.FromDriver ? m.Rel : m.Sender), new XElement("TNRecipient", m.FromDriver ? m.Sender : m.Rel), new XElement("SenderName", m.Sender),
             new XElement("CreationDate", "{ts '" + m.Created.ToString("yyyy-MM-dd HH:mm:ss") + "'}"), new XElement("MsgText", m.Text),
-            new XElement("Read", m.Read ? 1 : 0)))).ToString();
+            new XElement("Read", m.Read ? 1 : 0), m.Image == null ? null : new XElement("ImageGuid", "msg" + m.Id),
+            m.Image != null && blobs != null && blobs.Contains(m.Id) ? new XElement("ImageBlob", Convert.ToBase64String(File.ReadAllBytes(m.Image))) : null))).ToString();
     }
 
     // ---- JSON functions of Operator.svc (CServerConnector) ---------------------------------------------------
@@ -493,9 +503,10 @@ static class LantebexServer
 
     // ---- what a person adds while it runs ---------------------------------------------------------------------
 
-    static void Queue(string rel, string sender, string text)
+    static void Queue(string rel, string sender, string text, string image = null)
     {
         Msgs.Add(new Msg { Id = m_NextMsg++, Rel = rel, Sender = sender ?? "Dispo", Text = text, Created = DateTime.Now });
+        if (!string.IsNullOrEmpty(image)) Msgs.Last().Image = Save("images", "message_" + Msgs.Last().Id + ".jpg", Convert.FromBase64String(image));
     }
 
     static string Token(string rel) { return Devices.Values.Where(d => d.Rel == rel).Select(d => d.Token).LastOrDefault() ?? "(no device)"; }
@@ -534,7 +545,7 @@ static class LantebexServer
                     }
                     else
                         Console.WriteLine("commands: order <release no> [<reference or id of an order to copy>] | message <release no> <text> | chunk <device id> <data> | state\n"
-                            + "or drop a TransportOrdersTourStop-XML (TransportOrder with Driver=\"<release no>\") or a Rollcard (Message with Driver) into " + Path.Combine(Data, "inbox"));
+                            + "or drop a TransportOrdersTourStop-XML (TransportOrder with Driver=\"<release no>\") or a Rollcard (Message with Driver, MsgText, TNSender, a picture as ImageBlob) into " + Path.Combine(Data, "inbox"));
                 }
                 catch (Exception ex) { Console.WriteLine("error: " + ex.Message); }
             }
@@ -577,7 +588,7 @@ static class LantebexServer
                 }
                 foreach (XElement m in doc.Root.Elements("Message"))
                 {
-                    Queue((string)m.Attribute("Driver"), (string)m.Element("TNSender"), (string)m.Element("MsgText"));
+                    Queue((string)m.Attribute("Driver"), (string)m.Element("TNSender"), (string)m.Element("MsgText"), (string)m.Element("ImageBlob"));
                     Log("message queued for {0}; push to device token {1}", (string)m.Attribute("Driver"), Token((string)m.Attribute("Driver")));
                 }
                 Directory.CreateDirectory(Path.Combine(Out, "inbox-done"));

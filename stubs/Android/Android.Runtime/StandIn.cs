@@ -45,7 +45,12 @@ namespace Android.Runtime
         public static string DataDir
         {
             get { if (s_dataDir == null) DataDir = Environment.GetEnvironmentVariable("MT_DEVICE_DATA") ?? Path.Combine(Path.GetTempPath(), "mobiletrack-device"); return s_dataDir; }
-            set { s_dataDir = value; Directory.CreateDirectory(value); }
+            set
+            {
+                s_dataDir = value; Directory.CreateDirectory(value);
+                // Granted permissions stay granted across starts, as on a device.
+                if (File.Exists(PermissionsFile)) lock (GrantedPermissions) GrantedPermissions.UnionWith(File.ReadAllLines(PermissionsFile));
+            }
         }
         static void BuildResourceMaps()
         {
@@ -60,7 +65,8 @@ namespace Android.Runtime
                     foreach (var f in nested.GetFields(BindingFlags.Public | BindingFlags.Static).Where(x => x.FieldType == typeof(int)))
                     {
                         int id = (int)f.GetValue(null);
-                        if (!i2n.ContainsKey(id)) i2n[id] = Tuple.Create(kind, f.Name);
+                        // Styleable indexes (0, 1, ...) are no resource ids.
+                        if (kind != "styleable" && !i2n.ContainsKey(id)) i2n[id] = Tuple.Create(kind, f.Name);
                         if (!n2i.ContainsKey(kind + "/" + f.Name)) n2i[kind + "/" + f.Name] = id;
                     }
                 }
@@ -184,11 +190,12 @@ namespace Android.Runtime
             var r = PendingPermission;
             if (r == null) return;
             PendingPermission = null;
-            if (granted) lock (GrantedPermissions) foreach (var p in r.Permissions) GrantedPermissions.Add(p);
+            if (granted) lock (GrantedPermissions) { GrantedPermissions.UnionWith(r.Permissions); File.WriteAllLines(PermissionsFile, GrantedPermissions); }
             var res = r.Permissions.Select(p => granted ? Android.Content.PM.Permission.Granted : Android.Content.PM.Permission.Denied).ToArray();
             Post(() => r.Activity.OnRequestPermissionsResult(r.RequestCode, r.Permissions, res));
         }
         public static readonly HashSet<string> GrantedPermissions = new HashSet<string>();
+        static string PermissionsFile => Path.Combine(DataDir, "granted_permissions");
         #endregion
 
         #region Device inputs

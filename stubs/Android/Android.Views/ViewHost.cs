@@ -80,11 +80,13 @@ namespace Android.Views
             foreach (View c in ShownChildren(v)) Dump(c, depth + 1, v is AdapterView ? "#" + n++ + " " : null, sb);
         }
 
-        /// <summary>The first visible view under root whose id name (or else text) is key.</summary>
+        /// <summary>The first visible view under root whose id name (or else text, tag, picture) is key.</summary>
         public static View Find(View root, string key)
         {
             View hit = null;
-            StandIn.Run(() => hit = Walk(root).FirstOrDefault(v => IdName(v) == key) ?? Walk(root).FirstOrDefault(v => v is TextView t && t.Text == key));
+            StandIn.Run(() => hit = Walk(root).FirstOrDefault(v => IdName(v) == key) ?? Walk(root).FirstOrDefault(v => v is TextView t && t.Text == key)
+                ?? Walk(root).FirstOrDefault(v => v.Tag is Java.Lang.String tag && tag.ToString() == key)
+                ?? Walk(root).FirstOrDefault(v => v is ImageView iv && iv.Drawable?.ToString() == "drawable/" + key)); // W5: an image button by its picture
             return hit;
         }
 
@@ -96,12 +98,20 @@ namespace Android.Views
         public static void Tap(View v) => Act(() =>
         {
             if (!v.Enabled) return;
-            if (v.Parent is AdapterView av && !(av is Spinner) && !(av is ExpandableListView)) { int pos = av.IndexOfChild(v) - ((av as ListView)?.HeaderViewsCount ?? 0); if (pos >= 0) { av.PerformItemClick(v, pos, av.GetItemIdAtPosition(pos)); return; } }
+            if (v.Parent is AdapterView av && !(av is Spinner) && !(av is ExpandableListView)) { int pos = av.IndexOfChild(v) - ((av as ListView)?.HeaderViewsCount ?? 0); if (pos >= 0) { v.DispatchTouchEvent(new MotionEvent(MotionEventActions.Down, 0, 1, 1)); v.DispatchTouchEvent(new MotionEvent(MotionEventActions.Up, 80, 1, 1)); av.PerformItemClick(v, pos, av.GetItemIdAtPosition(pos)); return; } }
             long t = Android.OS.SystemClock.UptimeMillis();
             v.DispatchTouchEvent(new MotionEvent(MotionEventActions.Down, t, 1, 1));
             if (v.DispatchTouchEvent(new MotionEvent(MotionEventActions.Up, t + 80, 1, 1))) return; // a touch listener took the tap
             if (v is EditText) v.RequestFocus();
-            v.PerformClick();
+            // A view that is not clickable of itself (text, image, layout) and has no click handler leaves the click to its parent.
+            for (View p = v; p != null && !p.PerformClick() && !(p is Button || p is EditText || p is ImageButton); p = p.Parent as View) { }
+        });
+
+        /// <summary>A swipe from the screen's edge: opens the side drawer of the first drawer layout, or shuts it.</summary>
+        public static void SwipeDrawer(View root) => Act(() =>
+        {
+            var d = Walk(root).OfType<AndroidX.DrawerLayout.Widget.DrawerLayout>().FirstOrDefault() ?? throw new ArgumentException("no drawer on this screen");
+            if (d.IsDrawerOpen(8388611)) d.CloseDrawer(8388611); else d.OpenDrawer(8388611);
         });
 
         public static void LongTap(View v) => Act(() => { if (v.Enabled) v.PerformLongClick(); });
@@ -130,7 +140,7 @@ namespace Android.Views
                 case Spinner s: s.PickItem(position); break;
                 case AutoCompleteTextView a: a.PerformCompletion(position); break;
                 case ExpandableListView e: e.GetChildAt(position).PerformClick(); break;
-                case AdapterView l: l.PerformItemClick(l.GetChildAt(position + ((l as ListView)?.HeaderViewsCount ?? 0)), position, l.GetItemIdAtPosition(position)); break;
+                case AdapterView l: { View row = l.GetChildAt(position + ((l as ListView)?.HeaderViewsCount ?? 0)); row.DispatchTouchEvent(new MotionEvent(MotionEventActions.Down, 0, 1, 1)); row.DispatchTouchEvent(new MotionEvent(MotionEventActions.Up, 80, 1, 1)); l.PerformItemClick(row, position, l.GetItemIdAtPosition(position)); break; } // the row is touched, then its item clicked
                 case SeekBar b: b.Drag(position); break;
                 case Android.Webkit.WebView w: w.ScrollTo(0, position); break;
                 case Android.InputMethodServices.KeyboardView k: k.PressKey(position); break;

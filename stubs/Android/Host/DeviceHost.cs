@@ -17,13 +17,14 @@ namespace DeviceHost
     public static class Device
     {
         const string Help = @"screen | s                 current activity, its visible views, dialogs, pending requests, notifications
-tap <id|text>              tap a view (id name from the layout, or its text) or a button of the open dialog
+tap <id|text|tag>          tap a view (id name from the layout, its text or tag) or a button of the open dialog
 long <id|text>             long tap
 type <id> <text>           type into a field (replaces its text); enter <id>: the keyboard's action key
 check <id> [on|off]        check / uncheck a check box, switch or radio button
 pick <id> <n>              pick item n (from 0) of a spinner, list, grid or auto-complete field
 menu [n]                   list the options menu / pick its item n
 back                       the back key
+drawer                     swipe the side drawer (burger menu) open or shut
 grant | deny               answer the open permission request
 phone <number> | phone     answer the phone-number picker (no number: backed out)
 photo <file>               the camera's photo (answers an open camera request)
@@ -32,7 +33,7 @@ scan <code>                a scanned barcode (Honeywell scanner, else the camera
 gps <lat> <lon> [acc]      a GPS fix
 battery <level> [charging] the battery level
 net on|off|wifi            the network
-push key=value ...         a Firebase push with that data (e.g. push tag=1 title=New body=Order)
+push key=value ...         a Firebase push with that data (e.g. push tag=1 title=New body=Order); push token: a new token
 notify <id>                tap a notification
 wait <seconds>             let time pass for timers and workers
 log on|off                 print the app's log lines here (else on stderr)
@@ -91,7 +92,27 @@ quit";
         {
             StandIn.DataDir = dataDir;
             StandIn.StartApp(Assembly.Load("MobileTrack"));
+            StandIn.Run(() => LinkAppFolder(dataDir)); // once the app is created (StartApp posts it)
             Settle();
+        }
+
+        [System.Runtime.InteropServices.DllImport("libc")] static extern int symlink(string target, string link);
+        [System.Runtime.InteropServices.DllImport("libc")] static extern int unlink(string path);
+
+        // On a device the app's folder is /data/data/<package>, and the app opens its database there by that path
+        // (backup, database update): that path is made a link to the data folder (a real folder there is left alone).
+        static void LinkAppFolder(string dataDir)
+        {
+            string link = "/data/data/" + Application.Context?.PackageName;
+            try
+            {
+                if (Application.Context == null) return;
+                if (Directory.Exists(link) && (File.GetAttributes(link) & FileAttributes.ReparsePoint) == 0) return;
+                Directory.CreateDirectory("/data/data");
+                unlink(link);
+                symlink(dataDir, link);
+            }
+            catch (Exception e) { Say("* no app folder link " + link + ": " + e.Message); }
         }
 
         // Waits until the UI thread and what it starts have done their work for now.
@@ -131,6 +152,7 @@ quit";
                     if (a1 == null) { string m = ViewHost.Menu(StandIn.CurrentActivity); return m == "" ? "(no menu items)" : m.TrimEnd('\n'); }
                     ViewHost.PickMenu(StandIn.CurrentActivity, int.Parse(a1)); break;
                 case "back": StandIn.Back(); break;
+                case "drawer": ViewHost.SwipeDrawer(StandIn.CurrentActivity.Window.DecorView); break;
                 case "grant": case "deny":
                     if (StandIn.PendingPermission == null) return "no permission request is open";
                     StandIn.AnswerPermissions(cmd == "grant"); break;
@@ -156,6 +178,7 @@ quit";
                 case "net": StandIn.SetNetwork(a1 != "off", a1 == "wifi"); break;
                 case "push":
                     {
+                        if (rest == "token") { Firebase.Iid.FirebaseInstanceId.Instance.RefreshToken(); break; }
                         var d = (rest ?? "").Split(' ').Where(p => p.Contains('=')).ToDictionary(p => p.Substring(0, p.IndexOf('=')), p => p.Substring(p.IndexOf('=') + 1));
                         if (!Firebase.Messaging.FirebaseMessaging.Push(d).Wait(30000)) return "the push is still being handled";
                         break;

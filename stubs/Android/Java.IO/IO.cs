@@ -29,8 +29,8 @@ namespace Java.IO
         }
         public bool RenameTo(File dest)
         {
-            try { if (Directory.Exists(m_path)) Directory.Move(m_path, dest.m_path); else System.IO.File.Move(m_path, dest.m_path); return true; }
-            catch (IOException) { return false; }
+            try { if (Directory.Exists(m_path)) Directory.Move(m_path, dest.m_path); else { if (System.IO.File.Exists(m_path)) System.IO.File.Delete(dest.m_path); System.IO.File.Move(m_path, dest.m_path); } return true; } // rename(2) replaces a file
+            catch (System.IO.IOException) { return false; }
         }
         public File[] ListFiles() => Directory.Exists(m_path) ? Directory.GetFileSystemEntries(m_path).Select(p => new File(p)).ToArray() : null;
         public static File CreateTempFile(string prefix, string suffix, File directory)

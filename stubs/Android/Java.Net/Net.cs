@@ -16,7 +16,7 @@ namespace Java.Net
         {
             var c = OpenConnection();
             c.Connect();
-            return c.Response.GetResponseStream();
+            return c.m_body;
         }
         public override string ToString() => m_uri.ToString();
     }
@@ -25,6 +25,8 @@ namespace Java.Net
     {
         protected readonly WebRequest m_request;
         internal WebResponse Response;
+        internal int m_status;
+        internal MemoryStream m_body; // the body is read at once and the response closed, so no connection stays taken
         internal URLConnection(Uri uri) { m_request = WebRequest.Create(uri); }
         public int ConnectTimeout { get => m_request.Timeout; set => m_request.Timeout = value; }
         public void SetRequestProperty(string key, string value)
@@ -38,13 +40,18 @@ namespace Java.Net
             try { Response = m_request.GetResponse(); }
             catch (WebException e) when (e.Response != null) { Response = e.Response; }
             catch (WebException e) { throw new Java.IO.IOException(e.Message); }
+            m_body = new MemoryStream();
+            using (Stream s = Response.GetResponseStream()) s.CopyTo(m_body);
+            m_body.Position = 0;
+            m_status = (int)((Response as HttpWebResponse)?.StatusCode ?? 0);
+            Response.Close();
         }
-        public int ContentLength { get { Connect(); return (int)Response.ContentLength; } }
+        public int ContentLength { get { Connect(); return (int)m_body.Length; } }
     }
 
     public partial class HttpURLConnection : URLConnection
     {
         internal HttpURLConnection(Uri uri) : base(uri) { }
-        public HttpStatus ResponseCode { get { Connect(); return (HttpStatus)(int)((HttpWebResponse)Response).StatusCode; } }
+        public HttpStatus ResponseCode { get { Connect(); return (HttpStatus)m_status; } }
     }
 }

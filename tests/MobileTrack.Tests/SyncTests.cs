@@ -1,0 +1,129 @@
+using System;
+using System.IO;
+using System.Linq;
+using CoreForms;
+using DatabaseLib;
+using Fennenix.Mobil.BaseLib;
+using Xunit;
+
+namespace MobileTrack.Tests
+{
+    // Settings, gate notice, exit and the background senders, driven through the device host against the service
+    // stand-in as a driver would use them; then the purge rules the housekeeping workers rest on.
+    public class SyncTests
+    {
+        static void LogInToMainMenu(AppProcess host, AppProcess server)
+        {
+            LoginTests.StartToLogin(host);
+            LoginTests.LogIn(host, "1234-99", true);
+            Assert.True(host.WaitFor("activity: start ActivityfrmMainMenuMan", 60), "no main menu:\n" + host.Output + server.Output);
+            host.Screen("tag=btnGate");
+        }
+
+        // J16 + GPS + J22: the settings show the version and the stored "stay logged in"; a backup reaches the service;
+        // exit ends the app; a GPS fix is queued and, on the next start (straight to the main menu by auto-login), sent
+        // as geo tracking point.
+        [Fact]
+        public void BackupIsSentAndGpsFixGoesOutOnAutoLoginStart()
+        {
+            using (var data = new TempFolder())
+            using (var received = new TempFolder())
+            using (var server = AppProcess.Server(received.Path, out int port))
+            {
+                using (var host = AppProcess.Device(data.Path, port))
+                {
+                    LogInToMainMenu(host, server);
+                    host.Send("gps 53.5511 9.9937");
+                    host.Send("drawer");
+                    host.Send("tap Einstellungen");
+                    string screen = host.Screen("#lblAppVersionText");
+                    Assert.Contains("\"App-Version 1.29\"", screen);
+                    Assert.Contains("CheckBox #checkBox [x]", screen);
+                    host.Send("tap layDatabaseBackup");
+                    Assert.True(host.WaitFor("toast: Backup complete", 30), "no backup:\n" + host.Output);
+                    Assert.Contains("InsertBackupToLANTEBEX [1234-99] -> backup saved", server.Output);
+                    Assert.DoesNotContain("AddGeoTrackingCoordinates", server.Output);
+
+                    host.Send("drawer");
+                    host.Send("tap Beenden");
+                    host.Send("tap bms_btnaccept");
+                    Assert.True(host.WaitFor("process: killed", 20), "the app did not end:\n" + host.Output);
+                }
+                using (var host = AppProcess.Device(data.Path, port))
+                {
+                    if (host.WaitFor("== permission request", 10)) host.Send("grant");
+                    Assert.True(host.WaitFor("activity: start ActivityfrmMainMenuMan", 60), "no auto-login:\n" + host.Output);
+                    Assert.DoesNotContain("ActivityLoginNormal", host.Output);
+                    Assert.True(server.WaitFor("AddGeoTrackingCoordinates [1234-99] -> GPS 53.5511/9.9937", 30), "no GPS point:\n" + server.Output);
+                }
+            }
+        }
+
+        // J18, device state, network: the gate tile posts the ongoing notice; a device-state push starts the worker,
+        // which reports to the service; without network the status icon says offline.
+        [Fact]
+        public void DeviceStateOfflineIconAndGateNotice()
+        {
+            using (var data = new TempFolder())
+            using (var received = new TempFolder())
+            using (var server = AppProcess.Server(received.Path, out int port))
+            using (var host = AppProcess.Device(data.Path, port))
+            {
+                LogInToMainMenu(host, server);
+                Assert.Contains("SendLogfileToLANTEBEX", server.Output);
+                host.Send("push tag=16 title=MT body=DeviceState|state=60");
+                Assert.True(server.WaitFor("SendDeviceStateInfoToLANTEBEX [1234-99] -> device state", 30), "no device state:\n" + server.Output);
+
+                host.Send("tap btnGate");
+                host.Screen("ActivityGateBarcode");
+                host.Send("tap btnOk");
+                Assert.True(host.WaitFor("MOBILE TRACK - BITTE FAHREN SIE ZU TOR 7", 10), host.Output);
+
+                host.Send("net off");
+                Assert.True(host.WaitFor("notification: #1 MOBILE TRACK - Offline", 45), "still online:\n" + host.Output);
+            }
+        }
+
+        static void NewDatabase()
+        {
+            Logging.TryToCreate();
+            CSQL.CreateConnection(Path.Combine(Path.GetTempPath(), "mt-sync-" + Guid.NewGuid().ToString("N") + ".db"));
+            foreach (var t in new[] { typeof(CGPSToDo), typeof(CToDo), typeof(CToDoImage), typeof(CDeviceStateInfo), typeof(CMessage) })
+                CSQL.pDBLocked.CreateTable(t);
+        }
+
+        // Only what was sent (status 6) before the limit goes; unsent GPS points stay, whatever their age.
+        [Fact]
+        public void TrackingPurgeDeletesOnlySentOldRows()
+        {
+            NewDatabase();
+            DateTime old = DateTime.Now.AddHours(-100);
+            CSQL.pDBLocked.Insert(new CGPSToDo { pi4Status = 6, dtCreationDate = old });
+            CSQL.pDBLocked.Insert(new CGPSToDo { pi4Status = 1, dtCreationDate = old, pdLatitude = 1 });
+            CSQL.pDBLocked.Insert(new CGPSToDo { pi4Status = 6, dtCreationDate = DateTime.Now, pdLatitude = 2 });
+
+            Assert.Equal(1, MobileTrackPurger.Purge(DateTime.Now.AddHours(-MobileTrackPurger.KEEP_HOURS)));
+            Assert.Equal(new double[] { 1, 2 }, CSQL.pDBLocked.Table<CGPSToDo>().ToList().Select(g => g.pdLatitude).OrderBy(d => d));
+        }
+
+        // Old messages go together with their send to-do; newer ones and other to-dos stay.
+        [Fact]
+        public void MessagePurgeTakesTheMessagesToDoAlong()
+        {
+            NewDatabase();
+            var todo = new CToDo { pi4Status = 1 };
+            CSQL.pDBLocked.Insert(todo);
+            var other = new CToDo { pi4Status = 1 };
+            CSQL.pDBLocked.Insert(other);
+            CSQL.pDBLocked.Insert(new CMessage { psMsgText = "alt", pxtCreationDate = DateTime.Now.AddDays(-40), pi4ToDoId = todo.pi4OId });
+            CSQL.pDBLocked.Insert(new CMessage { psMsgText = "neu", pxtCreationDate = DateTime.Now.AddDays(-2) });
+
+            Assert.Equal(1, MessagePurger.Purge(DateTime.Now.AddDays(-MessagePurger.KEEP_DAYS)));
+            // Workers of earlier tests may still write into the open database: only this test's rows count.
+            Assert.Equal("neu", CSQL.pDBLocked.Table<CMessage>().ToList().Single(m => m.psMsgText == "alt" || m.psMsgText == "neu").psMsgText);
+            var todoIds = CSQL.pDBLocked.Table<CToDo>().ToList().ConvertAll(t => t.pi4OId);
+            Assert.Contains(other.pi4OId, todoIds);
+            Assert.DoesNotContain(todo.pi4OId, todoIds);
+        }
+    }
+}

@@ -1,0 +1,159 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using CoreForms;
+using DatabaseLib;
+using Fennenix.Mobil.BaseLib;
+using Xunit;
+
+namespace MobileTrack.Tests
+{
+    // The tour screen: from the main menu's tour tile to a stop, a stop status that the to-do worker sends to the
+    // service, a cancelled stop; the stop order the driver changes; the rules the stop view rests on.
+    public class TourTests
+    {
+        [Fact]
+        public void ArrivalReachesServiceAndCancelledStopIsMarked()
+        {
+            using (var data = new TempFolder())
+            using (var received = new TempFolder())
+            using (var server = AppProcess.Server(received.Path, out int port))
+            using (var host = AppProcess.Device(data.Path, port))
+            {
+                LoginTests.StartToLogin(host);
+                LoginTests.LogIn(host, "1234-99", false);
+                Assert.True(server.WaitFor("UpdateOrdersForDriver [1234-99] -> assigned T-5001", 60), "no tour:\n" + server.Output);
+                host.Screen("#lblTourStop");
+                host.Send("tap Tour");                       // the tile btnOrders: one open tour, so its details
+                host.Screen("#lblStop \"Stopp 1/4\"");
+                host.Send("tap btnStopStatus");              // the first stop, Depot Nord, with its three shipments
+                string screen = host.Screen("#view_pagerall");
+                Assert.Contains("SN-51003", screen);
+                host.Send("tap Angekommen");
+                Assert.True(server.WaitFor("InsertStatusFromDevice [1234-99] -> status 30 stop 0 ids 51001,51002,51003", 60), "no arrival:\n" + server.Output + host.Output);
+                host.Send("tap Storno");
+                host.Screen("tag=btnStornoTourStopCancel_Click");
+                host.Send("wait 1");                         // the form takes no second tap within a second
+                host.Send("tap btnDialogOk");
+                Assert.True(server.WaitFor("StornoTourStop [1234-99] -> stop 5201 of T-5001 cancelled", 30), "no cancel:\n" + server.Output);
+                Assert.Contains("LinearLayout #storno", host.Screen("#storno"));
+            }
+        }
+
+        // A driver of unit 12 with two tours: the work-time tile records the start of work (5E) and the tour tile asks
+        // which tour to open, then opens the chosen one.
+        [Fact]
+        public void WorkTimeStartIsSentAndTourIsChosenFromSeveral()
+        {
+            using (var data = new TempFolder())
+            using (var received = new TempFolder())
+            using (var server = AppProcess.Server(received.Path, out int port))
+            using (var host = AppProcess.Device(data.Path, port))
+            {
+                server.Send("order 5678-01");                    // a second tour for the driver
+                LoginTests.StartToLogin(host);
+                LoginTests.LogIn(host, "5678-01", false);
+                host.Screen("#btnAccept");                       // unit 12 asks for the privacy statement first
+                host.Send("pick webView 100000");
+                host.Send("tap btnAccept");
+                Assert.True(server.WaitFor("UpdateOrdersForDriver [5678-01] -> assigned T-6001,T-6001-1", 60), "no tours:\n" + server.Output);
+                host.Screen("tag=btnTimeManager");
+                host.Send("tap Working time");
+                host.Screen("#btnWorkTimeStart");
+                host.Send("tap btnWorkTimeStart");
+                Assert.True(server.WaitFor("InsertStatusFromDevice [5678-01] -> status 5E", 60), "no work time:\n" + server.Output);
+                host.Send("tap Tour");
+                host.Screen("#lblTONr \"Auftrag T-6001-1\"");
+                host.Send("pick listView 1");
+                host.Send("tap btnOk");
+                Assert.Contains("#lblTruck \"M-EB 678\"", host.Screen("ActivityfrmTourDetails (Resumed)"));
+            }
+        }
+
+        const string TOUR_XML =
+            "<TransportOrdersTourStop-XML><TransportOrder ObjectId=\"600\"><Reference>T-600</Reference>" +
+            "<TransportOrderType><NameResourceValue>TourStop Load</NameResourceValue></TransportOrderType>" +
+            "<Shipment ObjectId=\"61\"><ServerOId>61</ServerOId><ShipmentNo>S-61</ShipmentNo><ShipmentType><Code>1</Code></ShipmentType><AutoAccept>Y</AutoAccept></Shipment>" +
+            "<TourStop ObjectId=\"71\"><Name>A</Name><Sequence>1</Sequence><LoadingShpShipment><Shipment ObjectId=\"61\"/></LoadingShpShipment><UnloadingShpShipment/></TourStop>" +
+            "<TourStop ObjectId=\"72\"><Name>B</Name><Sequence>2</Sequence><LoadingShpShipment/><UnloadingShpShipment><Shipment ObjectId=\"61\"/></UnloadingShpShipment></TourStop>" +
+            "<TourStop ObjectId=\"73\"><Name>C</Name><Sequence>3</Sequence><LoadingShpShipment/><UnloadingShpShipment/></TourStop>" +
+            "</TransportOrder></TransportOrdersTourStop-XML>";
+
+        static CTransportOrder NewDatabaseWithTour()
+        {
+            Logging.TryToCreate();
+            CSQL.CreateConnection(Path.Combine(Path.GetTempPath(), "mt-tour-" + Guid.NewGuid().ToString("N") + ".db"));
+            var db = CSQL.pDBLocked;
+            foreach (var t in new[] { typeof(CDriver), typeof(CTransportOrder), typeof(COrder), typeof(CInstruction), typeof(CTourStop), typeof(CPosition),
+                typeof(CPackageUnit), typeof(CAddress), typeof(CTrailerChange), typeof(CTrailer), typeof(CMTSettings), typeof(CToDo) })
+            {
+                db.CreateTable(t);
+                db.Execute("DELETE FROM " + t.Name);   // the connection may be one an earlier test opened
+            }
+            db.Insert(new CDriver { psName = "Test", pbIsCurrent = true, pbIsActive = true });
+            PushOrderWorkerProcess.ImportOrders(TOUR_XML, out bool imported);
+            Assert.True(imported);
+            return db.Table<CTransportOrder>().Single();
+        }
+
+        // The driver takes the third stop first: it gets the lowest sequence, the others keep their order behind it, and
+        // the new order is queued for the to-do worker (ChangeTourStopOrder) as "server id|sequence" pairs.
+        [Fact]
+        public void ChosenStopMovesToFrontAndNewOrderIsQueued()
+        {
+            CTransportOrder tour = NewDatabaseWithTour();
+            var form = (frmTourDetails)Activator.CreateInstance(typeof(frmTourDetails), true);
+            CTourStop stopC = tour.pxlTourStops.Single(s => s.pi4ServerOId == 73);
+            var moved = (CTourStop)typeof(frmTourDetails).GetMethod("UpdateSequenceInList", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { stopC, tour });
+
+            Assert.Equal(1, moved.pi4Sequence);
+            Assert.Equal(new[] { 73, 71, 72 }, tour.pxlTourStops.OrderBy(s => s.pi4Sequence).Select(s => s.pi4ServerOId));
+            CToDo todo = CSQL.pDBLocked.Table<CToDo>().Single();
+            Assert.Equal(CToDo.EMessageType.TourStopOrder, todo.eMessageType);
+            Assert.Equal("73|1;71|2;72|3", todo.psAdditionalInfo);
+            Assert.Equal("600", todo.psLANTEBEXIds);
+        }
+
+        // The tour's status pages come from the embedded popup XML in document order; the form jumps to them by the
+        // numbers of EPage / EViewPages and of the stop menu's inner pager, and calls the handlers the XML names.
+        [Theory]
+        [InlineData("data_popup.xml"), InlineData("data_popup_quavevio.xml"), InlineData("data_popup_jalvaro.xml"), InlineData("data_popup_test.xml"), InlineData("data_popup_seltetec.xml")]
+        public void PopupPagesStandWhereTheFormJumpsAndNameItsHandlers(string file)
+        {
+            Assembly app = typeof(frmTourDetails).Assembly;
+            System.Xml.Linq.XElement[] pages;
+            using (Stream s = app.GetManifestResourceStream("CoreForms.Resources." + file))
+                pages = System.Xml.Linq.XDocument.Load(s).Root.Element("layouts").Elements("layout").ToArray();
+            Func<string, string, int> page = (en, name) => (int)Enum.Parse(app.GetType("CoreForms.frmTourDetails+" + en), name);
+            Func<System.Xml.Linq.XElement, string> kind = l => (string)l.Attribute("type");
+            Assert.Equal("ELPageViewer", kind(pages[page("EPage", "PageTourStop")]));
+            Assert.Equal("ELPauseStartDetail", kind(pages[page("EPage", "PagePause")]));
+            Assert.Equal("ELQuantityDeviation", kind(pages[page("EPage", "PageChangePosNum")]));
+            Assert.Equal("ELSignatureView", kind(pages[page("EPage", "PageSignature")]));
+            Assert.Equal("btnBackToOverviewOk_Click", (string)pages[page("EPage", "PageTourBack")].Attribute("clickConfirmOk"));
+            Assert.Equal("btnStornoTourStopOk_Click", (string)pages[page("EViewPages", "frmCancelTourStop")].Attribute("clickDialogOk"));
+            Assert.Equal("btnCompleteAllOrdersOk_Click", (string)pages[page("EViewPages", "frmShowAllOrders")].Attribute("clickConfirmOk"));
+            Assert.Equal("btnCompleteOrderOk_Click", (string)pages[page("EPage", "PageInfo")].Attribute("okClick"));
+            Assert.Equal("btnQuanDevSignatureDriverOK_Click", (string)pages[page("EViewPages", "frmShowSignatureDriver")].Attribute("clickOK"));
+            // The stop menu's inner pages: 1 receiver signature, 2 signer, 4 status dialog, 5 driver signature, 6 reason.
+            string[] inner = pages[0].Elements("layout").Select(l => kind(l) + " " + ((string)l.Attribute("signatureType") ?? (string)l.Attribute("okClick") ?? "")).ToArray();
+            Assert.Equal(new[] { "ELSignatureView 0", "ELSignerView ", "ELInfoDialog btnCompleteOrderOk_Click", "ELSignatureView 1", "ELViewWithTextInput " }, inner.Skip(1).Where((x, i) => i != 2));
+            // Every handler named exists on the form as a public method.
+            foreach (var a in pages.SelectMany(p => p.DescendantsAndSelf()).SelectMany(e => e.Attributes()).Where(a => a.Name.LocalName.StartsWith("click") || a.Name.LocalName.EndsWith("Click")))
+                Assert.True(typeof(frmTourDetails).GetMethod(a.Value) != null, a.Value + " is not a handler of the tour form");
+        }
+
+        // A stop lists the shipments picked up there (pickups) and those delivered there (deliveries), each at its own stop.
+        [Fact]
+        public void StopListsItsPickupsAndDeliveries()
+        {
+            CTransportOrder tour = NewDatabaseWithTour();
+            CTourStop a = tour.pxlTourStops.Single(s => s.pi4ServerOId == 71), b = tour.pxlTourStops.Single(s => s.pi4ServerOId == 72);
+            Assert.Equal(new[] { "S-61" }, a.pxlLoadingShipments.Select(o => o.psReference));
+            Assert.Empty(a.pxlUnloadingShipments);
+            Assert.Equal(new[] { "S-61" }, b.pxlUnloadingShipments.Select(o => o.psReference));
+            Assert.Empty(b.pxlLoadingShipments);
+        }
+    }
+}
