@@ -601,7 +601,7 @@ namespace CoreForms
             PagePause = 6,
             PageTourStopDetai = 7,
             PageChangePosNum = 8,
-            PageSignature = 9,
+            PageSignature = 17,
             PageTourBack = 10,
         }
     }

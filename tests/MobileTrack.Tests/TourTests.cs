@@ -41,6 +41,58 @@ namespace MobileTrack.Tests
             }
         }
 
+        // A stop with a trailer change opens on the trailer page: the driver drops the trailer, the trailer-change screen
+        // queues it, the message worker sends it (TrailerChange) and the stop is closed (15S). The tour is TO-7001 given
+        // to driver 1234-99 (beside T-5001) through the service's inbox, its first stop with a trailer to drop.
+        [Fact]
+        public void TrailerDroppedAtAStopReachesService()
+        {
+            string inbox = Path.Combine(Path.GetDirectoryName(typeof(TourTests).Assembly.Location), "LantebexData", "inbox"), file = Path.Combine(inbox, "tour-trailer-" + Guid.NewGuid().ToString("N") + ".xml");
+            var tour = new System.Xml.Linq.XElement(System.Xml.Linq.XDocument.Load(Path.Combine(inbox, "..", "tours.xml")).Root.Elements("TransportOrder").Single(t => (string)t.Element("Reference") == "TO-7001"));
+            tour.SetAttributeValue("ObjectId", 7601);
+            tour.SetAttributeValue("Driver", "1234-99");
+            tour.Element("Reference").Value = "T-7601";
+            foreach (var e in tour.Descendants().Where(e => e.Attribute("ObjectId") != null)) e.SetAttributeValue("ObjectId", (int)e.Attribute("ObjectId") + 600);
+            foreach (var e in tour.Descendants("ServerOId")) e.Value = ((int)e + 600).ToString();
+            tour.Element("TourStop").Add(System.Xml.Linq.XElement.Parse("<PickTrailerStopTourStopOfTrailerChange><TrailerChange><DroppedPickup>3</DroppedPickup>" +
+                "<Trailer ObjectId=\"7692\"><TrailerID>HH-TR 900</TrailerID><RemarkDispo>Tor 4</RemarkDispo></Trailer></TrailerChange></PickTrailerStopTourStopOfTrailerChange>"));
+            Directory.CreateDirectory(inbox);
+            new System.Xml.Linq.XElement("TransportOrdersTourStop-XML", tour).Save(file);
+            try
+            {
+                using (var data = new TempFolder())
+                using (var received = new TempFolder())
+                using (var server = AppProcess.Server(received.Path, out int port))
+                using (var host = AppProcess.Device(data.Path, port))
+                {
+                    Assert.True(server.WaitFor("order T-7601 (7601) queued for 1234-99", 30), "no order:\n" + server.Output);
+                    LoginTests.StartToLogin(host);
+                    LoginTests.LogIn(host, "1234-99", false);
+                    Assert.True(server.WaitFor("UpdateOrdersForDriver [1234-99] -> assigned T-5001,T-7601", 60), "no tour:\n" + server.Output);
+                    host.Screen("#lblTourStop");
+                    host.Send("tap Tour");
+                    host.Screen("#lblTONr \"Auftrag T-7601\"");
+                    host.Send("pick listView 1");
+                    host.Send("tap btnOk");
+                    host.Screen("#lblStop \"Stopp 1/2\"");
+                    host.Send("gps 53.54 9.98");
+                    host.Send("tap btnStopStatus");
+                    host.Screen("\"Trailer abstellen\"");
+                    host.Send("wait 1");
+                    host.Send("tap Trailer abstellen");
+                    host.Screen("ActivityfrmTrailerChange (Resumed)");
+                    host.Send("pick spinner1 2");
+                    host.Send("tap btnManuelInput");
+                    host.Send("tap btnNext");
+                    host.Send("type txtDriverRemark Tor 4");
+                    host.Send("tap btnNext");
+                    Assert.True(server.WaitFor("dropped stop 7801 at 53.54/9.98 remark 'Tor 4'", 60), "no trailer change:\n" + server.Output + host.Output);
+                    Assert.True(server.WaitFor("status 15S", 30), "stop not closed:\n" + server.Output);
+                }
+            }
+            finally { File.Delete(file); }
+        }
+
         // A driver of unit 12 with two tours: the work-time tile records the start of work (5E) and the tour tile asks
         // which tour to open, then opens the chosen one.
         [Fact]
@@ -130,7 +182,7 @@ namespace MobileTrack.Tests
             Assert.Equal("ELPageViewer", kind(pages[page("EPage", "PageTourStop")]));
             Assert.Equal("ELPauseStartDetail", kind(pages[page("EPage", "PagePause")]));
             Assert.Equal("ELQuantityDeviation", kind(pages[page("EPage", "PageChangePosNum")]));
-            Assert.Equal("ELSignatureView", kind(pages[page("EPage", "PageSignature")]));
+            Assert.Equal("btnQuanDevSignerOK_Click", (string)pages[page("EPage", "PageSignature")].Attribute("click"));   // the quantity deviation's signer
             Assert.Equal("btnBackToOverviewOk_Click", (string)pages[page("EPage", "PageTourBack")].Attribute("clickConfirmOk"));
             Assert.Equal("btnStornoTourStopOk_Click", (string)pages[page("EViewPages", "frmCancelTourStop")].Attribute("clickDialogOk"));
             Assert.Equal("btnCompleteAllOrdersOk_Click", (string)pages[page("EViewPages", "frmShowAllOrders")].Attribute("clickConfirmOk"));
