@@ -17,6 +17,19 @@ namespace CoreForms
 
         protected abstract Boolean SingleWorkLoop();
 
+        /// <summary>
+        /// What the fetching workers raise when they imported (or found no) new data.
+        /// </summary>
+        public class NewDataEventArgs : EventArgs
+        {
+            public enum EDataType { Orders, Messages }
+            public EDataType peDataType { get; set; }
+            public NewDataEventArgs(EDataType eDataType)
+            {
+                peDataType = eDataType;
+            }
+        }
+
         public Int32 pi4Sleep { get; set; }
 
         public String psManuellSearch { get; set; }

@@ -17,16 +17,6 @@ namespace CoreForms
     {
         public event Action<object, NewDataEventArgs> pOnDataImported;
 
-        public class NewDataEventArgs : EventArgs
-        {
-            public enum EDataType { Messages }
-            public EDataType peDataType { get; set; }
-            public NewDataEventArgs(EDataType eDataType)
-            {
-                peDataType = eDataType;
-            }
-        }
-
         protected override bool SingleWorkLoop()
         {
             CDriver driver = CDriver.GetCurrentDriver();

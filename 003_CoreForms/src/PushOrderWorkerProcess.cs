@@ -17,16 +17,6 @@ namespace CoreForms
         public event Action<object, NewDataEventArgs> pOnDataImported;
         public event Action<object, NewDataEventArgs> pOnNoDataImported;
 
-        public class NewDataEventArgs : EventArgs
-        {
-            public enum EDataType { Orders }
-            public EDataType peDataType { get; set; }
-            public NewDataEventArgs(EDataType eDataType)
-            {
-                peDataType = eDataType;
-            }
-        }
-
         protected override bool SingleWorkLoop()
         {
             bool bImported = false;
