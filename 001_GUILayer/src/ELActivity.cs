@@ -587,13 +587,17 @@ namespace GUILayer
 
         /// <summary>
         /// base.OnBackPressed is never called, so the back key never closes the activity on its
-        /// own; the form's overview action decides what happens.
+        /// own; the form's overview action, else its back action, decides what happens.
         /// </summary>
         public override void OnBackPressed()
         {
             if (BackToOverviewClickAction != null)
             {
                 BackToOverviewClickAction();
+            }
+            else if (BackClickAction != null)
+            {
+                BackClickAction();
             }
         }
 

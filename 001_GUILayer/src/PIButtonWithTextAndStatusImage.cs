@@ -39,10 +39,6 @@ namespace GUILayer
             lblTitle = view.FindViewById<TextView>(PIResources.GetIdResource("lblTitle"));
             pImageView = view.FindViewById<ImageView>(PIResources.GetIdResource("btnImageView"));
             pStatusImageView = view.FindViewById<ImageView>(PIResources.GetIdResource("imgStatusView"));
-
-            // The base constructor already attached its own handler, so a click runs the named
-            // method through both handlers.
-            this.Click += Button_Click;
         }
 
         void Button_Click(object sender, EventArgs e)

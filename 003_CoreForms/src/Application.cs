@@ -366,6 +366,9 @@ namespace CoreForms
 					case "Unitech":
 				peManufacturer = EManufacturer.Unitech;
 				break;
+					case "Zebra Technologies":
+				peManufacturer = EManufacturer.Symbol;
+				break;
 					default:
 				peManufacturer = EManufacturer.Other;
 				piPopupHeight = 350;

@@ -409,7 +409,8 @@ namespace CoreForms
 
                             frmBarcode.m_pxlBarcodes.Add(barcode);
 
-                            if (CDriver.GetCurrentDriver().pGeneralSettings.pdxlMultiSetting.ContainsKey("MelleraSpecialView") && CDriver.GetCurrentDriver().pGeneralSettings.pdxlMultiSetting.TryGetValue("MelleraSpecialView") == "1")
+                            // No driver is stored yet when the driver id is scanned for a first login.
+                            if (CDriver.GetCurrentDriver() != null && CDriver.GetCurrentDriver().pGeneralSettings.pdxlMultiSetting.ContainsKey("MelleraSpecialView") && CDriver.GetCurrentDriver().pGeneralSettings.pdxlMultiSetting.TryGetValue("MelleraSpecialView") == "1")
                             {
                                 if (Application.pNormalBarcodeScanned == null || Application.pNormalBarcodeScanned.Count == 0)
                                 {

@@ -987,11 +987,14 @@ namespace CoreForms
         /// <summary>
         /// An id with a hyphen is kept whole in psRelNoHidden, and the box shows only the part
         /// before the hyphen. For example, "1234-99" is stored as "1234-99" and the box shows
-        /// "1234". An id with more or fewer than two parts is left unchanged in the box.
+        /// "1234". An id with more or fewer than two parts is left unchanged in the box. A phone
+        /// number chosen before, and a kept id the box no longer shows, are dropped, so the id in
+        /// the box is the one checked.
         /// </summary>
         private void BtnDriverLogin_Click(object sender, EventArgs e)
         {
             this.withPhoneNumber = false;
+            psSelectedPhoneNumber = null;
 
             if (this.txtDriverId.pText.Contains("-"))
             {
@@ -1000,6 +1003,8 @@ namespace CoreForms
                 if (firstFourDigits.Count == 2)
                     this.txtDriverId.pText = firstFourDigits[0];
             }
+            else if (Application.psRelNoHidden?.StartsWith(this.txtDriverId.pText + "-") != true)
+                Application.psRelNoHidden = null;
 
 
             // Without a service connection, only the offline login is possible. Unlike

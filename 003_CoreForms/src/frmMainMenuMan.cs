@@ -2157,7 +2157,6 @@ namespace CoreForms
                     frmSettings.Show(showModal: false);
                     break;
                 case 6:
-                    RemoveEventHandler();
                     BackAction_Click();
                     break;
                 case 7:
@@ -2287,6 +2286,7 @@ namespace CoreForms
             {
                 if (args.peButton == PIAlertBox.EAlertBoxButtons.Yes)
                 {
+                    RemoveEventHandler();
                     Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Close all threads"));
                     Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "Exit application"));
                     try

@@ -31,7 +31,7 @@ namespace CoreForms
             PIForm.FormPermissionCheck += FrmSplashScreen_FormPermissionCheck;
             if (ELPermission.CheckAllPermissionAndShowDialog(activity))
             {
-                ContinueStart();
+                FormShown += (sender, e) => ContinueStart();
             }
         }
 

@@ -52,6 +52,9 @@ static class LantebexServer
         Directory.CreateDirectory(Out);
         Directory.CreateDirectory(Path.Combine(Data, "inbox"));
         Drivers = Load("drivers.xml"); Ous = Load("ous.xml"); Tours = Load("tours.xml"); HI = Load("handling.xml"); SM = Load("storagemeans.xml");
+        if (File.Exists(Path.Combine(Data, "devices.txt")))
+            foreach (string[] f in File.ReadAllLines(Path.Combine(Data, "devices.txt")).Select(l => l.Split('\t')))
+                Devices[f[0]] = new Device { Imei = f[0], Rel = f[1], Token = f[2], HashKey = f[3], Version = f[4] };
         foreach (XElement m in Load("messages.xml").Root.Elements("Message"))
             Queue((string)m.Attribute("Driver"), (string)m.Element("TNSender"), (string)m.Element("MsgText"));
 
@@ -161,10 +164,18 @@ static class LantebexServer
                     string rel = d.Element("ReleaseNumber").Value, imei = D(sl.psIMEI);
                     dev = Devices[imei] = new Device { Imei = imei, Rel = rel, Token = D(sl.psPushDeviceNumber), Version = D(sl.psVersion),
                         HashKey = Guid.NewGuid().ToString("N") };
+                    SaveDevices();
                     // A newly registered device gets the driver's open orders again.
                     Sent.RemoveWhere(k => k.StartsWith(rel + "|"));
                     note = "device " + imei + " registered for " + rel + ", app " + dev.Version + ", token " + dev.Token;
                     return Master(d, dev, true, true).ToString();
+                }
+            case "LANTEBEXLogAppPermissions":
+                {
+                    // Sent on the first start too, before the device is registered: kept by the device id.
+                    XDocument perms = XDocument.Parse(Base64Text(D(sl.psDeviceInfoDoc)));
+                    note = Keep("device {0} app {1} {2}: not granted {3}", D(sl.psIMEI), D(sl.psPackageName), D(sl.psVersion), string.Join(",", perms.Root.Elements("Permission").Select(p => (string)p.Attribute("Type"))));
+                    return R(0);
                 }
         }
         if (drv == null) return R(10);
@@ -174,6 +185,7 @@ static class LantebexServer
             case "UpdateDeviceNumber":
                 if (!string.IsNullOrEmpty(sl.psLoginHashKey) && D(sl.psLoginHashKey) != dev.HashKey) return R(38);
                 dev.Token = D(sl.psPushDeviceNumber);
+                SaveDevices();
                 note = "push token " + dev.Token;
                 return R(0);
             case "IsDriverAuhorized": return Check(drv);
@@ -356,12 +368,6 @@ static class LantebexServer
                     note = Keep("GPS {0}/{1} accuracy {2} type {3} at {4:s}", D(g.psLatitude), D(g.psLongitude), g.pi4GeoAccuracy, g.pi4GeoType, g.pdtCreation);
                     return R(0);
                 }
-            case "LANTEBEXLogAppPermissions":
-                {
-                    XDocument perms = XDocument.Parse(Base64Text(D(sl.psDeviceInfoDoc)));
-                    note = Keep("app {0} {1}: not granted {2}", D(sl.psPackageName), D(sl.psVersion), string.Join(",", perms.Root.Elements("Permission").Select(p => (string)p.Attribute("Type"))));
-                    return R(0);
-                }
             case "SetPrivacyStatementToLANTEBEX":
                 {
                     CMTCSLPrivacy p = P<CMTCSLPrivacy>(op, "SLPrivacy") ?? new CMTCSLPrivacy();
@@ -394,6 +400,12 @@ static class LantebexServer
         string line = string.Format(format, args);
         Kept.Add(DateTime.Now.ToString("HH:mm:ss ") + line);
         return line;
+    }
+
+    // The registered devices are kept in the data folder (one a line: device id, driver, token, login key, app version).
+    static void SaveDevices()
+    {
+        File.WriteAllLines(Path.Combine(Data, "devices.txt"), Devices.Values.Select(d => string.Join("\t", d.Imei, d.Rel, d.Token, d.HashKey, d.Version)));
     }
 
     static string Save(string folder, string name, byte[] data)

@@ -47,11 +47,12 @@ namespace Android.Hardware
             StandIn.Record("camera", "picture taken from " + f);
             StandIn.Post(() => { shutter?.OnShutter(); jpeg?.OnPictureTaken(data, this); });
         }
-        internal static void DeliverFrame(byte[] frame)
+        internal static bool DeliverFrame(Func<int, int, byte[]> render)
         {
             List<Camera> cams;
             lock (s_open) cams = s_open.Where(c => c.m_previewing && c.m_preview != null).ToList();
-            foreach (var c in cams) { var cb = c.m_preview; StandIn.Post(() => cb.OnPreviewFrame(frame, c)); }
+            foreach (var c in cams) { var cb = c.m_preview; var size = c.m_params.PreviewSize; byte[] frame = render(size.Width, size.Height); StandIn.Post(() => cb.OnPreviewFrame(frame, c)); }
+            return cams.Count > 0;
         }
 
         public partial interface IPreviewCallback : IJavaObject { void OnPreviewFrame(byte[] data, Camera camera); }

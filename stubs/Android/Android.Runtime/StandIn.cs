@@ -223,8 +223,9 @@ namespace Android.Runtime
         static string s_photo;
         public static string PhotoFile { get => s_photo; set { s_photo = value; var p = PendingPicture; PendingPicture = null; p?.Invoke(); } }
         internal static Action PendingPicture;
-        // A preview frame (in the camera's preview size and format) for every camera that is previewing.
-        public static void FeedPreviewFrame(byte[] frame) => Android.Hardware.Camera.DeliverFrame(frame);
+        // A preview frame, made for the camera's preview size (width, height) in its format, for every camera that is
+        // previewing; answers whether one was.
+        public static bool FeedPreviewFrame(Func<int, int, byte[]> frame) => Android.Hardware.Camera.DeliverFrame(frame);
         // Heading (azimuth), pitch and roll in degrees, for orientation sensor listeners.
         public static void FeedOrientation(float azimuth, float pitch, float roll) => Android.Hardware.SensorManager.Deliver(Android.Hardware.SensorType.Orientation, new[] { azimuth, pitch, roll });
         public static Android.Locations.Location LastLocation;

@@ -29,7 +29,7 @@ grant | deny               answer the open permission request
 phone <number> | phone     answer the phone-number picker (no number: backed out)
 photo <file>               the camera's photo (answers an open camera request)
 result ok|cancel           answer another activity result
-scan <code>                a scanned barcode (Honeywell scanner, else the camera scanner)
+scan <code>                a scanned barcode (Honeywell scanner, else the camera scanner, else an open camera preview)
 gps <lat> <lon> [acc]      a GPS fix
 battery <level> [charging] the battery level
 net on|off|wifi            the network
@@ -171,7 +171,8 @@ quit";
                     }
                 case "result": StandIn.FeedActivityResult(a1 == "ok" ? Result.Ok : Result.Canceled, null); break;
                 case "scan":
-                    if (!Com.Honeywell.Aidc.BarcodeReader.Scan(rest) && !ZXing.Mobile.MobileBarcodeScanner.Scan(rest)) return "no scanner is reading";
+                    if (!Com.Honeywell.Aidc.BarcodeReader.Scan(rest) && !ZXing.Mobile.MobileBarcodeScanner.Scan(rest)
+                        && !StandIn.FeedPreviewFrame((width, height) => PreviewFrame(rest, width, height))) return "no scanner is reading";
                     break;
                 case "gps": StandIn.FeedLocation(D(w[1]), D(line.Split(' ')[2]), line.Split(' ').Length > 3 ? (float)D(line.Split(' ')[3]) : 5); break;
                 case "battery": StandIn.SetBattery(int.Parse(a1), w.Length > 2 && w[2] == "charging"); break;
@@ -196,6 +197,16 @@ quit";
             }
             Settle();
             return "ok";
+        }
+
+        // The camera's view of a code: a CODE 128 label drawn by ZXing.Net across an NV21 frame (black bars on white
+        // in the luminance plane, neutral colour planes).
+        static byte[] PreviewFrame(string code, int width, int height)
+        {
+            var bars = new ZXing.MultiFormatWriter().encode(code, ZXing.BarcodeFormat.CODE_128, width, height);
+            var frame = new byte[width * height * 3 / 2];
+            for (int i = 0; i < frame.Length; i++) frame[i] = i >= width * height ? (byte)128 : bars[i % width, i / width] ? (byte)0 : (byte)255;
+            return frame;
         }
 
         static double D(string s) => double.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
