@@ -83,6 +83,30 @@ namespace MobileTrack.Tests
             }
         }
 
+        // After a refused phone number a typed release number is checked, and after a refused release number a typed
+        // phone number: what was typed last.
+        [Fact]
+        public void IdTypedAfterRefusedOneIsChecked()
+        {
+            using (var data = new TempFolder())
+            using (var received = new TempFolder())
+            using (var server = AppProcess.Server(received.Path, out int port))
+            using (var host = AppProcess.Device(data.Path, port))
+            {
+                StartToLogin(host);
+                host.Send("tap btnPhoneNumber");
+                host.Send("phone +491709999999");
+                host.Screen("#InfoDialog \"" + AppText("ResultCode_10") + "\"");
+                host.Send("tap btnInfoDialogOk");
+                LogIn(host, "9999-00", false);
+                Assert.True(server.WaitFor("IsDriverRelNoValid [9999-00] -> <result>10</result>", 30), "release number not checked:\n" + server.Output);
+                host.Send("tap btnInfoDialogOk");
+                LogIn(host, "+491701234567", false);
+                Assert.True(server.WaitFor("IsDriverValidForPhoneNumberLogin [+491701234567] -> <result>0</result>", 30), "phone number not checked:\n" + server.Output);
+                Assert.Single(Regex.Matches(server.Output, "IsDriverRelNoValid"));
+            }
+        }
+
         // Without network, a driver stored by an earlier login logs in offline: the main menu opens without the service.
         [Fact]
         public void OfflineLoginOfStoredDriverOpensMainMenu()

@@ -46,6 +46,28 @@ namespace MobileTrack.Tests
             }
         }
 
+        // On a Zebra device the login's scan button opens the camera scanner: the code it sees fills the field, the login
+        // goes on with it.
+        [Fact]
+        public void ZebraCameraScanOfDriverIdLogsIn()
+        {
+            using (var data = new TempFolder())
+            using (var received = new TempFolder())
+            using (var server = AppProcess.Server(received.Path, out int port))
+            using (var host = AppProcess.Device(data.Path, port, "--manufacturer \"Zebra Technologies\""))
+            {
+                LoginTests.StartToLogin(host);
+                host.Send("tap btnScanDriverId");
+                host.Screen("ActivityfrmBarcode (Resumed)");
+                host.Send("wait 1");
+                host.Send("scan 1234-99");
+                Assert.Contains("#txtDriverId \"1234-99\"", host.Screen("ActivityLoginNormal (Resumed)"));
+                host.Send("tap btnDriverLogin");
+                Assert.True(host.WaitFor("activity: start ActivityfrmMainMenuMan", 60), "no main menu:\n" + host.Output + server.Output);
+                Assert.Contains("IsDriverRelNoValid [1234-99] -> <result>0</result>", server.Output);
+            }
+        }
+
         static void LogInToMainMenu(AppProcess host, AppProcess server)
         {
             LoginTests.StartToLogin(host);

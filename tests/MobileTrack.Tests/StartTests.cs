@@ -43,6 +43,7 @@ namespace MobileTrack.Tests
                 using (var host = AppProcess.Device(data.Path, port))
                 {
                     Assert.True(host.WaitFor("activity: start ActivityfrmMainMenuMan", 60), "the second start did not open the main menu:\n" + host.Output);
+                    Assert.True(host.WaitFor("activity: finish ActivitySplash", 30), "the splash stayed open:\n" + host.Output);
                     Assert.DoesNotContain("start ActivityLogin", host.Output);
                     Assert.Contains("#dashboardgrid", host.Screen("#dashboardgrid"));
                 }

@@ -59,6 +59,34 @@ namespace MobileTrack.Tests
             }
         }
 
+        // The main menu after an exit question answered No, by the back key and by the burger's exit: its refresh still
+        // reports back; the driver tile opens the messages once.
+        [Fact]
+        public void ExitAnsweredNoKeepsMainMenuWorking()
+        {
+            using (var data = new TempFolder())
+            using (var received = new TempFolder())
+            using (var server = AppProcess.Server(received.Path, out int port))
+            using (var host = AppProcess.Device(data.Path, port))
+            {
+                LogInToMainMenu(host, server);
+                host.Send("back");
+                host.Screen("#txtTitle \"BEENDEN\"");
+                host.Send("tap bms_btnexit");
+                host.Send("drawer");
+                host.Send("tap Beenden");
+                host.Send("tap bms_btnexit");
+                host.Send("tap Aktualisieren");
+                host.Screen("#InfoDialog \"Keine neuen Daten\"");
+                host.Send("tap btnInfoDialogOk");
+                host.Screen("img=drawable/ausrufezeichen");   // unread messages: the driver tile opens them
+                host.Send("tap btnDriver");
+                host.Send("screen");
+                Assert.True(host.WaitFor("== de.fennenix.MobileTrack.ActivityfrmMessages", 30), "no messages:\n" + host.Output);
+                Assert.Single(System.Text.RegularExpressions.Regex.Matches(host.Output, "activity: start ActivityfrmMessages"));
+            }
+        }
+
         // J18, device state, network: the gate tile posts the ongoing notice; a device-state push starts the worker,
         // which reports to the service; without network the status icon says offline.
         [Fact]
