@@ -478,14 +478,15 @@ namespace CoreForms
         }
 
         /// <summary>
-        /// Only the OK button is wired. The cancel handler below reads psCancelClickEvent, which
-        /// this page never sets.
+        /// The OK and cancel buttons share one parameter; cancel calls its psCancelClickEvent.
         /// </summary>
         private View CreateELQuantityDeviation(XmlNode elementNode)
         {
             View itemQuantityDeviation = (LinearLayout)pMainActivity.LayoutInflater.Inflate(PIResources.GetLayoutResource("quantitydeviation"), null);
             ImageButton btnQuantityDeviationOk = (ImageButton)itemQuantityDeviation.FindViewById(PIResourceExternal.GetId("btnQuantityDeviOk"));
             btnQuantityDeviationOk.SetBackgroundColor(Color.ParseColor(pButtonColor));
+            ImageButton btnQuantityDeviationCancel = (ImageButton)itemQuantityDeviation.FindViewById(PIResourceExternal.GetId("btnQuantityDeviCancel"));
+            btnQuantityDeviationCancel.SetBackgroundColor(Color.ParseColor(pButtonColor));
 
             ButtonEventWithParameter inputQuantityDeviation = new ButtonEventWithParameter();
             inputQuantityDeviation.pbCreateStatus = elementNode.Attributes["createStatus"] == null ? false : elementNode.Attributes["createStatus"].Value == "true";
@@ -497,8 +498,11 @@ namespace CoreForms
                 inputQuantityDeviation.peStatusType = (CStatusCode.EStatusType)Extensions.ToInt(elementNode.Attributes["statusType"].Value, 0);
             }
             inputQuantityDeviation.psClickEvent = elementNode.Attributes["okClick"].Value;
+            inputQuantityDeviation.psCancelClickEvent = elementNode.Attributes["cancelClick"].Value;
             btnQuantityDeviationOk.Tag = inputQuantityDeviation;
             btnQuantityDeviationOk.Click += BtnQuantityDeviOk_Click;
+            btnQuantityDeviationCancel.Tag = inputQuantityDeviation;
+            btnQuantityDeviationCancel.Click += BtnQuantityDeviCancel_Click;
 
 
             return itemQuantityDeviation;

@@ -1177,8 +1177,8 @@ namespace CoreForms
                 dataTableAddress.psName2 = AddressNode.GetTextSafe("Name2");
                 dataTableAddress.psStreet1 = AddressNode.GetTextSafe("Street1");
                 dataTableAddress.psStreet2 = AddressNode.GetTextSafe("Street2");
-                dataTableAddress.psZip = AddressNode.GetTextSafe("Zip");
-                dataTableAddress.psCity= AddressNode.GetTextSafe("City1");
+                dataTableAddress.psZip = AddressNode.GetTextSafe("ZIP");
+                dataTableAddress.psCity= AddressNode.GetTextSafe("City");
                 dataTableAddress.psCountry = AddressNode.GetTextSafe("Country");
                 dataTableAddress.psTel = AddressNode.GetTextSafe("Tel");
                 dataTableAddress.psFax = AddressNode.GetTextSafe("Fax");

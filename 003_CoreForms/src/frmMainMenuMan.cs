@@ -365,17 +365,25 @@ namespace CoreForms
             action(status);
         }
 
+        // The actions of the open popups; their buttons' handlers are attached at the first opening.
+        private Action<bool> m_WorkTimeAction;
+        private Action m_ErrorMessageAction;
+
         private void OpenWorkTimePopUpDialog(string sErrorMessage, Action<bool> action)
         {
             Animation anim = AnimationUtils.LoadAnimation(GetMForm(), PIResourceExternal.GetAnimationResource("bottom_up"));
-            ((PIControl)hiddenMenuWorkTime.GetControl<PIButton>("btnWorkTimeStart")).Click += delegate
+            if (m_WorkTimeAction == null)
             {
-                CloseWorkTimePopUpDialog(status: true, action);
-            };
-            ((PIControl)hiddenMenuWorkTime.GetControl<PIButton>("btnWorkTimeStop")).Click += delegate
-            {
-                CloseWorkTimePopUpDialog(status: false, action);
-            };
+                ((PIControl)hiddenMenuWorkTime.GetControl<PIButton>("btnWorkTimeStart")).Click += delegate
+                {
+                    CloseWorkTimePopUpDialog(status: true, m_WorkTimeAction);
+                };
+                ((PIControl)hiddenMenuWorkTime.GetControl<PIButton>("btnWorkTimeStop")).Click += delegate
+                {
+                    CloseWorkTimePopUpDialog(status: false, m_WorkTimeAction);
+                };
+            }
+            m_WorkTimeAction = action;
             hiddenMenuWorkTime.StartAnimation(anim);
         }
 
@@ -395,10 +403,14 @@ namespace CoreForms
             {
                 control.pText = sErrorMessage;
             }
-            ((PIControl)hiddenMenu.GetControl<PIButton>("btnInfoDialogOk")).Click += delegate
+            if (m_ErrorMessageAction == null)
             {
-                CloseErrorMessagePopUpDialog(action);
-            };
+                ((PIControl)hiddenMenu.GetControl<PIButton>("btnInfoDialogOk")).Click += delegate
+                {
+                    CloseErrorMessagePopUpDialog(m_ErrorMessageAction);
+                };
+            }
+            m_ErrorMessageAction = action;
             hiddenMenu.StartAnimation(anim);
         }
 

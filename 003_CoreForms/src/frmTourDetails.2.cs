@@ -551,7 +551,7 @@ namespace CoreForms
 
             mLastClickTime = SystemClock.ElapsedRealtime();
 
-            pager.SetCurrentItem(22, true);
+            pager.SetCurrentItem(24, true);
         }
 
         public void btnPauseBeforeStartOk_Click(ButtonEventWithParameter withPara)

@@ -381,9 +381,10 @@ namespace CoreForms
 
             using (CSQL.LockDb())
             {
-                // Only the first order that is in pick, delivery or pause state is used. With
-                // none, the list stays empty and the view below is rebuilt with no stops.
-                selectedTourOrder = CSQL.pDBLocked.Table<CTransportOrder>().Where(t => t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.Active || t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.LoadingFinish || t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.Accept).FirstOrDefault();
+                // The selected tour is read again from the database; without one, the first order
+                // that is in pick, delivery or pause state is used. With none, the list stays empty
+                // and the view below is rebuilt with no stops.
+                selectedTourOrder = pSelectedTransportOrder != null ? CSQL.pDBLocked.Find<CTransportOrder>(pSelectedTransportOrder.pi4OId) : CSQL.pDBLocked.Table<CTransportOrder>().Where(t => t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.Active || t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.LoadingFinish || t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.Accept).FirstOrDefault();
                 if (selectedTourOrder != null)
                 {
                     changedTourStops = selectedTourOrder.pxlTourStops.Where(t => t.peStatus == CTourStop.EStatus.NEW).OrderBy(t => t.pi4Sequence).ToList();

@@ -621,7 +621,7 @@ namespace CoreForms
                 para.pbCreateStatus = true;
                 // here 15S is status code for tourstop finished.
                 para.psStatusCode = "15S";
-                para.peStatusType = CStatusCode.EStatusType.Reason;
+                para.peStatusType = CStatusCode.EStatusType.OrderStatus;
 
                 this.SendStatus(para, actuellTour.pTourStop.pxlShipments, false, currentWithParaFromShipment.psReason);
 

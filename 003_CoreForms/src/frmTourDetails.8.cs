@@ -52,7 +52,7 @@ namespace CoreForms
                     ButtonEventWithParameter withPara1 = new ButtonEventWithParameter();
                     withPara1.pbCreateStatus = true;
                     withPara1.psStatusCode = "15S";
-                    withPara1.peStatusType = CStatusCode.EStatusType.PositionStatus;
+                    withPara1.peStatusType = CStatusCode.EStatusType.OrderStatus;
 
                     // The finish status covers every shipment of the stop, not only the selected
                     // ones, and carries the reason the user gave for the first status.
@@ -240,8 +240,8 @@ namespace CoreForms
             }
         }
         /// <summary>
-        /// Returns true only when the order is not null and every one of its stops is Finished or
-        /// Overtaken. In that case the order is saved as Finished and the tour timer is stopped. A
+        /// Returns true only when the order is not null and every one of its stops is ended or
+        /// cancelled. In that case the order is saved as Finished and the tour timer is stopped. A
         /// null order returns false with no side effects.
         /// </summary>
         private bool CheckForRollcardEnd(DatabaseLib.CTransportOrder tActiveOrder)
@@ -250,7 +250,7 @@ namespace CoreForms
             {
                 // All() returns true for an empty stop list, so an order with no stops also counts
                 // as finished.
-                if (tActiveOrder.pxlTourStops.All(ts => ts.peStatus == CTourStop.EStatus.END || ts.peStatus == CTourStop.EStatus.END))
+                if (tActiveOrder.pxlTourStops.All(ts => ts.peStatus == CTourStop.EStatus.END || ts.peStatus == CTourStop.EStatus.STORNO))
                 {
                     tActiveOrder.peTransportOrderStatus = CTransportOrder.ETransportOrderStatus.End;
                     using (CSQL.LockDb())
@@ -574,7 +574,7 @@ namespace CoreForms
 
         /// <summary>
         /// Builds the view item from every local copy of the order that shares the same server id.
-        /// An Overtaken stop takes priority, then a hidden status, then a ship status.
+        /// A cancelled stop takes priority, then a hidden status, then a ship status.
         /// </summary>
         private DataItemOrderView GetDataItemView(DatabaseLib.COrder order, bool first)
         {
@@ -587,7 +587,7 @@ namespace CoreForms
                 bool bOrderIsFinished = false;
                 foreach (DatabaseLib.COrder o in newR)
                 {
-                    if (o.pTourStop != null && o.pTourStop.peStatus == CTourStop.EStatus.END)
+                    if (o.pTourStop != null && o.pTourStop.peStatus == CTourStop.EStatus.STORNO)
                     {
                         bOrderIsFinished = true;
                         break;

@@ -366,9 +366,9 @@ namespace CoreForms
 			CTourStop stop = ((DataItemTourView)tourItem).pTourStop;
 			((DataItemTourView)tourItem).btnTourstop = btnStopStatus;
 
-			// For a completed order both buttons are hidden. btnSelection is hidden again below in
-			// every case.
-			if (stop.pTransportOrder.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.End)
+			// For a completed order or a cancelled stop both buttons are hidden. btnSelection is
+			// hidden again below in every case.
+			if (stop.pTransportOrder.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.End || stop.peStatus == CTourStop.EStatus.STORNO)
 			{
 				btnStopStatus.pbVisible = false;
 				btnSelection.pbVisible = false;

@@ -1080,8 +1080,8 @@ namespace CoreForms
 			address.psName2 = AddressNode.GetTextSafe("Name2");
 			address.psStreet1 = AddressNode.GetTextSafe("Street1");
 			address.psStreet2 = AddressNode.GetTextSafe("Street2");
-			address.psZip = AddressNode.GetTextSafe("Zip");
-			address.psCity = AddressNode.GetTextSafe("City1");
+			address.psZip = AddressNode.GetTextSafe("ZIP");
+			address.psCity = AddressNode.GetTextSafe("City");
 			address.psCountry = AddressNode.GetTextSafe("Country");
 			address.psTel = AddressNode.GetTextSafe("Tel");
 			address.psFax = AddressNode.GetTextSafe("Fax");
@@ -1196,9 +1196,8 @@ namespace CoreForms
 				}
 
 				isShowingBarcodeScan = true;
-				// Returning to the scan view after typed entry only adds the typed code to the
-				// visible list. It is not added to m_pxlBarcodes, so it is not the code that gets
-				// imported.
+				// The typed code joins the scanned ones, so it is the code that gets imported.
+				m_pxlBarcodes.Add(new CBarcode { psBarcode = txtBarcode.Text });
 				viewFlipper.ShowPrevious();
 				btnKeyboard.SetImageResource(PIResourceExternal.GetIdForResource("tastatur_weiss"));
 				listView1.SmoothScrollToPositionFromTop(0, 0);

@@ -653,6 +653,7 @@ namespace de.fennenix.MobileTrack {
 			public const int volume_bar2 = 0x7F0800E7;
 			public const int webView = 0x7F0800E8;
 			public const int webViewMainLayout = 0x7F0800E9;
+			public const int btnQuantityDeviCancel = 0x7F080110;
 
 			static Id() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();

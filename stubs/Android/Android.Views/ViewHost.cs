@@ -80,13 +80,13 @@ namespace Android.Views
             foreach (View c in ShownChildren(v)) Dump(c, depth + 1, v is AdapterView ? "#" + n++ + " " : null, sb);
         }
 
-        /// <summary>The first visible view under root whose id name (or else text, tag, picture) is key.</summary>
-        public static View Find(View root, string key)
+        /// <summary>The n-th (from 1) visible view under root whose id name (or else text, tag, picture) is key.</summary>
+        public static View Find(View root, string key, int n = 1)
         {
             View hit = null;
-            StandIn.Run(() => hit = Walk(root).FirstOrDefault(v => IdName(v) == key) ?? Walk(root).FirstOrDefault(v => v is TextView t && t.Text == key)
-                ?? Walk(root).FirstOrDefault(v => v.Tag is Java.Lang.String tag && tag.ToString() == key)
-                ?? Walk(root).FirstOrDefault(v => v is ImageView iv && iv.Drawable?.ToString() == "drawable/" + key)); // W5: an image button by its picture
+            StandIn.Run(() => hit = Walk(root).Where(v => IdName(v) == key).Skip(n - 1).FirstOrDefault() ?? Walk(root).Where(v => v is TextView t && t.Text == key).Skip(n - 1).FirstOrDefault()
+                ?? Walk(root).Where(v => v.Tag is Java.Lang.String tag && tag.ToString() == key).Skip(n - 1).FirstOrDefault()
+                ?? Walk(root).Where(v => v is ImageView iv && iv.Drawable?.ToString() == "drawable/" + key).Skip(n - 1).FirstOrDefault()); // W5: an image button by its picture
             return hit;
         }
 

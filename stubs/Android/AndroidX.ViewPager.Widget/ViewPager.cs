@@ -1,4 +1,5 @@
-// Stand-in for AndroidX ViewPager: every page the PagerAdapter makes (InstantiateItem) is a child; one is shown.
+// Stand-in for AndroidX ViewPager: the current page and its neighbours (Android's default offscreen page limit, 1) are
+// made by the PagerAdapter (InstantiateItem) as children; the others are given back to it (DestroyItem). One is shown.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,11 +10,12 @@ using Android.Views;
 
 namespace AndroidX.ViewPager.Widget
 {
-    /// <summary>Holds every page the adapter makes (as children) and shows the current one.</summary>
+    /// <summary>Holds the current page and its neighbours (as children, made by the adapter) and shows the current one.</summary>
     public partial class ViewPager : ViewGroup
     {
+        const int OffscreenPageLimit = 1;
         PagerAdapter m_Adapter;
-        readonly List<Java.Lang.Object> m_Items = new List<Java.Lang.Object>();
+        readonly List<Java.Lang.Object> m_Items = new List<Java.Lang.Object>(); // by position; null: not made
         public ViewPager(Context context) : base(context) { }
         public ViewPager(Context context, IAttributeSet attrs) : base(context, attrs) { }
         protected ViewPager(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
@@ -26,29 +28,40 @@ namespace AndroidX.ViewPager.Widget
             get => m_Adapter;
             set
             {
-                if (m_Adapter != null) { m_Adapter.m_Pagers.Remove(this); for (int i = 0; i < m_Items.Count; i++) m_Adapter.DestroyItem(this, i, m_Items[i]); m_Items.Clear(); }
+                if (m_Adapter != null) { m_Adapter.m_Pagers.Remove(this); for (int i = 0; i < m_Items.Count; i++) if (m_Items[i] != null) m_Adapter.DestroyItem(this, i, m_Items[i]); m_Items.Clear(); }
                 m_Adapter = value; CurrentItem = 0;
                 if (value != null) { value.m_Pagers.Add(this); DataSetChanged(); }
             }
         }
 
-        /// <summary>Drops the pages the adapter no longer has (PositionNone) and makes the missing ones.</summary>
+        /// <summary>Drops the pages the adapter no longer has (PositionNone), then makes and drops pages around the current one.</summary>
         internal void DataSetChanged()
         {
             for (int i = m_Items.Count - 1; i >= 0; i--)
-                if (m_Adapter.GetItemPosition(m_Items[i]) == PagerAdapter.PositionNone) { m_Adapter.DestroyItem(this, i, m_Items[i]); m_Items.RemoveAt(i); }
-            for (int i = m_Items.Count; i < m_Adapter.Count; i++) m_Items.Add(m_Adapter.InstantiateItem(this, i));
+                if (m_Items[i] != null && m_Adapter.GetItemPosition(m_Items[i]) == PagerAdapter.PositionNone) { m_Adapter.DestroyItem(this, i, m_Items[i]); m_Items.RemoveAt(i); }
+            while (m_Items.Count < m_Adapter.Count) m_Items.Add(null);
             if (CurrentItem >= m_Adapter.Count) CurrentItem = Math.Max(0, m_Adapter.Count - 1);
+            Populate();
+        }
+
+        /// <summary>Gives back the pages beyond the offscreen page limit and makes the missing ones within it.</summary>
+        void Populate()
+        {
+            for (int i = 0; i < m_Items.Count; i++)
+                if (m_Items[i] != null && Math.Abs(i - CurrentItem) > OffscreenPageLimit) { m_Adapter.DestroyItem(this, i, m_Items[i]); m_Items[i] = null; }
+            for (int i = Math.Max(0, CurrentItem - OffscreenPageLimit); i <= CurrentItem + OffscreenPageLimit && i < m_Items.Count; i++)
+                if (m_Items[i] == null) m_Items[i] = m_Adapter.InstantiateItem(this, i);
         }
 
         /// <summary>The child that shows the current page.</summary>
-        public View CurrentPage => CurrentItem < m_Items.Count ? m_Children.FirstOrDefault(c => m_Adapter.IsViewFromObject(c, m_Items[CurrentItem])) : null;
+        public View CurrentPage => CurrentItem < m_Items.Count && m_Items[CurrentItem] != null ? m_Children.FirstOrDefault(c => m_Adapter.IsViewFromObject(c, m_Items[CurrentItem])) : null;
 
         public void SetCurrentItem(int item, bool smoothScroll)
         {
             if (m_Adapter == null || m_Adapter.Count == 0) return;
             item = Math.Max(0, Math.Min(item, m_Adapter.Count - 1));
             CurrentItem = item;
+            Populate();
             PageScrolled?.Invoke(this, new PageScrolledEventArgs(item, 0, 0));
         }
 

@@ -18,6 +18,7 @@ namespace DeviceHost
     {
         const string Help = @"screen | s                 current activity, its visible views, dialogs, pending requests, notifications
 tap <id|text|tag>          tap a view (id name from the layout, its text or tag) or a button of the open dialog
+tap <id|text|tag> <n>      tap the n-th (from 1) of several such views, e.g. tap btnStopStatus 2: the second stop
 long <id|text>             long tap
 type <id> <text>           type into a field (replaces its text); enter <id>: the keyboard's action key
 check <id> [on|off]        check / uncheck a check box, switch or radio button
@@ -141,6 +142,8 @@ quit";
                     {
                         var b = DialogButton(rest);
                         if (b != null) { ViewHost.Tap(b); break; }
+                        int k = rest.LastIndexOf(' '), n;
+                        if (k > 0 && int.TryParse(rest.Substring(k + 1), out n) && n > 0 && Roots().All(r => ViewHost.Find(r, rest) == null)) { ViewHost.Tap(Find(rest.Substring(0, k), n)); break; }
                         ViewHost.Tap(Find(rest)); break;
                     }
                 case "long": ViewHost.LongTap(Find(rest)); break;
@@ -219,7 +222,7 @@ quit";
             if (act != null) yield return act.Window.DecorView;
         }
 
-        public static View Find(string key) => Roots().Select(r => ViewHost.Find(r, key)).FirstOrDefault(v => v != null) ?? throw new ArgumentException("no visible view '" + key + "'");
+        public static View Find(string key, int n = 1) => Roots().Select(r => ViewHost.Find(r, key, n)).FirstOrDefault(v => v != null) ?? throw new ArgumentException("no visible view '" + key + "'" + (n > 1 ? " #" + n : ""));
 
         public static string Screen()
         {

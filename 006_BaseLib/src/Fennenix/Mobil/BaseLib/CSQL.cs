@@ -112,16 +112,18 @@ namespace Fennenix.Mobil.BaseLib
         }
 
         /// <summary>
-        /// The returned object takes and releases nothing; disposing it does no locking.
+        /// The returned object holds m_oLock until it is disposed.
         /// </summary>
         public static IDisposable LockDb() { return new CSQLAccessor(); }
         class CSQLAccessor : IDisposable
         {
             public CSQLAccessor()
             {
+                System.Threading.Monitor.Enter(m_oLock);
             }
             public void Dispose()
             {
+                System.Threading.Monitor.Exit(m_oLock);
             }
         }
 
