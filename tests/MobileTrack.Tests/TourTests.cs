@@ -93,8 +93,8 @@ namespace MobileTrack.Tests
             finally { File.Delete(file); }
         }
 
-        // A driver of unit 12 with two tours: the work-time tile records the start of work (5E) and the tour tile asks
-        // which tour to open, then opens the chosen one.
+        // A driver of unit 12 with two tours: the work-time tile records the start of work (5E), at its next opening the
+        // end (6E) once, and the tour tile asks which tour to open, then opens the chosen one.
         [Fact]
         public void WorkTimeStartIsSentAndTourIsChosenFromSeveral()
         {
@@ -115,11 +115,58 @@ namespace MobileTrack.Tests
                 host.Screen("#btnWorkTimeStart");
                 host.Send("tap btnWorkTimeStart");
                 Assert.True(server.WaitFor("InsertStatusFromDevice [5678-01] -> status 5E", 60), "no work time:\n" + server.Output);
+                host.Send("tap Working time");
+                host.Send("tap btnWorkTimeStop");
+                Assert.True(server.WaitFor("InsertStatusFromDevice [5678-01] -> status 6E", 60), "no end of work:\n" + server.Output);
+                host.Send("wait 5");
+                Assert.Single(System.Text.RegularExpressions.Regex.Matches(server.Output, "status 6E"));
                 host.Send("tap Tour");
                 host.Screen("#lblTONr \"Auftrag T-6001-1\"");
                 host.Send("pick listView 1");
                 host.Send("tap btnOk");
                 Assert.Contains("#lblTruck \"M-EB 678\"", host.Screen("ActivityfrmTourDetails (Resumed)"));
+            }
+        }
+
+        // At a stop with one shipment the driver opens the quantity deviation, cancels it, opens it again, lowers the count
+        // and signs: 51 reaches the service with the signer's name, then the closing 15S with the stop's shipment. Taking
+        // the second stop first sends the new stop order.
+        [Fact]
+        public void QuantityDeviationIsSignedAndClosesTheStop()
+        {
+            using (var data = new TempFolder())
+            using (var received = new TempFolder())
+            using (var server = AppProcess.Server(received.Path, out int port))
+            using (var host = AppProcess.Device(data.Path, port))
+            {
+                LoginTests.StartToLogin(host);
+                LoginTests.LogIn(host, "1234-99", false);
+                Assert.True(server.WaitFor("UpdateOrdersForDriver [1234-99] -> assigned T-5001", 60), "no tour:\n" + server.Output);
+                host.Screen("#lblTourStop");
+                host.Send("tap Tour");
+                host.Screen("#lblStop \"Stopp 1/4\"");
+                host.Send("tap btnStopStatus 2");            // Baumarkt Hansen, with SN-51001 to deliver
+                Assert.True(server.WaitFor("ChangeTourStopOrder [1234-99] -> T-5001 stop order 5202,5201,5203,5204", 60), "no stop order:\n" + server.Output);
+                host.Send("tap Beladung");
+                host.Send("wait 1");
+                host.Send("tap btnOrderStatus");
+                host.Send("tap Mengenabweichung");
+                host.Send("wait 1");
+                host.Send("tap btnQuantityDeviCancel");
+                host.Screen("\"Mengenabweichung\"");
+                host.Send("wait 1");
+                host.Send("tap Mengenabweichung");
+                host.Send("tap btnMinus");
+                host.Send("tap btnQuantityDeviOk");
+                host.Send("type txtSigner Hans Meier");
+                host.Send("wait 1");
+                host.Send("tap btnSignerOk");
+                host.Send("wait 1");
+                host.Send("tap btnSignatureOk");
+                Assert.True(server.WaitFor("status 51 stop 0 ids 51001 at 0/0 signer 'HANS MEIER'", 60), "no quantity deviation:\n" + server.Output + host.Output);
+                host.Send("wait 1");
+                host.Send("tap btnInfoDialogOk");
+                Assert.True(server.WaitFor("status 15S stop 0 ids 51001 ", 60), "stop not closed:\n" + server.Output + host.Output);
             }
         }
 
@@ -138,7 +185,7 @@ namespace MobileTrack.Tests
             CSQL.CreateConnection(Path.Combine(Path.GetTempPath(), "mt-tour-" + Guid.NewGuid().ToString("N") + ".db"));
             var db = CSQL.pDBLocked;
             foreach (var t in new[] { typeof(CDriver), typeof(CTransportOrder), typeof(COrder), typeof(CInstruction), typeof(CTourStop), typeof(CPosition),
-                typeof(CPackageUnit), typeof(CAddress), typeof(CTrailerChange), typeof(CTrailer), typeof(CMTSettings), typeof(CToDo) })
+                typeof(CPackageUnit), typeof(CAddress), typeof(CTrailerChange), typeof(CTrailer), typeof(CMTSettings), typeof(CToDo), typeof(CStatus) })
             {
                 db.CreateTable(t);
                 db.Execute("DELETE FROM " + t.Name);   // the connection may be one an earlier test opened
@@ -188,12 +235,61 @@ namespace MobileTrack.Tests
             Assert.Equal("btnCompleteAllOrdersOk_Click", (string)pages[page("EViewPages", "frmShowAllOrders")].Attribute("clickConfirmOk"));
             Assert.Equal("btnCompleteOrderOk_Click", (string)pages[page("EPage", "PageInfo")].Attribute("okClick"));
             Assert.Equal("btnQuanDevSignatureDriverOK_Click", (string)pages[page("EViewPages", "frmShowSignatureDriver")].Attribute("clickOK"));
+            // The package scan goes on to 22 (signer) and 23 (signature pad), the flight button to 24; pause end is offered.
+            Assert.Equal("btnScanPackageSignerOK_Click", (string)pages[22].Attribute("click"));
+            Assert.Equal("ELSignatureView", kind(pages[23]));
+            Assert.Equal("btnFlightStart_Click", (string)pages[24].Descendants("control").First().Attribute("click"));
+            Assert.Contains(pages, p => p.Descendants("control").Any(c => (string)c.Attribute("click") == "btnPauseEnd_Click"));
             // The stop menu's inner pages: 1 receiver signature, 2 signer, 4 status dialog, 5 driver signature, 6 reason.
             string[] inner = pages[0].Elements("layout").Select(l => kind(l) + " " + ((string)l.Attribute("signatureType") ?? (string)l.Attribute("okClick") ?? "")).ToArray();
             Assert.Equal(new[] { "ELSignatureView 0", "ELSignerView ", "ELInfoDialog btnCompleteOrderOk_Click", "ELSignatureView 1", "ELViewWithTextInput " }, inner.Skip(1).Where((x, i) => i != 2));
             // Every handler named exists on the form as a public method.
             foreach (var a in pages.SelectMany(p => p.DescendantsAndSelf()).SelectMany(e => e.Attributes()).Where(a => a.Name.LocalName.StartsWith("click") || a.Name.LocalName.EndsWith("Click")))
                 Assert.True(typeof(frmTourDetails).GetMethod(a.Value) != null, a.Value + " is not a handler of the tour form");
+        }
+
+        // A shipment is drawn cancelled at its stop only when one of its stops was cancelled, not once its pickup stop is done;
+        // the tour ends when every stop is done or cancelled, a cancelled last stop too.
+        [Fact]
+        public void CancelledStopsMarkTheirShipmentsAndEndTheTour()
+        {
+            CTransportOrder tour = NewDatabaseWithTour();
+            var form = (frmTourDetails)Activator.CreateInstance(typeof(frmTourDetails), true);
+            Func<string, object[], object> call = (name, args) => typeof(frmTourDetails).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, args);
+            Action<int, CTourStop.EStatus> set = (id, status) => { CTourStop s = tour.pxlTourStops.Single(t => t.pi4ServerOId == id); s.peStatus = status; CSQL.pDBLocked.Update(s); };
+            COrder delivery = tour.pxlTourStops.Single(s => s.pi4ServerOId == 72).pxlUnloadingShipments.Single();
+
+            set(71, CTourStop.EStatus.END);
+            Assert.False(((DataItemOrderView)call("GetDataItemView", new object[] { delivery, false })).pbIsStorno);
+            Assert.False((bool)call("CheckForRollcardEnd", new object[] { tour }));
+            set(72, CTourStop.EStatus.STORNO);
+            Assert.True(((DataItemOrderView)call("GetDataItemView", new object[] { delivery, false })).pbIsStorno);
+            set(73, CTourStop.EStatus.STORNO);
+            Assert.True((bool)call("CheckForRollcardEnd", new object[] { tour }));
+            Assert.Equal(CTransportOrder.ETransportOrderStatus.End, CSQL.pDBLocked.Find<CTransportOrder>(tour.pi4OId).peTransportOrderStatus);
+        }
+
+        // Statuses are queued from several threads at once (SendStatus): under CSQL.LockDb each insert gets its own row's id.
+        [Fact]
+        public void InsertsUnderLockDbFromSeveralThreadsKeepTheirOwnIds()
+        {
+            NewDatabaseWithTour();
+            var inserted = new System.Collections.Concurrent.ConcurrentBag<CToDo>();
+            System.Threading.Thread[] threads = Enumerable.Range(0, 4).Select(t => new System.Threading.Thread(() =>
+            {
+                for (int i = 0; i < 100; i++)
+                    using (CSQL.LockDb())
+                    {
+                        var todo = new CToDo { psAdditionalInfo = t + "/" + i };
+                        CSQL.pDBLocked.Insert(todo);
+                        inserted.Add(todo);
+                    }
+            })).ToArray();
+            foreach (var t in threads) t.Start();
+            foreach (var t in threads) t.Join();
+            var rows = CSQL.pDBLocked.Table<CToDo>().ToDictionary(r => r.pi4OId, r => r.psAdditionalInfo);
+            Assert.Equal(400, rows.Count);
+            Assert.All(inserted, todo => Assert.Equal(todo.psAdditionalInfo, rows[todo.pi4OId]));
         }
 
         // A stop lists the shipments picked up there (pickups) and those delivered there (deliveries), each at its own stop.
