@@ -602,8 +602,8 @@ namespace CoreForms
             imgSignature = GetControl<PISignature>("imgSignature");
             imgSignature.pData = new PISignature.CSignaturePoints("");
             imgSignature.pSignerName = txtSigner.Text;
-            lblShipmentAdress = viewPager.FindViewById<TextView>(GUILayer.PIResourceExternal.GetId("lblShipmentAdress"));
-            lblShipmentInfos = viewPager.FindViewById<TextView>(GUILayer.PIResourceExternal.GetId("lblShipmentInfos"));
+            lblShipmentAdress = pager.pView.FindViewById<TextView>(GUILayer.PIResourceExternal.GetId("lblShipmentAdress"));
+            lblShipmentInfos = pager.pView.FindViewById<TextView>(GUILayer.PIResourceExternal.GetId("lblShipmentInfos"));
             // The labels are filled before txtSigner is cleared, because the info text uses the
             // typed name.
             lblShipmentInfos.TextFormatted = Html.FromHtml(CreateShipmentInfos(txtSigner.Text));
