@@ -269,27 +269,28 @@ namespace MobileTrack.Tests
             Assert.Equal(CTransportOrder.ETransportOrderStatus.End, CSQL.pDBLocked.Find<CTransportOrder>(tour.pi4OId).peTransportOrderStatus);
         }
 
-        // Statuses are queued from several threads at once (SendStatus): under CSQL.LockDb each insert gets its own row's id.
+        // Statuses are queued from several threads at once (SendStatus), a to-do and a GPS point each: under CSQL.LockDb
+        // every insert gets its own row's id, in either table.
         [Fact]
         public void InsertsUnderLockDbFromSeveralThreadsKeepTheirOwnIds()
         {
             NewDatabaseWithTour();
-            var inserted = new System.Collections.Concurrent.ConcurrentBag<CToDo>();
+            CSQL.pDBLocked.CreateTable<CGPSToDo>();
+            var todos = new System.Collections.Concurrent.ConcurrentBag<CToDo>();
+            var points = new System.Collections.Concurrent.ConcurrentBag<CGPSToDo>();
             System.Threading.Thread[] threads = Enumerable.Range(0, 4).Select(t => new System.Threading.Thread(() =>
             {
-                for (int i = 0; i < 100; i++)
+                for (int i = 0; i < 200; i++)
                     using (CSQL.LockDb())
                     {
-                        var todo = new CToDo { psAdditionalInfo = t + "/" + i };
-                        CSQL.pDBLocked.Insert(todo);
-                        inserted.Add(todo);
+                        if (t % 2 == 0) { var todo = new CToDo { psAdditionalInfo = t + "/" + i }; CSQL.pDBLocked.Insert(todo); todos.Add(todo); }
+                        else { var point = new CGPSToDo { pdLatitude = t * 1000 + i }; CSQL.pDBLocked.Insert(point); points.Add(point); }
                     }
             })).ToArray();
             foreach (var t in threads) t.Start();
             foreach (var t in threads) t.Join();
-            var rows = CSQL.pDBLocked.Table<CToDo>().ToDictionary(r => r.pi4OId, r => r.psAdditionalInfo);
-            Assert.Equal(400, rows.Count);
-            Assert.All(inserted, todo => Assert.Equal(todo.psAdditionalInfo, rows[todo.pi4OId]));
+            Assert.All(todos, x => Assert.Equal(x.psAdditionalInfo, CSQL.pDBLocked.Find<CToDo>(x.pi4OId)?.psAdditionalInfo));
+            Assert.All(points, x => Assert.Equal(x.pdLatitude, CSQL.pDBLocked.Find<CGPSToDo>(x.pi4OId)?.pdLatitude));
         }
 
         // A stop lists the shipments picked up there (pickups) and those delivered there (deliveries), each at its own stop.
