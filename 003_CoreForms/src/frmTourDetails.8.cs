@@ -83,9 +83,9 @@ namespace CoreForms
 
                     // Set TourStop to finished
                     actuellTour.pTourStop.isSelected = false;
-                    // The stop is marked Finished here, before CheckForRollcardEnd runs. That
-                    // check requires every stop of the transport order to be Finished or
-                    // Overtaken, so this stop has to be finished first.
+                    // The stop is marked ended here, before CheckForRollcardEnd runs. That
+                    // check requires every stop of the transport order to be ended or
+                    // cancelled, so this stop has to be ended first.
                     actuellTour.pTourStop.peStatus = CTourStop.EStatus.END;
 
                     // pxlTourStops can hold a different object for the same server stop. Both
