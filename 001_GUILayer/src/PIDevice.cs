@@ -722,17 +722,7 @@ namespace GUILayer
 
         public static bool DeleteDateReached(int i4Hours, DateTime creationDate)
         {
-            if (creationDate.AddHours(i4Hours) < creationDate)
-            {
-                return true;
-            }
-            return false;
-        }
-       
-        public static bool DeleteDateReached(int i4Hours)
-        {
-            DateTime today = DateTime.Now;
-            if (DateTime.Now.AddHours(i4Hours) < today)
+            if (creationDate.AddHours(i4Hours) < DateTime.Now)
             {
                 return true;
             }
@@ -1031,6 +1021,20 @@ namespace GUILayer
         {
             EResultCodes erResult = EResultCodes.None;
             ELCryptograph crypt = new ELCryptograph();
+            try
+            {
+                GUILayer.LANTEBEXComServiceX.CMTCComServiceCrX service = new GUILayer.LANTEBEXComServiceX.CMTCComServiceCrX();
+                service.Url = PIDevice.serviceUrl;
+
+                GUILayer.LANTEBEXComServiceX.CMTCSLDriver driver = new GUILayer.LANTEBEXComServiceX.CMTCSLDriver();
+                driver.psIMEI = crypt.EncryptString(PIDevice.GetDeviceId());
+                driver.psVersion = crypt.EncryptString(sVersionNumber);
+
+                erResult = GetReturnCode(crypt.DecryptString(service.IsUpdateAvailable(0, false, driver, "en")));
+            }
+            catch (System.Exception exception)
+            {
+            }
             return erResult;
         }
 

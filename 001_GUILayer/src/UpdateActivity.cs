@@ -44,7 +44,7 @@ namespace GUILayer
                     System.Console.WriteLine(payloadValue);
 
                     StartUpdate();
-                    FinishFromChild(ELActivity.pLastCreatedForm);
+                    Finish();
                 }
             }
         }

@@ -211,6 +211,11 @@ namespace CoreForms
                 CSQL.pDBLocked.Insert(new CConfigEntry() { psKey = "AppMode", psValue = "tx" });
                 CSQL.pDBLocked.Insert(new CConfigEntry() { psKey = "CommMode", psValue = "tx", pbClientSetting = false });
                 CSQL.pDBLocked.Insert(new CConfigEntry() { psKey = "FTPAddress", psValue = "ftp://203.0.113.10/roll.xml" });
+                // CServerConnector's address http://<ServerAddress>/<ServerPath>/Operator.svc/: the service of PIDevice.serviceUrl.
+                CSQL.pDBLocked.Insert(new CConfigEntry() { psKey = "ServerAddress", psValue = "apps.tracking.example" });
+                CSQL.pDBLocked.Insert(new CConfigEntry() { psKey = "ServerPath", psValue = "ELWCFService" });
+                CSQL.pDBLocked.Insert(new CConfigEntry() { psKey = "User", psValue = "MobileTrack" });
+                CSQL.pDBLocked.Insert(new CConfigEntry() { psKey = "Password", psValue = "" });
                 if (i4LKWNum != -1)
                 {
                     CSQL.pDBLocked.Insert(new CConfigEntry() { psKey = "FTPUser", psValue = "user0" + i4LKWNum.ToString("00") + "@ftp.transport.example" });

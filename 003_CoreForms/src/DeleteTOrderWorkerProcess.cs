@@ -132,19 +132,17 @@ namespace CoreForms
                 var setting = item.pSetting;
                 if (setting != null && setting.pi4DeleteTransportOrderHours > 0)
                 {
-                    if (PIDevice.DeleteDateReached(item.pSetting.pi4DeleteTransportOrderHours))
+                    using (CSQL.LockDb())
                     {
-                        using (CSQL.LockDb())
+                        // Only shipments confirmed as sent are removed, each once the hour limit is
+                        // reached from its own creation; pending or failed ones stay until
+                        // DeleteOpenOrders ages them out.
+                        var shipments = item.pxlShipments.Where(o => o.peRecordState == COrder.ERecordState.Sent && PIDevice.DeleteDateReached(setting.pi4DeleteTransportOrderHours, o.pxtCreationDate));
+                        foreach (COrder order in shipments)
                         {
-                            // Only shipments confirmed as sent are removed; pending or failed ones
-                            // stay until DeleteOpenOrders ages them out.
-                            var shipments = item.pxlShipments.Where(o => o.peRecordState == COrder.ERecordState.Sent);
-                            foreach (COrder order in shipments)
-                            {
-                                Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Delete order with oid " + order.pi4OIdServer));
-                                order.DeleteOrderLinks();
-                                CSQL.pDBLocked.Delete(order);
-                            }
+                            Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Delete order with oid " + order.pi4OIdServer));
+                            order.DeleteOrderLinks();
+                            CSQL.pDBLocked.Delete(order);
                         }
                     }
                     if (item.pxlShipments.Count == 0)

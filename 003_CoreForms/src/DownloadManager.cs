@@ -97,10 +97,9 @@ namespace CoreForms
                     };
                     webClient.DownloadFileCompleted += (sender, e) =>
                     {
-                        // Runs on completion even when the download failed or was cancelled,
-                        // because e.Error is not checked.
+                        // A failed or cancelled download leaves downloaded unset, so install does nothing.
                         progressDialog.Dismiss();
-                        downloaded = true;
+                        downloaded = e.Error == null && !e.Cancelled;
                         if (installAfterDownload) install();
                     };
                 }
@@ -122,27 +121,13 @@ namespace CoreForms
 
         protected override void OnPreExecute()
         {
-            // Runs on the UI thread before RunInBackground: the dialog is shown and the app info
-            // is updated first.
+            // Runs on the UI thread before RunInBackground: the dialog is shown first.
             BaseLib.SQLUpdateHelper.InitUpdater(mContext);
             progressDialog = new ProgressDialog(mContext);
             progressDialog.SetProgressStyle(ProgressDialogStyle.Horizontal);
             progressDialog.SetMessage("Downloading ...");
             progressDialog.SetCancelable(false);
             progressDialog.Show();
-
-            using (CSQL.LockDb())
-            {
-                CAppInfo info = CSQL.pDBLocked.Table<CAppInfo>().FirstOrDefault();
-                if (info != null)
-                {
-                    // The update is marked installed and no longer available before any download
-                    // takes place.
-                    info.isUpdateInstalled = true;
-                    info.pbUpdateIsAvailable = false;
-                    CSQL.pDBLocked.Update(info);
-                }
-            }
 
             // The backup is only made when pbBackupDB is set before Execute is called.
             if (pbBackupDB == true)
@@ -180,6 +165,19 @@ namespace CoreForms
                 }
 
                 Logging.AddMessage(new LogMessage(Logging.LogLevel.INFO, "Start installing new Version"));
+
+                using (CSQL.LockDb())
+                {
+                    CAppInfo info = CSQL.pDBLocked.Table<CAppInfo>().FirstOrDefault();
+                    if (info != null)
+                    {
+                        // The checked update goes to the installer: it is marked installed and no
+                        // longer available.
+                        info.isUpdateInstalled = true;
+                        info.pbUpdateIsAvailable = false;
+                        CSQL.pDBLocked.Update(info);
+                    }
+                }
 
                 Android.Net.Uri apkUri = Android.Net.Uri.FromFile(new Java.IO.File(apkPath));
                 Intent intent = new Intent(Intent.ActionView);

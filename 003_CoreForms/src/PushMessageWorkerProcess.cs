@@ -34,7 +34,7 @@ namespace CoreForms
             ids.AddRange(ImportMessages(sDriverMessages, driver));
             if (ids.Count == 0)
                 return false;
-            PIDevice.UpdateMessageTodoStatus(ids);
+            PIDevice.UpdateMessageTodoStatus(ids.Distinct().ToList());
             pOnDataImported?.Invoke(this, new NewDataEventArgs(NewDataEventArgs.EDataType.Messages));
             // Pictures of the new messages are fetched separately.
             if (Application.pMessageImageWorkerThread != null)

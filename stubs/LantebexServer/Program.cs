@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Json;
 using System.Linq;
 using System.Net;
@@ -54,6 +55,7 @@ static class LantebexServer
         Drivers = Load("drivers.xml"); Ous = Load("ous.xml"); Tours = Load("tours.xml"); HI = Load("handling.xml"); SM = Load("storagemeans.xml");
         foreach (XElement m in Load("messages.xml").Root.Elements("Message"))
             Queue((string)m.Attribute("Driver"), (string)m.Element("TNSender"), (string)m.Element("MsgText"));
+        foreach (XElement c in Load("chunks.xml").Root.Elements("DataChunk")) Offer(c);
 
         HttpListener listener = new HttpListener();
         listener.Prefixes.Add("http://*:" + port + "/");
@@ -77,6 +79,7 @@ static class LantebexServer
         HttpListenerRequest rq = ctx.Request;
         int status = 200;
         string answer, type = "text/xml; charset=utf-8";
+        byte[] package = null;
         try
         {
             string body = new StreamReader(rq.InputStream, Encoding.UTF8).ReadToEnd();
@@ -84,12 +87,14 @@ static class LantebexServer
             {
                 if (rq.HttpMethod != "POST")
                 {
-                    // The service page answers the app's connection check; an update package is not offered.
+                    // The service page answers the app's connection check; an update package (.zip/.apk) is the
+                    // folder data/update zipped, while there is one.
                     bool update = Regex.IsMatch(rq.Url.AbsolutePath, @"\.(zip|apk)$", RegexOptions.IgnoreCase);
-                    status = update ? 404 : 200;
-                    type = "text/plain";
+                    package = update ? Package() : null;
+                    status = update && package == null ? 404 : 200;
+                    type = package != null ? "application/zip" : "text/plain";
                     answer = update ? "no update available" : "LANTEBEX ComServiceCrX";
-                    Log("GET {0} -> {1}", rq.RawUrl, status);
+                    Log("GET {0} -> {1}", rq.RawUrl, package != null ? "package of " + package.Length + " bytes" : status.ToString());
                 }
                 else if (rq.Url.AbsolutePath.Contains("/Operator.svc/"))
                 {
@@ -107,7 +112,7 @@ static class LantebexServer
                 + SecurityElement(ex.Message) + "</faultstring></s:Fault></s:Body></s:Envelope>";
             Log("{0} {1} -> fault: {2}", rq.HttpMethod, rq.RawUrl, ex.Message);
         }
-        byte[] bytes = Encoding.UTF8.GetBytes(answer);
+        byte[] bytes = package ?? Encoding.UTF8.GetBytes(answer);
         ctx.Response.StatusCode = status;
         ctx.Response.ContentType = type;
         ctx.Response.ContentLength64 = bytes.Length;
@@ -116,6 +121,26 @@ static class LantebexServer
     }
 
     static string SecurityElement(string s) { return System.Security.SecurityElement.Escape(s); }
+
+    // The app package in data/update (AndroidManifest.xml with the offered versionName, META-INF signature files).
+    static string Offered()
+    {
+        string f = Path.Combine(Data, "update", "AndroidManifest.xml");
+        return File.Exists(f) ? (string)XDocument.Load(f).Root.Attribute(XNamespace.Get("http://schemas.android.com/apk/res/android") + "versionName") : null;
+    }
+
+    static byte[] Package()
+    {
+        string dir = Path.Combine(Data, "update");
+        if (!Directory.Exists(dir)) return null;
+        using (MemoryStream ms = new MemoryStream())
+        {
+            using (ZipArchive zip = new ZipArchive(ms, ZipArchiveMode.Create, true))
+                foreach (string f in Directory.GetFiles(dir, "*", SearchOption.AllDirectories))
+                    zip.CreateEntryFromFile(f, f.Substring(dir.Length + 1).Replace('\\', '/'));
+            return ms.ToArray();
+        }
+    }
 
     // ---- SOAP -------------------------------------------------------------------------------------------------
 
@@ -165,6 +190,13 @@ static class LantebexServer
                     Sent.RemoveWhere(k => k.StartsWith(rel + "|"));
                     note = "device " + imei + " registered for " + rel + ", app " + dev.Version + ", token " + dev.Token;
                     return Master(d, dev, true, true).ToString();
+                }
+            case "IsUpdateAvailable":
+                {
+                    // 0: the package in data/update is newer than the device's app; 28: no newer version.
+                    string offered = Offered();
+                    note = "app " + D(sl.psVersion) + ", offered " + (offered ?? "none");
+                    return R(offered != null && new Version(offered) > new Version(D(sl.psVersion)) ? 0 : 28);
                 }
         }
         if (drv == null) return R(10);
@@ -509,6 +541,13 @@ static class LantebexServer
         if (!string.IsNullOrEmpty(image)) Msgs.Last().Image = Save("images", "message_" + Msgs.Last().Id + ".jpg", Convert.FromBase64String(image));
     }
 
+    // A data chunk for a device (DataChunk element, attribute Device), offered until the device confirms it.
+    static void Offer(XElement c)
+    {
+        Chunks.Add(new Chunk { Guid = Guid.NewGuid().ToString(), DeviceId = (string)c.Attribute("Device"), Data = c.Value });
+        Log("data chunk queued for device {0}", (string)c.Attribute("Device"));
+    }
+
     static string Token(string rel) { return Devices.Values.Where(d => d.Rel == rel).Select(d => d.Token).LastOrDefault() ?? "(no device)"; }
 
     static void ReadCommands()
@@ -545,7 +584,7 @@ static class LantebexServer
                     }
                     else
                         Console.WriteLine("commands: order <release no> [<reference or id of an order to copy>] | message <release no> <text> | chunk <device id> <data> | state\n"
-                            + "or drop a TransportOrdersTourStop-XML (TransportOrder with Driver=\"<release no>\") or a Rollcard (Message with Driver, MsgText, TNSender, a picture as ImageBlob) into " + Path.Combine(Data, "inbox"));
+                            + "or drop a TransportOrdersTourStop-XML (TransportOrder with Driver=\"<release no>\") or a Rollcard (Message with Driver, MsgText, TNSender, a picture as ImageBlob) or DataChunk elements (with Device) into " + Path.Combine(Data, "inbox"));
                 }
                 catch (Exception ex) { Console.WriteLine("error: " + ex.Message); }
             }
@@ -586,6 +625,7 @@ static class LantebexServer
                     if (Tours.Root.Elements("TransportOrder").Any(t => Id(t) == Id(to))) AddOrder((string)to.Attribute("Driver"), to);
                     else Add((string)to.Attribute("Driver"), new XElement(to));
                 }
+                foreach (XElement c in doc.Root.Elements("DataChunk")) Offer(c);
                 foreach (XElement m in doc.Root.Elements("Message"))
                 {
                     Queue((string)m.Attribute("Driver"), (string)m.Element("TNSender"), (string)m.Element("MsgText"), (string)m.Element("ImageBlob"));

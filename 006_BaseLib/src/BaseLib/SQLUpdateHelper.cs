@@ -36,7 +36,7 @@ namespace BaseLib
             {
                 UpgradeDatabase(oldVersion, newVersion, databasePath);
                 res = true;
-                CSQL.CreateConnection("txii");
+                CSQL.CreateConnection("mobiletrack.db");
 
                
             }

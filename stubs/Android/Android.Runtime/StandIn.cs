@@ -244,7 +244,15 @@ namespace Android.Runtime
         public static void SetNetwork(bool on, bool wifi = false)
         {
             NetworkOn = on; Wifi = wifi;
+            // The app's HTTP requests (SOAP, WebClient, Java.Net) are then created here: none while the network is off.
+            System.Net.WebRequest.RegisterPrefix("http://", NetworkRequests.Instance);
             SendBroadcast(new Intent(Android.Net.ConnectivityManager.ConnectivityAction));
+        }
+        sealed class NetworkRequests : System.Net.IWebRequestCreate
+        {
+            internal static readonly NetworkRequests Instance = new NetworkRequests();
+            public System.Net.WebRequest Create(Uri uri) => NetworkOn ? System.Net.WebRequest.CreateDefault(uri)
+                : throw new System.Net.WebException("Network is unreachable", System.Net.WebExceptionStatus.ConnectFailure);
         }
         public static void FeedLocation(double latitude, double longitude, float accuracy = 5, double altitude = 0)
         {

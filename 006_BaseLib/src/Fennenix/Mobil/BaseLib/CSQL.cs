@@ -19,8 +19,8 @@ namespace Fennenix.Mobil.BaseLib
         protected static int m_i4AccessCount;
 
         /// <summary>
-        /// Only the first construction opens the connection; m_DBName must already be set by
-        /// CreateConnection, or Path.Combine throws on null.
+        /// Only the first construction after CreateConnection opens the connection; m_DBName must
+        /// already be set by CreateConnection, or Path.Combine throws on null.
         /// </summary>
         public CSQL()
         {
@@ -109,6 +109,7 @@ namespace Fennenix.Mobil.BaseLib
                .Where(asm => asm.FullName.StartsWith("SQLitePCLRaw.provider."));
 
             m_DBName = sDbName;
+            m_LockedConnection = null;
         }
 
         /// <summary>
