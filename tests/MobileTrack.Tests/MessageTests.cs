@@ -120,6 +120,22 @@ namespace MobileTrack.Tests
             Assert.Single(Calls("SetMessageToLANTEBEX"));
         }
 
+        // Without network the send fails on the device: the message stays queued and goes out once the network is back.
+        [Fact]
+        public void OfflineMessageStaysQueuedUntilTheNetworkIsBack()
+        {
+            CMessage message = QueueMessage("Funkloch");
+            Android.Runtime.StandIn.SetNetwork(false);
+            try { new Worker().Run(); }
+            finally { Android.Runtime.StandIn.SetNetwork(true); }
+            Assert.Empty(Calls("SetMessageToLANTEBEX"));
+            Assert.Equal(1, CSQL.pDBLocked.Table<CToDo>().Single().pi4Status);
+
+            new Worker().Run();
+            Assert.Single(Calls("SetMessageToLANTEBEX"));
+            Assert.Equal(EMessageState.Send, CSQL.pDBLocked.Get<CMessage>(message.pi4OId).peMessageState);
+        }
+
         [Fact]
         public void RefusedMessageStaysQueuedAndGoesOutOnTheNextRound()
         {
@@ -142,7 +158,7 @@ namespace MobileTrack.Tests
         {
             m_Answers["GetMessageFromLANTEBEX"] = "<Rollcard><Message ObjectId=\"9005\"><TNSender>Dispo</TNSender><SenderName>Dispo Nord</SenderName>" +
                 "<CreationDate>{ts '2026-12-14 08:15:00'}</CreationDate><MsgText>Bitte Tor 5</MsgText></Message></Rollcard>";
-            m_Answers["GetDriverMessages"] = Convert.ToBase64String(Encoding.UTF8.GetBytes("<Rollcard/>"));
+            m_Answers["GetDriverMessages"] = Convert.ToBase64String(Encoding.UTF8.GetBytes(m_Answers["GetMessageFromLANTEBEX"]));   // the same message again
             var fetcher = new PushMessageWorkerProcess();
             var imported = new ManualResetEventSlim();
             fetcher.pOnDataImported += (o, e) => imported.Set();

@@ -77,14 +77,15 @@ namespace MobileTrack.Tests
             return new AppProcess(typeof(DeviceHost.Device).Assembly.Location, "--data \"" + data + "\" " + options, home, "http://127.0.0.1:" + port);
         }
 
-        // The service stand-in with its data on a free port; what the app sends is kept in the folder received.
-        public static AppProcess Server(string received, out int port)
+        // The service stand-in with its data (or the given data folder) on a free port; what the app sends is kept in
+        // the folder received.
+        public static AppProcess Server(string received, out int port, string data = null)
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            var server = new AppProcess(Path.Combine(Bin, "LantebexServer.exe"), "--port " + port + " --data \"" + Path.Combine(Bin, "LantebexData") + "\" --out \"" + received + "\"", null, "");
+            var server = new AppProcess(Path.Combine(Bin, "LantebexServer.exe"), "--port " + port + " --data \"" + (data ?? Path.Combine(Bin, "LantebexData")) + "\" --out \"" + received + "\"", null, "");
             Assert.True(server.WaitFor("LANTEBEX stand-in on port", 30), "the service did not start:\n" + server.Output);
             return server;
         }

@@ -1,9 +1,13 @@
 using System;
 using System.IO;
+using System.Json;
 using System.Linq;
+using System.Net;
 using CoreForms;
 using DatabaseLib;
 using Fennenix.Mobil.BaseLib;
+using Fennenix.Mobil.Connector;
+using GUILayer;
 using Xunit;
 
 namespace MobileTrack.Tests
@@ -84,6 +88,71 @@ namespace MobileTrack.Tests
             }
         }
 
+        // The update job: a newer version on the service brings the update notification; tapped, the package comes
+        // through the proxy, passes the signature check and goes to the installer; the next start opens normally.
+        [Fact]
+        public void NewerVersionOnTheServiceIsDownloadedCheckedAndHandedToTheInstaller()
+        {
+            using (var data = new TempFolder())
+            using (var srv = new TempFolder())
+            using (var received = new TempFolder())
+            {
+                string bin = Path.Combine(Path.GetDirectoryName(typeof(SyncTests).Assembly.Location), "LantebexData");
+                foreach (string f in Directory.GetFiles(bin, "*", SearchOption.AllDirectories))
+                {
+                    Directory.CreateDirectory(Path.GetDirectoryName(srv.Path + f.Substring(bin.Length)));
+                    File.Copy(f, srv.Path + f.Substring(bin.Length));
+                }
+                string manifest = Path.Combine(srv.Path, "update", "AndroidManifest.xml");
+                File.WriteAllText(manifest, File.ReadAllText(manifest).Replace("versionName=\"1.29\"", "versionName=\"1.30\""));
+                using (var server = AppProcess.Server(received.Path, out int port, srv.Path))
+                {
+                    using (var host = AppProcess.Device(data.Path, port))
+                    {
+                        LogInToMainMenu(host, server);
+                        Assert.True(host.WaitFor("Mobile Track - Neues Update ist verfügbar", 30), host.Output);   // notification 3
+                        host.Send("notify 3");
+                        Assert.True(host.WaitFor("intent: Intent { act=android.intent.action.VIEW dat=file://" + data.Path + "/sdcard/appupdate.apk", 60), host.Output + server.Output);
+                        Assert.Contains("-> app 1.29, offered 1.30", server.Output);   // IsUpdateAvailable
+                        Assert.Contains("MobileTrack.zip -> package of", server.Output);
+                    }
+                    using (var host = AppProcess.Device(data.Path, port))
+                    {
+                        Assert.True(host.WaitFor("activity: start ActivityLoginNormal", 60), "no login screen:\n" + host.Output);
+                        Assert.DoesNotContain("uncaught", host.Output);
+                    }
+                }
+            }
+        }
+
+        // The data-chunk calls at the address that a first start configures: two chunks go up, the one the service
+        // holds for the device comes down and, once confirmed, is offered no more.
+        [Fact]
+        public void DataChunksGoUpAndTheWaitingOneComesDownOnce()
+        {
+            NewDatabase();
+            CAppDB.ClearDB();
+            CConfig.InitConfig();
+            CConfig.pCurrent.RefreshConfig();
+            using (var received = new TempFolder())
+            using (var server = AppProcess.Server(received.Path, out int port))
+            {
+                IWebProxy proxy = WebRequest.DefaultWebProxy;
+                WebRequest.DefaultWebProxy = new WebProxy("127.0.0.1", port);
+                try
+                {
+                    Assert.True((bool)CServerConnector.UploadDataChunk("c1", "GPS 53.55/9.99"));
+                    Assert.True((bool)CServerConnector.UploadDataChunk("c2", "GPS 53.56/9.98"));
+                    JsonValue chunk = CServerConnector.GetAvailableDataChunk();
+                    Assert.Equal("OU 11: Depot Nord, Tor 3 ab 06:00 offen", (string)chunk["data"]);
+                    Assert.True((bool)CServerConnector.ConfirmImportDataChunk((string)chunk["guid"], 0));
+                    Assert.Null(CServerConnector.GetAvailableDataChunk());
+                }
+                finally { WebRequest.DefaultWebProxy = proxy; }
+                Assert.Equal(2, Directory.GetFiles(Path.Combine(received.Path, "chunks")).Length);
+            }
+        }
+
         static void NewDatabase()
         {
             Logging.TryToCreate();
@@ -104,6 +173,14 @@ namespace MobileTrack.Tests
 
             Assert.Equal(1, MobileTrackPurger.Purge(DateTime.Now.AddHours(-MobileTrackPurger.KEEP_HOURS)));
             Assert.Equal(new double[] { 1, 2 }, CSQL.pDBLocked.Table<CGPSToDo>().ToList().Select(g => g.pdLatitude).OrderBy(d => d));
+        }
+
+        // A shipment is old once the hours have passed since its creation.
+        [Fact]
+        public void DeleteDateIsReachedOnlyAfterTheHoursSinceCreation()
+        {
+            Assert.True(PIDevice.DeleteDateReached(24, DateTime.Now.AddHours(-25)));
+            Assert.False(PIDevice.DeleteDateReached(24, DateTime.Now.AddHours(-23)));
         }
 
         // Old messages go together with their send to-do; newer ones and other to-dos stay.
