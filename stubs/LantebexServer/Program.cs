@@ -170,6 +170,13 @@ static class LantebexServer
         note = null;
         switch (name)
         {
+            case "IsUpdateAvailable":
+                {
+                    // 0: the package in data/update is newer than the device's app; 28: no newer version.
+                    string offered = Offered();
+                    note = "app " + D(sl.psVersion) + ", offered " + (offered ?? "none");
+                    return R(offered != null && new Version(offered) > new Version(D(sl.psVersion)) ? 0 : 28);
+                }
             case "IsDriverRelNoValid": return Check(Driver(D(sl.psReleaseNumber)));
             case "IsDriverValidForPhoneNumberLogin":
                 {
@@ -190,13 +197,6 @@ static class LantebexServer
                     Sent.RemoveWhere(k => k.StartsWith(rel + "|"));
                     note = "device " + imei + " registered for " + rel + ", app " + dev.Version + ", token " + dev.Token;
                     return Master(d, dev, true, true).ToString();
-                }
-            case "IsUpdateAvailable":
-                {
-                    // 0: the package in data/update is newer than the device's app; 28: no newer version.
-                    string offered = Offered();
-                    note = "app " + D(sl.psVersion) + ", offered " + (offered ?? "none");
-                    return R(offered != null && new Version(offered) > new Version(D(sl.psVersion)) ? 0 : 28);
                 }
         }
         if (drv == null) return R(10);
