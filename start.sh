@@ -2,7 +2,7 @@
 # Starts the LANTEBEX service stand-in (port 8096, its log in DATA.server.log) and the device with the app in the foreground.
 # Usage: ./start.sh [DATA_FOLDER] [device options, e.g. --manufacturer Honeywell]   (default data/ here; a fresh one
 # gives a first start). Type commands on standard input; 'help' lists them.
-DATA=$(realpath -m "${1:-$(dirname "$0")/data}"); shift
+DATA=$(dirname "$0")/data; case "$1" in ""|-*) ;; *) DATA=$1; shift;; esac; DATA=$(realpath -m "$DATA")
 cd "$(dirname "$0")"
 PORT=${PORT:-8096}; TAG=${TAG:-start}
 dotnet build stubs/LantebexServer/LantebexServer.csproj -p:BuildTag=$TAG -nologo -v q || exit 1

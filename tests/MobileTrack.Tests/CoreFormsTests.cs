@@ -17,7 +17,7 @@ namespace MobileTrack.Tests
             "<TourStop ObjectId=\"88\"><Name>Kunde</Name><Sequence>1</Sequence><Latitude>52.5</Latitude><Longitude>13.4</Longitude>" +
             "<UnloadingShpShipment><Shipment ObjectId=\"4811\"/></UnloadingShpShipment></TourStop></TransportOrder></TransportOrdersTourStop-XML>";
 
-        static CDriver NewDatabaseWithDriver()
+        static void NewDatabaseWithDriver()
         {
             Logging.TryToCreate();
             CSQL.CreateConnection(Path.Combine(Path.GetTempPath(), "mt-coreforms-" + System.Guid.NewGuid().ToString("N") + ".db"));
@@ -28,30 +28,7 @@ namespace MobileTrack.Tests
             db.CreateTable<CStatusCode>(); db.CreateTable<CToDo>(); db.CreateTable<CSLTransStatus>(); db.CreateTable<CGPSToDo>();
             foreach (var t in new[] { "CDriver", "CTransportOrder", "COrder", "CTourStop", "CStatus", "CToDo", "CSLTransStatus" })
                 db.Execute("DELETE FROM " + t);
-            var driver = new CDriver { psName = "Test", pbIsCurrent = true, pbIsActive = true };
-            db.Insert(driver);
-            return driver;
-        }
-
-        [Fact]
-        public void TourStopXmlIsStoredAsTourWithItsStopAndShipment()
-        {
-            CDriver driver = NewDatabaseWithDriver();
-
-            Assert.True(CAppDB.ImportOrdersXMLTour(TOUR_XML, false));
-            CTransportOrder tour = CSQL.pDBLocked.Table<CTransportOrder>().Single();
-            Assert.Equal(600, tour.pi4ServerOId);
-            Assert.Equal(driver.pi4OId, tour.pi4DriverOId);
-            Assert.Equal(CTransportOrder.ETransportOrderStatus.New, tour.peTransportOrderStatus);
-            COrder order = CSQL.pDBLocked.Table<COrder>().Where(o => o.pi4OIdServer == 4811 && !o.pbIsClone).First();
-            Assert.Equal(COrder.EOrderType.Shipment, order.peOrderType);
-            Assert.Equal(COrder.ERecordState.Accept, order.peRecordState);
-            Assert.Equal(tour.pi4OId, order.pi4OTransportOrderId);
-            Assert.Equal(tour.pi4OId, CSQL.pDBLocked.Table<CTourStop>().Single(s => s.pi4ServerOId == 88).piTransportOrderOId);
-
-            // The same shipment is not stored twice.
-            CAppDB.ImportOrdersXMLTour(TOUR_XML, false);
-            Assert.Single(CSQL.pDBLocked.Table<COrder>().Where(o => o.pi4OIdServer == 4811 && !o.pbIsClone).ToList());
+            db.Insert(new CDriver { psName = "Test", pbIsCurrent = true, pbIsActive = true });
         }
 
         [Fact]

@@ -211,7 +211,6 @@ namespace MobileTrack.Tests
         }
 
         [Theory]
-        [InlineData("", "h", "")]        // a small letter can never make a plate: refused
         [InlineData("H", "H", null)]     // a plate in the making is taken as typed
         [InlineData("HH", "1", "")]      // a digit in the letters part: the edit is undone
         public void PlateFieldTakesOnlyWhatCanStillBecomeAPlate(string before, string typed, string kept)

@@ -20,7 +20,7 @@ namespace MobileTrack.Tests
             host.Screen("tag=btnGate");
         }
 
-        // J16 + GPS + J22: the settings show the version and the stored "stay logged in"; a backup reaches the service;
+        // The settings show the version and the stored "stay logged in"; a backup reaches the service;
         // exit ends the app; a GPS fix is queued and, on the next start (straight to the main menu by auto-login), sent
         // as geo tracking point.
         [Fact]
@@ -59,7 +59,7 @@ namespace MobileTrack.Tests
             }
         }
 
-        // J18, device state, network: the gate tile posts the ongoing notice; a device-state push starts the worker,
+        // The gate tile posts the ongoing notice; a device-state push starts the worker,
         // which reports to the service; without network the status icon says offline.
         [Fact]
         public void DeviceStateOfflineIconAndGateNotice()

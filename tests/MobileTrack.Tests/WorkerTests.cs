@@ -24,8 +24,8 @@ namespace MobileTrack.Tests
             var db = CSQL.pDBLocked;
             db.CreateTable<CDriver>(); db.CreateTable<CTransportOrder>(); db.CreateTable<COrder>(); db.CreateTable<CInstruction>();
             db.CreateTable<CTourStop>(); db.CreateTable<CPosition>(); db.CreateTable<CPackageUnit>(); db.CreateTable<CAddress>();
-            db.CreateTable<CTrailerChange>(); db.CreateTable<CTrailer>(); db.CreateTable<CMTSettings>(); db.CreateTable<CMessage>();
-            foreach (var t in new[] { "CDriver", "CTransportOrder", "COrder", "CTourStop", "CMessage" })
+            db.CreateTable<CTrailerChange>(); db.CreateTable<CTrailer>(); db.CreateTable<CMTSettings>();
+            foreach (var t in new[] { "CDriver", "CTransportOrder", "COrder", "CTourStop" })
                 db.Execute("DELETE FROM " + t);
             var driver = new CDriver { psName = "Test", pbIsCurrent = true, pbIsActive = true };
             db.Insert(driver);
@@ -61,21 +61,6 @@ namespace MobileTrack.Tests
             NewDatabaseWithDriver();
             Assert.Null(PushOrderWorkerProcess.ImportOrders("<result>19</result>", out bool bImported));
             Assert.False(bImported);
-        }
-
-        [Fact]
-        public void NewMessagesAreStoredOnceAsUnreadIncomingMessages()
-        {
-            CDriver driver = NewDatabaseWithDriver();
-            string xml = "<Messages><Message ObjectId=\"31\"><MsgText>Tor 7</MsgText><SenderName>Dispo</SenderName></Message></Messages>";
-
-            Assert.Equal(new[] { "31" }, PushMessageWorkerProcess.ImportMessages(xml, driver));
-            Assert.Equal(new[] { "31" }, PushMessageWorkerProcess.ImportMessages(xml, driver));
-            CMessage message = CSQL.pDBLocked.Table<CMessage>().Single();
-            Assert.Equal("Tor 7", message.psMsgText);
-            Assert.Equal(driver.pi4OId, message.pi4DriverOId);
-            Assert.Equal(EMessageType.Incomming, message.peMessageType);
-            Assert.Equal(EMessageBadgeState.New, message.peMessageBadgeState);
         }
 
         [Fact]

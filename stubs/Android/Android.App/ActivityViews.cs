@@ -1,9 +1,9 @@
-// H2 addition, stand-in for the view side of Android.App.Activity and Dialog: their window, content view, views by id, menus.
+// Stand-in for the view side of Android.App.Activity and Dialog: their window, content view, views by id, menus.
 using Android.Views;
 
 namespace Android.App
 {
-    // H2 addition: the view side of Activity.
+    // The view side of Activity.
     public partial class Activity
     {
         Window m_Window;
@@ -25,7 +25,7 @@ namespace Android.App
 
 namespace Android.App
 {
-    // H2 addition: the view side of Dialog (its window holds the content view).
+    // The view side of Dialog (its window holds the content view).
     public partial class Dialog
     {
         Window m_Window;

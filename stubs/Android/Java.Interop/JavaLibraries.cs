@@ -1,4 +1,4 @@
-// H8 addition. Stand-in for the Java class loader as the app's own Java libraries need it: the C# stand-ins of those
+// Stand-in for the Java class loader as the app's own Java libraries need it: the C# stand-ins of those
 // libraries (assemblies named *.Java.dll beside this one, each with a static JavaLibrary.Register()) put their
 // handlers into the table before the first JNI member table is used.
 using System.IO;

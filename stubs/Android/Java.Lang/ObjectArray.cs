@@ -1,7 +1,7 @@
-// H2 addition, stand-in for the Java array conversion: filter results hold a Java array as one object.
+// Stand-in for the Java array conversion: filter results hold a Java array as one object.
 namespace Java.Lang
 {
-    // H2 addition: filter results hold a Java array as one object.
+    // Filter results hold a Java array as one object.
     public partial class Object
     {
         public static implicit operator Object(Object[] array) => array == null ? null : new Wrapped(array);

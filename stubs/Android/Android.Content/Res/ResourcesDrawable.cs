@@ -1,7 +1,7 @@
-// H2 addition, stand-in for Resources.GetDrawable: a drawable resource by id.
+// Stand-in for Resources.GetDrawable: a drawable resource by id.
 namespace Android.Content.Res
 {
-    // H2 addition: a drawable resource by id.
+    // A drawable resource by id.
     public partial class Resources
     {
         public Android.Graphics.Drawables.Drawable GetDrawable(int id) => new Android.Graphics.Drawables.ResourceDrawable(id);
