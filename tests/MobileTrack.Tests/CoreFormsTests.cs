@@ -31,6 +31,26 @@ namespace MobileTrack.Tests
             db.Insert(new CDriver { psName = "Test", pbIsCurrent = true, pbIsActive = true });
         }
 
+        // Help from the login screen's side menu: the overview lists the help entries; one opens the tutorial with its
+        // video in the language chosen on the login screen.
+        [Fact]
+        public void HelpListsItsEntriesAndOpensOneInTheChosenLanguage()
+        {
+            using (var data = new TempFolder())
+            using (var host = AppProcess.Device(data.Path))
+            {
+                LoginTests.StartToLogin(host);
+                host.Send("tap imgLanguage");
+                host.Send("tap en_gb");
+                host.Send("drawer");
+                host.Send("tap Help");
+                host.Send("tap group");
+                Assert.Contains("#item \"Log in\"", host.Screen("#item \"Tour overview\""));
+                host.Send("pick expList 2");
+                Assert.True(host.WaitFor("sound: https://www.example.com/help/tour_en.mp4", 30), "no tutorial with the entry's video in English:\n" + host.Output);
+            }
+        }
+
         [Fact]
         public void UnitLoadToursAreImportedAsUnitLoad()
         {

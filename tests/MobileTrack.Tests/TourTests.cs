@@ -41,6 +41,39 @@ namespace MobileTrack.Tests
             }
         }
 
+        // A stop closed with "Alles OK" is listed on the finished-stops screen with the tour's truck and trailer; the open
+        // stops are not.
+        [Fact]
+        public void FinishedStopsListTheClosedStopWithTruckAndTrailer()
+        {
+            using (var data = new TempFolder())
+            using (var received = new TempFolder())
+            using (var server = AppProcess.Server(received.Path, out int port))
+            using (var host = AppProcess.Device(data.Path, port))
+            {
+                LoginTests.StartToLogin(host);
+                LoginTests.LogIn(host, "1234-99", false);
+                Assert.True(server.WaitFor("UpdateOrdersForDriver [1234-99] -> assigned T-5001", 60), "no tour:\n" + server.Output);
+                host.Screen("#lblTourStop");
+                host.Send("tap Tour");
+                host.Screen("#lblStop \"Stopp 1/4\"");
+                host.Send("tap btnStopStatus");
+                host.Screen("\"Alles OK\"");
+                host.Send("tap Alles OK");
+                host.Screen("#btnConfirmOk");
+                host.Send("wait 1");                         // the form takes no second tap within a second
+                host.Send("tap btnConfirmOk");
+                Assert.True(server.WaitFor("status 11 stop 0 ids 51001,51002,51003", 60), "stop not closed:\n" + server.Output + host.Output);
+                host.Send("drawer");
+                host.Send("tap Erledigte Stopps");
+                string screen = host.Screen("ActivityfrmFinishedStops (Resumed)");
+                Assert.Contains("#lblStop \"Stopp 1/4\"", screen);
+                Assert.DoesNotContain("Stopp 2/4", screen);
+                Assert.Contains("#lblTruck \"HH-MX 123\"", screen);
+                Assert.Contains("#lblTrailer \"HH-TR 401\"", screen);
+            }
+        }
+
         // A stop with a trailer change opens on the trailer page: the driver drops the trailer, the trailer-change screen
         // queues it, the message worker sends it (TrailerChange) and the stop is closed (15S). The tour is TO-7001 given
         // to driver 1234-99 (beside T-5001) through the service's inbox, its first stop with a trailer to drop.
