@@ -35,14 +35,14 @@ namespace CoreForms
         /// </summary>
         protected override bool SingleWorkLoop()
         {
-            // A preference of CONNECTING_NONE allows upload on any connection; any other value
-            // requires the current network type to match it exactly.
+            // A preference of ALLWAYS (the default) allows upload on any connection; any other
+            // value requires the current network type to match it exactly.
             PIDevice.EConnectingType imageUploadType =
                 (PIDevice.EConnectingType)(int)PIDevice.GetPreference("PREF_Mt_IMAGE_UPLOAD", "int", "0");
 
             PIDevice.EConnectingType connectionMode = PIDevice.GetNetworkOnlineType();
 
-            if (imageUploadType != PIDevice.EConnectingType.None)
+            if (imageUploadType != PIDevice.EConnectingType.ALLWAYS)
             {
                 if (connectionMode != imageUploadType)
                     return false;
@@ -132,9 +132,10 @@ namespace CoreForms
                         else if (image.peImageType == CToDoImage.EImageType.Damage)
                         {
                             if (PIDevice.GetReturnCode(
-                                    PIDevice.AddImageToLANTEBEX(image.psImagePath,
+                                    PIDevice.AddOrderImageToLANTEBEX(image.psImagePath, image.psOrderOIds,
                                         image.pi4ObjectId,
-                                        PIDevice.EImageType.Damage, rootstorage)) ==
+                                        PIDevice.EImageType.Damage,
+                                        image.psDescription, rootstorage)) ==
                                 PIDevice.EResultCodes.Ok)
                             {
                                 resCode = true;

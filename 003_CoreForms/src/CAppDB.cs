@@ -262,10 +262,12 @@ namespace CoreForms
                             }
                             else if (loadingstatus)
                             {
-                                // Line format is code:abbreviation:description[:flags]. At least
-                                // three fields are required, or the indexing throws. Flag 'U' sets
-                                // KeepLoading, 'c' makes a comment optional and 'C' makes it
-                                // required. 'C' is checked last, so "cC" ends up required.
+                                // Line format is code:abbreviation:description[:flags[:meaning]].
+                                // At least three fields are required, or the indexing throws. Flag
+                                // 'U' sets KeepLoading, 'c' makes a comment optional and 'C' makes
+                                // it required. 'C' is checked last, so "cC" ends up required. The
+                                // fifth field is kept as psSpecialMeaning (e.g. OK, Damage, Missing
+                                // for the package unit statuses).
                                 var sStatusCodeParts = sLine.Split(':');
                                 bool bKeepLoading = (sStatusCodeParts.Length > 3) && sStatusCodeParts[3].Contains('U');
                                 bool bCommentNeeded = (sStatusCodeParts.Length > 3) && sStatusCodeParts[3].Contains('C');
@@ -278,7 +280,7 @@ namespace CoreForms
                                     eCommentField = ECommentField.Mandatory;
 
 
-                                statuscodes.Add(new CStatusCode() { ps4StatusCode = sStatusCodeParts[0], psDescription = sStatusCodeParts[2], peAction = bKeepLoading ? CStatusCode.EAction.Photo : CStatusCode.EAction.None, peCommentField = eCommentField, psAbbreviation = sStatusCodeParts[1], peStatusType = CStatusCode.EStatusType.PositionStatus });
+                                statuscodes.Add(new CStatusCode() { ps4StatusCode = sStatusCodeParts[0], psDescription = sStatusCodeParts[2], peAction = bKeepLoading ? CStatusCode.EAction.Photo : CStatusCode.EAction.None, peCommentField = eCommentField, psSpecialMeaning = sStatusCodeParts.Length > 4 ? sStatusCodeParts[4] : null, psAbbreviation = sStatusCodeParts[1], peStatusType = CStatusCode.EStatusType.PositionStatus });
                             }
                             else if (unloadingstatus)
                             {
@@ -320,6 +322,9 @@ namespace CoreForms
                         }
 
                     }
+                    // The codes of the file are in "en", the language every status code lookup
+                    // falls back to.
+                    statuscodes.ForEach(c => c.psLanguage = "en");
                     using (CSQL.LockDb())
                         CSQL.pDBLocked.InsertAll(statuscodes, true);
                     ImportXml(reader.ReadToEnd(), out _, out _);

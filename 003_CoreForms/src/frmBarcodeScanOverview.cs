@@ -63,8 +63,8 @@ namespace CoreForms
 
 			GetControl<PILabel>("lblTitle").pText = GetRes("ScannedsPackages");
 			GetControl<PILabel>("lblTitleOk").pText = GetRes("StatusCodePositonShort_1");
-			GetControl<PILabel>("lblTitleNotScanned").pText = GetRes("StatusCodePositonShort_5");
-			GetControl<PILabel>("lblTitleDamaged").pText = GetRes("StatusCodePositonShort_6");
+			GetControl<PILabel>("lblTitleNotScanned").pText = GetRes("StatusCodePositonShort_6");
+			GetControl<PILabel>("lblTitleDamaged").pText = GetRes("StatusCodePositonShort_5");
 
 			GetControl<PILinearLayout>("cameraLayout").SetBackgroundColor(Color.ParseColor(pItemColor));
 			hiddenStatusMenu = GetControl<PILinearLayout>("HiddenStatusMenu");

@@ -182,7 +182,7 @@ namespace CoreForms
         private void BtnDescriptionOk_Click(object sender, EventArgs e)
         {
             txtDescription.CloseKeyboard();
-            if (Application.peCustomerSetting == Application.ECustomerSetting.QUAVEVIO
+            if (pbIsDmagePackagePhoto || Application.peCustomerSetting == Application.ECustomerSetting.QUAVEVIO
                 || Application.peCustomerSetting == Application.ECustomerSetting.TEST2)
             {
                 if (pbIsDmagePackagePhoto)
@@ -261,8 +261,8 @@ namespace CoreForms
             }
             else
             {
-                // This branch does the same saving as the QUAVEVIO/TEST2 branch. It only lacks the
-                // damage-package early exit.
+                // This branch does the same saving as the QUAVEVIO/TEST2 branch; damage-package
+                // photos of every customer take that branch's early exit.
                 var orderToDos = new List<CToDoImage>();
                 var images = new List<COrderImage>(); //für einen DB speichervorgang zwischenspeichern
                 if (pxlSelectedOrders != null)

@@ -276,7 +276,8 @@ static class LantebexServer
                 {
                     string scan = Base64Text(D(sl.psScanXML));
                     File.AppendAllText(Path.Combine(Out, "scans_" + rel0 + ".txt"), scan + "\n");
-                    note = Keep("package scan, {0} package status(es)", PuStatuses(scan));
+                    var units = new List<string>();
+                    note = Keep("package scan, {0} package status(es) {1}", PuStatuses(scan, units), string.Join(" ", units));
                     return R(0);
                 }
             case "TrailerChange":
@@ -399,17 +400,22 @@ static class LantebexServer
     static string Save(string folder, string name, byte[] data)
     {
         string file = Path.Combine(Out, folder, name);
+        // A name already taken gets a number, so that each received file is kept.
+        for (int n = 2; File.Exists(file); n++) file = Path.Combine(Out, folder, Path.GetFileNameWithoutExtension(name) + "_" + n + Path.GetExtension(name));
         Directory.CreateDirectory(Path.GetDirectoryName(file));
         File.WriteAllBytes(file, data);
         return file;
     }
 
-    // Package statuses travel as JSON lists of {psBarcode, psCode, ...} (TSPuStatus); the last code per barcode is kept.
-    static int PuStatuses(string text)
+    // Package statuses travel as JSON lists of {psBarcode, psCode, ...} (TSPuStatus) or as a <scanxml> with a
+    // <pu code=".." status=".."/> per unit; the last code per barcode is kept, and "code=status" added to units.
+    static int PuStatuses(string text, List<string> units = null)
     {
         MatchCollection ms = Regex.Matches(text, "\"psBarcode\"\\s*:\\s*\"([^\"]*)\"\\s*,\\s*\"psCode\"\\s*:\\s*\"([^\"]*)\"");
-        foreach (Match m in ms) PuStatus[m.Groups[1].Value] = m.Groups[2].Value;
-        return ms.Count;
+        var pus = ms.Cast<Match>().Select(m => new[] { m.Groups[1].Value, m.Groups[2].Value }).ToList();
+        if (text.TrimStart().StartsWith("<")) pus.AddRange(XDocument.Parse(text).Descendants("pu").Select(p => new[] { (string)p.Attribute("code"), (string)p.Attribute("status") }));
+        foreach (string[] pu in pus) { PuStatus[pu[0]] = pu[1]; units?.Add(pu[0] + "=" + pu[1]); }
+        return pus.Count;
     }
 
     static XElement Driver(string rel) { return Drivers.Root.Elements("Driver").FirstOrDefault(d => !string.IsNullOrEmpty(rel) && (string)d.Element("ReleaseNumber") == rel); }

@@ -108,7 +108,7 @@ namespace Android.App
             act.m_state = State.Created;
             act.OnCreate(null);
             if (!act.IsFinishing) act.MoveToFront();
-            if (prev != null && prev.m_state == State.Paused) { prev.OnSaveInstanceState(new Bundle()); prev.OnStop(); prev.m_state = State.Stopped; }
+            if (prev != null && prev.m_state == State.Paused) { prev.OnSaveInstanceState(new Bundle()); Android.Views.SurfaceView.ShowSurfaces(prev, false); prev.OnStop(); prev.m_state = State.Stopped; }
         }
 
         void MoveToFront()
@@ -119,6 +119,7 @@ namespace Android.App
             {
                 if (m_state == State.Started) OnPostCreate(null);
                 OnResume(); OnPostResume(); m_state = State.Resumed;
+                Android.Views.SurfaceView.ShowSurfaces(this, true);
             }
         }
 
@@ -132,6 +133,7 @@ namespace Android.App
                 StandIn.BackStack.Remove(a);
             }
             if (a.m_state == State.Resumed) { a.OnPause(); a.m_state = State.Paused; }
+            Android.Views.SurfaceView.ShowSurfaces(a, false);
             if (a.m_resultTo != null && a.m_requestCode >= 0) a.m_resultTo.OnActivityResult(a.m_requestCode, a.m_resultCode, a.m_resultData);
             Activity top = StandIn.CurrentActivity;
             if (wasTop && resumeBelow && top != null && !top.IsFinishing) top.MoveToFront();

@@ -111,23 +111,43 @@ namespace Android.Views
         void SurfaceDestroyed(ISurfaceHolder holder);
     }
 
-    /// <summary>A surface is there as soon as someone listens: the callback gets SurfaceCreated and SurfaceChanged on the UI thread.</summary>
+    /// <summary>A surface is there as soon as someone listens, while its activity is visible: the callback gets
+    /// SurfaceCreated and SurfaceChanged on the UI thread, SurfaceDestroyed when the activity is stopped or finished,
+    /// and the first two again when a stopped activity comes back (ShowSurfaces).</summary>
     public partial class SurfaceView : View
     {
+        static readonly List<SurfaceHolder> s_Holders = new List<SurfaceHolder>();
         public SurfaceView(Context context) : base(context) { Holder = new SurfaceHolder(this); }
         public SurfaceView(Context context, IAttributeSet attrs) : base(context, attrs) { Holder = new SurfaceHolder(this); }
         public ISurfaceHolder Holder { get; }
 
+        // The activity's surfaces go when it is hidden and come back when it is shown; a finishing one's are forgotten.
+        internal static void ShowSurfaces(Android.App.Activity activity, bool shown)
+        {
+            List<SurfaceHolder> hs;
+            lock (s_Holders) { hs = s_Holders.FindAll(h => h.m_View.Context == activity); if (activity.IsFinishing) s_Holders.RemoveAll(hs.Contains); }
+            foreach (var h in hs) h.Show(shown);
+        }
+
         class SurfaceHolder : Java.Lang.Object, ISurfaceHolder
         {
-            readonly SurfaceView m_View;
+            internal readonly SurfaceView m_View;
             readonly List<ISurfaceHolderCallback> m_Callbacks = new List<ISurfaceHolderCallback>();
             int m_W, m_H;
+            bool m_Shown = true;
             public SurfaceHolder(SurfaceView v) { m_View = v; }
             public void AddCallback(ISurfaceHolderCallback cb)
             {
                 m_Callbacks.Add(cb);
-                Android.Runtime.StandIn.Post(() => { cb.SurfaceCreated(this); cb.SurfaceChanged(this, Format.Rgb565, m_W > 0 ? m_W : m_View.Width, m_H > 0 ? m_H : m_View.Height); });
+                lock (s_Holders) if (!s_Holders.Contains(this)) s_Holders.Add(this);
+                Android.Runtime.StandIn.Post(() => { if (m_Shown) Create(cb); });
+            }
+            void Create(ISurfaceHolderCallback cb) { cb.SurfaceCreated(this); cb.SurfaceChanged(this, Format.Rgb565, m_W > 0 ? m_W : m_View.Width, m_H > 0 ? m_H : m_View.Height); }
+            internal void Show(bool shown)
+            {
+                if (shown == m_Shown) return;
+                m_Shown = shown;
+                foreach (var cb in m_Callbacks.ToArray()) if (shown) Create(cb); else cb.SurfaceDestroyed(this);
             }
             public void SetType(SurfaceType type) { }
             public void SetFixedSize(int width, int height) { m_W = width; m_H = height; }
