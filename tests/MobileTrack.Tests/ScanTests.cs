@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using DatabaseLib;
 using SQLite;
 using Xunit;
 
@@ -44,6 +45,19 @@ namespace MobileTrack.Tests
                 host.Send("scan *1234-99*");                  // the card's code with its start and stop signs
                 Assert.Contains("#txtDriverId \"1234-99\"", host.Screen("ActivityLoginNormal"));
             }
+        }
+
+        // The status codes the app is set up with: the package unit statuses that the scan sends are found by their
+        // meaning, and so are the delivery statuses that the scan of a stop gives its shipments.
+        [Fact]
+        public void SetUpStatusCodesGivePackageUnitAndScanDeliveryStatuses()
+        {
+            Fennenix.Mobil.BaseLib.Logging.TryToCreate();
+            Fennenix.Mobil.BaseLib.CSQL.CreateConnection(Path.Combine(Path.GetTempPath(), "mt-scan-" + Guid.NewGuid().ToString("N") + ".db"));
+            GUILayer.PIResources.m_Resources = GUILayer.PIResourceStrings.m_Resources = Android.Content.Res.Resources.System;
+            CoreForms.CAppDB.ClearDB();
+            Assert.Equal(new[] { "1", "5", "6" }, new[] { CStatusCode.pi4PackageUnitStatusOk, CStatusCode.pi4PackageUnitDamaged, CStatusCode.pi4PackageUnitStatusMissing });
+            Assert.Equal(new[] { "10", "12", "13" }, new[] { CStatusCode.DeliveryMainStatus(), CStatusCode.HalfDeliveryMainStatus(), CStatusCode.DamageDeliveryMainStatus() }.Select(c => c?.ps4StatusCode));
         }
 
         static void LogInToMainMenu(AppProcess host, AppProcess server)
