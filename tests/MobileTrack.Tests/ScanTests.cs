@@ -47,6 +47,110 @@ namespace MobileTrack.Tests
             }
         }
 
+        // The package scan at a stop (customer TEST2: the camera scanner with the package overview): after loading, the
+        // driver takes all orders of the stop and scans a code, types one, scans an unknown one (refused) and one marked
+        // damaged; the overview's OK sends each unit of the stop with its status code (1 OK, 5 damaged, 6 missing).
+        [Fact]
+        public void PackagesScannedAtAStopReachServiceWithTheirStatus()
+        {
+            using (var data = new TempFolder())
+            using (var received = new TempFolder())
+            using (var server = AppProcess.Server(received.Path, out int port))
+            using (var host = AppProcess.Device(data.Path, port))
+            {
+                LogInToMainMenu(host, server);
+                LoadAtFirstStop(host);
+                host.Send("tap btnSelection");               // all orders of the stop
+                OpenPackageScan(host);
+                host.Send("scan 3400051001001");
+                host.Screen("#lblBarcode \"3400051001001\"");
+                host.Send("tap btnKeyboard");
+                host.Send("type txtBarcode 3400051002001");
+                host.Send("tap btnOk");
+                host.Screen("#lblBarcode \"3400051002001\"");
+                host.Send("scan 4000000000099");
+                host.Screen("\"Packstück nicht im Transportauftrag\"");
+                host.Send("tap btnPackageDmg");
+                host.Send("scan 3400051001002");
+                host.Screen("#lblBarcode \"3400051001002\"");
+                host.Send("tap btnOk");                      // the overview
+                host.Screen("#lblTitleDamaged \"Schaden\"");
+                host.Send("tap btnOk");
+                host.Send("tap btnInfoDialogOk");
+                Assert.True(server.WaitFor("package scan, 7 package status(es) 3400051001001=1 3400051001002=5 3400051002001=1 3400051002101=6 3400051002102=6 3400051002103=6 3400051003001=6", 90), "no package statuses:\n" + server.Output + host.Output);
+            }
+        }
+
+        // Photos at a stop: an order photo from the stop menu for the orders taken, and a damage photo of a scanned unit
+        // (a second camera session in the run); the image worker uploads each with its order or unit id and description.
+        [Fact]
+        public void OrderAndDamagePhotosReachService()
+        {
+            using (var data = new TempFolder())
+            using (var received = new TempFolder())
+            using (var server = AppProcess.Server(received.Path, out int port))
+            using (var host = AppProcess.Device(data.Path, port))
+            {
+                string photo = Path.Combine(data.Path, "photo.jpg");
+                using (var bitmap = new System.Drawing.Bitmap(64, 48)) bitmap.Save(photo, System.Drawing.Imaging.ImageFormat.Jpeg);
+                LogInToMainMenu(host, server);
+                LoadAtFirstStop(host);
+                host.Send("tap btnSelection");               // all orders of the stop
+                host.Send("drawer");                         // the main menu and the tour again: the stop menu
+                host.Send("tap Hauptmenü");
+                host.Screen("#lblTourStop");
+                host.Send("tap Tour");
+                host.Screen("\"Schaden fotografieren\"");
+                host.Send("tap Schaden fotografieren");
+                TakePhoto(host, photo, "Tuer verbeult");
+                host.Send("tap Beladung");
+                host.Screen("#btnOrderStatus");
+                host.Send("wait 2");
+                host.Send("tap btnSelection");
+                OpenPackageScan(host);
+                host.Send("scan 3400051001001");
+                host.Screen("#lblBarcode \"3400051001001\"");
+                host.Send("tap btnChangeStatus");            // the unit's page
+                host.Send("tap btnCamera");
+                TakePhoto(host, photo, "Ecke eingedrueckt");
+                Assert.True(server.WaitFor("image for 51001 'Tuer verbeult'", 90), "no order photo:\n" + server.Output + host.Output);
+                Assert.True(server.WaitFor("image for 51111 'Ecke eingedrueckt'", 90), "no damage photo:\n" + server.Output + host.Output);
+            }
+        }
+
+        static void LoadAtFirstStop(AppProcess host)
+        {
+            host.Send("tap Tour");
+            host.Screen("#lblStop \"Stopp 1/4\"");
+            host.Send("tap btnStopStatus");
+            host.Send("tap Beladung");
+            host.Screen("#btnOrderStatus");
+            host.Send("wait 2");                             // the stop's view is built anew
+        }
+
+        static void OpenPackageScan(AppProcess host)
+        {
+            host.Screen("\"Auftrag scannen\"");
+            host.Send("tap Auftrag scannen");
+            Assert.True(host.WaitFor("activity: start ZxingActivity", 30), "no scanner:\n" + host.Output);
+        }
+
+        // The camera's photo taken, kept and described; the camera closes.
+        static void TakePhoto(AppProcess host, string photo, string description)
+        {
+            Assert.True(host.WaitFor("activity: start ActivityfrmCamera", 30), "no camera:\n" + host.Output);
+            host.Send("photo " + photo);
+            host.Send("tap btnMakePhoto");
+            Assert.True(host.WaitFor("camera: picture taken", 30), "no picture:\n" + host.Output);
+            host.Send("wait 1.2");                           // the camera's buttons take no second tap within a second
+            host.Send("tap btnOk");
+            host.Send("wait 1.2");
+            host.Send("tap btnGalleryOk");
+            host.Send("type txtDescription " + description);
+            host.Send("tap btnDescriptionOk");
+            Assert.True(host.WaitFor("activity: finish ActivityfrmCamera", 30), "the camera stayed open:\n" + host.Output);
+        }
+
         // The status codes the app is set up with: the package unit statuses that the scan sends are found by their
         // meaning, and so are the delivery statuses that the scan of a stop gives its shipments.
         [Fact]
