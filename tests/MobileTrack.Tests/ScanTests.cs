@@ -186,7 +186,8 @@ namespace MobileTrack.Tests
             Assert.Equal(new[] { "10", "12", "13" }, new[] { CStatusCode.DeliveryMainStatus(), CStatusCode.HalfDeliveryMainStatus(), CStatusCode.DamageDeliveryMainStatus() }.Select(c => c?.ps4StatusCode));
         }
 
-        static void LogInToMainMenu(AppProcess host, AppProcess server)
+        // Logs in as 1234-99 without "stay logged in" and waits for the tour T-5001 on the main menu.
+        internal static void LogInToMainMenu(AppProcess host, AppProcess server)
         {
             LoginTests.StartToLogin(host);
             LoginTests.LogIn(host, "1234-99", false);

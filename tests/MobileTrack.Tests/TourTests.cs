@@ -21,10 +21,7 @@ namespace MobileTrack.Tests
             using (var server = AppProcess.Server(received.Path, out int port))
             using (var host = AppProcess.Device(data.Path, port))
             {
-                LoginTests.StartToLogin(host);
-                LoginTests.LogIn(host, "1234-99", false);
-                Assert.True(server.WaitFor("UpdateOrdersForDriver [1234-99] -> assigned T-5001", 60), "no tour:\n" + server.Output);
-                host.Screen("#lblTourStop");
+                ScanTests.LogInToMainMenu(host, server);
                 host.Send("tap Tour");                       // the tile btnOrders: one open tour, so its details
                 host.Screen("#lblStop \"Stopp 1/4\"");
                 host.Send("tap btnStopStatus");              // the first stop, Depot Nord, with its three shipments
@@ -51,10 +48,7 @@ namespace MobileTrack.Tests
             using (var server = AppProcess.Server(received.Path, out int port))
             using (var host = AppProcess.Device(data.Path, port))
             {
-                LoginTests.StartToLogin(host);
-                LoginTests.LogIn(host, "1234-99", false);
-                Assert.True(server.WaitFor("UpdateOrdersForDriver [1234-99] -> assigned T-5001", 60), "no tour:\n" + server.Output);
-                host.Screen("#lblTourStop");
+                ScanTests.LogInToMainMenu(host, server);
                 host.Send("tap Tour");
                 host.Screen("#lblStop \"Stopp 1/4\"");
                 host.Send("tap btnStopStatus");
@@ -172,10 +166,7 @@ namespace MobileTrack.Tests
             using (var server = AppProcess.Server(received.Path, out int port))
             using (var host = AppProcess.Device(data.Path, port))
             {
-                LoginTests.StartToLogin(host);
-                LoginTests.LogIn(host, "1234-99", false);
-                Assert.True(server.WaitFor("UpdateOrdersForDriver [1234-99] -> assigned T-5001", 60), "no tour:\n" + server.Output);
-                host.Screen("#lblTourStop");
+                ScanTests.LogInToMainMenu(host, server);
                 host.Send("tap Tour");
                 host.Screen("#lblStop \"Stopp 1/4\"");
                 host.Send("tap btnStopStatus 2");            // Baumarkt Hansen, with SN-51001 to deliver
