@@ -159,7 +159,9 @@ namespace CoreForms
         private void SetShipmentStatus(ButtonEventWithParameter withPara, bool pickup = false, int hiddenCount = 0)
         {
             // The info dialog page holds the InfoDialog text and the OK and Cancel buttons that
-            // are looked up below.
+            // are looked up below. The inner pager is on the first page, to which the pager goes
+            // back from the scan's signature page.
+            pager.SetCurrentItem(0, true);
             ELViewPager secondPager = (ELViewPager)pager.pView.FindViewById(PIResourceExternal.GetId("view_pagerall"));
             if (CheckOrdersForTourStopFinish(actuellTour.pTourStop, hiddenCount))
             {

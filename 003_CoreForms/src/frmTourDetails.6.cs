@@ -298,6 +298,7 @@ namespace CoreForms
             {
                 mLastClickTime = SystemClock.ElapsedRealtime();
             }
+            pager.SetCurrentItem(0, true);
             ELViewPager viewPager = (ELViewPager)pager.pView.FindViewById(GUILayer.PIResourceExternal.GetId("view_pagerall"));
             imgSignature = GetControl<PISignature>("imgSignature");
             imgSignature.pData = new PISignature.CSignaturePoints("");
