@@ -71,7 +71,8 @@ namespace MobileTrack.Tests
 
         // The package scan at a stop (customer TEST2: the camera scanner with the package overview): after loading, the
         // driver takes all orders of the stop and scans a code, types one, scans an unknown one (refused) and one marked
-        // damaged; the overview's OK sends each unit of the stop with its status code (1 OK, 5 damaged, 6 missing).
+        // damaged; the overview's OK sends each unit of the stop with its status code (1 OK, 5 damaged, 6 missing); the
+        // signer's name and the signature pad then send the orders' status (13, delivered with damage) with the signer.
         [Fact]
         public void PackagesScannedAtAStopReachServiceWithTheirStatus()
         {
@@ -100,6 +101,13 @@ namespace MobileTrack.Tests
                 host.Send("tap btnOk");
                 host.Send("tap btnInfoDialogOk");
                 Assert.True(server.WaitFor("package scan, 7 package status(es) 3400051001001=1 3400051001002=5 3400051002001=1 3400051002101=6 3400051002102=6 3400051002103=6 3400051003001=6", 90), "no package statuses:\n" + server.Output + host.Output);
+                host.Send("type txtSigner Meier");           // the scan's signer, then its signature pad
+                host.Send("tap btnSignerOk");
+                host.Send("wait 1.2");
+                host.Send("tap btnSignatureOk");
+                host.Screen("#InfoDialog \"Stoppstatus wird gesendet\"");
+                host.Send("tap btnInfoDialogOk");
+                Assert.True(server.WaitFor("status 13 stop 0 ids 51001,51002,51003 at 0/0 signer 'MEIER'", 90), "no shipment status:\n" + server.Output + host.Output);
             }
         }
 
