@@ -58,7 +58,7 @@ static class LantebexServer
                 Devices[f[0]] = new Device { Imei = f[0], Rel = f[1], Token = f[2], HashKey = f[3], Version = f[4] };
         foreach (XElement m in Load("messages.xml").Root.Elements("Message"))
             Queue((string)m.Attribute("Driver"), (string)m.Element("TNSender"), (string)m.Element("MsgText"));
-        foreach (XElement c in Load("chunks.xml").Root.Elements("DataChunk")) Offer(c);
+        foreach (XElement c in Load("chunks.xml").Root.Elements("DataChunk")) Offer((string)c.Attribute("Device"), c.Value);
 
         HttpListener listener = new HttpListener();
         listener.Prefixes.Add("http://*:" + port + "/");
@@ -559,11 +559,11 @@ static class LantebexServer
         if (!string.IsNullOrEmpty(image)) Msgs.Last().Image = Save("images", "message_" + Msgs.Last().Id + ".jpg", Convert.FromBase64String(image));
     }
 
-    // A data chunk for a device (DataChunk element, attribute Device), offered until the device confirms it.
-    static void Offer(XElement c)
+    // A data chunk for a device, offered until the device confirms it.
+    static void Offer(string deviceId, string data)
     {
-        Chunks.Add(new Chunk { Guid = Guid.NewGuid().ToString(), DeviceId = (string)c.Attribute("Device"), Data = c.Value });
-        Log("data chunk queued for device {0}", (string)c.Attribute("Device"));
+        Chunks.Add(new Chunk { Guid = Guid.NewGuid().ToString(), DeviceId = deviceId, Data = data });
+        Log("data chunk queued for device {0}", deviceId);
     }
 
     static string Token(string rel) { return Devices.Values.Where(d => d.Rel == rel).Select(d => d.Token).LastOrDefault() ?? "(no device)"; }
@@ -587,10 +587,7 @@ static class LantebexServer
                     else if (w[0] == "order" && w.Length >= 2 && Driver(w[1]) != null)
                         AddOrder(w[1], Tours.Root.Elements("TransportOrder").First(t => w.Length == 3 ? (string)t.Element("Reference") == w[2] || Id(t).ToString() == w[2] : (string)t.Attribute("Driver") == w[1] || t.Attribute("Driver") == null));
                     else if (w[0] == "chunk" && w.Length == 3)
-                    {
-                        Chunks.Add(new Chunk { Guid = Guid.NewGuid().ToString(), DeviceId = w[1], Data = w[2] });
-                        Log("data chunk queued for device {0}", w[1]);
-                    }
+                        Offer(w[1], w[2]);
                     else if (w[0] == "state")
                     {
                         foreach (Device d in Devices.Values) Console.WriteLine("device {0}: driver {1}, token {2}", d.Imei, d.Rel, d.Token);
@@ -643,7 +640,7 @@ static class LantebexServer
                     if (Tours.Root.Elements("TransportOrder").Any(t => Id(t) == Id(to))) AddOrder((string)to.Attribute("Driver"), to);
                     else Add((string)to.Attribute("Driver"), new XElement(to));
                 }
-                foreach (XElement c in doc.Root.Elements("DataChunk")) Offer(c);
+                foreach (XElement c in doc.Root.Elements("DataChunk")) Offer((string)c.Attribute("Device"), c.Value);
                 foreach (XElement m in doc.Root.Elements("Message"))
                 {
                     Queue((string)m.Attribute("Driver"), (string)m.Element("TNSender"), (string)m.Element("MsgText"), (string)m.Element("ImageBlob"));

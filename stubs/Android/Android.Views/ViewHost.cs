@@ -84,9 +84,10 @@ namespace Android.Views
         public static View Find(View root, string key, int n = 1)
         {
             View hit = null;
-            StandIn.Run(() => hit = Walk(root).Where(v => IdName(v) == key).Skip(n - 1).FirstOrDefault() ?? Walk(root).Where(v => v is TextView t && t.Text == key).Skip(n - 1).FirstOrDefault()
-                ?? Walk(root).Where(v => v.Tag is Java.Lang.String tag && tag.ToString() == key).Skip(n - 1).FirstOrDefault()
-                ?? Walk(root).Where(v => v is ImageView iv && iv.Drawable?.ToString() == "drawable/" + key).Skip(n - 1).FirstOrDefault()); // W5: an image button by its picture
+            Func<Func<View, bool>, View> nth = found => Walk(root).Where(found).Skip(n - 1).FirstOrDefault();
+            StandIn.Run(() => hit = nth(v => IdName(v) == key) ?? nth(v => v is TextView t && t.Text == key)
+                ?? nth(v => v.Tag is Java.Lang.String tag && tag.ToString() == key)
+                ?? nth(v => v is ImageView iv && iv.Drawable?.ToString() == "drawable/" + key)); // an image button by its picture
             return hit;
         }
 
