@@ -78,15 +78,28 @@ namespace MobileTrack.Tests
             return new AppProcess(typeof(DeviceHost.Device).Assembly.Location, "--data \"" + data + "\" " + options, home, "http://127.0.0.1:" + port);
         }
 
-        // The service stand-in with its data (or the given data folder) on a free port; what the app sends is kept in
-        // the folder received.
+        // A copy of the service stand-in's data in folder, so that what one test's service keeps (its registered
+        // devices) does not reach the next.
+        public static string ServiceData(string folder)
+        {
+            string bin = Path.Combine(Bin, "LantebexData");
+            foreach (string f in Directory.GetFiles(bin, "*", SearchOption.AllDirectories))
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(folder + f.Substring(bin.Length)));
+                File.Copy(f, folder + f.Substring(bin.Length));
+            }
+            return folder;
+        }
+
+        // The service stand-in with a copy of its data (or the given data folder) on a free port; what the app sends is
+        // kept in the folder received.
         public static AppProcess Server(string received, out int port, string data = null)
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            var server = new AppProcess(Path.Combine(Bin, "LantebexServer.exe"), "--port " + port + " --data \"" + (data ?? Path.Combine(Bin, "LantebexData")) + "\" --out \"" + received + "\"", null, "");
+            var server = new AppProcess(Path.Combine(Bin, "LantebexServer.exe"), "--port " + port + " --data \"" + (data ?? ServiceData(Path.Combine(received, "data"))) + "\" --out \"" + received + "\"", null, "");
             Assert.True(server.WaitFor("LANTEBEX stand-in on port", 30), "the service did not start:\n" + server.Output);
             return server;
         }

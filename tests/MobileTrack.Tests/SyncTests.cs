@@ -125,12 +125,7 @@ namespace MobileTrack.Tests
             using (var srv = new TempFolder())
             using (var received = new TempFolder())
             {
-                string bin = Path.Combine(Path.GetDirectoryName(typeof(SyncTests).Assembly.Location), "LantebexData");
-                foreach (string f in Directory.GetFiles(bin, "*", SearchOption.AllDirectories))
-                {
-                    Directory.CreateDirectory(Path.GetDirectoryName(srv.Path + f.Substring(bin.Length)));
-                    File.Copy(f, srv.Path + f.Substring(bin.Length));
-                }
+                AppProcess.ServiceData(srv.Path);
                 string manifest = Path.Combine(srv.Path, "update", "AndroidManifest.xml");
                 File.WriteAllText(manifest, File.ReadAllText(manifest).Replace("versionName=\"1.29\"", "versionName=\"1.30\""));
                 using (var server = AppProcess.Server(received.Path, out int port, srv.Path))

@@ -74,22 +74,22 @@ namespace MobileTrack.Tests
         [Fact]
         public void TrailerDroppedAtAStopReachesService()
         {
-            string inbox = Path.Combine(Path.GetDirectoryName(typeof(TourTests).Assembly.Location), "LantebexData", "inbox"), file = Path.Combine(inbox, "tour-trailer-" + Guid.NewGuid().ToString("N") + ".xml");
-            var tour = new System.Xml.Linq.XElement(System.Xml.Linq.XDocument.Load(Path.Combine(inbox, "..", "tours.xml")).Root.Elements("TransportOrder").Single(t => (string)t.Element("Reference") == "TO-7001"));
-            tour.SetAttributeValue("ObjectId", 7601);
-            tour.SetAttributeValue("Driver", "1234-99");
-            tour.Element("Reference").Value = "T-7601";
-            foreach (var e in tour.Descendants().Where(e => e.Attribute("ObjectId") != null)) e.SetAttributeValue("ObjectId", (int)e.Attribute("ObjectId") + 600);
-            foreach (var e in tour.Descendants("ServerOId")) e.Value = ((int)e + 600).ToString();
-            tour.Element("TourStop").Add(System.Xml.Linq.XElement.Parse("<PickTrailerStopTourStopOfTrailerChange><TrailerChange><DroppedPickup>3</DroppedPickup>" +
-                "<Trailer ObjectId=\"7692\"><TrailerID>HH-TR 900</TrailerID><RemarkDispo>Tor 4</RemarkDispo></Trailer></TrailerChange></PickTrailerStopTourStopOfTrailerChange>"));
-            Directory.CreateDirectory(inbox);
-            new System.Xml.Linq.XElement("TransportOrdersTourStop-XML", tour).Save(file);
-            try
+            using (var data = new TempFolder())
+            using (var received = new TempFolder())
             {
-                using (var data = new TempFolder())
-                using (var received = new TempFolder())
-                using (var server = AppProcess.Server(received.Path, out int port))
+                string srv = AppProcess.ServiceData(Path.Combine(received.Path, "data"));
+                string inbox = Path.Combine(srv, "inbox"), file = Path.Combine(inbox, "tour-trailer-" + Guid.NewGuid().ToString("N") + ".xml");
+                var tour = new System.Xml.Linq.XElement(System.Xml.Linq.XDocument.Load(Path.Combine(srv, "tours.xml")).Root.Elements("TransportOrder").Single(t => (string)t.Element("Reference") == "TO-7001"));
+                tour.SetAttributeValue("ObjectId", 7601);
+                tour.SetAttributeValue("Driver", "1234-99");
+                tour.Element("Reference").Value = "T-7601";
+                foreach (var e in tour.Descendants().Where(e => e.Attribute("ObjectId") != null)) e.SetAttributeValue("ObjectId", (int)e.Attribute("ObjectId") + 600);
+                foreach (var e in tour.Descendants("ServerOId")) e.Value = ((int)e + 600).ToString();
+                tour.Element("TourStop").Add(System.Xml.Linq.XElement.Parse("<PickTrailerStopTourStopOfTrailerChange><TrailerChange><DroppedPickup>3</DroppedPickup>" +
+                    "<Trailer ObjectId=\"7692\"><TrailerID>HH-TR 900</TrailerID><RemarkDispo>Tor 4</RemarkDispo></Trailer></TrailerChange></PickTrailerStopTourStopOfTrailerChange>"));
+                Directory.CreateDirectory(inbox);
+                new System.Xml.Linq.XElement("TransportOrdersTourStop-XML", tour).Save(file);
+                using (var server = AppProcess.Server(received.Path, out int port, srv))
                 using (var host = AppProcess.Device(data.Path, port))
                 {
                     Assert.True(server.WaitFor("order T-7601 (7601) queued for 1234-99", 30), "no order:\n" + server.Output);
@@ -117,7 +117,6 @@ namespace MobileTrack.Tests
                     Assert.True(server.WaitFor("status 15S", 30), "stop not closed:\n" + server.Output);
                 }
             }
-            finally { File.Delete(file); }
         }
 
         // A driver of unit 12 with two tours: the work-time tile records the start of work (5E), at its next opening the
