@@ -29,13 +29,13 @@ namespace GUILayer
         public override View GetView(int position, View convertView, ViewGroup parent)
         {
             View v = convertView;
-            // Arrow visibility is decided only when a row is inflated. A recycled convertView is
-            // returned as it came in.
+            // Arrow visibility is decided for every row, whether freshly inflated or recycled.
             if (convertView == null)
             {
                 // inflate the layout for each row
                 v = inflater.Inflate(PIResources.GetLayoutResource("double_dropdownlist"), null);
-
+            }
+            {
                 ImageView button = v.FindViewById<ImageView>(PIResources.GetIdResource("btnNext"));
 
                 if (button != null && items != null && MultiSpinnerWithInput.statusCodesDict != null)
@@ -52,14 +52,11 @@ namespace GUILayer
                         MultiSpinnerWithInput.statusCodesDict.TryGetValue(code, out selectedItem);
                     }
 
-                    // A known code without sub-codes keeps the visibility the layout gives the
-                    // button.
+                    // A known code, with or without sub-codes, gets the visibility the layout
+                    // gives a freshly inflated row (Visible).
                     if (selectedItem != null)
                     {
-                        if (selectedItem.hasStatusCodes())
-                        {
-                            button.Visibility = ViewStates.Visible;
-                        }
+                        button.Visibility = ViewStates.Visible;
                     }
                     else
                     {
