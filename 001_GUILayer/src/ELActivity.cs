@@ -101,6 +101,10 @@ namespace GUILayer
         public override void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults)
         {
             Dictionary<CPermissionItem.EELPermissionType, bool> permissionDict = new Dictionary<CPermissionItem.EELPermissionType, bool>();
+            if (grantResults.Length == 0)
+            {
+                grantResults = new Permission[] { Permission.Denied };
+            }
             switch (requestCode)
             {
                 // Unknown permission names are skipped. PermissionsGranted still runs, even when
@@ -122,8 +126,8 @@ namespace GUILayer
                     }
                 case 1:
                     {
-                        // An empty grantResults array, as when the request is cancelled, throws
-                        // here and in every single-permission case below.
+                        // An empty grantResults array, as when the request is cancelled, is
+                        // reported as denied here and in every single-permission case below.
                         bool flag = GetGrantResult(grantResults[0]);
                         // Only Camera, CoarseLocation and the permissions in case 0 update the
                         // shared pbIsGranted flag; the other cases only report the result.
@@ -248,15 +252,15 @@ namespace GUILayer
         }
 
         /// <summary>
-        /// The language is set only when the locale is fully available; a result that supports only
-        /// the language or a country variant keeps the engine's default.
+        /// The language is set whenever the engine supports it, with or without the country; a
+        /// missing or unsupported language keeps the engine's default.
         /// </summary>
         public void OnInit(OperationResult status)
         {
             Locale availableLocale = PIResourceStrings.GetLocale();
             if (status == OperationResult.Success)
             {
-                if (m_TextToSpeech.IsLanguageAvailable(availableLocale) == LanguageAvailableResult.Available)
+                if (m_TextToSpeech.IsLanguageAvailable(availableLocale) >= LanguageAvailableResult.Available)
                 {
                     m_TextToSpeech.SetLanguage(availableLocale);
                 }
