@@ -66,5 +66,12 @@ namespace GUILayer
             if (!mScrollable) return false;
             else return base.OnInterceptTouchEvent(e);
         }
+
+        public override bool OnInterceptTouchEvent(MotionEvent ev)
+        {
+            // Don't intercept touch events if we are not scrollable
+            if (!mScrollable) return false;
+            else return base.OnInterceptTouchEvent(ev);
+        }
     }
 }
