@@ -54,7 +54,7 @@ namespace GUILayer
             // Remaining content below the visible area, compared against the allowed gap. Example:
             // ContentHeight 2000, top 1150, Height 800 leaves 50, which triggers when mMinDistance
             // is 50 or more.
-            if (ContentHeight - (top + Height) <= mMinDistance)
+            if (ContentHeight * Resources.DisplayMetrics.Density - (top + Height) <= mMinDistance)
             {
                 pOnScrollReached?.Invoke(this, new NewDataEventArgs(NewDataEventArgs.EDataType.Orders));
             }
