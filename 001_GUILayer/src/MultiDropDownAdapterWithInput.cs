@@ -85,7 +85,7 @@ namespace GUILayer
                 /*We are not making visisble all items but if we store the default values we will do because that values are visible if one of the levels is selected is
                  as a default item*/
                 CPIStatusCodeWithInput lctStatusCode = null;
-                string internalValue = listDataMaster.ElementAt(position).poInternalValue;
+                string internalValue = ((PISpinnerMultiWithInputItem<string>)this.mAdapter.GetItem(position)).poInternalValue;
                 // Empty and "-1" internal values are never looked up, so such entries get no arrow
                 // and keep their label.
                 if (!string.IsNullOrEmpty(internalValue) && internalValue != "-1")
@@ -177,7 +177,7 @@ namespace GUILayer
                 LinearLayout parentlayout = (LinearLayout)newView.FindViewById(PIResources.GetIdResource("parentLayout"));
                 // Views are recycled, so the Visible branch is needed to undo a Gone set on an
                 // earlier row; only entries flagged pbShowAsRoot appear in the top-level list.
-                if (!listDataMaster.ElementAt(position).pbShowAsRoot)
+                if (!((PISpinnerMultiWithInputItem<string>)this.mAdapter.GetItem(position)).pbShowAsRoot)
                 {
                     parentlayout.Visibility = ViewStates.Gone;
                     checkedViews.Add(position);
