@@ -667,7 +667,7 @@ namespace GUILayer
         /// <param name="textViewResourceId">The text view resource identifier: Id of the textview.</param>
         /// <param name="objects">The objects.</param>
         public DoubleArrayAdapter(Context context, int resource, int textViewResourceId, List<PISpinnerMultiItem<string>> objects)
-                    : base(context, textViewResourceId, objects)
+                    : base(context, resource, textViewResourceId, objects)
         {
             items = objects;
             inflater = LayoutInflater.From(Context);
@@ -685,7 +685,8 @@ namespace GUILayer
         public override View GetView(int position, View convertView, ViewGroup parent)
         {
             View v = convertView;
-            if (convertView == null)
+            // Rows are always inflated afresh so the button starts from the layout's own
+            // visibility for the current item.
             {
 
                 v = inflater.Inflate(PIResources.GetLayoutResource("double_dropdownlist"), null);
