@@ -490,8 +490,9 @@ namespace GUILayer
                 else if (v is Android.Widget.ImageButton && (v as Android.Widget.ImageButton).Id == PIResources.GetIdResource("btnAccept2"))
                 {
                     // Cleared before fading in so OnAnimationEnd restores the first list and hides
-                    // the second.
+                    // the second; the first list is shown first, as a gone view runs no animation.
                     isGone = false;
+                    listmainview1.Visibility = Android.Views.ViewStates.Visible;
                     listmainview1.StartAnimation(fadeIn);
                 }
             }

@@ -401,6 +401,7 @@ namespace GUILayer
                 else if (v is ImageButton && ((ImageButton)v).Id == PIResources.GetIdResource("btnAccept2"))
                 {
                     isGone = false;
+                    listmainview1.Visibility = ViewStates.Visible;
                     listmainview1.StartAnimation(fadeIn);
                 }
             }
