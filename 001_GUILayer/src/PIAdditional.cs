@@ -74,12 +74,13 @@ namespace GUILayer
             }
             else
             {
+                MediaPlayer mediaPlayer = null;
                 try
                 {
-                    MediaPlayer mediaPlayer = null;
 
                     //start playing video or audio
                     mediaPlayer = new MediaPlayer();
+                    mediaPlayer.Completion += (sender, args) => ((MediaPlayer)sender).Release();
 
                     // Prepare blocks until the source is ready; any failure is only written to the
                     // console.
@@ -89,6 +90,7 @@ namespace GUILayer
                 }
                 catch (Exception e)
                 {
+                    mediaPlayer?.Release();
                     System.Console.WriteLine(e.Message);
                 }
             }

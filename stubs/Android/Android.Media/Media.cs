@@ -14,10 +14,23 @@ namespace Android.Media
         public bool Looping { get; set; }
         public void SetDataSource(Context context, Android.Net.Uri uri) => m_source = uri.ToString();
         public void SetDisplay(Android.Views.ISurfaceHolder sh) { }
-        public void Prepare() { if (m_source == null) throw new Java.Lang.IllegalStateException("no data source"); }
+        IOnPreparedListener m_onPrepared;
+        bool m_released;
+        public void Prepare() { if (m_source == null || m_released) throw new Java.Lang.IllegalStateException("no data source"); }
+        // Prepares on the UI thread's next turn and tells the listener.
+        public void SetOnPreparedListener(IOnPreparedListener listener) => m_onPrepared = listener;
+        public void PrepareAsync() { Prepare(); StandIn.Post(() => { if (!m_released) m_onPrepared?.OnPrepared(this); }); }
+        public void Release() { m_released = true; IsPlaying = false; }
+        // A sound that does not loop completes on the UI thread's next turn.
+        public event EventHandler Completion;
         public void SetVolume(float leftVolume, float rightVolume) => Volume = Math.Max(leftVolume, rightVolume);
         public float Volume { get; private set; } = 1f;
-        public void Start() { IsPlaying = Looping; StandIn.Record("sound", m_source + (Volume < 1f ? " volume " + Volume.ToString("0.0", System.Globalization.CultureInfo.InvariantCulture) : "") + (Looping ? " (looping)" : "")); }
+        public void Start()
+        {
+            if (m_released) throw new Java.Lang.IllegalStateException("released");
+            if (!Looping) StandIn.Post(() => { if (!m_released) Completion?.Invoke(this, EventArgs.Empty); });
+            IsPlaying = Looping; StandIn.Record("sound", m_source + (Volume < 1f ? " volume " + Volume.ToString("0.0", System.Globalization.CultureInfo.InvariantCulture) : "") + (Looping ? " (looping)" : ""));
+        }
 
         public partial interface IOnPreparedListener : IJavaObject { void OnPrepared(MediaPlayer mp); }
     }
