@@ -247,12 +247,13 @@ namespace GUILayer
             // j counts only the buttons actually added, so a button's Tag is its position in the
             // row. For example, with Ok|Cancel, Ok is 0 and Cancel is 1.
             int j = 0;
-            if (eButtons.HasFlag(EAlertBoxButtons.Ok))
+            bool bSingleComposite = eButtons == EAlertBoxButtons.Accept || eButtons == EAlertBoxButtons.Decline || eButtons == EAlertBoxButtons.OrderCancel;
+            if (!bSingleComposite && eButtons.HasFlag(EAlertBoxButtons.Ok))
             {
                 AddButton(btnLayoutView, ButtonPressed, EAlertBoxButtons.Ok, j);
                 j++;
             }
-            if (eButtons.HasFlag(EAlertBoxButtons.Yes))
+            if (!bSingleComposite && eButtons.HasFlag(EAlertBoxButtons.Yes))
             {
                 AddButton(btnLayoutView, ButtonPressed, EAlertBoxButtons.Yes, j);
                 j++;
@@ -262,22 +263,22 @@ namespace GUILayer
                 AddButton(btnLayoutView, ButtonPressed, EAlertBoxButtons.No, j);
                 j++;
             }
-            if (eButtons.HasFlag(EAlertBoxButtons.Cancel))
+            if (!bSingleComposite && eButtons.HasFlag(EAlertBoxButtons.Cancel))
             {
                 AddButton(btnLayoutView, ButtonPressed, EAlertBoxButtons.Cancel, j);
                 j++;
             }
-            if (eButtons.HasFlag(EAlertBoxButtons.Accept))
+            if (eButtons == EAlertBoxButtons.Accept)
             {
                 AddButton(btnLayoutView, ButtonPressed, EAlertBoxButtons.Accept, j);
                 j++;
             }
-            if (eButtons.HasFlag(EAlertBoxButtons.OrderCancel))
+            if (eButtons == EAlertBoxButtons.OrderCancel)
             {
                 AddButton(btnLayoutView, ButtonPressed, EAlertBoxButtons.OrderCancel, j);
                 j++;
             }
-            if (eButtons.HasFlag(EAlertBoxButtons.Decline))
+            if (eButtons == EAlertBoxButtons.Decline)
             {
                 AddButton(btnLayoutView, ButtonPressed, EAlertBoxButtons.Decline, j);
                 j++;
