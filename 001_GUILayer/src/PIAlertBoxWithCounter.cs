@@ -77,10 +77,10 @@ namespace GUILayer
 			var inflator = (LayoutInflater)context.GetSystemService(Context.LayoutInflaterService);
 			View view = inflator.Inflate(PIResources.GetLayoutResource("customdialog_withcounter"), null);
 
-			// advancedParams is iterated without a null check, so this dialog needs a list; the
+			// A null advancedParams is treated as an empty list; the
 			// last int in it wins as the countdown length in minutes, and with no int the time
 			// stays at its previous value, 0 on a new instance.
-			foreach (object param in advancedParams)
+			foreach (object param in advancedParams ?? new System.Collections.Generic.List<object>())
 			{
 				if (param is int)
 				{
