@@ -248,6 +248,10 @@ namespace GUILayer
                         {
                             statusDropDown = false;
                         }
+                        if (btnVisibleButton == null)
+                        {
+                            return;
+                        }
                         if (lStatus != null)
                         {
                             if (statusDropDown == true)
