@@ -187,9 +187,9 @@ namespace GUILayer
                 }
                 else
                 {
-                    // The cast assumes items are PIAutoCompleteItem<string>. For any other T this
-                    // cast fails at runtime.
-                    return ((PIAutoCompleteItem<string>)pAutoCompleteText.SelectedItem).psVisibleValue;
+                    // Items are PIAutoCompleteItem<T>; the visible text is read from the selected
+                    // item.
+                    return ((PIAutoCompleteItem<T>)pAutoCompleteText.SelectedItem).psVisibleValue;
                 }
             }
             set {
