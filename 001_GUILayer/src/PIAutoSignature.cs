@@ -104,13 +104,14 @@ namespace GUILayer
             }
         }
         /// <summary>
-        /// The cached fields are not cleared, so later use of pBitmap or pCanvas returns the
-        /// disposed objects.
+        /// The cached fields are cleared, so later use of pBitmap or pCanvas creates new objects.
         /// </summary>
         public void DisposeAllViews()
         {
-            pBitmap.Dispose();
-            pCanvas.Dispose();
+            if (m_canvas != null) m_canvas.Dispose();
+            if (m_bitmap != null) m_bitmap.Dispose();
+            m_canvas = null;
+            m_bitmap = null;
 
         }
 

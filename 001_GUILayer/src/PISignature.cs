@@ -99,10 +99,10 @@ namespace GUILayer
             try
             {
                 pBitmap.Dispose();
-                // Reading pCanvas here creates a canvas, and repaints, if none exists yet.
-                if (pCanvas != null)
+                // Only an existing canvas is disposed; none is created over the disposed bitmap.
+                if (m_canvas != null)
                 {
-                    pCanvas.Dispose();
+                    m_canvas.Dispose();
                 }
             }
             catch (Exception exc)
