@@ -101,8 +101,12 @@ namespace GUILayer
 
                 Android.Graphics.Bitmap bitmap = BitmapFactory.DecodeFile(photo.AbsolutePath, options);
                 photo.Dispose();
+                if (bitmap == null)
+                {
+                    return;
+                }
                 // Rotated 90 degrees and cut down to 40x40. rotate may already have recycled
-                // bitmap, and a null decode throws at Recycle.
+                // bitmap.
                 Android.Graphics.Drawables.BitmapDrawable drawable = new Android.Graphics.Drawables.BitmapDrawable(Thumbnail.extractThumbnail(PIImage.rotate(bitmap, 90), 40, 40));
 
                 this.pImageButton.SetBackgroundDrawable(drawable);
