@@ -512,7 +512,7 @@ namespace GUILayer
 
 
             // Build derived object of the right instance if needed. Default is based of PIControl
-            if (m_dicControls.ContainsKey(view) == true)
+            if (m_dicControls.ContainsKey(view) == true && m_dicControls[view] is PIType)
             {
                 return m_dicControls[view] as PIType;
             }
@@ -550,7 +550,7 @@ namespace GUILayer
 
             // Views are held strongly in a static map and never removed, so wrappers live as long
             // as the process.
-            m_dicControls.Add(view, tControl);
+            m_dicControls[view] = tControl;
 
             return tControl as PIType;
         }
