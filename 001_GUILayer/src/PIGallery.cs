@@ -55,6 +55,7 @@ namespace GUILayer
             pxlImagesPaths = m_xlImagesPaths;
             pGallery.Adapter = new ImageAdapter(pContext, m_xlImagesPaths);
             pGallery.ItemClick += gallery_ItemClick;
+            pLinearLayout.AddView(layout);
 
             
         }
@@ -79,6 +80,8 @@ namespace GUILayer
 
             
             preview_bitmap = BitmapFactory.DecodeFile(path + pxlImagesPaths[e.Position], opt);
+            if (preview_bitmap == null)
+                return;
             // Turned 90 degrees; the rotated copy is a new bitmap.
             preview_bitmap = Bitmap.CreateBitmap(preview_bitmap, 0, 0, preview_bitmap.Width, preview_bitmap.Height, mtx, true);
             
@@ -153,7 +156,8 @@ namespace GUILayer
 
                 Matrix mtx = new Matrix();
                 mtx.PostRotate(90);
-                preview_bitmap = Bitmap.CreateBitmap(preview_bitmap, 0, 0, preview_bitmap.Width, preview_bitmap.Height, mtx, true);
+                if (preview_bitmap != null)
+                    preview_bitmap = Bitmap.CreateBitmap(preview_bitmap, 0, 0, preview_bitmap.Width, preview_bitmap.Height, mtx, true);
                 
                 var image = new ImageView(context);
                 image.SetImageBitmap(preview_bitmap);
@@ -163,9 +167,9 @@ namespace GUILayer
                 return image;
             }
 
-            // A recycled view is returned unchanged, so it keeps the image of the position it was
-            // first built for.
-            return convertView;
+            // A recycled view holds the image of the position it was first built for, so a view
+            // is built for this position instead.
+            return GetView(position, null, parent);
         }
     }
 }
