@@ -87,8 +87,9 @@ namespace GUILayer
                 BitmapDrawable drawable = new BitmapDrawable(rotate(bitmap, 90));
                 pImage.SetImageDrawable(drawable);
 
-                // A null bitmap from a failed decode throws here.
-                bitmap.Recycle();
+                // A null bitmap from a failed decode is skipped here.
+                if (bitmap != null)
+                    bitmap.Recycle();
             }
         }
 
@@ -145,7 +146,8 @@ namespace GUILayer
             pImage.SetImageBitmap(image);
 
             //Free up image memory
-            image.Dispose();
+            if (image != null)
+                image.Dispose();
             // The bitmap is disposed right after it is handed to the view. The view keeps using
             // the same Java bitmap, because Dispose only drops the managed handle.
             image = null;

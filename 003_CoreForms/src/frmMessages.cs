@@ -213,7 +213,8 @@ namespace CoreForms
                 // bitmap rather than bm.
                 Android.Graphics.Drawables.BitmapDrawable bitmapDrawable = new BitmapDrawable(PIImage.rotate(bm, 90));
                 image.SetImageDrawable(bitmapDrawable);
-                bm.Recycle();
+                if (bm != null)
+                    bm.Recycle();
             }
             else
             {
