@@ -28,8 +28,8 @@ namespace GUILayer
         GeomagneticField geoField;
 
         /// <summary>
-        /// Registers for orientation events at game rate on construction; no code here unregisters
-        /// it.
+        /// Registers for orientation events at game rate on construction; unregisters when the view
+        /// leaves its window and registers again when it returns.
         /// </summary>
         public PINavigationImageView(PIForm parent, View view) : base (parent, view)
         {
@@ -42,6 +42,9 @@ namespace GUILayer
             mSensorManager = (SensorManager)parent.GetMForm().GetSystemService(Context.SensorService);
             mSensorManager.RegisterListener(this, mSensorManager.GetDefaultSensor(SensorType.Orientation),
                 SensorDelay.Game);
+            view.ViewAttachedToWindow += (s, a) => mSensorManager.RegisterListener(this,
+                mSensorManager.GetDefaultSensor(SensorType.Orientation), SensorDelay.Game);
+            view.ViewDetachedFromWindow += (s, a) => mSensorManager.UnregisterListener(this);
 
             Click += Button_Click;
         }

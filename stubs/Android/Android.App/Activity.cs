@@ -139,6 +139,7 @@ namespace Android.App
             if (wasTop && resumeBelow && top != null && !top.IsFinishing) top.MoveToFront();
             if (a.m_state == State.Paused || a.m_state == State.Started) a.OnStop();
             a.OnDestroy(); a.m_state = State.Destroyed;
+            a.Window.Detach();
             StandIn.Record("activity", "finish " + a.GetType().Name + (top == null ? " (no activity left)" : ""));
         }
     }

@@ -120,7 +120,17 @@ namespace Android.Hardware
     {
         static readonly List<Tuple<ISensorEventListener, Sensor>> s_listeners = new List<Tuple<ISensorEventListener, Sensor>>();
         public Sensor GetDefaultSensor(SensorType type) => new Sensor(type);
-        public bool RegisterListener(ISensorEventListener listener, Sensor sensor, SensorDelay rate) { lock (s_listeners) s_listeners.Add(Tuple.Create(listener, sensor)); return true; }
+        // A listener registered again for the same sensor is kept once, and the call answers false.
+        public bool RegisterListener(ISensorEventListener listener, Sensor sensor, SensorDelay rate)
+        {
+            lock (s_listeners)
+            {
+                if (s_listeners.Any(x => x.Item1 == listener && x.Item2.Type == sensor.Type)) return false;
+                s_listeners.Add(Tuple.Create(listener, sensor));
+            }
+            return true;
+        }
+        public void UnregisterListener(ISensorEventListener listener) { lock (s_listeners) s_listeners.RemoveAll(x => x.Item1 == listener); }
         internal static void Deliver(SensorType type, float[] values)
         {
             List<Tuple<ISensorEventListener, Sensor>> ls;

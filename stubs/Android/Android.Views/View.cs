@@ -66,6 +66,18 @@ namespace Android.Views
         public event EventHandler<TouchEventArgs> Touch;
         public event EventHandler<FocusChangeEventArgs> FocusChange;
         public event EventHandler<LayoutChangeEventArgs> LayoutChange;
+        public event EventHandler<ViewAttachedToWindowEventArgs> ViewAttachedToWindow;
+        public event EventHandler<ViewDetachedFromWindowEventArgs> ViewDetachedFromWindow;
+
+        // A view is attached while it hangs below the decor view of a window whose activity is not destroyed.
+        internal bool m_WindowRoot;
+        public bool IsAttachedToWindow => RootView.m_WindowRoot;
+        internal void DispatchAttached(bool attached)
+        {
+            if (attached) ViewAttachedToWindow?.Invoke(this, new ViewAttachedToWindowEventArgs());
+            else ViewDetachedFromWindow?.Invoke(this, new ViewDetachedFromWindowEventArgs());
+            if (this is ViewGroup g) foreach (View child in g.m_Children.ToArray()) child.DispatchAttached(attached);
+        }
 
         public void SetOnClickListener(IOnClickListener l) => m_ClickListener = l;
         public void SetOnTouchListener(IOnTouchListener l) => m_TouchListener = l;
@@ -155,6 +167,8 @@ namespace Android.Views
         public partial class TouchEventArgs : EventArgs { public TouchEventArgs(bool handled, MotionEvent e) { Handled = handled; Event = e; } public bool Handled { get; set; } public MotionEvent Event { get; } }
         public partial class FocusChangeEventArgs : EventArgs { public FocusChangeEventArgs(bool handled, bool hasFocus) { Handled = handled; HasFocus = hasFocus; } public bool Handled { get; set; } public bool HasFocus { get; } }
         public partial class LayoutChangeEventArgs : EventArgs { }
+        public partial class ViewAttachedToWindowEventArgs : EventArgs { }
+        public partial class ViewDetachedFromWindowEventArgs : EventArgs { }
     }
 
     public partial class ViewGroup : View
@@ -180,10 +194,11 @@ namespace Android.Views
             child.LayoutParameters = lp ?? GenerateLayoutParams(LayoutParams.WrapContent, LayoutParams.WrapContent);
             child.Parent = this;
             if (index < 0 || index > m_Children.Count) m_Children.Add(child); else m_Children.Insert(index, child);
+            if (IsAttachedToWindow) child.DispatchAttached(true);
         }
 
-        public void RemoveView(View view) { if (m_Children.Remove(view)) view.Parent = null; }
-        public virtual void RemoveAllViews() { foreach (View v in m_Children) v.Parent = null; m_Children.Clear(); }
+        public void RemoveView(View view) { if (m_Children.Remove(view)) { view.Parent = null; if (IsAttachedToWindow) view.DispatchAttached(false); } }
+        public virtual void RemoveAllViews() { View[] old = m_Children.ToArray(); m_Children.Clear(); foreach (View v in old) { v.Parent = null; if (IsAttachedToWindow) v.DispatchAttached(false); } }
 
         /// <summary>The layout params a child of this group gets (LinearLayout, RelativeLayout, ... give their own kind).</summary>
         internal virtual LayoutParams GenerateLayoutParams(int width, int height) => new MarginLayoutParams(width, height);

@@ -19,7 +19,7 @@ namespace Android.Views
     public partial class Window : Java.Lang.Object
     {
         readonly FrameLayout m_Decor;
-        public Window(Context context) { Context = context; m_Decor = new FrameLayout(context) { Id = Android.Resource.Id.Content, LayoutParameters = new ViewGroup.LayoutParams(-1, -1) }; }
+        public Window(Context context) { Context = context; m_Decor = new FrameLayout(context) { Id = Android.Resource.Id.Content, LayoutParameters = new ViewGroup.LayoutParams(-1, -1), m_WindowRoot = true }; }
         public Context Context { get; }
         /// <summary>The window's root; its one child is the content view.</summary>
         public View DecorView => m_Decor;
@@ -30,6 +30,8 @@ namespace Android.Views
         public void SetContentView(int layoutResID) => SetContentView(LayoutInflater.From(Context).Inflate(layoutResID, null));
         public void AddContentView(View view, ViewGroup.LayoutParams lp) => m_Decor.AddView(view, lp);
         public View FindViewById(int id) => m_Decor.FindViewById(id);
+        // The window goes with its destroyed activity, and its views are detached.
+        internal void Detach() { if (!m_Decor.m_WindowRoot) return; m_Decor.m_WindowRoot = false; m_Decor.DispatchAttached(false); }
     }
 
     internal class WindowManagerImpl : Java.Lang.Object, IWindowManager
