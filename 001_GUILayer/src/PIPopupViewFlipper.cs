@@ -37,6 +37,7 @@ namespace GUILayer
 
         ViewPager pPopupViewFlipper { get { return v as ViewPager; } }
         public PIPopupViewFlipper(PIForm parent, View view) : base(parent, view) {
+            v = view;
             pContext = view.Context;
         }
 
