@@ -140,9 +140,8 @@ namespace GUILayer
         }
 
         /// <summary>
-        /// Every bind marks the cell as selected and adds another Click handler. When a holder is
-        /// recycled, the handlers from earlier binds still run, and each of them toggles the state
-        /// once more.
+        /// Every bind shows the stored selection of the item. The Click handler is added once,
+        /// when the holder is created.
         /// </summary>
         public override void OnBindViewHolder(AndroidX.RecyclerView.Widget.RecyclerView.ViewHolder holder, int position)
         {
@@ -150,7 +149,14 @@ namespace GUILayer
             reholder.img.SetScaleType(ImageView.ScaleType.CenterCrop);
             reholder.img.SetImageThumbnailResource(galleryList[position].psGuid);
             reholder.pi4Position = position;
-            reholder.isSelected = true;
+            reholder.isSelected = galleryList[position].isSelected;
+            reholder.imgSelected.pbVisible = reholder.isSelected;
+        }
+
+        public override AndroidX.RecyclerView.Widget.RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
+        {
+            RecyViewHolder reholder = new RecyViewHolder(LayoutInflater.From(parent.Context).Inflate
+              (PIResources.GetLayoutResource("cell_gallery_layout"), parent, false), pForm);
             // The handler reads pi4Position when it runs, so it writes the selection to the item
             // the holder is currently bound to.
             reholder.img.Click += (sender, e) =>
@@ -168,12 +174,7 @@ namespace GUILayer
                     galleryList[reholder.pi4Position].isSelected = true;
                 }
             };
-        }
-
-        public override AndroidX.RecyclerView.Widget.RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
-        {
-            return new RecyViewHolder(LayoutInflater.From(parent.Context).Inflate
-              (PIResources.GetLayoutResource("cell_gallery_layout"), parent, false), pForm);
+            return reholder;
         }
 
         public override int ItemCount
