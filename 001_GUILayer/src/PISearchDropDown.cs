@@ -36,7 +36,7 @@ namespace GUILayer
 
 
         /// <summary>
-        /// Each subscription hooks the view's ItemSelected event and raises the handler with null
+        /// Each subscription hooks the view's ItemClick event and raises the handler with null
         /// event args. Removing a handler does nothing, so a handler stays attached for the life of
         /// the view.
         /// </summary>
@@ -44,7 +44,7 @@ namespace GUILayer
         {
             add
             {
-                HandleAddEvent<Android.Widget.AdapterView.ItemSelectedEventArgs>("ItemSelected", (sender, e) => {
+                HandleAddEvent<Android.Widget.AdapterView.ItemClickEventArgs>("ItemClick", (sender, e) => {
                     value(this, null);
                 });
             }
