@@ -96,8 +96,9 @@ namespace GUILayer
 
         public T pSelectedValue
         {
-            // Casting the placeholder to PISpinnerAdvancedItem<T> fails when T is not string.
-            get { return pSpinner.SelectedItem == null ? default(T) : ((PISpinnerAdvancedItem<T>)pSpinner.SelectedItem).poInternalValue; }
+            // The placeholder is a string item, so for string T it yields "-1" (the no-status
+            // code); for any other T it yields the default value instead of a failed cast.
+            get { return pSpinner.SelectedItem is PISpinnerAdvancedItem<T> item ? item.poInternalValue : default(T); }
             set
             {
                 // Searches the caller's list, which now also holds the placeholder.
@@ -110,7 +111,7 @@ namespace GUILayer
             }
         }
 
-        public bool pbNoneSelected { get { return pSpinner.SelectedItem == null; } }
+        public bool pbNoneSelected { get { return pSpinner.SelectedItem == null || pSpinner.SelectedItemPosition == paSpinnerArrayAdapter.Count - 1; } }
     }
 
     public class PISpinnerAdvancedItem<T> : Java.Lang.Object
