@@ -77,7 +77,7 @@ namespace GUILayer
             for (int i = 0; i < System.Math.Max(xlButtons.Length, xlPages.Length); ++i)
             {
                 // Ausrichtung für die evtl vorhandenen Reiter-Button-Oriantierungen richten
-                if (bHasSwitchingButtons == true)
+                if ((bHasSwitchingButtons == true) && (i < xlButtons.Length))
                 {
                     // gibt es ueberhaupt Buttons?
                     if (i == 0)
