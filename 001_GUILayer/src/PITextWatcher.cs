@@ -24,6 +24,7 @@ namespace GUILayer
 
         public void OnTextChanged(ICharSequence s, int start, int before, int count)
         {
+            m_onTextChangedAction?.Invoke();
         }
 
         public void AfterTextChanged(IEditable s)
