@@ -77,13 +77,16 @@ namespace CoreForms
             float fingerSpacing = GetFingerSpacing(e);
             // Accumulates the change in finger distance between two-finger events, so slow pinches
             // add up until they cross the 25-unit threshold.
-            fingerSpacingBuffer += fingerSpacing - lastFingerSpacingTime;
+            if (e.ActionMasked != MotionEventActions.PointerDown)
+            {
+                fingerSpacingBuffer += fingerSpacing - lastFingerSpacingTime;
+            }
             // Zooming in only steps while the level is below maxZoom, and zooming out only while
             // it is above 1. The buffer is cleared after each step, so one step needs another full
             // 25 units.
             if (fingerSpacingBuffer >= FINGER_SPACING_DELTA_FOR_ZOOM && maxZoom > zoomLevel)
             {
-                newZoomLevel += zoomIncrement;
+                newZoomLevel = System.Math.Min(newZoomLevel + zoomIncrement, maxZoom);
                 fingerSpacingBuffer = 0;
             }
             else if (fingerSpacingBuffer <= -FINGER_SPACING_DELTA_FOR_ZOOM && zoomLevel > 1)

@@ -27,6 +27,7 @@ namespace Android.Views
             for (int i = 0; i + 1 < xy.Length; i += 2) { m_X[i / 2] = xy[i]; m_Y[i / 2] = xy[i + 1]; }
         }
         public MotionEventActions Action { get; }
+        public MotionEventActions ActionMasked => Action;
         public long EventTime { get; }
         public int PointerCount => m_X.Length;
         public float GetX() => m_X[0];
@@ -102,6 +103,13 @@ namespace Android.Views
         void AddCallback(ISurfaceHolderCallback callback);
         void SetType(SurfaceType type);
         void SetFixedSize(int width, int height);
+        Surface Surface { get; }
+    }
+
+    /// <summary>A holder's surface: valid from SurfaceCreated until SurfaceDestroyed.</summary>
+    public partial class Surface : Java.Lang.Object
+    {
+        public bool IsValid { get; internal set; }
     }
 
     public partial interface ISurfaceHolderCallback : IJavaObject
@@ -142,11 +150,13 @@ namespace Android.Views
                 lock (s_Holders) if (!s_Holders.Contains(this)) s_Holders.Add(this);
                 Android.Runtime.StandIn.Post(() => { if (m_Shown) Create(cb); });
             }
-            void Create(ISurfaceHolderCallback cb) { cb.SurfaceCreated(this); cb.SurfaceChanged(this, Format.Rgb565, m_W > 0 ? m_W : m_View.Width, m_H > 0 ? m_H : m_View.Height); }
+            public Surface Surface { get; } = new Surface();
+            void Create(ISurfaceHolderCallback cb) { Surface.IsValid = true; cb.SurfaceCreated(this); cb.SurfaceChanged(this, Format.Rgb565, m_W > 0 ? m_W : m_View.Width, m_H > 0 ? m_H : m_View.Height); }
             internal void Show(bool shown)
             {
                 if (shown == m_Shown) return;
                 m_Shown = shown;
+                if (!shown) Surface.IsValid = false;
                 foreach (var cb in m_Callbacks.ToArray()) if (shown) Create(cb); else cb.SurfaceDestroyed(this);
             }
             public void SetType(SurfaceType type) { }
