@@ -597,6 +597,7 @@ namespace CoreForms
 						{
 							BaseLib.SQLUpdateHelper.ExecuteUpdateScripts(this.appInfo.psCurrentDatabaseVersion, this.appInfo.psNewDatabaseVersion,
 								strDatabase);
+							CSQL.CreateConnection("mobiletrack.db");
 						}
 						else
 						{
