@@ -68,9 +68,18 @@ namespace CoreForms
                     image.pi4Status = 2;
 
                     // Each database write takes the global lock for just that one update.
-                    using (CSQL.LockDb())
+                    try
                     {
-                        CSQL.pDBLocked.Update(image);
+                        using (CSQL.LockDb())
+                        {
+                            CSQL.pDBLocked.Update(image);
+                        }
+                    }
+                    catch (System.Exception e)
+                    {
+                        Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR,
+                            "Exception Image status update:" + e.StackTrace));
+                        continue;
                     }
 
                     try
