@@ -55,28 +55,30 @@ namespace CoreForms
             {
                 tempLayout.SetHTMLBackgroundColor(string.IsNullOrEmpty(burgerItem.psTextColor) ? "#ffffffff" : burgerItem.psTextColor);
                 tempLabel.SetHTMLBackgroundColor(string.IsNullOrEmpty(burgerItem.psItemColor) ? "#ff064A7D" : burgerItem.psItemColor);
-                tempImage.SetColorDrawableResource(burgerItem.psResourceString, string.IsNullOrEmpty(burgerItem.psItemColor) ? "#ffffffff" : burgerItem.psItemColor);
+                tempImage.SetColorDrawableResource(burgerItem.psResourceString, string.IsNullOrEmpty(burgerItem.psItemColor) ? "#ff064A7D" : burgerItem.psItemColor);
             }
 
             // Handlers are attached only when the item is new, so reused rows don't gather
             // repeated Click handlers.
+            tempLabel.pText = burgerItem.psLabel;
             if (lvi.pbNew)
             {
                 tempImage.Click += delegate
                 {
+                    BurgerListViewItem current = (BurgerListViewItem)lvi.pData;
                     // Tags of 1 or less make the item inert when tapped.
-                    if (burgerItem.pi4Tag > 1)
+                    if (current.pi4Tag > 1)
                     {
-                        BurgerAdapter_Base.EditClick(burgerItem.pi4Tag);
+                        BurgerAdapter_Base.EditClick(current.pi4Tag);
                     }
                 };
 
-                tempLabel.pText = burgerItem.psLabel;
                 tempLabel.Click += delegate
                 {
-                    if (burgerItem.pi4Tag > 1)
+                    BurgerListViewItem current = (BurgerListViewItem)lvi.pData;
+                    if (current.pi4Tag > 1)
                     {
-                        BurgerAdapter_Base.EditClick(burgerItem.pi4Tag);
+                        BurgerAdapter_Base.EditClick(current.pi4Tag);
                     }
                 };
             }
