@@ -47,7 +47,7 @@ namespace CoreForms
                         psTransportEnd = xmlNode.GetTextSafe("TransportEnd"),
                         psTransportStart = xmlNode.GetTextSafe("TransportStart"),
                         pbIsOnLocationStart = (((xmlNode.GetTextSafe("IsOnLocationStart") == "1") ? 1 : 0) != 0 || false),
-                        pbHasArrivedLocationEnd = (((xmlNode.GetTextSafe("HasLeftLocationStart") == "1") ? 1 : 0) != 0 || false),
+                        pbHasArrivedLocationEnd = (((xmlNode.GetTextSafe("HasArrivedLocationEnd") == "1") ? 1 : 0) != 0 || false),
                         pbHasLeftLocationStart = (((xmlNode.GetTextSafe("HasLeftLocationStart") == "1") ? 1 : 0) != 0 || false),
                         pi4ExternalOId = xmlNode.GetTextSafe("ExternalOId").ToInt(0),
                         pi2NoOfTrailerChanges = xmlNode.GetTextSafe("NoOfTrailerChanges").ToInt(0)

@@ -55,8 +55,7 @@ namespace CoreForms
                         cTransportOrder1.psTransportEnd = xmlNode1.GetTextSafe("TransportEnd");
                         cTransportOrder1.psTransportStart = xmlNode1.GetTextSafe("TransportStart");
                         cTransportOrder1.pbIsOnLocationStart = xmlNode1.GetTextSafe("IsOnLocationStart") == "1";
-                        // Both flags are read from the same HasLeftLocationStart element.
-                        cTransportOrder1.pbHasArrivedLocationEnd = xmlNode1.GetTextSafe("HasLeftLocationStart") == "1";
+                        cTransportOrder1.pbHasArrivedLocationEnd = xmlNode1.GetTextSafe("HasArrivedLocationEnd") == "1";
                         cTransportOrder1.pbHasLeftLocationStart = xmlNode1.GetTextSafe("HasLeftLocationStart") == "1";
                         cTransportOrder1.pi4ExternalOId = xmlNode1.GetTextSafe("ExternalOId").ToInt(0);
                         cTransportOrder1.peTransportOrderType = DatabaseLib.CTransportOrder.ETransportOrderType.None;

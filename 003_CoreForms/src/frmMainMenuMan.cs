@@ -844,7 +844,7 @@ namespace CoreForms
                         psTransportEnd = item.GetTextSafe("TransportEnd"),
                         psTransportStart = item.GetTextSafe("TransportStart"),
                         pbIsOnLocationStart = ((item.GetTextSafe("IsOnLocationStart") == "1") ? true : false),
-                        pbHasArrivedLocationEnd = ((item.GetTextSafe("HasLeftLocationStart") == "1") ? true : false),
+                        pbHasArrivedLocationEnd = ((item.GetTextSafe("HasArrivedLocationEnd") == "1") ? true : false),
                         pbHasLeftLocationStart = ((item.GetTextSafe("HasLeftLocationStart") == "1") ? true : false),
                         pi2NoOfTrailerChanges = item.GetTextSafe("NoOfTrailerChanges").ToInt(),
                         pi4ExternalOId = item.GetTextSafe("ExternalOId").ToInt()
