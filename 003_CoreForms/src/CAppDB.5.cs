@@ -4,6 +4,7 @@ using System.Linq.Expressions;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Linq;
 using System.Xml;
@@ -159,7 +160,7 @@ namespace CoreForms
                         {
                             // Only in OrderView mode; LoadingDate must match MM/dd/yyyy exactly or
                             // the whole import fails.
-                            DateTime dtDate = DateTime.ParseExact(nShipment.GetTextSafe("LoadingDate"), "MM/dd/yyyy", null);
+                            DateTime dtDate = DateTime.ParseExact(nShipment.GetTextSafe("LoadingDate"), "MM/dd/yyyy", CultureInfo.InvariantCulture);
                             order.pxtLoadDate = dtDate;
                         }
                         if (!String.IsNullOrEmpty(nShipment.GetTextSafe("DescText1")))
