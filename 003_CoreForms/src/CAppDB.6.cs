@@ -218,7 +218,7 @@ namespace CoreForms
                                     // ParseExact throws if LoadingDate is missing or not
                                     // MM/dd/yyyy. The outer catch then stops the whole import, and
                                     // orders already inserted for earlier shipments remain stored.
-                                    DateTime dateTime = DateTime.ParseExact(xmlNode2.GetTextSafe("LoadingDate"), "MM/dd/yyyy", (IFormatProvider)null);
+                                    DateTime dateTime = DateTime.ParseExact(xmlNode2.GetTextSafe("LoadingDate"), "MM/dd/yyyy", (IFormatProvider)System.Globalization.CultureInfo.InvariantCulture);
                                     o1.pxtLoadDate = dateTime;
                                 }
                                 if (DatabaseLib.CConfig.pCurrent.peAppMode == DatabaseLib.CConfig.EApplicationMode.PickupSheet)

@@ -238,7 +238,7 @@ namespace CoreForms
                     {
                         // The date must be exactly in MM/dd/yyyy form. A missing or differently
                         // formatted LoadingDate throws here and aborts the import.
-                        DateTime LoadingDateTime = DateTime.ParseExact(ShipmentNode.GetTextSafe("LoadingDate"), "MM/dd/yyyy", null);
+                        DateTime LoadingDateTime = DateTime.ParseExact(ShipmentNode.GetTextSafe("LoadingDate"), "MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture);
                         Order.pxtLoadDate = LoadingDateTime;
                     }
 

@@ -225,10 +225,8 @@ namespace CoreForms
                             if ((CConfig.EApplicationMode)CConfig.pCurrent.peAppMode == CConfig.EApplicationMode.PickupSheet)
                             {
                                 // ParseExact throws when LoadingDate is missing or not
-                                // month/day/year, which aborts the whole import. With a null
-                                // provider the "/" matches the current culture's date separator,
-                                // e.g. "03/15/2024" parses only where that separator is "/".
-                                DateTime dt = DateTime.ParseExact(Extensions.GetTextSafe(xOrderNode, "LoadingDate"), "MM/dd/yyyy", null);
+                                // month/day/year, which aborts the whole import.
+                                DateTime dt = DateTime.ParseExact(Extensions.GetTextSafe(xOrderNode, "LoadingDate"), "MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture);
                                 o2.pxtLoadDate = dt;
                             }
 
