@@ -82,7 +82,7 @@ namespace CoreForms
                             // Only the exact text "1" sets a flag; anything else, including an
                             // absent element, gives false.
                             o.pbIsOnLocationStart = ((Extensions.GetTextSafe(xTransportOrderNode, "IsOnLocationStart") == "1") ? 1 : 0) != 0;
-                            o.pbHasArrivedLocationEnd = ((Extensions.GetTextSafe(xTransportOrderNode, "HasLeftLocationStart") == "1") ? 1 : 0) != 0;
+                            o.pbHasArrivedLocationEnd = ((Extensions.GetTextSafe(xTransportOrderNode, "HasArrivedLocationEnd") == "1") ? 1 : 0) != 0;
                             o.pbHasLeftLocationStart = ((Extensions.GetTextSafe(xTransportOrderNode, "HasLeftLocationStart") == "1") ? 1 : 0) != 0;
                             o.pi4ExternalOId = Extensions.ToInt( Extensions.GetTextSafe(xTransportOrderNode, "ExternalOId"),0);
 
