@@ -28,12 +28,12 @@ namespace CoreForms
         {
             using (var i4Lock = CSQL.LockDb())
             {
-                // When the table holds exactly 2500 rows, the row with the latest pLogDate is
+                // When the table holds exactly 2500 rows, the row with the earliest pLogDate is
                 // deleted before the new one goes in, so the insert keeps the count at 2500. At
                 // any other count nothing is deleted.
                 if (CSQL.pDBLocked.Table<CLogging>().Count() == 2500)
                 {
-                    var lastrecord = CSQL.pDBLocked.Table<CLogging>().OrderByDescending(l => l.pLogDate).FirstOrDefault();
+                    var lastrecord = CSQL.pDBLocked.Table<CLogging>().OrderBy(l => l.pLogDate).FirstOrDefault();
                     CSQL.pDBLocked.Delete(lastrecord);
 
                 }
