@@ -29,6 +29,7 @@ namespace CoreForms
         protected override bool SingleWorkLoop()
         {
             int iOrderCount = 0;
+            bool bRunningFlagSet = false;
             using (CSQL.LockDb())
             {
                 // Only the row count is read under the lock, so an empty table skips the purge and
@@ -45,6 +46,7 @@ namespace CoreForms
                     if (Application.pbDeleteTOrderIsRunning == false && Application.pbIsDatabaseActualInserting == false)
                     {
                         Application.pbDeleteTOrderIsRunning = true;
+                        bRunningFlagSet = true;
                         List<CTransportOrder> transportOrderList = null;
                         using (CSQL.LockDb())
                         {
@@ -75,8 +77,8 @@ namespace CoreForms
                             }
                         }
 
-                        // The running flag is only reset on the normal path; an exception before
-                        // this line leaves it set and blocks later passes.
+                        // The running flag is reset here on the normal path and in the catch block
+                        // when an exception ends the pass early.
                         Application.pbDeleteTOrderIsRunning = false;
                         return true;
                     }
@@ -84,6 +86,10 @@ namespace CoreForms
             }
             catch (System.Exception exception)
             {
+                if (bRunningFlagSet)
+                {
+                    Application.pbDeleteTOrderIsRunning = false;
+                }
                 Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, "Exception:" + exception.StackTrace));
             }
             return false;
