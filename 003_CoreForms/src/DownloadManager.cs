@@ -23,6 +23,7 @@ namespace CoreForms
 
         private ProgressDialog progressDialog;
         private bool downloaded = false;
+        private bool failed = false;
         private Context mContext;
 
         public bool pbBackupDB { get; set; }
@@ -78,7 +79,7 @@ namespace CoreForms
                     System.Uri uri = new System.Uri(@params[0]);
                     Java.Net.URLConnection connection = url.OpenConnection();
                     // The connection only supplies lengthOfFile, which is not used further; a
-                    // failure here ends the download through the IOException handler.
+                    // failure here ends the download through the exception handler.
                     connection.Connect();
 
                     int lengthOfFile = connection.ContentLength;
@@ -97,18 +98,25 @@ namespace CoreForms
                     };
                     webClient.DownloadFileCompleted += (sender, e) =>
                     {
-                        // A failed or cancelled download leaves downloaded unset, so install does nothing.
+                        // A failed or cancelled download leaves downloaded unset, so install does nothing
+                        // and the update-running flag is cleared here.
                         progressDialog.Dismiss();
                         downloaded = e.Error == null && !e.Cancelled;
+                        if (!downloaded) Application.pbUpdateIsRunning = false;
                         if (installAfterDownload) install();
                     };
                 }
-                catch (IOException e)
+                catch (Exception e)
                 {
+                    failed = true;
                     Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, "Exception:" + e.StackTrace));
                     Log.Error(TAG, "There was an IOException when downloading the update file");
                 }
 
+            }
+            else
+            {
+                failed = true;
             }
             return null;
         }
@@ -141,6 +149,11 @@ namespace CoreForms
         protected override void OnPostExecute(string result)
         {
             base.OnPostExecute(result);
+            if (failed)
+            {
+                progressDialog.Dismiss();
+                Application.pbUpdateIsRunning = false;
+            }
 
 
         }
