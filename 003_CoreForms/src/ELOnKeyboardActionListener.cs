@@ -104,10 +104,12 @@ namespace CoreForms
                 // UnicodeChar is 0 for keys without a printable character, so such keys insert a
                 // NUL character.
                 char throwAway = (char) (int) eventToSend.UnicodeChar;
-                // The character is inserted at the selection end without replacing a selected
-                // range, and the cursor then jumps to the end of the text.
-                editText.Text = editText.Text.Insert(editText.SelectionEnd, throwAway.ToString());
-                editText.SetSelection(editText.Length());
+                // The character replaces any selected range, and the cursor is placed right after
+                // the inserted character.
+                int selStart = Math.Min(editText.SelectionStart, editText.SelectionEnd);
+                int selEnd = Math.Max(editText.SelectionStart, editText.SelectionEnd);
+                editText.Text = editText.Text.Remove(selStart, selEnd - selStart).Insert(selStart, throwAway.ToString());
+                editText.SetSelection(selStart + 1);
             }
         }
 
