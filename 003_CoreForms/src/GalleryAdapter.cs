@@ -100,6 +100,8 @@ namespace CoreForms
             options.InPreferredConfig = Bitmap.Config.Argb8888;
             bitmp = BitmapFactory.DecodeFile(file.AbsolutePath,options);
             file.Dispose();
+            if (bitmp == null)
+                return;
             var myBitmapDrawable = new Android.Graphics.Drawables.BitmapDrawable(PIImage.rotate(bitmp, 90));
             image.SetImageDrawable(myBitmapDrawable);
             // The source bitmap is recycled after rotating, so this relies on PIImage.rotate
