@@ -283,8 +283,9 @@ namespace CoreForms
 
 
         /// <summary>
-        /// For QUAVEVIO a separate layout is used and the selection row is left alone; for every
-        /// other setting the selection row is hidden, so no signer type can be picked there.
+        /// For QUAVEVIO a separate layout is used and the options of the selection row are made
+        /// selectable; for every other setting the selection row is hidden, so no signer type can
+        /// be picked there.
         /// </summary>
         private View CreateELSignerView(XmlNode elementNode)
         {
@@ -293,6 +294,11 @@ namespace CoreForms
             if (Application.peCustomerSetting == Application.ECustomerSetting.QUAVEVIO)
             {
                 result = (LinearLayout)layoutInflater.Inflate(PIResources.GetLayoutResource("signerviewppt"), null);
+                laylinLaySelection = result.FindViewById<LinearLayout>(PIResourceExternal.GetId("linLaySelection"));
+                for (int i = 0; i < laylinLaySelection.ChildCount; i++)
+                {
+                    laylinLaySelection.GetChildAt(i).Click += LaySelection_Click;
+                }
             }
             else
             {
