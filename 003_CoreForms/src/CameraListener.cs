@@ -479,11 +479,12 @@ namespace CoreForms
 
         public void playSound(Context context)
         {
-            // A new player is created for every beep and is never released here.
+            // A new player is created for every beep and released when it has played.
             MediaPlayer mMediaPlayer = MediaPlayer.Create(context, PIResourceRaw.GetIdForResource("beep7"));
             // The beep volume is scaled by 0.1, so a setting of 10 gives full volume (1.0) and 5
             // gives 0.5.
             mMediaPlayer.SetVolume(frmBarcode.m_iVolumeBeep * 0.1f, frmBarcode.m_iVolumeBeep * 0.1f);
+            mMediaPlayer.Completion += (sender, e) => { mMediaPlayer.Release(); };
             mMediaPlayer.Start();
         }
     }

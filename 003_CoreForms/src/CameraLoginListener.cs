@@ -182,6 +182,7 @@ namespace CoreForms
             var player = MediaPlayer.Create(context, GUILayer.PIResourceRaw.GetIdForResource("beep7"));
             // Volume levels are scaled by 0.1, so a level of 10 gives full volume on that channel.
             player.SetVolume(((float)frmLoginScreenNormalExt.m_iVolumeBeep * 0.1f), ((float)frmBarcode.m_iVolumeBeep * 0.1f));
+            player.Completion += (sender, e) => { player.Release(); };
             player.Start();
         }
     }

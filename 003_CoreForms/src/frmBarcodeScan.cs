@@ -592,6 +592,7 @@ namespace CoreForms
             // SetVolume expects 0.0 to 1.0. frmBarcode.m_iVolumeBeep is scaled by 0.1, so a value
             // of 7 gives 0.7 and values above 10 leave that range.
             mp.SetVolume(frmBarcode.m_iVolumeBeep * 0.1f, frmBarcode.m_iVolumeBeep * 0.1f);
+            mp.Completion += (sender, e) => { mp.Release(); };
             mp.Start();
 
         }

@@ -295,6 +295,7 @@ namespace CoreForms
       var player = Android.Media.MediaPlayer.Create( context, PIResourceRaw.GetIdForResource( "horn" ) );
       // The values are passed straight to MediaPlayer.SetVolume.
       player.SetVolume( 10f, 10f );
+      player.Completion += ( sender, e ) => { player.Release(); };
       player.Start();
     }
 

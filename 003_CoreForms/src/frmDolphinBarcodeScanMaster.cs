@@ -380,12 +380,13 @@ public class frmDolphinBarcodeScanMaster : PIForm
     }
 
     /// <summary>
-    /// A new MediaPlayer is created for each error sound and is never released.
+    /// A new MediaPlayer is created for each error sound and released when it has played.
     /// </summary>
     public void playSound(Context context)
     {
         MediaPlayer mediaPlayer = MediaPlayer.Create(context, PIResourceRaw.GetIdForResource("horn"));
         mediaPlayer.SetVolume(10f, 10f);
+        mediaPlayer.Completion += (sender, e) => { mediaPlayer.Release(); };
         mediaPlayer.Start();
     }
 

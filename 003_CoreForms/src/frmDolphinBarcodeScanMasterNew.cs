@@ -566,6 +566,7 @@ namespace CoreForms
         {
             MediaPlayer mediaPlayer = MediaPlayer.Create(context, PIResourceRaw.GetIdForResource("horn"));
             mediaPlayer.SetVolume(10,10);
+            mediaPlayer.Completion += (sender, e) => { mediaPlayer.Release(); };
             mediaPlayer.Start();
         }
 

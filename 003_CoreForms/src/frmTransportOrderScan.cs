@@ -1158,6 +1158,7 @@ namespace CoreForms
 
 			mediaPlayer = Android.Media.MediaPlayer.Create(context, PIResourceRaw.GetIdForResource("horn"));
 			mediaPlayer.SetVolume(10, 10);
+			mediaPlayer.Completion += (sender, e) => { mediaPlayer.Release(); };
 			mediaPlayer.Start();
 		}
 
