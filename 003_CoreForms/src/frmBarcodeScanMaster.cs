@@ -112,6 +112,12 @@ namespace CoreForms
           pTextColor = appColor.psButtonTextColor;
           pButtonColor = appColor.psButtonColor;
         }
+        else
+        {
+          pItemColor = CDriver.GetCurrentDriver().pOU.psColor;
+          pTextColor = CDriver.GetCurrentDriver().pOU.psTextColor;
+          pButtonColor = CDriver.GetCurrentDriver().pOU.psColor;
+        }
       }
       else
       {
@@ -474,7 +480,7 @@ namespace CoreForms
         barcode.pbIsDamaged = pInstance.isDamaged;
         barcode.psBarcode = txtBarcode.Text;
         barcode.pbFound = true;
-        if ( CheckBarcodeScan( barcode ) )
+        if ( !m_lAlreadyScanned.Contains( txtBarcode.Text ) && CheckBarcodeScan( barcode ) )
         {
           PIDevice.Vibrate();
           HandleScanResult( barcode );
@@ -598,7 +604,7 @@ namespace CoreForms
       packageScan.pBarcode = barcode;
 
       CPackageUnit unit = pTourStopPackageUnits().Where( p => p.psBarcode == item ).FirstOrDefault();
-      if ( unit != null )
+      if ( unit != null && unit.pPosition != null )
         packageScan.pOrder = unit.pPosition.pOrder;
 
       packageScan.pDeleteAction = PackageDeleteAction;
