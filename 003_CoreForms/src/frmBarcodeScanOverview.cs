@@ -40,8 +40,7 @@ namespace CoreForms
 		{
 
 			// These customer settings take their colours from the organisational unit's app colour
-			// set. If that set is null, the three colour strings stay null, and Color.ParseColor
-			// below throws on them.
+			// set. If that set is null, they fall back to the organisational unit's own colours.
 			if(Application.peCustomerSetting == Application.ECustomerSetting.QUAVEVIO ||
 				Application.peCustomerSetting == Application.ECustomerSetting.JALVARO ||
 				Application.peCustomerSetting == Application.ECustomerSetting.TEST2)
@@ -52,6 +51,12 @@ namespace CoreForms
 					pItemColor = lpAppColor.psPopupBackgroundColor;
 					pTextColor = lpAppColor.psButtonTextColor;
 					pButtonColor = lpAppColor.psButtonColor;
+				}
+				else
+				{
+					pItemColor = CDriver.GetCurrentDriver().pOU.psColor;
+					pTextColor = CDriver.GetCurrentDriver().pOU.psTextColor;
+					pButtonColor = CDriver.GetCurrentDriver().pOU.psColor;
 				}
 			}
 			else
