@@ -397,10 +397,12 @@ namespace CoreForms
 			// so the close method can detach their handlers.
 			btnbtnInfoDialogOk = hiddenMenu.GetControl<PIButton>("btnInfoDialogOk");
 			btnbtnInfoDialogOk.SetBackgroundColor(Color.ParseColor(pButtonColor));
+			btnbtnInfoDialogOk.Click -= DialogOK_Click;
 			btnbtnInfoDialogOk.Click += DialogOK_Click;
 
 			btnInfoDialogCancel = hiddenMenu.GetControl<PIButton>("btnInfoDialogCancel");
 			btnInfoDialogCancel.SetBackgroundColor(Color.ParseColor(pButtonColor));
+			btnInfoDialogCancel.Click -= DialogCancel_Click;
 			btnInfoDialogCancel.Click += DialogCancel_Click;
 
 			hiddenMenu.StartAnimation(animation);

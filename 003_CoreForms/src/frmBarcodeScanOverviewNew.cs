@@ -50,7 +50,7 @@ namespace CoreForms
         public override void InitForm()
         {
             // These customer settings take their colors from the app color set. If that set is
-            // null, the three colors stay unset.
+            // null, the unit's own colors are used.
             if (Application.peCustomerSetting == Application.ECustomerSetting.QUAVEVIO ||
                 Application.peCustomerSetting == Application.ECustomerSetting.TEST2 ||
                 Application.peCustomerSetting == Application.ECustomerSetting.JALVARO)
@@ -61,6 +61,12 @@ namespace CoreForms
                     pItemColor = ulAppColor.psPopupBackgroundColor;
                     pTextColor = ulAppColor.psButtonTextColor;
                     pButtonColor = ulAppColor.psButtonColor;
+                }
+                else
+                {
+                    pItemColor = CDriver.GetCurrentDriver().pOU.psColor;
+                    pTextColor = CDriver.GetCurrentDriver().pOU.psTextColor;
+                    pButtonColor = CDriver.GetCurrentDriver().pOU.psColor;
                 }
             }
             else
@@ -265,6 +271,7 @@ namespace CoreForms
         private void OkScannedClick(object sender, EventArgs e)
         {
             pSelectedItem.pbIsScanned = true;
+            pSelectedItem.pbIsDamaged = false;
             pSelectedItem.pbIsManuellScan = true;
             SetPackageStatus(pSelectedItem);
         }
@@ -393,10 +400,12 @@ namespace CoreForms
 
             btnbtnInfoDialogOk = hiddenMenu.GetControl<PIButton>("btnInfoDialogOk");
             btnbtnInfoDialogOk.SetBackgroundColor(Color.ParseColor(pButtonColor));
+            btnbtnInfoDialogOk.Click -= DialogOK_Click;
             btnbtnInfoDialogOk.Click += DialogOK_Click;
 
             btnInfoDialogCancel = hiddenMenu.GetControl<PIButton>("btnInfoDialogCancel");
             btnInfoDialogCancel.SetBackgroundColor(Color.ParseColor(pButtonColor));
+            btnInfoDialogCancel.Click -= DialogCancel_Click;
             btnInfoDialogCancel.Click += DialogCancel_Click;
 
             hiddenMenu.StartAnimation(btm_up);

@@ -541,10 +541,12 @@ namespace CoreForms
 
             btnbtnInfoDialogOk = hiddenMenu.GetControl<PIButton>("btnInfoDialogOk");
             btnbtnInfoDialogOk.SetBackgroundColor(Android.Graphics.Color.ParseColor(pButtonColor));
+            btnbtnInfoDialogOk.Click -= DialogOK_Click;
             btnbtnInfoDialogOk.Click += DialogOK_Click;
 
             btnInfoDialogCancel = hiddenMenu.GetControl<PIButton>("btnInfoDialogCancel");
             btnInfoDialogCancel.SetBackgroundColor(Android.Graphics.Color.ParseColor(pButtonColor));
+            btnInfoDialogCancel.Click -= DialogCancel_Click;
             btnInfoDialogCancel.Click += DialogCancel_Click;
 
 
