@@ -344,9 +344,14 @@ namespace CoreForms
             torchOn = false;
             SetTorch(torchOn);
 
-            // Every photo taken in this session is written to disk with a fresh guid. The gallery
-            // then works only with these guids, and the raw bytes stay in photoDatas.
-            galleryList = SavePhotosToFile(photoDatas);
+            // Every photo taken since the last OK is written to disk with a fresh guid and added to
+            // the gallery. The gallery then works only with these guids, and photoDatas is emptied.
+            if (galleryList == null)
+            {
+                galleryList = new List<PhotoInfo>();
+            }
+            galleryList.AddRange(SavePhotosToFile(photoDatas));
+            photoDatas.Clear();
 
             if (recyclerView != null)
             {
@@ -415,11 +420,22 @@ namespace CoreForms
             {
                 infoText.pText = sErrorMessage;
             }
-            // A new handler is added on every call without removing the old ones. After the popup
-            // has opened twice, one press runs the continuation twice.
-            hiddenMenu.GetControl<PIButton>("btnInfoDialogOk").Click += (object sender, EventArgs e) => { CloseErrorMessagePopUpDialogAndShowNext(); };
-            hiddenMenu.GetControl<PIButton>("btnInfoDialogCancel").Click += (object sender, EventArgs e) => { CloseErrorMessagePopUpDialog(); };
+            // Any earlier handler is removed before adding it again, so each button has one handler.
+            hiddenMenu.GetControl<PIButton>("btnInfoDialogOk").Click -= BtnInfoDialogOk_Click;
+            hiddenMenu.GetControl<PIButton>("btnInfoDialogOk").Click += BtnInfoDialogOk_Click;
+            hiddenMenu.GetControl<PIButton>("btnInfoDialogCancel").Click -= BtnInfoDialogCancel_Click;
+            hiddenMenu.GetControl<PIButton>("btnInfoDialogCancel").Click += BtnInfoDialogCancel_Click;
             hiddenMenu.StartAnimation(loginToRegister);
+        }
+
+        private void BtnInfoDialogOk_Click(object sender, EventArgs e)
+        {
+            CloseErrorMessagePopUpDialogAndShowNext();
+        }
+
+        private void BtnInfoDialogCancel_Click(object sender, EventArgs e)
+        {
+            CloseErrorMessagePopUpDialog();
         }
 
         private void CloseErrorMessagePopUpDialogAndShowNext()

@@ -292,17 +292,20 @@ namespace CoreForms
             if (lblErrorMessage != null)
                 lblErrorMessage.pText = sErrorMessage;
             PIButton btnCancel = hiddenMenu.GetControl<PIButton>("btnInfoDialogCancel");
-            // The handlers are added again each time the popup opens. After several opens, one tap
-            // runs CloseErrorMessagePopUpDialog several times.
-            hiddenMenu.GetControl<PIButton>("btnInfoDialogOk").Click += (sender, e) =>
-            {
-                CloseErrorMessagePopUpDialog(true);
-            };
-            btnCancel.Click += (sender, e) =>
-            {
-                CloseErrorMessagePopUpDialog(false);
-            };
+            // Any earlier handler is removed before adding it again, so each button has one handler.
+            hiddenMenu.GetControl<PIButton>("btnInfoDialogOk").Click -= BtnInfoDialogOk_Click;
+            hiddenMenu.GetControl<PIButton>("btnInfoDialogOk").Click += BtnInfoDialogOk_Click;
+            btnCancel.Click -= BtnInfoDialogCancel_Click;
+            btnCancel.Click += BtnInfoDialogCancel_Click;
             this.hiddenMenu.StartAnimation(animation);
+        }
+        private void BtnInfoDialogOk_Click(object sender, EventArgs e)
+        {
+            CloseErrorMessagePopUpDialog(true);
+        }
+        private void BtnInfoDialogCancel_Click(object sender, EventArgs e)
+        {
+            CloseErrorMessagePopUpDialog(false);
         }
         /// <summary>
         /// The consent is saved on the device record under the database lock before it is reported

@@ -172,15 +172,22 @@ namespace CoreForms
                 lblInfo.pText = GetRes("CancelTrailerChange");
             }
    
-            // A handler is added every time the dialog opens, so after several opens one button
-            // press runs CloseErrorMessagePopUpDialog several times.
-            hiddenMenu.GetControl<PIButton>("btnInfoDialogOk").Click += delegate {
-                CloseErrorMessagePopUpDialog(true);
-            };
-            hiddenMenu.GetControl<PIButton>("btnInfoDialogCancel").Click += delegate {
-                CloseErrorMessagePopUpDialog(false);
-            };
+            // Any earlier handler is removed before adding it again, so each button has one handler.
+            hiddenMenu.GetControl<PIButton>("btnInfoDialogOk").Click -= BtnInfoDialogOk_Click;
+            hiddenMenu.GetControl<PIButton>("btnInfoDialogOk").Click += BtnInfoDialogOk_Click;
+            hiddenMenu.GetControl<PIButton>("btnInfoDialogCancel").Click -= BtnInfoDialogCancel_Click;
+            hiddenMenu.GetControl<PIButton>("btnInfoDialogCancel").Click += BtnInfoDialogCancel_Click;
             hiddenMenu.StartAnimation(anim);
+        }
+
+        private void BtnInfoDialogOk_Click(object sender, EventArgs e)
+        {
+            CloseErrorMessagePopUpDialog(true);
+        }
+
+        private void BtnInfoDialogCancel_Click(object sender, EventArgs e)
+        {
+            CloseErrorMessagePopUpDialog(false);
         }
 
         private void BtnNext_Click(object sender, EventArgs e)
