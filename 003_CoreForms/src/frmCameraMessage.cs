@@ -142,10 +142,10 @@ namespace CoreForms
       torchOn = false;
       SetTorch(torchOn);
 
-      // Each press writes every photo in photoDatas to a new file under a fresh guid, and
-      // photoDatas is never cleared, so going back and pressing OK again writes the earlier photos
-      // a second time.
-      galleryList = SavePhotosToFile(photoDatas);
+      // Each press writes the photos taken since the last press to new files under fresh guids and
+      // adds them to the gallery, then clears photoDatas so earlier photos are not written again.
+      galleryList = (galleryList ?? new List<PhotoInfo>()).Concat(SavePhotosToFile(photoDatas)).ToList();
+      photoDatas.Clear();
 
       if (recyclerView != null)
       {
