@@ -126,7 +126,7 @@ namespace CoreForms
 
         /// <summary>
         /// Screens at least 2400 pixels high show the accept button as soon as a page finishes.
-        /// Smaller screens hide it again, even if a scroll or the timer had already revealed it.
+        /// Smaller screens hide it again until a scroll or the restarted timer reveals it.
         /// </summary>
         private void StartAction(int contView)
         {
@@ -134,6 +134,7 @@ namespace CoreForms
             {
                 RunOnUiThread(() => {
                     btnAccept.Visibility = ViewStates.Invisible;
+                    myTimer?.Start();
                 });
             }
             else
