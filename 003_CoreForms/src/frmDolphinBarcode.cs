@@ -70,6 +70,9 @@ namespace CoreForms
             {
                 Close(true);
             };
+            // However the form closes (its buttons, or the caller once a code was read), the
+            // scanner is released.
+            FormClosed += (sender, e) => ReleaseScanner();
 
 
             // Creating the manager is asynchronous; the reader is only built in
@@ -108,6 +111,7 @@ namespace CoreForms
 
             public void OnCreated(AidcManager p0)
             {
+                ReleaseScanner();
                 manager = p0;
 
                 // create the barcode reader for Imager scanner 
@@ -139,8 +143,8 @@ namespace CoreForms
             }
         }
         /// <summary>
-        /// The listener is registered before the reader is claimed. Each call adds another listener
-        /// to the static reader.
+        /// The listener is registered before the reader is claimed. Each call adds a listener
+        /// to the current reader.
         /// </summary>
         private static void StartClaiming()
         {
@@ -149,6 +153,20 @@ namespace CoreForms
 
             // claim scanner
             barcodeReader.Claim();
+        }
+        private static void ReleaseScanner()
+        {
+            if (barcodeReader != null)
+            {
+                barcodeReader.Release();
+                barcodeReader.Close();
+                barcodeReader = null;
+            }
+            if (manager != null)
+            {
+                manager.Close();
+                manager = null;
+            }
         }
         public static void UpdateButton(string sBarcode)
         {

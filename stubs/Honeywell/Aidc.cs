@@ -19,6 +19,7 @@ namespace Com.Honeywell.Aidc
         public static void Create(Context context, ICreatedCallback callback) => StandIn.Post(() => callback.OnCreated(new AidcManager(context)));
 
         public BarcodeReader CreateBarcodeReader() => new BarcodeReader();
+        public void Close() { }
     }
 
     public partial class BarcodeReader : Java.Lang.Object
@@ -50,9 +51,13 @@ namespace Com.Honeywell.Aidc
         }
 
         public void AddBarcodeListener(IBarcodeListener listener) { lock (s_lock) m_listeners.Add(listener); }
+        public void RemoveBarcodeListener(IBarcodeListener listener) { lock (s_lock) m_listeners.Remove(listener); }
 
         // The scanner serves one reader at a time: a claim takes it over from the reader that held it.
         public void Claim() { lock (s_lock) s_claimed = this; }
+        // Release gives the scanner up; Close ends the reader.
+        public void Release() { lock (s_lock) if (s_claimed == this) s_claimed = null; }
+        public void Close() { Release(); lock (s_lock) m_listeners.Clear(); }
 
         // A trigger pull on the device (host command): data is what the engine decoded, null or empty when it
         // decoded nothing. Answers false when no reader takes the trigger.
