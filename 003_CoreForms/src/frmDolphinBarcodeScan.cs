@@ -47,6 +47,7 @@ namespace CoreForms
         public static PIFrameLayout frameLayout;
         public Action<List<CBarcode>> BarcodeReadingFinish;
         private static Com.Honeywell.Aidc.BarcodeReader barcodeReader;
+        private static BarcodeListener barcodeListener;
         public static AidcManager manager;
 
         public override void InitForm()
@@ -88,8 +89,7 @@ namespace CoreForms
 
             // The reader is created asynchronously in CreateCallback, so on a first open
             // barcodeReader is still null here and the trigger mode below is skipped; it only
-            // applies when a reader from an earlier form instance is still held in the static
-            // field.
+            // applies when a reader is already held in the static field.
             AidcManager.Create(GetMForm(), new CreateCallback());
 
             if (barcodeReader != null)
@@ -115,7 +115,8 @@ namespace CoreForms
         /// </summary>
         private static void StartClaiming()
         {
-            barcodeReader.AddBarcodeListener(new BarcodeListener(UpdateButton));
+            barcodeListener = new BarcodeListener(UpdateButton);
+            barcodeReader.AddBarcodeListener(barcodeListener);
             barcodeReader.Claim();
         }
 
@@ -287,6 +288,23 @@ namespace CoreForms
             // EditClick is a shared static hook; clearing it on close keeps menu clicks from
             // reaching this form after another form has taken over.
             BurgerAdapter_Base.EditClick = null;
+
+            if (barcodeReader != null)
+            {
+                if (barcodeListener != null)
+                {
+                    barcodeReader.RemoveBarcodeListener(barcodeListener);
+                    barcodeListener = null;
+                }
+                barcodeReader.Release();
+                barcodeReader.Close();
+                barcodeReader = null;
+            }
+            if (manager != null)
+            {
+                manager.Close();
+                manager = null;
+            }
         } 
         void FrmBarcodeScan_FormShown(object sender, EventArgs e)
         {

@@ -163,9 +163,23 @@ public class frmDolphinBarcodeScanMaster : PIForm
         ordersScanText.pText = $"{m_pxlBarcodes.Count} / {pInstance.pTourStopPackageUnits().Count}";
 
         // Reader creation is asynchronous, so on the first open barcodeReader is still null at the
-        // check below, and the trigger property is only set when a reader from an earlier open
-        // exists.
+        // check below, and the trigger property is only set when a reader is still held.
         AidcManager.Create(GetMForm(), new CreateCallbackMaster());
+        // The reader is released and closed with the form, so scans no longer reach it.
+        FormClosed += (sender, e) =>
+        {
+            if (barcodeReader != null)
+            {
+                barcodeReader.Release();
+                barcodeReader.Close();
+                barcodeReader = null;
+            }
+            if (manager != null)
+            {
+                manager.Close();
+                manager = null;
+            }
+        };
         if (barcodeReader != null)
         {
             try
