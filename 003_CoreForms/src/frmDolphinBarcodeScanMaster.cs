@@ -93,7 +93,7 @@ public class frmDolphinBarcodeScanMaster : PIForm
     {
         pInstance = this;
         // For these customer settings, colours come from the unit's app colour set. If that set is
-        // null, the colours stay null and Color.ParseColor below receives null.
+        // null, the unit's own colours are used instead.
         if (Application.peCustomerSetting == Application.ECustomerSetting.QUAVEVIO ||
             Application.peCustomerSetting == Application.ECustomerSetting.TEST2)
         {
@@ -103,6 +103,12 @@ public class frmDolphinBarcodeScanMaster : PIForm
                 pItemColor = color.psPopupBackgroundColor;
                 pTextColor = color.psButtonTextColor;
                 pButtonColor = color.psButtonColor;
+            }
+            else
+            {
+                pItemColor = CDriver.GetCurrentDriver().pOU.psColor;
+                pTextColor = CDriver.GetCurrentDriver().pOU.psTextColor;
+                pButtonColor = CDriver.GetCurrentDriver().pOU.psColor;
             }
         }
         else
@@ -364,7 +370,7 @@ public class frmDolphinBarcodeScanMaster : PIForm
         packageScan        = (frmPackageScanItem)CreateForm(typeof(frmPackageScanItem));
         packageScan.pBarcode = barcode;
         CPackageUnit package = pTourStopPackageUnits().Where(p => p.psBarcode == item).FirstOrDefault();
-        if (package != null)
+        if (package != null && package.pPosition != null)
             packageScan.pOrder = package.pPosition.pOrder;
         packageScan.pDeleteAction = PackageDeleteAction;
         packageScan.pSaveAction   = PackageSaveAction;
@@ -460,7 +466,15 @@ public class frmDolphinBarcodeScanMaster : PIForm
             barcode.pbIsDamaged = pInstance.isDamaged;
             barcode.psBarcode   = txtBarcode.Text;
             barcode.pbFound     = true;
-            if (CheckBarcodeScan(barcode))
+            if (m_pxlBarcodes.Any(b => b.psBarcode == barcode.psBarcode))
+            {
+                lblBarcodeScanInfo1.SetHTMLBackgroundColor("#990000");
+                lblBarcodeScanInfo1.pText = barcode.psBarcode;
+                lblBarcodeScanInfo2.pText = GetRes("PackageScanAllreadyScanned");
+                lblBarcodeScanInfo2.SetHTMLBackgroundColor("#990000");
+                playSound(GetMForm());
+            }
+            else if (CheckBarcodeScan(barcode))
             {
                 PIDevice.Vibrate();
                 BarcodeUpdate(barcode);
