@@ -194,6 +194,17 @@ namespace CoreForms
                 
         private void FrmBarcodeScanMaster_FormClosed(object sender, EventArgs e)
         {
+            if (barcodeReader != null)
+            {
+                barcodeReader.Release();
+                barcodeReader.Close();
+                barcodeReader = null;
+            }
+            if (manager != null)
+            {
+                manager.Close();
+                manager = null;
+            }
         }
         
         private void BtnGoBack_Click(object sender, EventArgs e)
@@ -233,8 +244,17 @@ namespace CoreForms
         private void GetTransportOrderAction()
         {
             // Uses the code added last, from the scanner or from manual entry. If the list is
-            // empty, LastOrDefault gives null and the property access throws on the worker thread.
-            string xmlTransportOrders = PIDevice.GetTransportOrderWithSearchFromService(m_pxlBarcodes.LastOrDefault().psBarcode);
+            // empty, the dialog is closed and no lookup is made.
+            CBarcode lastBarcode = m_pxlBarcodes.LastOrDefault();
+            if (lastBarcode == null)
+            {
+                RunOnUiThread(()=> {
+                    this.waitingDialog.Close(true);
+                    this.FinishAction();
+                });
+                return;
+            }
+            string xmlTransportOrders = PIDevice.GetTransportOrderWithSearchFromService(lastBarcode.psBarcode);
                 
 
                 // The return code is checked before the empty-string test. The empty case is only
@@ -350,7 +370,7 @@ namespace CoreForms
                         // The comparison with "1" already yields false for null, so the null test
                         // changes nothing. Any value other than "1" counts as false.
                         dataTableTO.pbIsOnLocationStart = (orderNode.GetTextSafe("IsOnLocationStart") != null && orderNode.GetTextSafe("IsOnLocationStart") == "1");
-                        dataTableTO.pbHasArrivedLocationEnd = (orderNode.GetTextSafe("HasLeftLocationStart") != null && orderNode.GetTextSafe("HasLeftLocationStart") == "1");
+                        dataTableTO.pbHasArrivedLocationEnd = (orderNode.GetTextSafe("HasArrivedLocationEnd") != null && orderNode.GetTextSafe("HasArrivedLocationEnd") == "1");
                         dataTableTO.pbHasLeftLocationStart = (orderNode.GetTextSafe("HasLeftLocationStart") != null && orderNode.GetTextSafe("HasLeftLocationStart") == "1");
                         dataTableTO.pi2NoOfTrailerChanges = orderNode.GetTextSafe("NoOfTrailerChanges").ToInt();
                         dataTableTO.pi4ExternalOId = orderNode.GetTextSafe("ExternalOId").ToInt();
@@ -1416,7 +1436,7 @@ namespace CoreForms
                 barcodeReader = manager.CreateBarcodeReader();
 
                 // The reader is created and claimed only in this callback. The null check in
-                // InitForm only finds a reader left over from an earlier opening of the form.
+                // InitForm finds no reader, as the reader is closed when the form closes.
                 StartClaiming();
             }
         }
