@@ -84,10 +84,13 @@ namespace CoreForms
 
         /// <summary>
         /// Relies on OnMapReady having set pGoogleMap; a location arriving before the map is ready
-        /// would hit a null map here.
+        /// is skipped.
         /// </summary>
         void redrawLine(LatLng point)
         {
+            if (pGoogleMap == null)
+                return;
+
             // Clear removes the previous marker, so only the latest position is ever shown.
             pGoogleMap.Clear();
 
