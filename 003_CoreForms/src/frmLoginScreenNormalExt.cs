@@ -732,9 +732,9 @@ namespace CoreForms
                     }
                     );
                 }
-                // This is reached after every registration outcome. With both flags true,
-                // CloseProgressDialog always starts the main form.
-                CloseProgressDialog(true, true, cdriver);
+                // This is reached after every registration outcome. The main form starts only
+                // when registration and every loading step succeeded.
+                CloseProgressDialog(pbRegisterResult && resultCode == PIDevice.EResultCodes.Ok, true, cdriver);
             }, true, name);
         }
 
