@@ -77,6 +77,12 @@ namespace CoreForms
                         pTextColor = color.psButtonTextColor;
                         pButtonColor = color.psButtonColor;
                     }
+                    else
+                    {
+                        pItemColor = CDriver.GetCurrentDriver().pOU.psColor;
+                        pTextColor = CDriver.GetCurrentDriver().pOU.psTextColor;
+                        pButtonColor = CDriver.GetCurrentDriver().pOU.psColor;
+                    }
                 }
                 else
                 {

@@ -36,7 +36,7 @@ namespace CoreForms
         public override void InitForm()
 		{
             // These customer settings take their colours from the app colour set; if that set is
-            // null, all three colours stay null and the toolbar ParseColor below will throw.
+            // null, the unit's own colours are used as for the other settings.
             if (Application.peCustomerSetting == Application.ECustomerSetting.QUAVEVIO || Application.peCustomerSetting == Application.ECustomerSetting.TEST2 || Application.peCustomerSetting == Application.ECustomerSetting.JALVARO)
             {
                 CAppColor orderColor = CDriver.GetCurrentDriver().pOU.GetAppColor;
@@ -45,6 +45,11 @@ namespace CoreForms
                     pItemColor = orderColor.psPopupBackgroundColor;
                     pTextColor = orderColor.psButtonTextColor;
                     pButtonColor = orderColor.psButtonColor;
+                }
+                else
+                {
+                    pItemColor = CDriver.GetCurrentDriver().pOU.psColor;
+                    pTextColor = CDriver.GetCurrentDriver().pOU.psTextColor;
                 }
             }
             else

@@ -129,8 +129,9 @@ namespace CoreForms
         {
             mainLogo = GetControl<PIImage>("mainLogo");
             pInstance = this;
-            // QUAVEVIO, TEST2 and JALVARO take colors only from CAppColor. The default branch falls
-            // back to the organisation unit colors for each missing value.
+            // QUAVEVIO, TEST2 and JALVARO take colors from CAppColor, or the organisation unit colors
+            // when there is none. The default branch falls back to the organisation unit colors for
+            // each missing value.
             if (Application.peCustomerSetting == Application.ECustomerSetting.QUAVEVIO || Application.peCustomerSetting == Application.ECustomerSetting.TEST2)
             {
                 CAppColor appColor = CDriver.GetCurrentDriver().pOU.GetAppColor;
@@ -139,6 +140,12 @@ namespace CoreForms
                     pItemColor = appColor.psPopupBackgroundColor;
                     pTextColor = appColor.psButtonTextColor;
                     pButtonColor = appColor.psButtonColor;
+                }
+                else
+                {
+                    pItemColor = CDriver.GetCurrentDriver().pOU.psColor;
+                    pTextColor = CDriver.GetCurrentDriver().pOU.psTextColor;
+                    pButtonColor = CDriver.GetCurrentDriver().pOU.psColor;
                 }
                 mainLogo.SetImageResource("quavevio_mainlogo");
             }
@@ -150,6 +157,12 @@ namespace CoreForms
                     pItemColor = appColor2.psPopupBackgroundColor;
                     pTextColor = appColor2.psButtonTextColor;
                     pButtonColor = appColor2.psButtonColor;
+                }
+                else
+                {
+                    pItemColor = CDriver.GetCurrentDriver().pOU.psColor;
+                    pTextColor = CDriver.GetCurrentDriver().pOU.psTextColor;
+                    pButtonColor = CDriver.GetCurrentDriver().pOU.psColor;
                 }
                 mainLogo.SetImageResource("jalvaro_mainlogo");
             }

@@ -57,7 +57,7 @@ namespace CoreForms
         public override void InitForm()
         {
             // These three customer settings take their colours from the OU app colour set; if it
-            // is null, the colour fields stay null and the ParseColor calls below will fail.
+            // is null, the OU's own colours are used as for the other settings.
             if (Application.peCustomerSetting == Application.ECustomerSetting.QUAVEVIO || Application.peCustomerSetting == Application.ECustomerSetting.TEST2 || Application.peCustomerSetting == Application.ECustomerSetting.JALVARO)
             {
                 CAppColor appColor = CDriver.GetCurrentDriver().pOU.GetAppColor;
@@ -66,6 +66,12 @@ namespace CoreForms
                     pItemColor = appColor.psPopupBackgroundColor;
                     pTextColor = appColor.psButtonTextColor;
                     pButtonColor = appColor.psButtonColor;
+                }
+                else
+                {
+                    pItemColor = CDriver.GetCurrentDriver().pOU.psColor;
+                    pTextColor = CDriver.GetCurrentDriver().pOU.psTextColor;
+                    pButtonColor = CDriver.GetCurrentDriver().pOU.psColor;
                 }
             }
             else
