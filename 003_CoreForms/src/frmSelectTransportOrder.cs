@@ -31,8 +31,7 @@ namespace CoreForms
         public override void InitForm()
         {
             // These three customer settings take their colours from the unit's app colour record;
-            // if that record is null the colours stay null and the ParseColor calls below receive
-            // null.
+            // if that record is null the unit's own colours are used instead.
             if (Application.peCustomerSetting == Application.ECustomerSetting.QUAVEVIO || Application.peCustomerSetting == Application.ECustomerSetting.TEST2 || Application.peCustomerSetting == Application.ECustomerSetting.JALVARO)
             {
                 CAppColor color = CDriver.GetCurrentDriver().pOU.GetAppColor;
@@ -41,6 +40,12 @@ namespace CoreForms
                     pItemColor = color.psPopupBackgroundColor;
                     pTextColor = color.psButtonTextColor;
                     pButtonColor = color.psButtonColor;
+                }
+                else
+                {
+                    pItemColor = CDriver.GetCurrentDriver().pOU.psColor;
+                    pTextColor = CDriver.GetCurrentDriver().pOU.psTextColor;
+                    pButtonColor = CDriver.GetCurrentDriver().pOU.psColor;
                 }
             }
             else
