@@ -35,7 +35,7 @@ namespace CoreForms
         public override void InitForm()
         {
             // For these three customer settings the colours come from the driver's app colour
-            // object. If that object is null, the colour fields keep their current values.
+            // object. If that object is null, the item and text colours fall back to the unit colours.
             // pButtonColor is only set in this branch.
             if (Application.peCustomerSetting == Application.ECustomerSetting.QUAVEVIO
                 || Application.peCustomerSetting == Application.ECustomerSetting.TEST2
@@ -48,6 +48,11 @@ namespace CoreForms
                     pItemColor = appColor.psPopupBackgroundColor;
                     pTextColor = appColor.psButtonTextColor;
                     pButtonColor = appColor.psButtonColor;
+                }
+                else
+                {
+                    pItemColor = CDriver.GetCurrentDriver().pOU.psColor;
+                    pTextColor = CDriver.GetCurrentDriver().pOU.psTextColor;
                 }
             }
             else
