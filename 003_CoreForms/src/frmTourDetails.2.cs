@@ -220,10 +220,10 @@ namespace CoreForms
                                 }
                             }
 
-                            // count also increases for cancelled stops. So if a cancelled stop
-                            // comes before the first open stop in sequence, every open stop is
-                            // shown as Hidden.
-                            count++;
+                            // count only increases for open stops, so the first open stop is
+                            // shown as Normal even if cancelled stops come before it.
+                            if (tstop.peStatus != CTourStop.EStatus.STORNO)
+                                count++;
                         }
                         else
                         {
