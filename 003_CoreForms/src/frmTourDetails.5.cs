@@ -483,14 +483,15 @@ namespace CoreForms
         private void SetScanShipmentStatus(ButtonEventWithParameter withPara, bool pickup = false)
         {
             ELViewPager secondPager = (ELViewPager)pager.pView.FindViewById(PIResourceExternal.GetId("view_pagerall"));
-            // Zero is passed as hiddenCount, so hidden or cancelled items do not count toward
-            // finishing the stop on this path.
-            if (CheckOrdersForTourStopFinish(actuellTour.pTourStop, 0))
+            // Hidden or cancelled items are counted as on the other paths, so they count toward
+            // finishing the stop on this path too.
+            var countDamage = actuellTour.pTourItem.pxlDataItemOrderView.Where(o => o.pbIsHidden == true || o.pbIsStorno == true).ToList().Count;
+            if (CheckOrdersForTourStopFinish(actuellTour.pTourStop, countDamage))
             {
                 if (actuellTour.pTourStop.pxlShipments.Count > 0)
                 {
                     menuLayout.SetDefaultSignatureHeight();
-                    secondPager.SetCurrentItem(2, true);
+                    secondPager.SetCurrentItem(4, true);
                     ((TextView)secondPager.FindViewById(PIResourceExternal.GetId("InfoDialog"))).Text = GetRes("OrderSendTourStopStatus");
                     btnOkDialog = (ImageButton)secondPager.FindViewById(PIResourceExternal.GetId("btnInfoDialogOk"));
                     btnCancelDialog = (ImageButton)secondPager.FindViewById(PIResourceExternal.GetId("btnInfoDialogCancel"));
