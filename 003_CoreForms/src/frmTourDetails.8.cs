@@ -324,18 +324,18 @@ namespace CoreForms
         /// </summary>
         public void SendStatus(ButtonEventWithParameter withPara, List<DatabaseLib.COrder> choosenOrders = null, bool isTransportOrderStatus = false, string reason = "")
         {
+            CTourStop callerTourStop = actuellTour?.pTourStop;
             new Thread(new ThreadStart(delegate
             {
-                // When orders are given, the status is tied to the current stop's server OId. That
-                // means actuellTour.pTourStop must still be set when the thread runs, even though
-                // WaitingAction clears it after calling this method.
+                // When orders are given, the status is tied to the server OId of the stop that was
+                // current when this method was called, even if WaitingAction clears it afterwards.
                 if (choosenOrders != null && choosenOrders.Count > 0)
                 {
                     int iTransportOrderOID = 0;
 
                     // Despite the variable's name, it holds the tour stop's server id, not a
                     // transport order id.
-                    iTransportOrderOID = actuellTour.pTourStop.pi4ServerOId;
+                    iTransportOrderOID = callerTourStop.pi4ServerOId;
                     if (withPara.pbHasLoadingStatus)
                     {
                         // Pickups use a separate loading status code
@@ -358,7 +358,7 @@ namespace CoreForms
                             withPara.psExtraValue, withPara.psExtraValue2, false, reason, withPara.pxlSignatures,
                             withPara.pbHiddenStatus, withPara.pbShipStatus);
                     }
-                    CTourStop tourStop = actuellTour.pTourStop;
+                    CTourStop tourStop = callerTourStop;
                     // Finished statuses save their icon on the stop. Arrived statuses save it on
                     // each chosen order. Other status types change no icon.
                     if (tourStop != null && withPara.peStatusType == CStatusCode.EStatusType.PositionStatus)
@@ -405,13 +405,13 @@ namespace CoreForms
                         });
                     }
 
-                    // If tOrder is null, SelectedOrders is empty, FirstOrDefault returns null, and
-                    // reading peOrderType would throw on this thread.
+                    // If tOrder is null, SelectedOrders is empty and FirstOrDefault returns null, so
+                    // the non-pickup status code is used.
                     if (withPara.pbHasLoadingStatus)
                     {
                        
 
-                        if (SelectedOrders.FirstOrDefault().peOrderType == COrder.EOrderType.Pickup)
+                        if (SelectedOrders.FirstOrDefault()?.peOrderType == COrder.EOrderType.Pickup)
                         {
                             // -1 is passed instead of a stop id, and the true flag marks this as a
                             // transport-order-level status. The hidden and ship flags are always
