@@ -97,6 +97,12 @@ namespace CoreForms
 					pButtonColor = appColor.psButtonColor;
 
 				}
+				else
+				{
+					pItemColor = CDriver.GetCurrentDriver().pOU.psColor;
+					pTextColor = CDriver.GetCurrentDriver().pOU.psTextColor;
+					pButtonColor = CDriver.GetCurrentDriver().pOU.psColor;
+				}
 			}
 			else
 			{
@@ -234,8 +240,8 @@ namespace CoreForms
 						{
 							// With stop changes disabled, only the first non-cancelled stop in
 							// sequence order is shown normally and later ones are hidden.
-							// Cancelled stops still count toward i, so a leading STORNO stop uses
-							// up the i == 0 slot and every non-cancelled stop after it is hidden.
+							// Cancelled stops do not count toward i, so a leading STORNO stop does
+							// not use up the i == 0 slot.
 							if (i == 0)
 							{
 								lsTourStops.Add(new DataItemTourView(item.pi4OId, DataItemTourView.ETourStopViewType.Normal));                            
@@ -244,8 +250,8 @@ namespace CoreForms
 							{
 								lsTourStops.Add(new DataItemTourView(item.pi4OId, DataItemTourView.ETourStopViewType.Hidden));
 							}
+							i++;
 						}
-						i++;
 					}
 					else
 					{
