@@ -137,10 +137,12 @@ namespace CoreForms
             this.FormClosed += FrmBarcodeScan_FormClosed;
 
             // Top-Border Farbe setzen
-            GetMForm().FindViewById<LinearLayout>(PIResourceExternal.GetId("layTitle")).SetBackgroundColor(Android.Graphics.Color.ParseColor(pButtonColor));
+            if (pButtonColor != null)
+                GetMForm().FindViewById<LinearLayout>(PIResourceExternal.GetId("layTitle")).SetBackgroundColor(Android.Graphics.Color.ParseColor(pButtonColor));
 
             btnGoBack = GetMForm().FindViewById<ImageButton>(PIResourceExternal.GetId("btnGoBack"));
-            btnGoBack.SetBackgroundColor(Android.Graphics.Color.ParseColor(pButtonColor));
+            if (pButtonColor != null)
+                btnGoBack.SetBackgroundColor(Android.Graphics.Color.ParseColor(pButtonColor));
 
             btnGoBack.Click += BtnGoBack_Click;
             lblTitle = GetMForm().FindViewById<TextView>(PIResourceExternal.GetId("lblTitle"));
@@ -154,10 +156,12 @@ namespace CoreForms
             btnOk = GetMForm().FindViewById<ImageButton>(PIResourceExternal.GetId("btnOk"));
 
             btnKeyboard.Click += BtnKeyboard_Click;
-            btnKeyboard.SetBackgroundColor(Android.Graphics.Color.ParseColor(pButtonColor));
+            if (pButtonColor != null)
+                btnKeyboard.SetBackgroundColor(Android.Graphics.Color.ParseColor(pButtonColor));
 
             btnOk.Click += BtnOk_Click;
-            btnOk.SetBackgroundColor(Android.Graphics.Color.ParseColor(pButtonColor));
+            if (pButtonColor != null)
+                btnOk.SetBackgroundColor(Android.Graphics.Color.ParseColor(pButtonColor));
 
             listView1 = GetMForm().FindViewById<ListView>(PIResourceExternal.GetId("listView1"));
 
@@ -1179,9 +1183,10 @@ namespace CoreForms
             }
             catch (Exception ex)
             {
-                // Any failure ends the import, and the rows already inserted stay in place. The
-                // entries collected so far are still returned and reported to the server.
+                // Any failure ends the import, and the rows already inserted stay in place. No
+                // entries are returned, so none is reported to the server.
                 Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR,"Exception insert order xml: " + ex.StackTrace));
+                return null;
             }
 
             return toRethink;

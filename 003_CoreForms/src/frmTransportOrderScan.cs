@@ -133,10 +133,12 @@ namespace CoreForms
 
 			this.FormShown += FrmBarcodeScan_FormShown;
 			this.FormClosed += FrmBarcodeScan_FormClosed;
-			((View)zxingOverlay.FindViewById<LinearLayout>(PIResourceExternal.GetId("layTitle"))).SetBackgroundColor(Android.Graphics.Color.ParseColor(this.pButtonColor));
+			if (this.pButtonColor != null)
+				((View)zxingOverlay.FindViewById<LinearLayout>(PIResourceExternal.GetId("layTitle"))).SetBackgroundColor(Android.Graphics.Color.ParseColor(this.pButtonColor));
 
 			btnGoBack = zxingOverlay.FindViewById<ImageButton>(PIResourceExternal.GetId("btnGoBack"));
-			((ImageButton)btnGoBack).SetBackgroundColor(Android.Graphics.Color.ParseColor(this.pButtonColor));
+			if (this.pButtonColor != null)
+				((ImageButton)btnGoBack).SetBackgroundColor(Android.Graphics.Color.ParseColor(this.pButtonColor));
 			btnGoBack.Click += BtnGoBack_Click;
 
 			this.lblTitle = this.zxingOverlay.FindViewById<TextView>(PIResourceExternal.GetId("lblTitle"));
@@ -151,10 +153,12 @@ namespace CoreForms
 
 
 			btnKeyboard.Click += BtnKeyboard_Click;
-			((ImageButton)btnKeyboard).SetBackgroundColor(Android.Graphics.Color.ParseColor(this.pButtonColor));
+			if (this.pButtonColor != null)
+				((ImageButton)btnKeyboard).SetBackgroundColor(Android.Graphics.Color.ParseColor(this.pButtonColor));
 
 			btnOk.Click += BtnOk_Click;
-			((ImageButton)btnOk).SetBackgroundColor(Android.Graphics.Color.ParseColor(this.pButtonColor));
+			if (this.pButtonColor != null)
+				((ImageButton)btnOk).SetBackgroundColor(Android.Graphics.Color.ParseColor(this.pButtonColor));
 
 			listView1 = (ListView)zxingOverlay.FindViewById<ListView>(PIResourceExternal.GetId("listView1"));
 			items = new List<BarcodeItem>();
@@ -240,8 +244,14 @@ namespace CoreForms
 		private void GetTransportOrderAction()
 		{
 			// This uses the most recent scanned barcode. The list is filled by ResultAction, and
-			// an empty list makes LastOrDefault return null, which throws here.
-			string res = PIDevice.GetTransportOrderWithSearchFromService(m_pxlBarcodes.LastOrDefault().psBarcode);
+			// an empty list closes the dialog and the scanner without a lookup.
+			CBarcode lastBarcode = m_pxlBarcodes.LastOrDefault();
+			if (lastBarcode == null)
+			{
+				RunOnUiThread(() => { waitingDialog.Close(true); scanner.FinishForm(); scanner.Cancel(); if (t1 != null) t1.Dispose(); return; });
+				return;
+			}
+			string res = PIDevice.GetTransportOrderWithSearchFromService(lastBarcode.psBarcode);
 
 			// This runs on the waiting dialog's action, not on the UI thread. For that reason
 			// every exit path closes the dialog and the scanner through RunOnUiThread.
@@ -338,7 +348,7 @@ namespace CoreForms
 						cTransportOrder.psTransportStart = node.GetTextSafe("TransportStart");
 
 						cTransportOrder.pbIsOnLocationStart = node.GetTextSafe("IsOnLocationStart") == "1" ? true : false;
-						cTransportOrder.pbHasArrivedLocationEnd = node.GetTextSafe("HasLeftLocationStart") == "1" ? true : false;
+						cTransportOrder.pbHasArrivedLocationEnd = node.GetTextSafe("HasArrivedLocationEnd") == "1" ? true : false;
 						cTransportOrder.pbHasLeftLocationStart = node.GetTextSafe("HasLeftLocationStart") == "1" ? true : false;
 
 						cTransportOrder.pi2NoOfTrailerChanges = node.GetTextSafe("NoOfTrailerChanges").ToInt();
@@ -1063,9 +1073,9 @@ namespace CoreForms
 			catch (Exception e)
 			{
 				// Any failure stops the import at that point, and rows already inserted stay in
-				// the database. Only the stack trace is logged, and the ids collected so far are
-				// still returned.
+				// the database. Only the stack trace is logged, and no ids are returned.
 				Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, "Exception insert order xml: "+e.StackTrace));
+				return null;
 			}
 
 			return toReturnIDs;
