@@ -68,6 +68,7 @@ namespace CoreForms
 
         private void BtnAccept_Click(object sender, EventArgs e)
         {
+            ReleasePlayer();
             Close(true);
         }
 
@@ -78,14 +79,27 @@ namespace CoreForms
             string link = string.Format(psUrl, Application.pAppLanguage);
             var path = Android.Net.Uri.Parse(link);
 
+            ReleasePlayer();
             mediaPlayer = new MediaPlayer();
             mediaPlayer.SetDataSource(GetMForm(), path);
+            if (videoPlayer.Holder.Surface != null && videoPlayer.Holder.Surface.IsValid)
+            {
+                mediaPlayer.SetDisplay(videoPlayer.Holder);
+            }
 
-            // Prepare is synchronous and runs on the UI thread here, so a slow network source
-            // blocks the form until the stream is ready.
-            mediaPlayer.Prepare();
+            // Prepare runs asynchronously; playback starts in OnPrepared once the stream is ready.
             mediaPlayer.Looping = true;
-            mediaPlayer.Start();
+            mediaPlayer.SetOnPreparedListener(this);
+            mediaPlayer.PrepareAsync();
+        }
+
+        private void ReleasePlayer()
+        {
+            if (mediaPlayer != null)
+            {
+                mediaPlayer.Release();
+                mediaPlayer = null;
+            }
         }
 
         private void ImgLanguage_Click(object sender, EventArgs e)
@@ -156,7 +170,7 @@ namespace CoreForms
 
         public void OnPrepared(MediaPlayer mp)
         {
-
+            mp.Start();
         }
         /// <summary>
         /// The surface is resized to the reported surface size only while playback is running;
@@ -169,20 +183,20 @@ namespace CoreForms
             int videoHeight = height;
 
 
-            if (mediaPlayer.IsPlaying)
+            if (mediaPlayer != null && mediaPlayer.IsPlaying)
             {
                 holder.SetFixedSize(videoWidth, videoHeight);
             }
         }
 
         /// <summary>
-        /// SurfaceCreated can arrive before FormShown has created mediaPlayer; the player must
-        /// exist by then or SetDisplay throws.
+        /// SurfaceCreated can arrive before FormShown has created mediaPlayer; in that case
+        /// FormShown attaches the display itself.
         /// </summary>
         public void SurfaceCreated(ISurfaceHolder holder)
         {
             System.Console.WriteLine("SurfaceCreated");
-            mediaPlayer.SetDisplay(holder);
+            mediaPlayer?.SetDisplay(holder);
         }
 
         public void SurfaceDestroyed(ISurfaceHolder holder)
