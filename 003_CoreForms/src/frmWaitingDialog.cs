@@ -72,7 +72,7 @@ namespace CoreForms
 
                 // Only the no-login path runs the work on a separate thread, and there
                 // pWaitingAction wins over pWaitingAction2. The other path calls pWaitingAction
-                // directly on the UI thread, which throws if only pWaitingAction2 was set.
+                // directly on the UI thread, falling back to pWaitingAction2 when it is not set.
                 if (pbNoLogin)
                 {
                     System.Threading.Thread oWaitingThread = new System.Threading.Thread(delegate ()
@@ -84,8 +84,10 @@ namespace CoreForms
                     });
                     oWaitingThread.Start();
                 }
-                else
+                else if (pWaitingAction != null)
                     pWaitingAction();
+                else
+                    pWaitingAction2(pParams, pViewPager);
             }
             else
                 Close(false);
@@ -117,7 +119,7 @@ namespace CoreForms
         /// </summary>
         public void OnAnimationEnd(Android.Animation.Animator animation)
         {
-            if (!mCanceled)
+            if (!mCanceled && m_image != null && m_image.pImageView.IsAttachedToWindow)
                 animSet.Start();
         }
 
