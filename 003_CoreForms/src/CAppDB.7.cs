@@ -394,7 +394,7 @@ namespace CoreForms
             // handling-instruction dates. The output is "{ts 'yyyy-MM-dd HH:mm:ss.00'}", always
             // with a literal ".00" fraction. The hyphens are escaped so the format string treats
             // them as literal characters.
-            return "{ts '" + dt.ToString("yyyy\\-MM\\-dd HH:mm:ss") + ".00'}";
+            return "{ts '" + dt.ToString("yyyy\\-MM\\-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + ".00'}";
         }
 
         private static string CreateTranspoNetHeader(string tnsSender, string tnsServer)

@@ -233,7 +233,7 @@ namespace CoreForms
         /// </summary>
         public static string FormatAsTNDate(DateTime dt)
         {
-            return "{ts '" + (dt.ToString("yyyy\\-MM\\-dd HH:mm:ss") + ".00'}");
+            return "{ts '" + (dt.ToString("yyyy\\-MM\\-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + ".00'}");
         }
         /// <summary>
         /// Builds the job payload. This needs pTrailerChange and its tour stop, and a current

@@ -172,7 +172,7 @@ namespace DatabaseLib {
         public static string FormatAsTNDate(DateTime dt)
         {
             // The escaped hyphens keep them literal under any culture; HH gives a 24-hour clock.
-            return "{ts '" + dt.ToString("yyyy\\-MM\\-dd HH:mm:ss") + ".00'}";
+            return "{ts '" + dt.ToString("yyyy\\-MM\\-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + ".00'}";
         }
 
         #region Reference LANTEBEXSettings

@@ -2374,7 +2374,7 @@ namespace DatabaseLib
         {
             // Produces an ODBC timestamp literal of the form {ts 'yyyy-MM-dd HH:mm:ss.00'}; a time
             // of 14:05:09 gives "14:05:09.00", and the fraction is always ".00".
-            return "{ts '" + dt.ToString("yyyy\\-MM\\-dd HH:mm:ss") + ".00" + "'}";
+            return "{ts '" + dt.ToString("yyyy\\-MM\\-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + ".00" + "'}";
         }
         private void SendPackageMessage(List<COrder> pxlOrder, bool special)
         {
