@@ -105,12 +105,19 @@ namespace DatabaseLib
         bool downgrade = false;
 
         string currentVersion = GetCurrentVersion().Replace("V", "");
-        string newVersion = CAppVersion.GetAppVersion().psAppVersion.Replace("V", "");
+        var appVersion = CAppVersion.GetAppVersion();
+        if (appVersion == null)
+        {
+            return downgrade;
+        }
+        string newVersion = appVersion.psAppVersion.Replace("V", "");
         List<string> current = new List<string>();
         List<string> newVers = new List<string>();
 
         current = currentVersion.Split(new char[] { '.' }, StringSplitOptions.RemoveEmptyEntries).ToList();
         newVers = newVersion.Split(new char[] { '.' }, StringSplitOptions.RemoveEmptyEntries).ToList();
+        while (current.Count < 3) current.Add("0");
+        while (newVers.Count < 3) newVers.Add("0");
 
         if(current[0].ToInt(0) > newVers[0].ToInt(0))
         {
