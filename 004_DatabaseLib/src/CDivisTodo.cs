@@ -174,7 +174,7 @@ namespace DatabaseLib
             {
                 // Status 1 counts as active here. The list is built inside the lock and is empty,
                 // not null, when nothing matches.
-                xlOrders = CSQL.pDBLocked.Table<CDivisTodo>().Where(ToDo => ToDo.pi4Status == 1).ToList();
+                xlOrders = CSQL.pDBLocked.Table<CDivisTodo>().Where(ToDo => ToDo.pi4Status == 1 && ToDo.pi4Type == i4Type).ToList();
             }
 
             return xlOrders;
