@@ -264,14 +264,16 @@ namespace CoreForms
                                                 // SentTwin only after the second of the pair gets
                                                 // here. The first one to arrive is only moved to
                                                 // Sending and waits for its twin. This check assumes
-                                                // pTwinOrder is set for every ready pickup.
-                                                if (pReferences.pOrder.pTwinOrder.peRecordState == COrder.ERecordState.Work)
+                                                // pTwinOrder is set for every ready pickup. It is
+                                                // read once, as each access runs a new query.
+                                                COrder xTwinOrder = pReferences.pOrder.pTwinOrder;
+                                                if (xTwinOrder.peRecordState == COrder.ERecordState.Work)
                                                 {
                                                     pReferences.pOrder.peRecordState = COrder.ERecordState.Sent;
-                                                    pReferences.pOrder.pTwinOrder.peRecordState = COrder.ERecordState.Sent;
+                                                    xTwinOrder.peRecordState = COrder.ERecordState.Sent;
                                                     using (CSQL.LockDb())
                                                     {
-                                                        CSQL.pDBLocked.Update(pReferences.pOrder.pTwinOrder);
+                                                        CSQL.pDBLocked.Update(xTwinOrder);
                                                     }
                                                 }
                                                 else

@@ -2340,16 +2340,16 @@ namespace DatabaseLib
                     // both halves on.
                     if (xOrder.pTransportOrderType == CTransportOrder.ETransportOrderType.DirectLoad)
                     {
-                        // pTwinOrder runs a fresh query on every access, so the twin read here and
-                        // the twin updated below are separate objects; the state is assigned on
-                        // one and the update is issued on another.
-                        if (xOrder.pTwinOrder.peRecordState == ERecordState.DirectLoadDone)
+                        // pTwinOrder runs a fresh query on every access, so the twin is read once
+                        // and that same object is changed and updated below.
+                        COrder xTwinOrder = xOrder.pTwinOrder;
+                        if (xTwinOrder.peRecordState == ERecordState.DirectLoadDone)
                         {
                             xOrder.peRecordState = ERecordState.DirectLoadDoneComplete;
-                            xOrder.pTwinOrder.peRecordState = ERecordState.DirectLoadDoneComplete;
+                            xTwinOrder.peRecordState = ERecordState.DirectLoadDoneComplete;
                             using (CSQL.LockDb())
                             {
-                                CSQL.pDBLocked.Update(xOrder.pTwinOrder);
+                                CSQL.pDBLocked.Update(xTwinOrder);
                             }
                         }
                         else
