@@ -249,8 +249,8 @@ namespace DatabaseLib
 
         private static Dictionary<string, CStatusCode> m_dicShipmentStatusCodes = null;
         /// <summary>
-        /// Shipment codes without any flagged "DontShowInApp". The filter runs inside the table
-        /// query.
+        /// Shipment codes without any flagged "DontShowInApp". The filter runs in memory after the
+        /// table query.
         /// </summary>
         public static Dictionary<string, CStatusCode> pdicShipmentStatusCodesWithNotPickupSendStatus
         {
@@ -258,17 +258,17 @@ namespace DatabaseLib
             {
                 var activeLanguage = PIResourceStrings.GetActiveLanguage();
 
-                m_dicShipmentStatusCodes = new Dictionary<string, CStatusCode>();
+                var dicShipmentStatusCodes = new Dictionary<string, CStatusCode>();
                 List<CStatusCode> _list = null;
 
                 using (CSQL.LockDb())
-                    _list = CSQL.pDBLocked.Table<CStatusCode>().Where(status => (int)status.peStatusType == 1 && status.psLanguage == activeLanguage && !status.pxlSpecialMeaning.Contains("DontShowInApp")).ToList();
+                    _list = CSQL.pDBLocked.Table<CStatusCode>().Where(status => (int)status.peStatusType == 1 && status.psLanguage == activeLanguage).ToList().Where(status => !status.pxlSpecialMeaning.Contains("DontShowInApp")).ToList();
                 // The "en" fallback applies only when the active language has no rows of this type
                 // at all. It does not apply per single missing code.
                 if (_list.Count == 0)
                 {
                     using (CSQL.LockDb())
-                        _list = CSQL.pDBLocked.Table<CStatusCode>().Where(status => (int)status.peStatusType == 1 && status.psLanguage == "en" && !status.pxlSpecialMeaning.Contains("DontShowInApp")).ToList();
+                        _list = CSQL.pDBLocked.Table<CStatusCode>().Where(status => (int)status.peStatusType == 1 && status.psLanguage == "en").ToList().Where(status => !status.pxlSpecialMeaning.Contains("DontShowInApp")).ToList();
                 }
                 if (_list != null)
                 {
@@ -276,13 +276,13 @@ namespace DatabaseLib
                     {
                         // Dictionary.Add throws if two rows of the same type and language share a
                         // status code.
-                        m_dicShipmentStatusCodes.Add(status.ps4StatusCode, status);
+                        dicShipmentStatusCodes.Add(status.ps4StatusCode, status);
                     }
                 }
 
-                // Rebuilt into a new dictionary in ascending pi4Orderseq order. The static field
-                // is only working storage, reset on every read.
-                return m_dicShipmentStatusCodes.OrderBy(x => x.Value.pi4Orderseq).ToDictionary(x => x.Key, x => x.Value);
+                // Rebuilt into a new dictionary in ascending pi4Orderseq order. The local dictionary
+                // is only working storage, built on every read.
+                return dicShipmentStatusCodes.OrderBy(x => x.Value.pi4Orderseq).ToDictionary(x => x.Key, x => x.Value);
 
             }
         }
@@ -296,7 +296,7 @@ namespace DatabaseLib
             {
                 var activeLanguage = PIResourceStrings.GetActiveLanguage();
 
-                m_dicShipmentStatusCodes = new Dictionary<string, CStatusCode>();
+                var dicShipmentStatusCodes = new Dictionary<string, CStatusCode>();
                 List<CStatusCode> _list = null;
 
                 using (CSQL.LockDb())
@@ -310,11 +310,11 @@ namespace DatabaseLib
                 {
                     foreach (CStatusCode status in _list)
                     {
-                        m_dicShipmentStatusCodes.Add(status.ps4StatusCode, status);
+                        dicShipmentStatusCodes.Add(status.ps4StatusCode, status);
                     }
                 }
 
-                return m_dicShipmentStatusCodes.OrderBy(x => x.Value.pi4Orderseq).ToDictionary(x => x.Key, x => x.Value);
+                return dicShipmentStatusCodes.OrderBy(x => x.Value.pi4Orderseq).ToDictionary(x => x.Key, x => x.Value);
 
             }
         }
@@ -330,7 +330,7 @@ namespace DatabaseLib
             {
                 var activeLanguage = PIResourceStrings.GetActiveLanguage();
 
-                m_dicShipmentStatusCodes = new Dictionary<string, CStatusCode>();
+                var dicShipmentStatusCodes = new Dictionary<string, CStatusCode>();
                 List<CStatusCode> _list = null;
 
                 using (CSQL.LockDb())
@@ -345,11 +345,11 @@ namespace DatabaseLib
                     foreach (CStatusCode status in _list)
                     {
                         if (status.pxlSpecialMeaning == null || ! status.pxlSpecialMeaning.Contains("DontShowInApp"))
-                            m_dicShipmentStatusCodes.Add(status.ps4StatusCode, status);
+                            dicShipmentStatusCodes.Add(status.ps4StatusCode, status);
                     }
                 }
 
-                return m_dicShipmentStatusCodes.OrderBy(x => x.Value.pi4Orderseq).ToDictionary(x => x.Key, x => x.Value);
+                return dicShipmentStatusCodes.OrderBy(x => x.Value.pi4Orderseq).ToDictionary(x => x.Key, x => x.Value);
 
             }
         }
@@ -364,7 +364,7 @@ namespace DatabaseLib
             {
                 var activeLanguage = PIResourceStrings.GetActiveLanguage();
 
-                m_dicPackageStatusCodes = new Dictionary<string, CStatusCode>();
+                var dicPackageStatusCodes = new Dictionary<string, CStatusCode>();
                 List<CStatusCode> _list = null;
 
                 using (CSQL.LockDb())
@@ -378,11 +378,11 @@ namespace DatabaseLib
                 {
                     foreach (CStatusCode status in _list)
                     {
-                        m_dicPackageStatusCodes.Add(status.ps4StatusCode, status);
+                        dicPackageStatusCodes.Add(status.ps4StatusCode, status);
                     }
                 }
 
-                return m_dicPackageStatusCodes.OrderBy(x => x.Value.pi4Orderseq).ToDictionary(x => x.Key, x => x.Value);
+                return dicPackageStatusCodes.OrderBy(x => x.Value.pi4Orderseq).ToDictionary(x => x.Key, x => x.Value);
 
             }
         }
@@ -398,7 +398,7 @@ namespace DatabaseLib
             {
                 var activeLanguage = PIResourceStrings.GetActiveLanguage();
 
-                m_dicPositionStatusCodes = new Dictionary<string, CStatusCode>();
+                var dicPositionStatusCodes = new Dictionary<string, CStatusCode>();
                 List<CStatusCode> _list = null;
                 using (CSQL.LockDb())
                     _list = CSQL.pDBLocked.Table<CStatusCode>().Where(status => (int)status.peStatusType == 2 && status.psLanguage == activeLanguage).ToList();
@@ -411,11 +411,11 @@ namespace DatabaseLib
                 {
                     foreach (CStatusCode status in _list)
                     {
-                        m_dicPositionStatusCodes.Add(status.ps4StatusCode, status);
+                        dicPositionStatusCodes.Add(status.ps4StatusCode, status);
                     }
                 }
 
-                return m_dicPositionStatusCodes.OrderBy(x => x.Value.pi4Orderseq).ToDictionary(x => x.Key, x => x.Value);
+                return dicPositionStatusCodes.OrderBy(x => x.Value.pi4Orderseq).ToDictionary(x => x.Key, x => x.Value);
             }
         }
 
@@ -429,7 +429,7 @@ namespace DatabaseLib
             {
                 var activeLanguage = PIResourceStrings.GetActiveLanguage();
 
-                m_dicCustomerStatusCodes = new Dictionary<string, CStatusCode>();
+                var dicCustomerStatusCodes = new Dictionary<string, CStatusCode>();
                 List<CStatusCode> _list = null;
                 using (CSQL.LockDb())
                     _list = CSQL.pDBLocked.Table<CStatusCode>().Where(status => (int)status.peStatusType == 3 && status.psLanguage == activeLanguage).ToList();
@@ -442,11 +442,11 @@ namespace DatabaseLib
                 {
                     foreach (CStatusCode status in _list)
                     {
-                        m_dicCustomerStatusCodes.Add(status.ps4StatusCode, status);
+                        dicCustomerStatusCodes.Add(status.ps4StatusCode, status);
                     }
                 }
 
-                return m_dicCustomerStatusCodes.OrderBy(x => x.Value.pi4Orderseq).ToDictionary(x => x.Key, x => x.Value);
+                return dicCustomerStatusCodes.OrderBy(x => x.Value.pi4Orderseq).ToDictionary(x => x.Key, x => x.Value);
             }
         }
 
@@ -591,8 +591,8 @@ namespace DatabaseLib
         }
 
         /// <summary>
-        /// Resets only the dictionary working fields. Every dictionary property rebuilds them on
-        /// each read anyway.
+        /// Resets only the dictionary fields. Every dictionary property builds its own dictionary
+        /// on each read anyway.
         /// </summary>
         public static void ClearCache()
         {

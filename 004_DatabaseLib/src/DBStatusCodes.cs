@@ -175,7 +175,7 @@ namespace DatabaseLib
                 string activeLanguage = PIResourceStrings.GetActiveLanguage();
                 // This property is rebuilt from the database on every access, so each getter that
                 // reads it runs a new query.
-                m_dicShipmentStatusCodes = new Dictionary<string, CStatusCode>();
+                Dictionary<string, CStatusCode> dicShipmentStatusCodes = new Dictionary<string, CStatusCode>();
                 List<CStatusCode> lstShipmentStatus = null;
 
                 using (CSQL.LockDb())
@@ -197,12 +197,12 @@ namespace DatabaseLib
                     {
                         // Dictionary.Add throws ArgumentException if two rows for the language
                         // share ps4StatusCode.
-                        m_dicShipmentStatusCodes.Add(stat.ps4StatusCode, stat);
+                        dicShipmentStatusCodes.Add(stat.ps4StatusCode, stat);
                     }
                 }
                 // Ordering before ToDictionary gives an enumeration order by Orderseq in practice.
                 // Dictionary does not formally guarantee that order.
-                return m_dicShipmentStatusCodes.OrderBy(x => x.Value.pi4Orderseq).ToDictionary(x => x.Key, x => x.Value);
+                return dicShipmentStatusCodes.OrderBy(x => x.Value.pi4Orderseq).ToDictionary(x => x.Key, x => x.Value);
             }
         }
         // Load the position tracking status codes
@@ -236,7 +236,7 @@ namespace DatabaseLib
             get
             {
                 string activeLanguage = PIResourceStrings.GetActiveLanguage();
-                m_dicPositionStatusCodes = new Dictionary<string, CStatusCode>();
+                Dictionary<string, CStatusCode> dicPositionStatusCodes = new Dictionary<string, CStatusCode>();
                 List<CStatusCode> lstPositionStatus = null;
 
                 using (CSQL.LockDb())
@@ -256,10 +256,10 @@ namespace DatabaseLib
                     foreach (CStatusCode stat in lstPositionStatus)
                     {
                         // Add throws ArgumentException on a duplicate ps4StatusCode.
-                        m_dicPositionStatusCodes.Add(stat.ps4StatusCode, stat);
+                        dicPositionStatusCodes.Add(stat.ps4StatusCode, stat);
                     }
                 }
-                return m_dicPositionStatusCodes.OrderBy(x => x.Value.pi4Orderseq).ToDictionary(x => x.Key, x => x.Value);
+                return dicPositionStatusCodes.OrderBy(x => x.Value.pi4Orderseq).ToDictionary(x => x.Key, x => x.Value);
             }
         }
     }
