@@ -59,8 +59,8 @@ namespace BaseLib
                 String keep = null;
                 while ((line = br.ReadLine()) != null)
                 {
-                    // Trimmed lines are appended with no separator, so a statement spread over
-                    // lines must keep its own spacing, or words are joined.
+                    // Trimmed lines are joined with a single space, so a statement spread over
+                    // lines keeps its words apart.
                     line = line.Trim();
                     if (keep == null)
                     {
@@ -82,6 +82,10 @@ namespace BaseLib
                         }
                         else if (!line.StartsWith("--") && !line.Equals(""))
                         {
+                            if (sqlBuffer.Length > 0)
+                            {
+                                sqlBuffer.Append(' ');
+                            }
                             sqlBuffer.Append(line);
                         }
                     }
@@ -126,7 +130,7 @@ namespace BaseLib
                 if (content[i] == delim && !inLiteral)
                 {
                     // Empty statements between consecutive delimiters are dropped.
-                    if (sb.Length > 0)
+                    if (sb.ToString().Trim().Length > 0)
                     {
                         statements.Add(sb.ToString().Trim());
                         sb = new StringBuilder();
