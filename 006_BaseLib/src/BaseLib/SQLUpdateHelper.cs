@@ -50,11 +50,19 @@ namespace BaseLib
         }
         
 
+        private static int UpgradeFileVersion(string fileName)
+        {
+            if (!fileName.StartsWith(UPGRADEFILE_PREFIX))
+                return -1;
+            return int.Parse(fileName.Substring(UPGRADEFILE_PREFIX.Length, fileName.Length - UPGRADEFILE_PREFIX.Length - UPGRADEFILE_SUFFIX.Length));
+        }
+
         private static  void UpgradeDatabase(int oldVersion, int newVersion, string databasePath)
         {
             try
             {
                 string[] files = AssetUtils.list(SQL_DIR, m_context.Assets);
+                Array.Sort(files, (a, b) => UpgradeFileVersion(a).CompareTo(UpgradeFileVersion(b)));
                 foreach (string sqliteFiles in files)
                 {
                     if (sqliteFiles.StartsWith(UPGRADEFILE_PREFIX))
@@ -84,10 +92,10 @@ namespace BaseLib
 
                 foreach (string sqlInstruction in SQLParser.parseSqlFile(SQL_DIR + "/" + sqlFile, m_context.Assets))
                 {
-                    foreach (string sql in sqlInstruction.Split(';'))
+                    foreach (string sql in new string[] { sqlInstruction })
                     {
-                        Console.WriteLine("sql:" + sqlInstruction);
-                        ExecuteSQL(sqlInstruction, databasePath, connection);
+                        Console.WriteLine("sql:" + sql);
+                        ExecuteSQL(sql, databasePath, connection);
                     }
                 }
                 connection.Close();
@@ -134,7 +142,7 @@ namespace BaseLib
 
                     src = System.IO.File.OpenRead(externalStorage.AbsolutePath + "//LANTEBEX_Update//mobiletrack.db_backup");
                   
-                    using (System.IO.Stream dst = System.IO.File.OpenWrite(destinationFilePath))
+                    using (System.IO.Stream dst = System.IO.File.Create(destinationFilePath))
                     {
                         CopyStream(src, dst);
                     }
@@ -190,7 +198,7 @@ namespace BaseLib
 
                     src = System.IO.File.OpenRead(destinationFilePath);
 
-                    using (System.IO.Stream dst = System.IO.File.OpenWrite(externalStorage.AbsolutePath + "//" + pathExternal))
+                    using (System.IO.Stream dst = System.IO.File.Create(externalStorage.AbsolutePath + "//" + pathExternal))
                     {
                         CopyStream(src, dst);
                     }
