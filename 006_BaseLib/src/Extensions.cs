@@ -8,7 +8,7 @@ public static class Extensions
 {
     /// <summary>
     /// Parses "0x"-prefixed input as base-16 Int32 and anything else with the current culture;
-    /// returns dDefaultValue only for hex that fails to convert.
+    /// returns dDefaultValue for input that fails to convert.
     /// </summary>
     public static double ToDouble(this String sInput, double dDefaultValue)
     {
@@ -31,9 +31,10 @@ public static class Extensions
             {
                 try
                 {
-                    // TryParse overwrites dDefaultValue even on failure, so an unparsable non-hex
-                    // string yields 0, not the given default.
-                    Double.TryParse(sInput, out dDefaultValue);
+                    // An unparsable non-hex string yields the given default.
+                    double dResult;
+                    if (Double.TryParse(sInput, out dResult))
+                        return dResult;
                     return dDefaultValue;
                 }
                 catch (Exception)
@@ -86,9 +87,10 @@ public static class Extensions
             {
                 try
                 {
-                    // On failure TryParse sets i4DefaultValue to 0, so the caller's default is
-                    // lost here.
-                    int.TryParse(sInput, out i4DefaultValue);
+                    // On failure the caller's default is returned.
+                    int i4Result;
+                    if (int.TryParse(sInput, out i4Result))
+                        return i4Result;
                     return i4DefaultValue;
                 }
                 catch (Exception)
