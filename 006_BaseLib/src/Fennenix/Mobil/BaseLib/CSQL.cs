@@ -98,9 +98,8 @@ namespace Fennenix.Mobil.BaseLib
         public static void InsertAll(System.Collections.IEnumerable objects) { pDBLocked.InsertAll(objects); }
         public static Boolean TableExists<T>() where T : new()
         {
-            // This is true only when the table has at least one row; an existing empty table
-            // yields false.
-            return (pDBLocked.Table<T>().FirstOrDefault() != null);
+            // True when the table exists in the database, whether or not it has rows.
+            return (pDBLocked.GetTableInfo(pDBLocked.GetMapping(typeof(T)).TableName).Count > 0);
         }
         public static void CreateConnection(String sDbName)
         {
@@ -140,9 +139,14 @@ namespace Fennenix.Mobil.BaseLib
 
         public static void EmptyDB()
         {
-            // The relative name is resolved against the process working directory, not the
-            // Personal folder the connection opens from.
-            System.IO.File.Delete(m_DBName);
+            // Closes the shared connection and deletes the file from the Personal folder it opens
+            // from; the next access opens a new one.
+            if (m_LockedConnection != null)
+            {
+                m_LockedConnection.Close();
+                m_LockedConnection = null;
+            }
+            System.IO.File.Delete(System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal), m_DBName));
         }
 
         /// <summary>
@@ -165,9 +169,9 @@ namespace Fennenix.Mobil.BaseLib
         /// <returns></returns>
         public static int DateTimeToUnixTimeStamp(DateTime value)
         {
-            // Treats value as UTC-relative to the epoch without converting local time, and
+            // Converts value to UTC before measuring from the epoch, and
             // truncates to whole seconds; dates past 2038 overflow int.
-            return (int)(value - new DateTime(1970, 1, 1, 0, 0, 0, 0)).TotalSeconds;
+            return (int)(value.ToUniversalTime() - new DateTime(1970, 1, 1, 0, 0, 0, 0)).TotalSeconds;
         }
     }
 
