@@ -79,5 +79,22 @@ namespace MobileTrack.Tests
             Assert.Equal("11T", transStatus.pssStatusCode);
             Assert.True(transStatus.pbCustomerMessageStatus);
         }
+
+        // The service reads the dates of the queued messages as "{ts 'yyyy-MM-dd HH:mm:ss.00'}" whatever the device's
+        // language: a Thai phone counts Buddhist years, a Finnish one separates the time with dots.
+        [Fact]
+        public void MessageDatesAreWrittenInTheServiceFormatOnAnyDeviceLanguage()
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                var dt = new System.DateTime(2026, 12, 14, 8, 15, 0);
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("th-TH");
+                Assert.Equal("{ts '2026-12-14 08:15:00.00'}", CAlriraTransportOrder.FormatAsTNDate(dt));
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("fi-FI");
+                Assert.Equal("{ts '2026-12-14 08:15:00.00'}", CAppDB.FormatAsTNDate(dt));
+            }
+            finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
+        }
     }
 }

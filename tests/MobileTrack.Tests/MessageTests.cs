@@ -226,6 +226,24 @@ namespace MobileTrack.Tests
             Assert.Equal(66, CSQL.pDBLocked.Table<CToDo>().Single().pi4Status);
         }
 
+        // A pickup and its twin: the message of the second half goes out, and both halves are marked sent.
+        [Fact]
+        public void SentPickupMarksItsWaitingTwinSentToo()
+        {
+            CSQL.pDBLocked.CreateTable<COrder>(); CSQL.pDBLocked.CreateTable<CTransportOrder>();
+            var order = new COrder { pbReadyToSent = true, peRecordState = COrder.ERecordState.Work };
+            CSQL.pDBLocked.Insert(order);
+            var twin = new COrder { pbIsClone = true, pi4MasterOrderId = order.pi4OId, pbReadyToSent = true, peRecordState = COrder.ERecordState.Work };
+            CSQL.pDBLocked.Insert(twin);
+            CMessage message = QueueMessage("Abgeholt");
+            CSQL.pDBLocked.Insert(new CReference { pi4ToDoId = message.pi4ToDoId, pi4OrderOId = order.pi4OId });
+
+            new Worker().Run();
+
+            Assert.Equal(COrder.ERecordState.Sent, CSQL.pDBLocked.Get<COrder>(order.pi4OId).peRecordState);
+            Assert.Equal(COrder.ERecordState.Sent, CSQL.pDBLocked.Get<COrder>(twin.pi4OId).peRecordState);
+        }
+
         [Theory]
         [InlineData("H", "H", null)]     // a plate in the making is taken as typed
         [InlineData("HH", "1", "")]      // a digit in the letters part: the edit is undone
