@@ -91,6 +91,29 @@ namespace MobileTrack.Tests
             }
         }
 
+        // A unit of a customer with its own colours (TEST2) whose master data bring no AppColor: the main menu and the
+        // messages open in the unit's colours.
+        [Fact]
+        public void MessagesOpenForUnitWithoutAppColor()
+        {
+            using (var data = new TempFolder())
+            using (var received = new TempFolder())
+            {
+                string srv = AppProcess.ServiceData(Path.Combine(received.Path, "data"));
+                var ous = System.Xml.Linq.XDocument.Load(Path.Combine(srv, "ous.xml"));
+                ous.Root.Elements("Unit").Single(u => (string)u.Attribute("ObjectId") == "11").Element("AppColor").Remove();
+                ous.Save(Path.Combine(srv, "ous.xml"));
+                using (var server = AppProcess.Server(received.Path, out int port, srv))
+                using (var host = AppProcess.Device(data.Path, port))
+                {
+                    LogInToMainMenu(host, server);
+                    host.Screen("img=drawable/ausrufezeichen");   // unread messages: the driver tile opens them
+                    host.Send("tap btnDriver");
+                    Assert.Contains("#btnSend", host.Screen("ActivityfrmMessages (Resumed)"));
+                }
+            }
+        }
+
         // The gate tile posts the ongoing notice; a device-state push starts the worker,
         // which reports to the service; without network the status icon says offline.
         [Fact]

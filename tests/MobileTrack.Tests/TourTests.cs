@@ -38,6 +38,38 @@ namespace MobileTrack.Tests
             }
         }
 
+        // With stop changes disabled (StopChangeDisabled=1) only the first open stop can be worked: once the first stop
+        // is cancelled, the second is the one shown open, the later ones stay greyed out.
+        [Fact]
+        public void NextOpenStopIsShownAfterFirstStopIsCancelled()
+        {
+            using (var data = new TempFolder())
+            using (var received = new TempFolder())
+            {
+                string srv = AppProcess.ServiceData(Path.Combine(received.Path, "data"));
+                string ous = Path.Combine(srv, "ous.xml");
+                File.WriteAllText(ous, File.ReadAllText(ous).Replace("<SettingMulti1>AutoDelFinishShipment=1;", "<SettingMulti1>StopChangeDisabled=1;AutoDelFinishShipment=1;"));
+                using (var server = AppProcess.Server(received.Path, out int port, srv))
+                using (var host = AppProcess.Device(data.Path, port))
+                {
+                    ScanTests.LogInToMainMenu(host, server);
+                    host.Send("tap Tour");
+                    host.Screen("#lblStop \"Stopp 1/4\"");
+                    host.Send("tap btnStopStatus");
+                    host.Screen("#view_pagerall");
+                    host.Send("tap Storno");
+                    host.Screen("tag=btnStornoTourStopCancel_Click");
+                    host.Send("wait 1");                         // the form takes no second tap within a second
+                    host.Send("tap btnDialogOk");
+                    Assert.True(server.WaitFor("StornoTourStop [1234-99] -> stop 5201 of T-5001 cancelled", 30), "no cancel:\n" + server.Output);
+                    string screen = host.Screen("#storno");             // the list as rebuilt after the cancel
+                    string second = screen.Substring(screen.IndexOf("\"Stopp 2/4\""));
+                    Assert.DoesNotContain("#greyout", second.Substring(0, second.IndexOf("\"Stopp 3/4\"")));
+                    Assert.Contains("#greyout", second.Substring(second.IndexOf("\"Stopp 3/4\"")));
+                }
+            }
+        }
+
         // A stop closed with "Alles OK" is listed on the finished-stops screen with the tour's truck and trailer; the open
         // stops are not.
         [Fact]
