@@ -148,6 +148,46 @@ namespace MobileTrack.Tests
             }
         }
 
+        // A photo unticked in the gallery stays unticked when the driver goes back, takes another and opens the
+        // gallery again (the unticked one is deleted at OK, so it must not show the tick).
+        [Fact]
+        public void UntickedPhotoStaysUntickedInGalleryAfterAnotherPhoto()
+        {
+            using (var data = new TempFolder())
+            using (var received = new TempFolder())
+            using (var server = AppProcess.Server(received.Path, out int port))
+            using (var host = AppProcess.Device(data.Path, port))
+            {
+                string photo = Path.Combine(data.Path, "photo.jpg");
+                using (var bitmap = new System.Drawing.Bitmap(64, 48)) bitmap.Save(photo, System.Drawing.Imaging.ImageFormat.Jpeg);
+                LogInToMainMenu(host, server);
+                LoadAtFirstStop(host);
+                host.Send("tap btnSelection");
+                host.Send("drawer");
+                host.Send("tap Hauptmenü");
+                host.Screen("#lblTourStop");
+                host.Send("tap Tour");
+                host.Screen("\"Schaden fotografieren\"");
+                host.Send("tap Schaden fotografieren");
+                Assert.True(host.WaitFor("activity: start ActivityfrmCamera", 30), "no camera:\n" + host.Output);
+                host.Send("photo " + photo);
+                host.Send("tap btnMakePhoto");
+                host.Send("wait 1.2");
+                host.Send("tap btnOk");                      // the gallery: the photo ticked
+                host.Send("wait 1.2");
+                host.Send("tap img");                        // unticked
+                host.Send("tap btnGalleryClose");
+                host.Send("wait 1.2");
+                host.Send("photo " + photo);
+                host.Send("tap btnMakePhoto");
+                host.Send("wait 1.2");
+                host.Send("tap btnOk");
+                string[] cells = host.Screen("#imgSelected").Split('\n');
+                Assert.Equal(2, cells.Count(l => l.Contains("ImageView #img img=")));
+                Assert.Single(cells.Where(l => l.Contains("ImageView #imgSelected")));
+            }
+        }
+
         static void LoadAtFirstStop(AppProcess host)
         {
             host.Send("tap Tour");
