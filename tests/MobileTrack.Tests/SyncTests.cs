@@ -171,6 +171,33 @@ namespace MobileTrack.Tests
             }
         }
 
+        // The update tapped without network: the download does not start and its progress dialog, which the driver
+        // cannot cancel, goes away again.
+        [Fact]
+        public void UpdateTappedOfflineDoesNotLeaveTheDownloadDialogOpen()
+        {
+            using (var data = new TempFolder())
+            using (var srv = new TempFolder())
+            using (var received = new TempFolder())
+            {
+                AppProcess.ServiceData(srv.Path);
+                string manifest = Path.Combine(srv.Path, "update", "AndroidManifest.xml");
+                File.WriteAllText(manifest, File.ReadAllText(manifest).Replace("versionName=\"1.29\"", "versionName=\"1.30\""));
+                using (var server = AppProcess.Server(received.Path, out int port, srv.Path))
+                using (var host = AppProcess.Device(data.Path, port))
+                {
+                    LogInToMainMenu(host, server);
+                    Assert.True(host.WaitFor("Mobile Track - Neues Update ist verfügbar", 30), host.Output);
+                    Assert.True(server.WaitFor("UpdateOrdersForDriver", 30), server.Output);   // the tour's import is done
+                    host.Send("net off");
+                    host.Send("notify 3");
+                    Assert.True(host.WaitFor("dialog: Downloading ...", 30), host.Output);
+                    host.Send("wait 3");
+                    Assert.DoesNotContain("== dialog", host.Screen("ActivityfrmMainMenuMan"));
+                }
+            }
+        }
+
         // The data-chunk calls at the address that a first start configures: two chunks go up, the one the service
         // holds for the device comes down and, once confirmed, is offered no more.
         [Fact]
