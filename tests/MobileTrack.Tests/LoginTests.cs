@@ -83,6 +83,29 @@ namespace MobileTrack.Tests
             }
         }
 
+        // A language chosen on the privacy statement loads it anew; its accept button comes back, and the consent goes
+        // to the service in that language.
+        [Fact]
+        public void PrivacyStatementInOtherLanguageCanBeAccepted()
+        {
+            using (var data = new TempFolder())
+            using (var received = new TempFolder())
+            using (var server = AppProcess.Server(received.Path, out int port))
+            using (var host = AppProcess.Device(data.Path, port))
+            {
+                StartToLogin(host);
+                LogIn(host, "5678-01", false);
+                host.Screen("#btnAccept");
+                host.Send("tap imgLanguage");
+                host.Send("tap en_gb");
+                host.Send("wait 1");
+                host.Screen("#btnAccept");
+                host.Send("tap btnAccept");
+                Assert.True(host.WaitFor("activity: start ActivityfrmMainMenuMan", 60), "no main menu:\n" + host.Output);
+                Assert.Contains("SetPrivacyStatementToLANTEBEX [5678-01] -> privacy statement (en) accepted", server.Output);
+            }
+        }
+
         // After a refused phone number a typed release number is checked, and after a refused release number a typed
         // phone number: what was typed last.
         [Fact]

@@ -47,6 +47,25 @@ namespace MobileTrack.Tests
             }
         }
 
+        // On a Honeywell device the transport-order scanner's OK with no code scanned closes it without a lookup.
+        [Fact]
+        public void HoneywellTransportOrderScanOkWithoutCodeClosesScanner()
+        {
+            using (var data = new TempFolder())
+            using (var received = new TempFolder())
+            using (var server = AppProcess.Server(received.Path, out int port))
+            using (var host = AppProcess.Device(data.Path, port, "--manufacturer Honeywell"))
+            {
+                LogInToMainMenu(host, server);
+                host.Send("tap Auftrag scannen");
+                Assert.True(host.WaitFor("activity: start ActivityfrmDolphinTransportOrderScan", 30), "no scanner:\n" + host.Output);
+                host.Send("tap btnOk");
+                Assert.True(host.WaitFor("activity: finish ActivityfrmDolphinTransportOrderScan", 30), "the scanner stayed open:\n" + host.Output);
+                host.Screen("ActivityfrmMainMenuMan (Resumed)");
+                Assert.DoesNotContain("GetTransportOrderWithNumber", server.Output);
+            }
+        }
+
         // On a Zebra device the login's scan button opens the camera scanner: the code it sees fills the field, the login
         // goes on with it.
         [Fact]
