@@ -60,11 +60,11 @@ namespace CoreForms
 
                     // The second pager only exists in some layouts. When it is there, both pagers
                     // are reset to page 0 so they stay on the same page.
-                    if (testsecondPager != null)
+                    if (statusPager != null)
                     {
                         RunOnUiThread(() =>
                         {
-                            testsecondPager.SetCurrentItem(0, true);
+                            statusPager.SetCurrentItem(0, true);
                             pager.SetCurrentItem(0, true);
                         });
 
@@ -141,9 +141,9 @@ namespace CoreForms
                     // first page and the scroll view is refreshed instead.
                     RunOnUiThread(() =>
                     {
-                        if (testsecondPager != null)
+                        if (statusPager != null)
                         {
-                            testsecondPager.SetCurrentItem(0, true);
+                            statusPager.SetCurrentItem(0, true);
                             pager.SetCurrentItem(0, true);
                         }
                         else

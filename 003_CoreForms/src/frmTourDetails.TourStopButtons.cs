@@ -246,7 +246,7 @@ namespace CoreForms
 
             mLastClickTime = Android.OS.SystemClock.ElapsedRealtime();
 
-            this.testsecondPager = (AndroidX.ViewPager.Widget.ViewPager)(pager.pView.FindViewById(PIResourceExternal.GetId("view_pagerall")));
+            this.statusPager = (AndroidX.ViewPager.Widget.ViewPager)(pager.pView.FindViewById(PIResourceExternal.GetId("view_pagerall")));
 
             // The pending parameter is captured before the loop. The loop marks each selected and
             // still-enabled order with its icon and disables it, so a second pass cannot mark it
@@ -371,7 +371,7 @@ namespace CoreForms
 
             // The nested pager is cached here so the cancel-confirm handler can return it to the
             // main page afterwards.
-            this.testsecondPager = (AndroidX.ViewPager.Widget.ViewPager)(pager.pView.FindViewById(PIResourceExternal.GetId("view_pagerall")));
+            this.statusPager = (AndroidX.ViewPager.Widget.ViewPager)(pager.pView.FindViewById(PIResourceExternal.GetId("view_pagerall")));
         }
 
         public void btnStornoTourStopOk_Click(ButtonEventWithParameter withPara)
@@ -440,9 +440,9 @@ namespace CoreForms
 
 						// The nested pager returns to main only if a handler cached it. The outer
 						// pager is always reset.
-						if (this.testsecondPager != null)
+						if (this.statusPager != null)
 						{
-							this.testsecondPager.SetCurrentItem((int)EViewPages.frmPagerTourLayoutMain, true);
+							this.statusPager.SetCurrentItem((int)EViewPages.frmPagerTourLayoutMain, true);
 							pager.SetCurrentItem((int)EViewPages.frmPagerTourLayoutMain, true);
 						}
 						else

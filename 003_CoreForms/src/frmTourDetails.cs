@@ -72,7 +72,7 @@ namespace CoreForms
 
 		string pButtonColor = "";
 
-		AndroidX.ViewPager.Widget.ViewPager testsecondPager;
+		AndroidX.ViewPager.Widget.ViewPager statusPager;
 
 		public CTransportOrder pSelectedTransportOrder { get; set; }
 		public List<CTourStop> pxlTourStops { get; set; }
