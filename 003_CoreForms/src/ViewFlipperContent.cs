@@ -206,8 +206,8 @@ namespace CoreForms
                 ImageView view2 = result.FindViewById<ImageView>(PIResourceExternal.GetId("imgSignature"));
                 view2.SetBackgroundColor(Color.ParseColor(pItemColor));
             }
-            ImageButton obj = (ImageButton)result.FindViewById(PIResourceExternal.GetId("btnSignatureOk"));
-            obj.SetBackgroundColor(Color.ParseColor(pButtonColor));
+            ImageButton okButton = (ImageButton)result.FindViewById(PIResourceExternal.GetId("btnSignatureOk"));
+            okButton.SetBackgroundColor(Color.ParseColor(pButtonColor));
             ButtonEventWithParameter signatureObj = new ButtonEventWithParameter();
             signatureObj.pbCreateStatus = (elementNode.Attributes["createStatus"] == null ? false : (elementNode.Attributes["createStatus"].Value == "true"));
             if (signatureObj.pbCreateStatus)
@@ -218,21 +218,21 @@ namespace CoreForms
             signatureObj.peSignatureType = (PISignature.ESignatureType)Extensions.ToInt(elementNode.Attributes["signatureType"].Value, 0);
             signatureObj.pbShowDriverSignature = (elementNode.Attributes["showDriverSignature"] == null ? false : (elementNode.Attributes["showDriverSignature"].Value == "true"));
             signatureObj.psClickEvent = elementNode.Attributes["clickOK"].Value;
-            obj.Tag = signatureObj;
+            okButton.Tag = signatureObj;
 
-            ImageButton obj2 = (ImageButton)result.FindViewById(PIResourceExternal.GetId("btnSignatureCancel"));
+            ImageButton cancelButton = (ImageButton)result.FindViewById(PIResourceExternal.GetId("btnSignatureCancel"));
             // Cancel and refresh carry only a method name string, so their target methods are
             // invoked without arguments.
-            obj2.Tag = elementNode.Attributes["clickCancel"].Value;
-            obj2.SetBackgroundColor(Color.ParseColor(pButtonColor));
+            cancelButton.Tag = elementNode.Attributes["clickCancel"].Value;
+            cancelButton.SetBackgroundColor(Color.ParseColor(pButtonColor));
 
-            ImageButton obj3 = (ImageButton)result.FindViewById(PIResourceExternal.GetId("btnSignatureRefresh"));
-            obj3.Tag = elementNode.Attributes["clickRefresh"].Value;
-            obj3.SetBackgroundColor(Color.ParseColor(pButtonColor));
+            ImageButton refreshButton = (ImageButton)result.FindViewById(PIResourceExternal.GetId("btnSignatureRefresh"));
+            refreshButton.Tag = elementNode.Attributes["clickRefresh"].Value;
+            refreshButton.SetBackgroundColor(Color.ParseColor(pButtonColor));
 
-            obj.Click += BtnSignatureOK_Click;
-            obj2.Click += BtnSignatureCancel_Click;
-            obj3.Click += BtnSignatureRefresh_Click;
+            okButton.Click += BtnSignatureOK_Click;
+            cancelButton.Click += BtnSignatureCancel_Click;
+            refreshButton.Click += BtnSignatureRefresh_Click;
             return result;
         }
 
