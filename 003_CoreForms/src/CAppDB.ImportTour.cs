@@ -546,29 +546,29 @@ namespace CoreForms
                         cTourStop.dLatitude = dLatitude;
                         double.TryParse(xmlNode16.GetTextSafe("Longitude"), NumberStyles.Any, CultureInfo.InvariantCulture, out dLongitude);
                         cTourStop.dLongitude = dLongitude;
-                        string text4 = xmlNode16.GetTextSafe("RequestedArrivalTime");
-                        if (!string.IsNullOrEmpty(text4))
+                        string requestedArrivalTime = xmlNode16.GetTextSafe("RequestedArrivalTime");
+                        if (!string.IsNullOrEmpty(requestedArrivalTime))
                         {
-                            text4 = text4.Replace("{ts ", "").Replace("'", "").Replace("}", "");
-                            cTourStop.dtRequestedArrivalTime = DateTime.Parse(text4);
+                            requestedArrivalTime = requestedArrivalTime.Replace("{ts ", "").Replace("'", "").Replace("}", "");
+                            cTourStop.dtRequestedArrivalTime = DateTime.Parse(requestedArrivalTime);
                         }
-                        string text5 = xmlNode16.GetTextSafe("ETAArrivalTime");
-                        if (!string.IsNullOrEmpty(text5))
+                        string etaArrivalTime = xmlNode16.GetTextSafe("ETAArrivalTime");
+                        if (!string.IsNullOrEmpty(etaArrivalTime))
                         {
-                            text5 = text5.Replace("{ts ", "").Replace("'", "").Replace("}", "");
-                            cTourStop.dtETAArrivalTime = DateTime.Parse(text5);
+                            etaArrivalTime = etaArrivalTime.Replace("{ts ", "").Replace("'", "").Replace("}", "");
+                            cTourStop.dtETAArrivalTime = DateTime.Parse(etaArrivalTime);
                         }
-                        string text6 = xmlNode16.GetTextSafe("ArrivalTime");
-                        if (!string.IsNullOrEmpty(text6))
+                        string arrivalTime = xmlNode16.GetTextSafe("ArrivalTime");
+                        if (!string.IsNullOrEmpty(arrivalTime))
                         {
-                            text6 = text6.Replace("{ts ", "").Replace("'", "").Replace("}", "");
-                            cTourStop.dtArrivalTime = DateTime.Parse(text6);
+                            arrivalTime = arrivalTime.Replace("{ts ", "").Replace("'", "").Replace("}", "");
+                            cTourStop.dtArrivalTime = DateTime.Parse(arrivalTime);
                         }
-                        string text7 = xmlNode16.GetTextSafe("DepartureTime");
-                        if (!string.IsNullOrEmpty(text7))
+                        string departureTime = xmlNode16.GetTextSafe("DepartureTime");
+                        if (!string.IsNullOrEmpty(departureTime))
                         {
-                            text7 = text7.Replace("{ts ", "").Replace("'", "").Replace("}", "");
-                            cTourStop.dtDepartureTime = DateTime.Parse(text7);
+                            departureTime = departureTime.Replace("{ts ", "").Replace("'", "").Replace("}", "");
+                            cTourStop.dtDepartureTime = DateTime.Parse(departureTime);
                         }
                         cTourStop.psLocationName = xmlNode16.GetTextSafe("LocationName");
                         // The stop is inserted before its trailer changes, order links and address
