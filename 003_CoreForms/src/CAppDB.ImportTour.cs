@@ -93,9 +93,8 @@ namespace CoreForms
                     // id, or the same server id, is already stored locally. A shipment that
                     // matches either check is skipped entirely, so re-importing the same XML does
                     // not create duplicate orders.
-                    foreach (object obj in xmlNode.SelectNodes("Shipment"))
+                    foreach (XmlNode xmlNode3 in xmlNode.SelectNodes("Shipment"))
                     {
-                        XmlNode xmlNode3 = (XmlNode)obj;
                         int iObjectId = xmlNode3.Attributes["ObjectId"].InnerText.ToInt(0);
                         List<COrder> list;
                         using (CSQL.LockDb())
@@ -234,9 +233,8 @@ namespace CoreForms
                                 if (xmlNodeList != null)
                                 {
                                     int num2 = 0;
-                                    foreach (object obj2 in xmlNodeList)
+                                    foreach (XmlNode xmlNode4 in xmlNodeList)
                                     {
-                                        XmlNode xmlNode4 = (XmlNode)obj2;
                                         CInstruction cInstruction = new CInstruction();
                                         cInstruction.pi4Sequence = num2;
                                         cInstruction.psCode = xmlNode4.GetTextSafe("HICode");
@@ -296,9 +294,8 @@ namespace CoreForms
                                 string text3 = "";
                                 if (xmlNode5 != null)
                                 {
-                                    foreach (object obj3 in xmlNode5.SelectNodes("POrder"))
+                                    foreach (XmlNode xmlNode6 in xmlNode5.SelectNodes("POrder"))
                                     {
-                                        XmlNode xmlNode6 = (XmlNode)obj3;
                                         string textSafe5 = xmlNode6.GetTextSafe("POrderId");
                                         string textSafe6 = xmlNode6.GetTextSafe("POrderText");
                                         if (textSafe6 != null && textSafe6 != "")
@@ -426,9 +423,8 @@ namespace CoreForms
                                 {
                                     cOrder.pConsigneeAddress = CAppDB.ImportAddress(xmlNode12);
                                 }
-                                foreach (object obj4 in xmlNode3.SelectNodes("ConsolidatedPu"))
+                                foreach (XmlNode xmlNode13 in xmlNode3.SelectNodes("ConsolidatedPu"))
                                 {
-                                    XmlNode xmlNode13 = (XmlNode)obj4;
                                     CPosition cPosition = new CPosition();
                                     cPosition.pi4OrderOId = cOrder.pi4OId;
                                     cPosition.psPackageCode = xmlNode13.GetTextSafe("PackageCode");
@@ -465,9 +461,8 @@ namespace CoreForms
                                     }
                                     List<CPackageUnit> list4 = new List<CPackageUnit>();
                                     List<CPackageUnit> list5 = new List<CPackageUnit>();
-                                    foreach (object obj5 in xmlNode13.SelectNodes("Pu"))
+                                    foreach (XmlNode xmlNode14 in xmlNode13.SelectNodes("Pu"))
                                     {
-                                        XmlNode xmlNode14 = (XmlNode)obj5;
                                         CPackageUnit cpackageUnit = new CPackageUnit();
                                         cpackageUnit.pi4ObjectId = xmlNode14.Attributes["ObjectId"].InnerText.ToInt(0);
                                         // This reads the position's local id, which exists only
@@ -523,9 +518,8 @@ namespace CoreForms
                     }
                     // Tour stops are processed after all shipments of this transport order, so the
                     // loading and unloading lookups below can find the orders inserted above.
-                    foreach (object obj6 in xmlNode.SelectNodes("TourStop"))
+                    foreach (XmlNode xmlNode16 in xmlNode.SelectNodes("TourStop"))
                     {
-                        XmlNode xmlNode16 = (XmlNode)obj6;
                         CTourStop cTourStop = new CTourStop();
                         cTourStop.peStatus = CTourStop.EStatus.NEW;
                         // The stop keeps the server object id, which the server uses to reference
@@ -680,9 +674,8 @@ namespace CoreForms
                                 CSQL.pDBLocked.Insert(cTrailer2);
                             }
                         }
-                        foreach (object obj7 in xmlNode16.SelectNodes("LoadingShpShipment/Shipment"))
+                        foreach (XmlNode xmlNode21 in xmlNode16.SelectNodes("LoadingShpShipment/Shipment"))
                         {
-                            XmlNode xmlNode21 = (XmlNode)obj7;
                             int num4 = xmlNode21.Attributes["ObjectId"].InnerText.ToInt(0);
                             using (CSQL.LockDb())
                             {
@@ -704,9 +697,8 @@ namespace CoreForms
                                 }
                             }
                         }
-                        foreach (object obj8 in xmlNode16.SelectNodes("UnloadingShpShipment/Shipment"))
+                        foreach (XmlNode xmlNode22 in xmlNode16.SelectNodes("UnloadingShpShipment/Shipment"))
                         {
-                            XmlNode xmlNode22 = (XmlNode)obj8;
                             int num5 = xmlNode22.Attributes["ObjectId"].InnerText.ToInt(0);
                             using (CSQL.LockDb())
                             {
