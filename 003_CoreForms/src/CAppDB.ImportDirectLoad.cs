@@ -62,7 +62,7 @@ namespace CoreForms
                         using (CSQL.LockDb())
                         {
                             Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB Insert new transport order"));
-                            Fennenix.Mobil.BaseLib.CSQL.pDBLocked.Insert((object)cTransportOrder1);
+                            Fennenix.Mobil.BaseLib.CSQL.pDBLocked.Insert(cTransportOrder1);
                         }
                     }
                     bool flag1 = false;
@@ -249,12 +249,12 @@ namespace CoreForms
                                 using (CSQL.LockDb())
                                 {
                                     Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB Insert new order"));
-                                    Fennenix.Mobil.BaseLib.CSQL.pDBLocked.Insert((object)o1);
+                                    Fennenix.Mobil.BaseLib.CSQL.pDBLocked.Insert(o1);
                                     // o1.pi4OId is read here as the clone's master id, so o1 must
                                     // be inserted before this line. Reordering the two inserts
                                     // would link the clone to an unset id.
                                     cOrder.pi4MasterOrderId = o1.pi4OId;
-                                    Fennenix.Mobil.BaseLib.CSQL.pDBLocked.Insert((object)cOrder);
+                                    Fennenix.Mobil.BaseLib.CSQL.pDBLocked.Insert(cOrder);
                                 }
                                 foreach (DatabaseLib.CInstruction cInstruction in cInstructionList)
                                     cInstruction.pi4OrderOId = o1.pi4OId;
@@ -299,8 +299,8 @@ namespace CoreForms
                                     using (CSQL.LockDb())
                                     {
                                         Logging.AddMessage(new LogMessage(Logging.LogLevel.DEBUG, "DB Insert position"));
-                                        Fennenix.Mobil.BaseLib.CSQL.pDBLocked.Insert((object)cPosition);
-                                        Fennenix.Mobil.BaseLib.CSQL.pDBLocked.Insert((object)cPosition1);
+                                        Fennenix.Mobil.BaseLib.CSQL.pDBLocked.Insert(cPosition);
+                                        Fennenix.Mobil.BaseLib.CSQL.pDBLocked.Insert(cPosition1);
                                     }
                                     List<DatabaseLib.CPackageUnit> cPackageUnitList1 = new List<DatabaseLib.CPackageUnit>();
                                     List<DatabaseLib.CPackageUnit> cPackageUnitList2 = new List<DatabaseLib.CPackageUnit>();
