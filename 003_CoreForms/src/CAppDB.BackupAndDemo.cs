@@ -128,7 +128,7 @@ namespace CoreForms
                         
                         eMessageType = CToDo.EMessageType.ScanMessage,
 
-                        pi4Status = 1
+                        pi4Status = CToDo.EToDoStatus.New
                     };
 
 

@@ -22,7 +22,7 @@ namespace CoreForms
             int i4ToDos, i4Images, i4Gps;
             using (CSQL.LockDb())
             {
-                i4ToDos = CSQL.pDBLocked.Table<CToDo>().Where(t => t.pi4Status == 1 || t.pi4Status == 2).Count();
+                i4ToDos = CSQL.pDBLocked.Table<CToDo>().Where(t => t.pi4Status == CToDo.EToDoStatus.New || t.pi4Status == CToDo.EToDoStatus.Pending).Count();
                 i4Images = CSQL.pDBLocked.Table<CToDoImage>().Where(t => t.pi4Status == 1 || t.pi4Status == 2).Count();
                 i4Gps = CSQL.pDBLocked.Table<CGPSToDo>().Where(t => t.pi4Status == 1).Count();
             }

@@ -70,7 +70,7 @@ namespace CoreForms
                     // Status 2 is written to the database before the send, so a crash or kill
                     // during the network call leaves the row in state 2 rather than in the state
                     // that GetActiveToDos picked it up in.
-                    ToDo.pi4Status = 2;
+                    ToDo.pi4Status = CToDo.EToDoStatus.Pending;
                     Logging.AddMessage(new LogMessage(LogLevel.DEBUG, "Set Todo status to 2 (ready to send)"));
                     using (CSQL.LockDb())
                     {
@@ -220,7 +220,7 @@ namespace CoreForms
                         if (bSend)
                         {
                             Logging.AddMessage(new LogMessage(LogLevel.DEBUG, "Set Todo status to 6(send successfully)"));
-                            ToDo.pi4Status = 6;
+                            ToDo.pi4Status = CToDo.EToDoStatus.Done;
                             using (CSQL.LockDb())
                             {
                                 CSQL.pDBLocked.Update(ToDo);
@@ -368,7 +368,7 @@ namespace CoreForms
                                 }
                                 else
                                 {
-                                    ToDo.pi4Status = 1;
+                                    ToDo.pi4Status = CToDo.EToDoStatus.New;
                                 }
                             }
                             using (CSQL.LockDb())
@@ -413,7 +413,7 @@ namespace CoreForms
                             ToDo.pi4Status = 77;
                         }
                         Logging.AddMessage(new LogMessage(LogLevel.DEBUG, "Set Todo status to 1 again"));
-                        ToDo.pi4Status = 1;
+                        ToDo.pi4Status = CToDo.EToDoStatus.New;
                         using (CSQL.LockDb())
                         {
                             CSQL.pDBLocked.Update(ToDo);

@@ -50,7 +50,7 @@ namespace CoreForms
             {
                 foreach (CGPSToDo gps in CSQL.pDBLocked.Table<CGPSToDo>().Where(g => g.pi4Status == 6 && g.dtCreationDate < dtLimit).ToList())
                     i4Deleted += CSQL.pDBLocked.Delete(gps);
-                foreach (CToDo todo in CSQL.pDBLocked.Table<CToDo>().Where(t => t.pi4Status == 6 && t.pdtCreationDate < dtLimit).ToList())
+                foreach (CToDo todo in CSQL.pDBLocked.Table<CToDo>().Where(t => t.pi4Status == CToDo.EToDoStatus.Done && t.pdtCreationDate < dtLimit).ToList())
                     i4Deleted += CSQL.pDBLocked.Delete(todo);
                 foreach (CDeviceStateInfo info in CSQL.pDBLocked.Table<CDeviceStateInfo>().Where(d => d.pxtMeasureTime < dtLimit).ToList())
                     i4Deleted += CSQL.pDBLocked.Delete(info);

@@ -479,7 +479,7 @@ namespace CoreForms
                                 CSQL.pDBLocked.Insert(todo);
                                 message.pi4ToDoId = todo.pi4OId;
                                 CSQL.pDBLocked.Update(message);
-                                todo.pi4Status = 1;
+                                todo.pi4Status = CToDo.EToDoStatus.New;
                                 CSQL.pDBLocked.Update(todo);
                             }
                         }
@@ -512,7 +512,7 @@ namespace CoreForms
                     CSQL.pDBLocked.Insert(todo);
                     message.pi4ToDoId = todo.pi4OId;
                     CSQL.pDBLocked.Update(message);
-                    todo.pi4Status = 1;
+                    todo.pi4Status = CToDo.EToDoStatus.New;
                     CSQL.pDBLocked.Update(todo);
                 }
             }

@@ -571,7 +571,7 @@ namespace CoreForms
                 pdtCreationDate = DateTime.Now,
                 eMessageType = CToDo.EMessageType.PuScanXml,
                 psAdditionalInfo = xml.ToString(),
-                pi4Status = 1
+                pi4Status = CToDo.EToDoStatus.New
             };
 
             // The insert happens under the database lock. The lock is released when the using
@@ -627,7 +627,7 @@ namespace CoreForms
                 pdtCreationDate = DateTime.Now,
                 eMessageType = CToDo.EMessageType.PuScanXml,
                 psAdditionalInfo = xml.ToString(),
-                pi4Status = 1
+                pi4Status = CToDo.EToDoStatus.New
             };
 
             using (CSQL.LockDb())

@@ -64,7 +64,7 @@ namespace DatabaseLib
             using (CSQL.LockDb())
             {
                 xlToDos = CSQL.pDBLocked.Table<CToDo>().Where(
-                    ToDo => (ToDo.pi4Status == 1 || ToDo.pi4Status == 2) && ToDo.pi4Type == i4Type).ToList();
+                    ToDo => (ToDo.pi4Status == EToDoStatus.New || ToDo.pi4Status == EToDoStatus.Pending) && ToDo.pi4Type == i4Type).ToList();
             }
             return xlToDos;
         }
