@@ -72,7 +72,7 @@ namespace CoreForms
             };
             // However the form closes (its buttons, or the caller once a code was read), the
             // scanner is released.
-            FormClosed += (sender, e) => ReleaseScanner();
+            FormClosed += (sender, e) => ReleaseScanner(ref barcodeReader, ref manager);
 
 
             // Creating the manager is asynchronous; the reader is only built in
@@ -111,7 +111,7 @@ namespace CoreForms
 
             public void OnCreated(AidcManager p0)
             {
-                ReleaseScanner();
+                ReleaseScanner(ref barcodeReader, ref manager);
                 manager = p0;
 
                 // create the barcode reader for Imager scanner 
@@ -154,18 +154,22 @@ namespace CoreForms
             // claim scanner
             barcodeReader.Claim();
         }
-        private static void ReleaseScanner()
+        /// <summary>
+        /// Gives the scanner up: the reader is released and closed, the manager closed, and both
+        /// are cleared. The Honeywell scan forms call it when they close.
+        /// </summary>
+        internal static void ReleaseScanner(ref BarcodeReader reader, ref AidcManager aidcManager)
         {
-            if (barcodeReader != null)
+            if (reader != null)
             {
-                barcodeReader.Release();
-                barcodeReader.Close();
-                barcodeReader = null;
+                reader.Release();
+                reader.Close();
+                reader = null;
             }
-            if (manager != null)
+            if (aidcManager != null)
             {
-                manager.Close();
-                manager = null;
+                aidcManager.Close();
+                aidcManager = null;
             }
         }
         public static void UpdateButton(string sBarcode)

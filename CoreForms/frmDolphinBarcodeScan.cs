@@ -296,15 +296,8 @@ namespace CoreForms
                     barcodeReader.RemoveBarcodeListener(barcodeListener);
                     barcodeListener = null;
                 }
-                barcodeReader.Release();
-                barcodeReader.Close();
-                barcodeReader = null;
             }
-            if (manager != null)
-            {
-                manager.Close();
-                manager = null;
-            }
+            frmDolphinBarcode.ReleaseScanner(ref barcodeReader, ref manager);
         } 
         void FrmBarcodeScan_FormShown(object sender, EventArgs e)
         {

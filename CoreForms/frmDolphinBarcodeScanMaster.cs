@@ -172,20 +172,7 @@ public class frmDolphinBarcodeScanMaster : PIForm
         // check below, and the trigger property is only set when a reader is still held.
         AidcManager.Create(GetMForm(), new CreateCallbackMaster());
         // The reader is released and closed with the form, so scans no longer reach it.
-        FormClosed += (sender, e) =>
-        {
-            if (barcodeReader != null)
-            {
-                barcodeReader.Release();
-                barcodeReader.Close();
-                barcodeReader = null;
-            }
-            if (manager != null)
-            {
-                manager.Close();
-                manager = null;
-            }
-        };
+        FormClosed += (sender, e) => frmDolphinBarcode.ReleaseScanner(ref barcodeReader, ref manager);
         if (barcodeReader != null)
         {
             try

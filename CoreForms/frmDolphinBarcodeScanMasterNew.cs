@@ -161,20 +161,7 @@ namespace CoreForms
             // create the AidcManager providing a CreatedCallback implementation
             AidcManager.Create(this.GetMForm(), new CreateCallbackMaster());
             // The reader is released and closed with the form, so scans no longer reach it.
-            FormClosed += (sender, e) =>
-            {
-                if (barcodeReader != null)
-                {
-                    barcodeReader.Release();
-                    barcodeReader.Close();
-                    barcodeReader = null;
-                }
-                if (manager != null)
-                {
-                    manager.Close();
-                    manager = null;
-                }
-            };
+            FormClosed += (sender, e) => frmDolphinBarcode.ReleaseScanner(ref barcodeReader, ref manager);
 
             // On first open barcodeReader is still null here, so trigger mode is only set when a
             // reader is still held.

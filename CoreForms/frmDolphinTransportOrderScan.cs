@@ -198,17 +198,7 @@ namespace CoreForms
                 
         private void FrmBarcodeScanMaster_FormClosed(object sender, EventArgs e)
         {
-            if (barcodeReader != null)
-            {
-                barcodeReader.Release();
-                barcodeReader.Close();
-                barcodeReader = null;
-            }
-            if (manager != null)
-            {
-                manager.Close();
-                manager = null;
-            }
+            frmDolphinBarcode.ReleaseScanner(ref barcodeReader, ref manager);
         }
         
         private void BtnGoBack_Click(object sender, EventArgs e)
