@@ -247,7 +247,6 @@ namespace DatabaseLib
 
         }
 
-        private static Dictionary<string, CStatusCode> m_dicShipmentStatusCodes = null;
         /// <summary>
         /// Shipment codes without any flagged "DontShowInApp". The filter runs in memory after the
         /// table query.
@@ -354,7 +353,6 @@ namespace DatabaseLib
             }
         }
 
-        private static Dictionary<string, CStatusCode> m_dicPackageStatusCodes = null;
         /// <summary>
         /// Reason codes, status type 4. The name says package, but the filter is peStatusType == 4.
         /// </summary>
@@ -387,7 +385,6 @@ namespace DatabaseLib
             }
         }
 
-        private static Dictionary<string, CStatusCode> m_dicPositionStatusCodes = null;
         /// <summary>
         /// Position codes, status type 2. The package unit status properties below are resolved
         /// from this set.
@@ -419,7 +416,6 @@ namespace DatabaseLib
             }
         }
 
-        private static Dictionary<string, CStatusCode> m_dicCustomerStatusCodes = null;
         /// <summary>
         /// Customer codes, status type 3.
         /// </summary>
@@ -591,14 +587,10 @@ namespace DatabaseLib
         }
 
         /// <summary>
-        /// Resets only the dictionary fields. Every dictionary property builds its own dictionary
-        /// on each read anyway.
+        /// Has nothing to reset: every dictionary property builds its own dictionary on each read.
         /// </summary>
         public static void ClearCache()
         {
-            m_dicPositionStatusCodes = null;
-            m_dicShipmentStatusCodes = null;
-            m_dicCustomerStatusCodes = null;
         }
 
         /// <summary>

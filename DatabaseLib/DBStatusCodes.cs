@@ -10,7 +10,6 @@ namespace DatabaseLib
     [Serializable()]
     public class StatusCodeGroup
     {
-        private static Dictionary<string, CStatusCode> m_dicShipmentStatusCodes = null;
         public static Dictionary<string, CPIStatusCode> GetStatusCodeGroupDictForText(List<CStatusCode> sortedStatusCodes)
         {
             Dictionary<string, CPIStatusCode> dicStatusCodeGroup = new Dictionary<string, CPIStatusCode>();
@@ -206,7 +205,6 @@ namespace DatabaseLib
             }
         }
         // Load the position tracking status codes
-        private static Dictionary<string, CStatusCode> m_dicPositionStatusCodes = null;
         public static List<CStatusCode> pxlPositionStatusCodeParents
         {
             get
