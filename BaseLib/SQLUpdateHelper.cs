@@ -36,7 +36,6 @@ namespace BaseLib
             {
                 UpgradeDatabase(oldVersion, newVersion, databasePath);
                 res = true;
-                CSQL.CreateConnection("mobiletrack.db");
 
                
             }
@@ -45,6 +44,8 @@ namespace BaseLib
                 Logging.AddMessage(new LogMessage(Logging.LogLevel.EXCEPTION, "Exception ExecuteUpdateScripts:" + e.StackTrace));
                 res = false;
             }
+            // The app's connection is opened anew on its next use, whether the scripts ran or failed.
+            CSQL.CreateConnection("mobiletrack.db");
 
             return res;
         }

@@ -597,7 +597,6 @@ namespace CoreForms
 						{
 							BaseLib.SQLUpdateHelper.ExecuteUpdateScripts(this.appInfo.psCurrentDatabaseVersion, this.appInfo.psNewDatabaseVersion,
 								strDatabase);
-							CSQL.CreateConnection("mobiletrack.db");
 						}
 						else
 						{
