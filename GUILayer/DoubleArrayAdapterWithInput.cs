@@ -36,6 +36,13 @@ namespace GUILayer
                 v = inflater.Inflate(PIResources.GetLayoutResource("double_dropdownlist"), null);
             }
             {
+                // The row shows the item's text; the base binding is not used by this override.
+                TextView text = v.FindViewById<TextView>(PIResources.GetIdResource("text"));
+                if (text != null && items != null)
+                {
+                    text.Text = items.ElementAt(position).psVisibleValue;
+                }
+
                 ImageView button = v.FindViewById<ImageView>(PIResources.GetIdResource("btnNext"));
 
                 if (button != null && items != null && MultiSpinnerWithInput.statusCodesDict != null)
