@@ -11,7 +11,7 @@ namespace GUILayer
 {
     /// <summary>
     /// Wraps another spinner adapter. Counts, items, ids and observers go to the wrapped adapter,
-    /// while the rows are built here from a copy of its entries.
+    /// while the rows are built here, with their text looked up in a copy of its entries.
     /// </summary>
     public class MultiDropDownAdapter : Java.Lang.Object, IListAdapter, ISpinnerAdapter
     {
@@ -71,7 +71,8 @@ namespace GUILayer
             // If the layout lacks the text or the icon, the row is returned without being filled.
             if (holder.Icon != null && holder.View != null && this.listDataMaster != null)
             {
-                var viewValue = this.listDataMaster.ElementAt(position).poInternalValue;
+                // The row's entry is the wrapped adapter's at this position, as Count is its count.
+                var viewValue = ((PISpinnerMultiItem<string>)mAdapter.GetItem(position)).poInternalValue;
                 holder.Icon.Visibility = ViewStates.Gone;
                 var LP = holder.View.LayoutParameters;
                 // An entry with no value or a value of "-1" is a placeholder. It is shrunk to one
@@ -130,7 +131,7 @@ namespace GUILayer
             if (((ListView)parent).Id == PIResources.GetIdResource("list1"))
             {
                 LinearLayout parentLayout = (LinearLayout)view.FindViewById(PIResources.GetIdResource("parentLayout"));
-                if (!this.listDataMaster.ElementAt(position).pbShowAsRoot)
+                if (!((PISpinnerMultiItem<string>)mAdapter.GetItem(position)).pbShowAsRoot)
                 {
                     parentLayout.Visibility = ViewStates.Gone;
                     checkedViews.Add(position);
