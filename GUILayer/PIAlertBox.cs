@@ -22,9 +22,7 @@ namespace GUILayer
 		}
 
         /// <summary>
-        /// Values are not distinct bits, so HasFlag matches every member whose bits are all in the
-        /// passed value. For example, Accept = 5 = Ok|Yes, so passing Accept also adds the Ok and
-        /// Yes buttons, and passing Ok|Yes adds Accept as well.
+        /// Each button is a bit of its own, so HasFlag matches only the buttons that were passed.
         /// </summary>
         [Flags]
         public enum EAlertBoxButtons
@@ -32,17 +30,13 @@ namespace GUILayer
             Ok = 1,
             Cancel = 2,
             Yes = 4,
-            Accept = 5,
-            Decline = 6,
-            OrderCancel = 7,
+            Accept = 16,
+            Decline = 32,
+            OrderCancel = 64,
             No = 8,
-            AcceptOrderCancel = 9,
-            ResSentOrder = 10,
-            /// <summary>
-            /// 11 = Ok|Cancel|ResSentOrder bits. Any value containing all three bits, such as
-            /// Ok|Cancel|No, takes the Special branch in Show.
-            /// </summary>
-            Special = 11
+            AcceptOrderCancel = 128,
+            ResSentOrder = 256,
+            Special = 512
 		}
 
 		/// <summary>
@@ -145,9 +139,7 @@ namespace GUILayer
             else
             {
                 // Checks run in this fixed order, which sets the left-to-right order of the
-                // buttons. Because of overlapping values, one passed value can add several
-                // buttons. For example, OrderCancel = 7 also adds Ok, Yes, Cancel, Accept and
-                // Decline.
+                // buttons.
                 if (eButtons.HasFlag(EAlertBoxButtons.Ok))
                 {
                     AddButton(btnLayoutView, ButtonPressed, EAlertBoxButtons.Ok);

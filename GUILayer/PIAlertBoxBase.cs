@@ -24,8 +24,7 @@ namespace GUILayer
         }
 
         /// <summary>
-        /// Same overlapping values as PIAlertBox, except Special = 12 = Yes|No. Passing Yes|No here
-        /// therefore also matches Special.
+        /// The same distinct bits as PIAlertBox: HasFlag matches only the buttons that were passed.
         /// </summary>
         [Flags]
         public enum EAlertBoxButtons
@@ -33,13 +32,13 @@ namespace GUILayer
             Ok = 1,
             Cancel = 2,
             Yes = 4,
-            Accept = 5,
-            Decline = 6,
-            OrderCancel = 7,
+            Accept = 16,
+            Decline = 32,
+            OrderCancel = 64,
             No = 8,
-            AcceptOrderCancel = 9,
-            ResSentOrder = 10,
-            Special = 12
+            AcceptOrderCancel = 128,
+            ResSentOrder = 256,
+            Special = 512
         }
 
         /// <summary>
