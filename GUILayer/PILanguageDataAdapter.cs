@@ -29,15 +29,15 @@ namespace GUILayer
         public override View GetView(int position, View convertView, ViewGroup parent)
         {
             View row = convertView;
-            // The image is only set when a new row is inflated; a recycled row keeps the flag it
-            // had before.
+            // A new row is inflated only when none is recycled; either way it gets this entry's
+            // flag.
             if (convertView == null)
             {
                 row = inflater.Inflate(PIResources.GetLayoutResource("spinnerlayout_language"), null);
-                ImageView flag = (ImageView)row.FindViewById(PIResources.GetIdResource("imgLanguage"));
-                string picture = m_objects.ElementAt(position).poInternalValue;
-                SetImageResource(picture, flag);
             }
+            ImageView flag = (ImageView)row.FindViewById(PIResources.GetIdResource("imgLanguage"));
+            string picture = m_objects.ElementAt(position).poInternalValue;
+            SetImageResource(picture, flag);
             return row;
         }
 
