@@ -28,9 +28,9 @@ namespace GUILayer
         /// <summary>
         /// Erzeuge ein Container für die RecyclerView
         /// </summary>
-        public static PIRecyclerView pPILinearLayout(PIForm parent, LinearLayout linearLay, bool v)
+        public static PIRecyclerView pPILinearLayout(PIForm parent, AndroidX.RecyclerView.Widget.RecyclerView recyclerView, bool v)
         {
-            return new PIRecyclerView(parent, linearLay);
+            return new PIRecyclerView(parent, recyclerView);
         }
 
         public void SetGestureListener() {
