@@ -512,9 +512,10 @@ namespace GUILayer
 
 
             // Build derived object of the right instance if needed. Default is based of PIControl
-            if (m_dicControls.ContainsKey(view) == true && m_dicControls[view] is PIType)
+            PIControl xControl;
+            if (m_dicControls.TryGetValue(view, out xControl) == true && xControl is PIType)
             {
-                return m_dicControls[view] as PIType;
+                return xControl as PIType;
             }
 
             // Wrappers must declare a non-public (PIForm, View) constructor. A public one is not
@@ -548,15 +549,15 @@ namespace GUILayer
                 throw;
             }
 
-            // Views are held strongly in a static map and never removed, so wrappers live as long
-            // as the process.
-            m_dicControls[view] = tControl;
+            // The map holds its views weakly: a wrapper lives as long as its view.
+            m_dicControls.Remove(view);
+            m_dicControls.Add(view, tControl);
 
             return tControl as PIType;
         }
 
         private static Dictionary<Type, CPITypeInformation> m_dicCompatibleTypes;
-        private static Dictionary<View, PIControl> m_dicControls = new Dictionary<View, PIControl>();
+        private static System.Runtime.CompilerServices.ConditionalWeakTable<View, PIControl> m_dicControls = new System.Runtime.CompilerServices.ConditionalWeakTable<View, PIControl>();
 
         /// <summary>
         /// Maps native view types to allowed wrappers, with the first entry as the default. Lookup
