@@ -227,9 +227,9 @@ namespace GUILayer
             }
             set
             {
-                // Despite the type T, the value is matched against the visible text. Duplicate
-                // texts select the first match, and no match leaves the selection unchanged.
-                PIAutoCompleteItem<T> item = m_xlContent.Where(Item => Item.psVisibleValue.Equals(value)).FirstOrDefault();
+                // The value is matched against the internal values. Duplicate values select the
+                // first match, and no match leaves the selection unchanged.
+                PIAutoCompleteItem<T> item = m_xlContent.Where(Item => Item.poInternalValue.Equals(value)).FirstOrDefault();
                 if (item != null)
                 {
                     int position = paSpinnerArrayAdapter.GetPosition(item);
