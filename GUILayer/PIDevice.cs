@@ -1706,7 +1706,8 @@ namespace GUILayer
             }
             if (prefType == "int")
             {
-                return int.Parse(preferences.GetString(preferenceName, null) ?? defaultType); ;
+                // SetPreference stores ints with PutInt, so they are read back as ints.
+                return preferences.GetInt(preferenceName, int.Parse(defaultType));
             }
 
             return "";

@@ -104,6 +104,9 @@ namespace GUILayer
                 {
                     m_canvas.Dispose();
                 }
+                // Later use of pBitmap or pCanvas creates new ones instead of the disposed.
+                m_canvas = null;
+                m_bitmap = null;
             }
             catch (Exception exc)
             {
@@ -466,8 +469,8 @@ namespace GUILayer
             }
 
             /// <summary>
-            /// Reading this property rotates the stored points in place. Each read turns them
-            /// another 90 degrees, so reading twice changes the data twice.
+            /// The points turned by 90 degrees, in the wire format; the stored points stay as they
+            /// are, so every read gives the same result.
             /// </summary>
             public string pTXSignature
             {
@@ -486,17 +489,12 @@ namespace GUILayer
                         }
                         pointsRotatedby90.Add(xrPoints);
                     }
-                    this.Clear();
-                    foreach (var item in pointsRotatedby90)
-                    {
-                        this.Add(item);
-                    }
 
                     // Throws when there are no segments or when any segment is empty.
-                    float minx = this.Min(s => s.Min(p => p.X));
-                    float miny = this.Min(s => s.Min(p => p.Y));
-                    float maxx = this.Max(s => s.Max(p => p.X));
-                    float maxy = this.Max(s => s.Max(p => p.Y));
+                    float minx = pointsRotatedby90.Min(s => s.Min(p => p.X));
+                    float miny = pointsRotatedby90.Min(s => s.Min(p => p.Y));
+                    float maxx = pointsRotatedby90.Max(s => s.Max(p => p.X));
+                    float maxy = pointsRotatedby90.Max(s => s.Max(p => p.Y));
 
                     // Adds a 30-unit margin on every side of the bounding box.
                     minx = minx - 30;
@@ -513,8 +511,8 @@ namespace GUILayer
                     writer.Write(Encoding.Default.GetBytes("signature"));
                     writer.Write((Int32)(maxy - miny));
                     writer.Write((Int32)(maxx - minx));
-                    writer.Write((Int32)this.Count);
-                    foreach (CSegmentPoints segment in this)
+                    writer.Write((Int32)pointsRotatedby90.Count);
+                    foreach (CSegmentPoints segment in pointsRotatedby90)
                     {
                         writer.Write((Int32)segment.Count);
                         foreach (PointF point in segment)

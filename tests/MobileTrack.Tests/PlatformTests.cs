@@ -74,6 +74,27 @@ namespace MobileTrack.Tests
       } );
     }
 
+    // The signature that goes to the service is turned for the wire; the points it is made of stay as drawn.
+    [Fact]
+    public void SignatureSentTwiceIsTheSameAndKeepsItsPoints()
+    {
+      var xSignature = new PISignature.CSignaturePoints( "#10:3|40:50|#12:80|" );
+      string sSent = xSignature.pTXSignature;
+      Assert.Equal( sSent, xSignature.pTXSignature );
+      Assert.Equal( "#10:3|40:50|#12:80|", xSignature.ToString() );
+    }
+
+    // A number kept in the app's preferences is read back as that number.
+    [Fact]
+    public void IntPreferenceIsReadBackAsStored()
+    {
+      if( Android.App.Application.Context == null ) new Android.App.Application();
+      string sName = "PREF_TEST_" + System.Guid.NewGuid().ToString( "N" );
+      PIDevice.SetPreference( sName, 2 );
+      Assert.Equal( 2, (int)PIDevice.GetPreference( sName, "int", "0" ) );
+      Assert.Equal( 0, (int)PIDevice.GetPreference( sName + "_unset", "int", "0" ) );
+    }
+
     // Runs the checks with the app language set, and puts the device's language back afterwards.
     static void InLanguage( string sLanguage, System.Action checks )
     {

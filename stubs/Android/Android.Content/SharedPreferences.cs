@@ -12,6 +12,7 @@ namespace Android.Content
     {
         string GetString(string key, string defValue);
         bool GetBoolean(string key, bool defValue);
+        int GetInt(string key, int defValue);
         ISharedPreferencesEditor Edit();
         void RegisterOnSharedPreferenceChangeListener(ISharedPreferencesOnSharedPreferenceChangeListener listener);
         void UnregisterOnSharedPreferenceChangeListener(ISharedPreferencesOnSharedPreferenceChangeListener listener);
@@ -57,6 +58,7 @@ namespace Android.Content
         T Get<T>(string key, T def) { lock (m_values) return m_values.TryGetValue(key, out object v) && v is T t ? t : def; }
         public string GetString(string key, string defValue) => Get(key, defValue);
         public bool GetBoolean(string key, bool defValue) => Get(key, defValue);
+        public int GetInt(string key, int defValue) => Get(key, defValue);
         public ISharedPreferencesEditor Edit() => new Editor(this);
         public void RegisterOnSharedPreferenceChangeListener(ISharedPreferencesOnSharedPreferenceChangeListener l) { lock (m_listeners) m_listeners.Add(l); }
         public void UnregisterOnSharedPreferenceChangeListener(ISharedPreferencesOnSharedPreferenceChangeListener l) { lock (m_listeners) m_listeners.Remove(l); }
