@@ -269,11 +269,13 @@ namespace CoreForms
         }
 
         public static void CreateStatusTodo(int i4TourStopOId, string sCode, CStatusCode.EStatusType type, List<COrder> orderList, string sExtraValue = "", string sExtraValue2 = "", 
-                                            bool isTransportOrderStatus = false, string reason = "", Dictionary<PISignature.ESignatureType, ELSignature> xlSignature = null, bool isHiddenStatus = false, bool isShipStatus = false)
+                                            bool isTransportOrderStatus = false, string reason = "", Dictionary<PISignature.ESignatureType, ELSignature> xlSignature = null, bool isHiddenStatus = false, bool isShipStatus = false,
+                                            CTransportOrder xTransportOrder = null)
         {
             List<CStatus> statusList = new List<CStatus>();
             var status = CStatusCode.GetStatusForCode(sCode, type);
-            CTransportOrder transportOrder = null;
+            // A transport order status names its transport order, also when it has no orders.
+            CTransportOrder transportOrder = xTransportOrder;
 
             if (orderList != null && orderList.Count > 0)
             {

@@ -34,7 +34,7 @@ namespace CoreForms.NonGUI
                 sCode = withPara.psStatusCodeLoading;
 
             CAppDB.CreateStatusTodo(-1, sCode, withPara.peStatusType, xlOrders, withPara.psExtraValue, withPara.psExtraValue2,
-                true, reason, withPara.pxlSignatures, false, false);
+                true, reason, withPara.pxlSignatures, false, false, transportOrder);
         }
     }
 }
