@@ -204,10 +204,10 @@ namespace CoreForms
                             order.pi4Units = nExpectedUnitCount;
 
                         }
-                        // The order is written before its positions so that order.pi4OId can be
+                        // The new order is stored before its positions so that order.pi4OId can be
                         // copied into each position.
                         using (CSQL.LockDb())
-                            CSQL.pDBLocked.Update(order);
+                            CSQL.pDBLocked.Insert(order);
 
 
                         foreach (XmlNode nPosition in nShipment.SelectNodes("TransportOrderPositions/ConsolidatedPu"))

@@ -89,6 +89,14 @@ namespace CoreForms
                     Sequence++;
 
 					#region select order type and state
+                    // The type is set first, as the state below depends on it. An unreadable
+                    // ShpType falls back to 0, so the order becomes a Delivery. Only the exact
+                    // value 2 selects SelfCollector.
+                    if ((ShipmentNode.GetTextSafe("ShpType")).ToInt(0) == 2)
+                        Order.peOrderType = COrder.EOrderType.Pickup;
+                    else
+                        Order.peOrderType = COrder.EOrderType.Shipment;
+
 					// Any AutoAccept value other than the exact text "N", including a missing one,
 					// makes the order Accepted straight away.
 					if (ShipmentNode.GetTextSafe("AutoAccept") == "N")
@@ -118,13 +126,6 @@ namespace CoreForms
 
                         Order.psAdditionalFile = ShipmentNode.Attributes["AdditionalFile"].InnerText;
                     }
-
-                    // An unreadable ShpType falls back to 0, so the order becomes a Delivery. Only
-                    // the exact value 2 selects SelfCollector.
-                    if ((ShipmentNode.GetTextSafe("ShpType")).ToInt(0) == 2)
-                        Order.peOrderType = COrder.EOrderType.Pickup;
-                    else
-                        Order.peOrderType = COrder.EOrderType.Shipment;
 
                     Order.pi4OIdServer = ShipmentNode.GetTextSafe("OIdSender").ToInt(0);
 
@@ -293,8 +294,15 @@ namespace CoreForms
                         Order.pi4Units = UnitCount;
                     }
 
+                    // Setting an address above has stored the order already; one without
+                    // addresses is stored here.
                     using (CSQL.LockDb())
-                        CSQL.pDBLocked.Update(Order);
+                    {
+                        if (Order.pi4OId == 0)
+                            CSQL.pDBLocked.Insert(Order);
+                        else
+                            CSQL.pDBLocked.Update(Order);
+                    }
 
                     // Instructions are linked only after the order has been written, so they pick
                     // up the order's OId. They are built earlier, while the XML is parsed.

@@ -80,6 +80,41 @@ namespace MobileTrack.Tests
             Assert.True(transStatus.pbCustomerMessageStatus);
         }
 
+        // A tour that has no shipment of its own yet still gets its start status, for the tour.
+        [Fact]
+        public void TourStartStatusOfATourWithoutShipmentsNamesTheTour()
+        {
+            NewDatabaseWithDriver();
+            PIResourceStrings.m_Resources = Android.Content.Res.Resources.System;
+            var tour = new CTransportOrder { pi4ServerOId = 601, psReference = "T-601" };
+            CSQL.pDBLocked.Insert(tour);
+
+            var para = new ButtonEventWithParameter { peStatusType = CStatusCode.EStatusType.CustomerStatus, psStatusCode = "11T", pbCreateStatus = true };
+            new CoreForms.NonGUI.StatusSendManager().SendStatus(para, tour, "");
+
+            CSLTransStatus transStatus = CToDo.GetActiveToDos(791).Single().pSLTransStatus;
+            Assert.Equal(CStatus.EInternStatusType.TransportOrderStatus, transStatus.peStatusType);
+            Assert.Equal("601", transStatus.psLANTEBEXIds);
+        }
+
+        // The transportnet adapter's shipments: one without addresses is stored with its position, and a self
+        // collector that is not accepted automatically is accepted as the type says.
+        [Fact]
+        public void TranspoNetShipmentIsStoredAsTheTypeAndAcceptanceSay()
+        {
+            NewDatabaseWithDriver();
+            CConfig.InitConfig();
+            CSQL.pDBLocked.CreateTable<CMessage>();
+            CAppDB.ImportXml("<Rollcard><Shipment><OIdSender>77</OIdSender><ShipmentNo>S-77</ShipmentNo><AutoAccept>N</AutoAccept>" +
+                "<ShpType>2</ShpType><Position ObjectId=\"78\"><NumPu>1</NumPu></Position></Shipment></Rollcard>", out _, out bool bImportedOrders);
+
+            Assert.True(bImportedOrders);
+            COrder order = CSQL.pDBLocked.Table<COrder>().Single();
+            Assert.Equal(COrder.EOrderType.Pickup, order.peOrderType);
+            Assert.Equal(COrder.ERecordState.Accept, order.peRecordState);
+            Assert.Equal(order.pi4OId, CSQL.pDBLocked.Table<CPosition>().Single().pi4OrderOId);
+        }
+
         // The service reads the dates of the queued messages as "{ts 'yyyy-MM-dd HH:mm:ss.00'}" whatever the device's
         // language: a Thai phone counts Buddhist years, a Finnish one separates the time with dots.
         [Fact]

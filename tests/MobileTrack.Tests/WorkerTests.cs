@@ -63,6 +63,24 @@ namespace MobileTrack.Tests
             Assert.False(bImported);
         }
 
+        // Orders fetched as TransportOrders: a new shipment is stored before its positions, which point to it.
+        [Fact]
+        public void NewShipmentOfTransportOrdersIsStoredWithItsPositions()
+        {
+            NewDatabaseWithDriver();
+            CConfig.InitConfig();
+            var ids = PushOrderWorkerProcess.ImportOrders("<TransportOrders><TransportOrder><Shipments><Shipment ObjectId=\"8801\">" +
+                "<ShipmentNo>S-88</ShipmentNo><ShipmentType><Code>1</Code></ShipmentType><LoadingDate>12/17/2026</LoadingDate><TransportOrderPositions>" +
+                "<ConsolidatedPu ObjectId=\"8811\"><NumPu>1</NumPu><Pu ObjectId=\"8812\"><Barcode>3400088001001</Barcode></Pu></ConsolidatedPu>" +
+                "</TransportOrderPositions></Shipment></Shipments></TransportOrder></TransportOrders>", out bool bImported);
+
+            Assert.True(bImported);
+            Assert.Equal(new[] { "8801" }, ids);
+            COrder order = CSQL.pDBLocked.Table<COrder>().Single();
+            Assert.Equal("S-88", order.psReference);
+            Assert.Equal(order.pi4OId, CSQL.pDBLocked.Table<CPosition>().Single().pi4OrderOId);
+        }
+
         [Fact]
         public void MasterDataElementsFillTheTableFieldsByName()
         {
