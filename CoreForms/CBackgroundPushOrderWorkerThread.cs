@@ -60,8 +60,11 @@ namespace CoreForms
         {
             if (!m_bThreadRunning)
             {
-                // Clears a stop signal left over from an earlier EndThread.
+                // Clears a stop signal left over from an earlier EndThread. The end signal is made
+                // with the thread, so the worker can set it even when its single pass ends before
+                // EndThread is called.
                 m_EndThreadEvent.Reset();
+                m_ThreadEnded = new ManualResetEvent(false);
                 m_WorkerThread = new Thread(BackgroundWorker);
                 Application.allThreads.Add( m_WorkerThread);
                 // Set before Start so that a second StartThread call made meanwhile sees the
@@ -78,7 +81,6 @@ namespace CoreForms
         {
             if (m_bThreadRunning)
             {
-                m_ThreadEnded = new ManualResetEvent(false);
                 m_bThreadRunning = false;
                 m_EndThreadEvent.Set();
                 // Blocks the caller until the worker signals that it has finished, so EndThread
