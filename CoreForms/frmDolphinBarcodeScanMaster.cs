@@ -40,9 +40,11 @@ public class frmDolphinBarcodeScanMaster : PIForm
             pBarcodeReadAction = BarcodeReadAction;
         }
 
+        // Scanner events arrive off the UI thread and are handed to it, so each scan's duplicate
+        // check sees the codes that the scans before it added.
         public void OnBarcodeEvent(BarcodeReadEvent p0)
         {
-            pBarcodeReadAction(p0.BarcodeData);
+            pInstance.RunOnUiThread(() => pBarcodeReadAction(p0.BarcodeData));
         }
 
         public void OnFailureEvent(BarcodeFailureEvent p0) { }
@@ -244,9 +246,9 @@ public class frmDolphinBarcodeScanMaster : PIForm
                 pInstance.lblBarcodeScanInfo2.SetHTMLBackgroundColor("#00a600");
                 pInstance.lblBarcodeScanInfo1.pText = barcode.psBarcode;
                 pInstance.lblBarcodeScanInfo2.pText = pInstance.GetRes("PackageScanFound");
-                // The barcode is added inside the UI-thread callback, not before returning, so the
-                // count shown and the duplicate check in UpdateButton depend on this callback
-                // having run.
+                // The barcode is added inside the UI-thread callback, which runs at once, as
+                // scans and typed codes are handled on the UI thread; the duplicate check in
+                // UpdateButton sees it for the next scan.
                 pInstance.m_pxlBarcodes.Add(barcode);
                 pInstance.ordersScanText.pText = $"{pInstance.m_pxlBarcodes.Count} / {pInstance.pTourStopPackageUnits().Count}";
                 pInstance.lblBarcodeScanInfo3.pText = pUnit.pPosition != null ? pUnit.pPosition.psContentDesc : "";

@@ -267,7 +267,16 @@ namespace CoreForms
                 barcode.psBarcode = txtBarcode.Text;
                 barcode.pbFound = true;
 
-                if (CheckBarcodeScan(barcode))
+                // A typed code already counted for this stop is rejected as a scanned one is.
+                if (m_pxlBarcodes.Any(b => b.Barcode == barcode.psBarcode))
+                {
+                    lblBarcodeScanInfo1.SetHTMLBackgroundColor("#990000");
+                    lblBarcodeScanInfo1.pText = barcode.psBarcode;
+                    lblBarcodeScanInfo2.pText = GetRes("PackageScanAllreadyScanned");
+                    lblBarcodeScanInfo2.SetHTMLBackgroundColor("#990000");
+                    playSound(GetMForm());
+                }
+                else if (CheckBarcodeScan(barcode))
                 {
                     GUILayer.PIDevice.Vibrate();
 
@@ -399,8 +408,8 @@ namespace CoreForms
             if (pTourStopPackageUnits.Any(p => p.psBarcode == barcode.psBarcode))
             {
                 CPackageUnit pUnit = pTourStopPackageUnits.Where(p => p.psBarcode == barcode.psBarcode).FirstOrDefault();
-                // The insert and list update run on the UI thread, while the method already
-                // returns true; the caller therefore continues before the row is written.
+                // The insert and list update run on the UI thread, where scans and typed codes
+                // are handled, so the row is written before the method returns true.
                 pInstance.RunOnUiThread(() =>
                 {
                     pInstance.lblBarcodeScanInfo1.SetHTMLBackgroundColor("#00a600");
@@ -623,12 +632,12 @@ namespace CoreForms
                 this.pBarcodeReadAction = BarcodeReadAction;
             }
             /// <summary>
-            /// Scanner events arrive off the UI thread, which is why the lookup code posts every UI
-            /// change through RunOnUiThread.
+            /// Scanner events arrive off the UI thread and are handed to it, so each scan's
+            /// duplicate check sees the rows that the scans before it added.
             /// </summary>
             public void OnBarcodeEvent(BarcodeReadEvent p0)
             {
-                pBarcodeReadAction(p0.BarcodeData);
+                pInstance.RunOnUiThread(() => pBarcodeReadAction(p0.BarcodeData));
 
             }
 

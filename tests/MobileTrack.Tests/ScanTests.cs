@@ -130,6 +130,37 @@ namespace MobileTrack.Tests
             }
         }
 
+        // QUAVEVIO's Honeywell package scan at a stop: a code scanned and then typed again is refused as already
+        // scanned, and the stop's count stays at one.
+        [Fact]
+        public void HoneywellPackageScanRefusesACodeTypedAfterItWasScanned()
+        {
+            using (var data = new TempFolder())
+            using (var received = new TempFolder())
+            {
+                string srv = AppProcess.ServiceData(Path.Combine(received.Path, "data"));
+                var ous = System.Xml.Linq.XDocument.Load(Path.Combine(srv, "ous.xml"));
+                ous.Root.Elements("Unit").Single(u => (string)u.Attribute("ObjectId") == "11").Element("OU").Element("Name").Value = "QUAVEVIO";
+                ous.Save(Path.Combine(srv, "ous.xml"));
+                using (var server = AppProcess.Server(received.Path, out int port, srv))
+                using (var host = AppProcess.Device(data.Path, port, "--manufacturer Honeywell"))
+                {
+                    LogInToMainMenu(host, server);
+                    LoadAtFirstStop(host);
+                    host.Send("tap btnSelection");
+                    host.Screen("\"Auftrag scannen\"");
+                    host.Send("tap Auftrag scannen");
+                    Assert.True(host.WaitFor("activity: start ActivityfrmDolphinBarcodeScanMasterNew", 30), "no scanner:\n" + host.Output);
+                    host.Send("scan 3400051001001");
+                    host.Screen("#ordersScanText \"1 / 7\"");
+                    host.Send("tap btnKeyboard");
+                    host.Send("type txtBarcode 3400051001001");
+                    host.Send("tap btnOk");
+                    Assert.Contains("#ordersScanText \"1 / 7\"", host.Screen("#lblBarcodeScanInfo2 \"Packstück bereits gescannt\""));
+                }
+            }
+        }
+
         // Photos at a stop: an order photo from the stop menu for the orders taken, and a damage photo of a scanned unit
         // (a second camera session in the run); the image worker uploads each with its order or unit id and description.
         [Fact]
