@@ -1479,9 +1479,10 @@ namespace CoreForms
             catch (Exception ex)
             {
                 // Any exception ends the whole import. Orders, shipments and stops inserted before
-                // the failure remain in the database. The caller still receives the codes gathered
-                // up to this point. Only the stack trace is logged.
+                // the failure remain in the database. No codes are returned, so none is reported
+                // to the server. Only the stack trace is logged.
                 Logging.AddMessage(new LogMessage(Logging.LogLevel.ERROR, "Exception insert order xml: " + ex.StackTrace));
+                return null;
             }
             return list;
         }
