@@ -45,7 +45,7 @@ namespace CoreForms
                     if (xMessage != null)
                     {
                         // Every filled row appends to the list, so a row filled twice appears
-                        // twice. GetView reads this list by position.
+                        // twice.
                         _pxlMessages.Add(xMessage);
                         FillListViewItem(row, xMessage);
                     }
@@ -58,8 +58,8 @@ namespace CoreForms
         {
             var view = convertView;
 
-            // ElementAt throws if GetView is asked for a position that FillRow has not yet added.
-            var item = _pxlMessages.ElementAt(i4Position);
+            // The row's message is the adapter's item at this position.
+            var item = ((CMessageListViewItem)GetItem(i4Position)).pMessage;
 
             if (item != null)
             {
@@ -80,6 +80,11 @@ namespace CoreForms
                 {
                     view.SetBackgroundColor(Android.Graphics.Color.White);
                 }
+
+                // The new row gets the message's date, text or photo.
+                PIListViewItem row = PIControl.FromView<PIListViewItem>(pParentListView.pForm, view);
+                row.pbNew = true;
+                FillListViewItem(row, item);
             }
 
             return view;
