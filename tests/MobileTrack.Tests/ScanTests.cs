@@ -232,7 +232,8 @@ namespace MobileTrack.Tests
                 host.Send("tap btnMakePhoto");
                 host.Send("wait 1.2");
                 host.Send("tap btnOk");
-                string[] cells = host.Screen("#imgSelected").Split('\n');
+                string screen = host.Screen("#imgSelected");
+                string[] cells = screen.Substring(screen.LastIndexOf("== de.fennenix.MobileTrack.ActivityfrmCamera")).Split('\n'); // the last screen printed
                 Assert.Equal(2, cells.Count(l => l.Contains("ImageView #img img=")));
                 Assert.Single(cells.Where(l => l.Contains("ImageView #imgSelected")));
             }
