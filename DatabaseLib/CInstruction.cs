@@ -28,8 +28,9 @@ namespace DatabaseLib
         public int pi4OrderOId { get; set; }
 
         /// <summary>
-        /// Re-queried on every read. The field only holds the latest result. Returns the first
-        /// handling instruction with an equal psCode, or null.
+        /// Re-queried on every read. The field only holds the latest result. Returns the handling
+        /// instruction with an equal psCode in the active language, else the first with an equal
+        /// psCode, or null.
         /// </summary>
         public CHandlingInstruction pHandlingInstractions
         {
@@ -38,7 +39,8 @@ namespace DatabaseLib
                 string pLanguage = PIResourceStrings.GetActiveLanguage();
                 using (CSQL.LockDb())
                 {
-                    m_pHandlingInstractions = CSQL.pDBLocked.Table<CHandlingInstruction>().Where(hi => hi.psCode == psCode).FirstOrDefault();
+                    m_pHandlingInstractions = CSQL.pDBLocked.Table<CHandlingInstruction>().Where(hi => hi.psCode == psCode && hi.psLanguage == pLanguage).FirstOrDefault()
+                        ?? CSQL.pDBLocked.Table<CHandlingInstruction>().Where(hi => hi.psCode == psCode).FirstOrDefault();
                 }
                 return m_pHandlingInstractions;
             }
