@@ -314,8 +314,8 @@ namespace GUILayer
 				
                 modeList.Adapter = adapter;
 			}
-			// The reason is read when each button is added, before the user can type, so the value
-			// passed to AddButton is the field's text at construction time.
+			// The reason is read when a button is pressed, so the callback gets the text the user
+			// typed, not the field's text when the buttons were added.
 			System.Func<string> fWriteReason = (() => 
 			{
 				if (txtReason != null)
@@ -324,6 +324,11 @@ namespace GUILayer
 				}
 				return null;
 			});
+			if (ButtonPressed != null)
+			{
+				Action<AlertBoxBaseEventArgs> fButtonPressed = ButtonPressed;
+				ButtonPressed = (args) => { args.psText = fWriteReason(); fButtonPressed(args); };
+			}
 
 			int iIndex = 0;
 			//Abhängig von der Enum-Auswahl an diesen Dialog, werden unterschiedliche Buttons angezeigt und beschriftet
