@@ -181,17 +181,16 @@ namespace GUILayer
     /// the adapter is built, so later clears of the source list do not shrink what the filter can
     /// find.
     /// </summary>
-    public class SpecialNArrayAdapter<T> : ArrayAdapter
+    public class SpecialNArrayAdapter<T> : ArrayAdapter where T : Java.Lang.Object
     {
 
-        List<PISearchDropDownItem<int>> m_objects;
+        List<T> m_objects;
 
         public SpecialNArrayAdapter(Android.Content.Context context, int textviewId, IList objects) : base(context, textviewId, objects)
         {
             var x = (IList)objects;
-            // Only items whose internal value is an int survive OfType. For any other item type
-            // the snapshot is empty, and filtering then finds nothing.
-            m_objects = new List<PISearchDropDownItem<int>>(x.OfType<PISearchDropDownItem<int>>());
+            // T is the item type, so the snapshot keeps every item whatever its internal value.
+            m_objects = new List<T>(x.OfType<T>());
         }
 
         public override View GetView(int position, View convertView, ViewGroup parent)
@@ -235,11 +234,11 @@ namespace GUILayer
 
         private class NameFilter : Android.Widget.Filter
         {
-            private List<PISearchDropDownItem<int>> itemAll;
-            private List<PISearchDropDownItem<int>> suggestions;
+            private List<T> itemAll;
+            private List<T> suggestions;
             private SpecialNArrayAdapter<T> m_adapter;
 
-            public NameFilter(List<PISearchDropDownItem<int>> items, SpecialNArrayAdapter<T> adapter)
+            public NameFilter(List<T> items, SpecialNArrayAdapter<T> adapter)
             {
                 itemAll = items;
                 m_adapter = adapter;
@@ -260,26 +259,26 @@ namespace GUILayer
             {
                 if (constraint != null)
                 {
-                    List<PISearchDropDownItem<int>> itemsWithCorrectFormat = new List<PISearchDropDownItem<int>>();
+                    List<T> itemsWithCorrectFormat = new List<T>();
                     if (suggestions == null)
                     {
-                        suggestions = new List<PISearchDropDownItem<int>>();
+                        suggestions = new List<T>();
                     }
                     else
                     {
                         suggestions.Clear();
                     }
 
-                    foreach (PISearchDropDownItem<int> itemObject in itemAll)
+                    foreach (T itemObject in itemAll)
                     {
-                        if (itemObject.psVisibleValue.ToLower().Contains(constraint.ToString().ToLower()))
+                        if (itemObject.ToString().ToLower().Contains(constraint.ToString().ToLower()))
                         {
                             itemsWithCorrectFormat.Add(itemObject);
                         }
                     }
                     // Applies the substring test a second time to items that already passed it.
                     // Only the ordering changes the result.
-                    suggestions = itemsWithCorrectFormat.Where(x => x.psVisibleValue.ToLower().Contains(constraint.ToString().ToLower())).OrderBy(x => x.psVisibleValue.ToLower().StartsWith(constraint.ToString().ToLower()) ? 0 : 1).ThenBy(x => x.psVisibleValue.ToLower()).ToList();
+                    suggestions = itemsWithCorrectFormat.Where(x => x.ToString().ToLower().Contains(constraint.ToString().ToLower())).OrderBy(x => x.ToString().ToLower().StartsWith(constraint.ToString().ToLower()) ? 0 : 1).ThenBy(x => x.ToString().ToLower()).ToList();
 
                     FilterResults filterResults = new FilterResults();
                     Java.Lang.Object [] objects = new Java.Lang.Object [suggestions.Count];
@@ -288,7 +287,7 @@ namespace GUILayer
                     {
                         // Only the display strings go into the results. PublishResults reads the
                         // typed items from the suggestions field instead.
-                        objects[i] = new Java.Lang.String(suggestions[i].psVisibleValue);
+                        objects[i] = new Java.Lang.String(suggestions[i].ToString());
                     }
 
                     filterResults.Values = (Java.Lang.Object)(objects);
@@ -301,7 +300,7 @@ namespace GUILayer
                     // is what makes PublishResults re-add every item.
                     if (suggestions == null)
                     {
-                        suggestions = new List<PISearchDropDownItem<int>>();
+                        suggestions = new List<T>();
                     }
                     else
                     {
@@ -313,7 +312,7 @@ namespace GUILayer
 
                         for (int i = 0; i < itemAll.Count; i++)
                         {
-                            objects[i] = new Java.Lang.String(itemAll[i].psVisibleValue);
+                            objects[i] = new Java.Lang.String(itemAll[i].ToString());
                         }
 
                         objectfilter.Values = (Java.Lang.Object)(objects);
@@ -334,7 +333,7 @@ namespace GUILayer
                     // full snapshot is shown.
                     if (suggestions.Count == 0)
                     {
-                        foreach (PISearchDropDownItem<int> item in itemAll)
+                        foreach (T item in itemAll)
                         {
                             m_adapter.Add(item);
                         }
@@ -343,7 +342,7 @@ namespace GUILayer
                     {
                         try
                         {
-                            foreach (PISearchDropDownItem<int> item in suggestions)
+                            foreach (T item in suggestions)
                             {
                                 m_adapter.Add(item);
                             }
