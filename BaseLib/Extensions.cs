@@ -174,9 +174,9 @@ public static class Extensions
     public static float ToFloat(this string sFloatAsString, float r4DefaultValue = 0)
     {
         float r4ReturnValue;
-        // Invariant culture with NumberStyles.Number: "1,234.5" parses as 1234.5 and "1,5" as 15;
-        // a null input throws at Trim.
-        if (float.TryParse(sFloatAsString.Trim(), NumberStyles.Number,
+        // Invariant culture with NumberStyles.Number but no thousands separator: "1,5" is no
+        // number and gives the default instead of 15; a null input throws at Trim.
+        if (float.TryParse(sFloatAsString.Trim(), NumberStyles.Number & ~NumberStyles.AllowThousands,
                            CultureInfo.InvariantCulture, out r4ReturnValue))
             return r4ReturnValue;
         return r4DefaultValue;
