@@ -298,6 +298,16 @@ namespace CoreForms
             {
                 BurgerAdapter_Base.EditClick = (Action<int>)ClickMenu;
             }
+            // The worker events that ClickMenu detached before opening another form are attached
+            // again; removing them first keeps each handler attached once.
+            RemoveEventHandler();
+            Application.pPushOrderWorkerThread.pOnDataImported += pPushOrderWorkerThread_pOnDataImported;
+            Application.pPushOrderWorkerThread.pOnNoDataImported += pPushOrderWorkerThread_pOnNoDataImported;
+            Application.pPushUpdateOrderWorkerThread.pOnDataImported += pPushUpdateOrderWorkerThread_pOnDataImported;
+            Application.pPushUpdateOrderWorkerThread.pOnNoDataImported += pPushUpdateOrderWorkerThread_pOnNoDataImported;
+            Application.pPushUpdateOrderWorkerThread.pOnDataImportError += pPushUpdateOrderWorkerThread_pOnDataImportError;
+            Application.pGeoTrackingCompassWorkerProcess.pOnGeoUpdate += pUpdateCompassGeos;
+            Application.pPushMessageWorkerThread.pOnDataImported += PPushMessageWorkerThread_pOnDataImported;
         }
 
         public void FormOnStart()
@@ -2122,9 +2132,8 @@ namespace CoreForms
                                 frmTourDetails.BurgerItemSelected = frmTourDetails.BurgerMenuItemSelected;
                                 frmTourDetails.BackAction = frmTourDetails.BackAction_Click;
                                 frmTourDetails.FormResumeAction = frmTourDetails.FormOnResume;
-                                // When a started order exists, this opens the first non-finished
-                                // order, which is not necessarily the started one.
-                                frmTourDetails.pSelectedTransportOrder = list.FirstOrDefault();
+                                // When a started order exists, the started one is opened.
+                                frmTourDetails.pSelectedTransportOrder = list.FirstOrDefault((CTransportOrder t) => t.peTransportOrderStatus == CTransportOrder.ETransportOrderStatus.Active);
                                 frmTourDetails.BackToOverviewAction = frmTourDetails.BackToOverviewAction_Click;
                                 frmTourDetails.Show(showModal: false);
                             }
