@@ -2303,8 +2303,8 @@ namespace GUILayer
         {
             MemoryStream ms = new MemoryStream();
 
-            FileStream fs = new FileStream(imagePath, FileMode.Open);
-            fs.CopyTo(ms);
+            using (FileStream fs = new FileStream(imagePath, FileMode.Open))
+                fs.CopyTo(ms);
 
             Java.IO.File baseSDCardDir = new Java.IO.File(Android.OS.Environment.ExternalStorageDirectory, "MobileTrackPics");
 
@@ -2320,8 +2320,13 @@ namespace GUILayer
 
             Java.IO.FileOutputStream fos = new Java.IO.FileOutputStream(tempImageFile);
             fos.Write(data);
+            fos.Close();
 
-            return encodeTobase64(Android.Graphics.BitmapFactory.DecodeFile(tempImageFile.AbsolutePath));
+            // The decrypted copy is deleted once it is encoded, so no plain image stays on the
+            // external storage.
+            string sBase64 = encodeTobase64(Android.Graphics.BitmapFactory.DecodeFile(tempImageFile.AbsolutePath));
+            tempImageFile.Delete();
+            return sBase64;
         }
 
         private static string encodeTobase64(Android.Graphics.Bitmap image)
