@@ -60,6 +60,16 @@ namespace MobileTrack.Tests
       } );
     }
 
+    // Master data holds a handling instruction once per language: an order's instruction is read in the app language.
+    [Fact]
+    public void HandlingInstructionIsReadInTheAppLanguage()
+    {
+      CSQL.CreateTable<CHandlingInstruction>();
+      CSQL.Insert( new CHandlingInstruction { psCode = "FRG", psCodeText = "Zerbrechlich", psLanguage = "de" } );
+      CSQL.Insert( new CHandlingInstruction { psCode = "FRG", psCodeText = "Fragile", psLanguage = "en" } );
+      InLanguage( "en", () => Assert.Equal( "Fragile", new CInstruction { psCode = "FRG" }.pHandlingInstractions.psCodeText ) );
+    }
+
     [Fact]
     public void StringsAreLookedUpByNameInTheAskedLanguageWithoutChangingTheAppLanguage()
     {
@@ -82,6 +92,34 @@ namespace MobileTrack.Tests
       string sSent = xSignature.pTXSignature;
       Assert.Equal( sSent, xSignature.pTXSignature );
       Assert.Equal( "#10:3|40:50|#12:80|", xSignature.ToString() );
+    }
+
+    // The signature file is kept encrypted; encoding it for the service leaves no decrypted copy on the storage.
+    [Fact]
+    public void SignatureIsEncodedWithoutLeavingADecryptedCopy()
+    {
+      var xSignature = Android.Graphics.Bitmap.CreateBitmap( 60, 30, Android.Graphics.Bitmap.Config.Argb8888 );
+      string sPath = PIDevice.SaveSignatureScreenshotToDevice( xSignature, Android.OS.Environment.ExternalStorageDirectory.AbsolutePath );
+      string sPics = Path.GetDirectoryName( sPath );
+      int i4Copies = Directory.GetFiles( sPics, "tmp_Image*" ).Length;
+      byte[] xJpeg = System.Convert.FromBase64String( PIDevice.EncodeSignatureImageToBase64( sPath ) );
+      Assert.NotNull( Android.Graphics.BitmapFactory.DecodeByteArray( xJpeg, 0, xJpeg.Length ) );
+      Assert.Equal( i4Copies, Directory.GetFiles( sPics, "tmp_Image*" ).Length );
+      File.Delete( sPath );
+    }
+
+    // Typing into a search drop-down narrows its list, also when the items carry no int.
+    [Fact]
+    public void SearchDropDownNarrowsItemsWithTextValues()
+    {
+      if( Android.App.Application.Context == null ) new Android.App.Application();
+      var xlItems = new System.Collections.Generic.List<PISearchDropDownItem<string>> {
+        new PISearchDropDownItem<string>( "Berlin", "B" ), new PISearchDropDownItem<string>( "Hamburg", "HH" ), new PISearchDropDownItem<string>( "Bremen", "HB" ) };
+      var xAdapter = new SpecialNArrayAdapter<PISearchDropDownItem<string>>( Android.App.Application.Context, PIResources.GetLayoutResource( "layout_box" ), xlItems );
+      xAdapter.Filter.InvokeFilter( "ham" );
+      System.Threading.SpinWait.SpinUntil( () => xAdapter.Count == 1, 5000 );
+      Assert.Equal( 1, xAdapter.Count );
+      Assert.Equal( "Hamburg", xAdapter.GetItem( 0 ).ToString() );
     }
 
     // A number kept in the app's preferences is read back as that number.

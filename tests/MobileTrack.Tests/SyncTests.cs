@@ -91,6 +91,38 @@ namespace MobileTrack.Tests
             }
         }
 
+        // A unit of customer JALVARO offers Help in the main menu's drawer: back from Help, the main menu still raises the
+        // badge of the driver tile for a message that a message push fetches.
+        [Fact]
+        public void MainMenuBackFromHelpShowsNewMessage()
+        {
+            using (var data = new TempFolder())
+            using (var received = new TempFolder())
+            {
+                string srv = AppProcess.ServiceData(Path.Combine(received.Path, "data"));
+                string ous = Path.Combine(srv, "ous.xml"), messages = Path.Combine(srv, "messages.xml");
+                File.WriteAllText(ous, File.ReadAllText(ous).Replace("<Name>TEST2</Name>", "<Name>JALVARO</Name>"));
+                var waiting = System.Xml.Linq.XDocument.Load(messages);
+                waiting.Root.Elements("Message").Single(m => (string)m.Attribute("Driver") == "1234-99").Remove();   // nothing unread at the login
+                waiting.Save(messages);
+                using (var server = AppProcess.Server(received.Path, out int port, srv))
+                using (var host = AppProcess.Device(data.Path, port))
+                {
+                    LogInToMainMenu(host, server);
+                    Assert.DoesNotContain("img=drawable/ausrufezeichen", host.Screen("tag=btnDriver"));
+                    host.Send("drawer");
+                    host.Send("tap Hilfe");
+                    host.Screen("#btnGoBack");
+                    host.Send("tap btnGoBack");
+                    host.Screen("ActivityfrmMainMenuMan (Resumed)");
+                    server.Send("message 1234-99 Bitte Tor 5");
+                    host.Send("push tag=2");
+                    Assert.True(server.WaitFor("GetMessageFromLANTEBEX [1234-99] -> 1 message(s) delivered", 30), "no message fetched:\n" + server.Output);
+                    host.Screen("img=drawable/ausrufezeichen");
+                }
+            }
+        }
+
         // A unit of a customer with its own colours (TEST2) whose master data bring no AppColor: the main menu and the
         // messages open in the unit's colours.
         [Fact]

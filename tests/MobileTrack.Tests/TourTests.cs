@@ -186,6 +186,53 @@ namespace MobileTrack.Tests
             }
         }
 
+        // Driver 5678-01 with two tours closes a stop of the second, T-6001-1, and starts it from the finished stops' tour
+        // overview; the main menu's drawer entry "Tourübersicht" then opens that started tour, not the first one.
+        [Fact]
+        public void MainMenuTourOverviewOpensTheStartedTour()
+        {
+            using (var data = new TempFolder())
+            using (var received = new TempFolder())
+            using (var server = AppProcess.Server(received.Path, out int port))
+            using (var host = AppProcess.Device(data.Path, port))
+            {
+                server.Send("order 5678-01");                    // a second tour for the driver
+                LoginTests.StartToLogin(host);
+                LoginTests.LogIn(host, "5678-01", false);
+                host.Screen("#btnAccept");
+                host.Send("pick webView 100000");
+                host.Send("tap btnAccept");
+                Assert.True(server.WaitFor("UpdateOrdersForDriver [5678-01] -> assigned T-6001,T-6001-1", 60), "no tours:\n" + server.Output);
+                host.Screen("tag=btnOrders");
+                host.Send("tap Tour");
+                host.Screen("#lblTONr \"Auftrag T-6001-1\"");
+                host.Send("pick listView 1");
+                host.Send("tap btnOk");
+                host.Send("tap btnStopStatus");                  // its first stop closed with "Alles OK"
+                host.Screen("\"Alles OK\"");
+                host.Send("tap Alles OK");
+                host.Screen("#btnConfirmOk");
+                host.Send("wait 1");                             // the form takes no second tap within a second
+                host.Send("tap btnConfirmOk");
+                Assert.True(server.WaitFor("InsertStatusFromDevice [5678-01] -> status 11 ", 60), "stop not closed:\n" + server.Output + host.Output);
+                host.Send("drawer");
+                host.Send("tap Erledigte Stopps");
+                host.Screen("ActivityfrmFinishedStops (Resumed)");
+                host.Send("drawer");
+                host.Send("tap Tourübersicht");
+                host.Screen("#lblTONr \"Auftrag T-6001-1\"");
+                host.Send("pick listView 1");                    // the tour chosen here is started
+                host.Send("tap btnOk");
+                host.Screen("ActivityfrmTourDetails (Resumed)");
+                host.Send("drawer");
+                host.Send("tap Hauptmenü");
+                host.Screen("ActivityfrmMainMenuMan (Resumed)");
+                host.Send("drawer");
+                host.Send("tap Tourübersicht");
+                host.Screen("#lblOrderAddress \"SN-61001-1\\n");     // the shipments of T-6001-1, not of T-6001
+            }
+        }
+
         // At a stop with one shipment the driver opens the quantity deviation, cancels it, opens it again, lowers the count
         // and signs: 51 reaches the service with the signer's name, then the closing 15S with the stop's shipment. Taking
         // the second stop first sends the new stop order.

@@ -63,14 +63,15 @@ namespace MobileTrack.Tests
             Assert.False(bImported);
         }
 
-        // Orders fetched as TransportOrders: a new shipment is stored before its positions, which point to it.
+        // Orders fetched as TransportOrders: a new shipment is stored before its positions, which point to it; a weight
+        // written with a decimal comma is no number, not one ten times too large.
         [Fact]
         public void NewShipmentOfTransportOrdersIsStoredWithItsPositions()
         {
             NewDatabaseWithDriver();
             CConfig.InitConfig();
             var ids = PushOrderWorkerProcess.ImportOrders("<TransportOrders><TransportOrder><Shipments><Shipment ObjectId=\"8801\">" +
-                "<ShipmentNo>S-88</ShipmentNo><ShipmentType><Code>1</Code></ShipmentType><LoadingDate>12/17/2026</LoadingDate><TransportOrderPositions>" +
+                "<ShipmentNo>S-88</ShipmentNo><GrossWeightValue>1,5</GrossWeightValue><ShipmentType><Code>1</Code></ShipmentType><LoadingDate>12/17/2026</LoadingDate><TransportOrderPositions>" +
                 "<ConsolidatedPu ObjectId=\"8811\"><NumPu>1</NumPu><Pu ObjectId=\"8812\"><Barcode>3400088001001</Barcode></Pu></ConsolidatedPu>" +
                 "</TransportOrderPositions></Shipment></Shipments></TransportOrder></TransportOrders>", out bool bImported);
 
@@ -78,6 +79,7 @@ namespace MobileTrack.Tests
             Assert.Equal(new[] { "8801" }, ids);
             COrder order = CSQL.pDBLocked.Table<COrder>().Single();
             Assert.Equal("S-88", order.psReference);
+            Assert.Equal(0f, order.pr4GrossWeight);
             Assert.Equal(order.pi4OId, CSQL.pDBLocked.Table<CPosition>().Single().pi4OrderOId);
         }
 
