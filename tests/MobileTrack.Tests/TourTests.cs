@@ -161,13 +161,7 @@ namespace MobileTrack.Tests
             using (var server = AppProcess.Server(received.Path, out int port))
             using (var host = AppProcess.Device(data.Path, port))
             {
-                server.Send("order 5678-01");                    // a second tour for the driver
-                LoginTests.StartToLogin(host);
-                LoginTests.LogIn(host, "5678-01", false);
-                host.Screen("#btnAccept");                       // unit 12 asks for the privacy statement first
-                host.Send("pick webView 100000");
-                host.Send("tap btnAccept");
-                Assert.True(server.WaitFor("UpdateOrdersForDriver [5678-01] -> assigned T-6001,T-6001-1", 60), "no tours:\n" + server.Output);
+                LogInWithTwoTours(host, server);
                 host.Screen("tag=btnTimeManager");
                 host.Send("tap Working time");
                 host.Screen("#btnWorkTimeStart");
@@ -196,13 +190,7 @@ namespace MobileTrack.Tests
             using (var server = AppProcess.Server(received.Path, out int port))
             using (var host = AppProcess.Device(data.Path, port))
             {
-                server.Send("order 5678-01");                    // a second tour for the driver
-                LoginTests.StartToLogin(host);
-                LoginTests.LogIn(host, "5678-01", false);
-                host.Screen("#btnAccept");
-                host.Send("pick webView 100000");
-                host.Send("tap btnAccept");
-                Assert.True(server.WaitFor("UpdateOrdersForDriver [5678-01] -> assigned T-6001,T-6001-1", 60), "no tours:\n" + server.Output);
+                LogInWithTwoTours(host, server);
                 host.Screen("tag=btnOrders");
                 host.Send("tap Tour");
                 host.Screen("#lblTONr \"Auftrag T-6001-1\"");
@@ -280,6 +268,18 @@ namespace MobileTrack.Tests
             "<TourStop ObjectId=\"72\"><Name>B</Name><Sequence>2</Sequence><LoadingShpShipment/><UnloadingShpShipment><Shipment ObjectId=\"61\"/></UnloadingShpShipment></TourStop>" +
             "<TourStop ObjectId=\"73\"><Name>C</Name><Sequence>3</Sequence><LoadingShpShipment/><UnloadingShpShipment/></TourStop>" +
             "</TransportOrder></TransportOrdersTourStop-XML>";
+
+        // Driver 5678-01 of unit 12 logs in with a second tour queued for him and accepts the privacy statement.
+        static void LogInWithTwoTours(AppProcess host, AppProcess server)
+        {
+            server.Send("order 5678-01");                // a second tour for the driver
+            LoginTests.StartToLogin(host);
+            LoginTests.LogIn(host, "5678-01", false);
+            host.Screen("#btnAccept");                   // unit 12 asks for the privacy statement first
+            host.Send("pick webView 100000");
+            host.Send("tap btnAccept");
+            Assert.True(server.WaitFor("UpdateOrdersForDriver [5678-01] -> assigned T-6001,T-6001-1", 60), "no tours:\n" + server.Output);
+        }
 
         static CTransportOrder NewDatabaseWithTour()
         {
