@@ -216,13 +216,7 @@ namespace CoreForms
             buttonList = new List<PIButtonWithText>();
             // These subscriptions are undone in RemoveEventHandler. Adding them twice would run
             // each handler twice.
-            Application.pPushOrderWorkerThread.pOnDataImported += pPushOrderWorkerThread_pOnDataImported;
-            Application.pPushOrderWorkerThread.pOnNoDataImported += pPushOrderWorkerThread_pOnNoDataImported;
-            Application.pPushUpdateOrderWorkerThread.pOnDataImported += pPushUpdateOrderWorkerThread_pOnDataImported;
-            Application.pPushUpdateOrderWorkerThread.pOnNoDataImported += pPushUpdateOrderWorkerThread_pOnNoDataImported;
-            Application.pPushUpdateOrderWorkerThread.pOnDataImportError += pPushUpdateOrderWorkerThread_pOnDataImportError;
-            Application.pGeoTrackingCompassWorkerProcess.pOnGeoUpdate += pUpdateCompassGeos;
-            Application.pPushMessageWorkerThread.pOnDataImported += PPushMessageWorkerThread_pOnDataImported;
+            AddEventHandler();
             hiddenMenuWorkTime = GetControl<PILinearLayout>("HiddenMenuWorkTime");
             // pItemColor must hold a parsable color by now. ParseColor throws on null or invalid
             // text.
@@ -301,13 +295,7 @@ namespace CoreForms
             // The worker events that ClickMenu detached before opening another form are attached
             // again; removing them first keeps each handler attached once.
             RemoveEventHandler();
-            Application.pPushOrderWorkerThread.pOnDataImported += pPushOrderWorkerThread_pOnDataImported;
-            Application.pPushOrderWorkerThread.pOnNoDataImported += pPushOrderWorkerThread_pOnNoDataImported;
-            Application.pPushUpdateOrderWorkerThread.pOnDataImported += pPushUpdateOrderWorkerThread_pOnDataImported;
-            Application.pPushUpdateOrderWorkerThread.pOnNoDataImported += pPushUpdateOrderWorkerThread_pOnNoDataImported;
-            Application.pPushUpdateOrderWorkerThread.pOnDataImportError += pPushUpdateOrderWorkerThread_pOnDataImportError;
-            Application.pGeoTrackingCompassWorkerProcess.pOnGeoUpdate += pUpdateCompassGeos;
-            Application.pPushMessageWorkerThread.pOnDataImported += PPushMessageWorkerThread_pOnDataImported;
+            AddEventHandler();
         }
 
         public void FormOnStart()
@@ -2293,6 +2281,17 @@ namespace CoreForms
                 }
             }
             return text;
+        }
+
+        private void AddEventHandler()
+        {
+            Application.pPushOrderWorkerThread.pOnDataImported += pPushOrderWorkerThread_pOnDataImported;
+            Application.pPushOrderWorkerThread.pOnNoDataImported += pPushOrderWorkerThread_pOnNoDataImported;
+            Application.pPushUpdateOrderWorkerThread.pOnDataImported += pPushUpdateOrderWorkerThread_pOnDataImported;
+            Application.pPushUpdateOrderWorkerThread.pOnNoDataImported += pPushUpdateOrderWorkerThread_pOnNoDataImported;
+            Application.pPushUpdateOrderWorkerThread.pOnDataImportError += pPushUpdateOrderWorkerThread_pOnDataImportError;
+            Application.pGeoTrackingCompassWorkerProcess.pOnGeoUpdate += pUpdateCompassGeos;
+            Application.pPushMessageWorkerThread.pOnDataImported += PPushMessageWorkerThread_pOnDataImported;
         }
 
         public void RemoveEventHandler()
