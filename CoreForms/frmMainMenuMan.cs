@@ -2226,9 +2226,9 @@ namespace CoreForms
             }
             tChange.Close(true);
             // The en-GB culture gives a '.' decimal separator, so the server always receives the
-            // same format.
-            string sLatitude = ((decimal)pCurrentLocation.Latitude).ToString(new CultureInfo("en-GB"));
-            string sLongitude = ((decimal)pCurrentLocation.Longitude).ToString(new CultureInfo("en-GB"));
+            // same format. Without a location fix yet the coordinates are sent empty.
+            string sLatitude = (pCurrentLocation == null) ? "" : ((decimal)pCurrentLocation.Latitude).ToString(new CultureInfo("en-GB"));
+            string sLongitude = (pCurrentLocation == null) ? "" : ((decimal)pCurrentLocation.Longitude).ToString(new CultureInfo("en-GB"));
             string desc = ((TextView)(EditText)tChange.txtDriverRemark).Text;
             string sLicPlate = CreateLicencePlate(tChange);
             DateTime dtEventTime = DateTime.Now;

@@ -236,8 +236,8 @@ namespace CoreForms
             return "{ts '" + (dt.ToString("yyyy\\-MM\\-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + ".00'}");
         }
         /// <summary>
-        /// Builds the job payload. This needs pTrailerChange and its tour stop, and a current
-        /// location from the tracking worker. Each of these is dereferenced without a null check.
+        /// Builds the job payload. This needs pTrailerChange and its tour stop, which are
+        /// dereferenced without a null check. Without a location fix yet the coordinates are empty.
         /// </summary>
         private string CreateXml()
         {
@@ -254,8 +254,8 @@ namespace CoreForms
             sb.Append(string.Format("<stopoid>{0}</stopoid>", pTrailerChange.pTourStop.pi4ServerOId));
             // The number is formatted with en-GB so the decimal separator is always a dot,
             // whatever the device culture. A German locale would write a comma.
-            sb.Append(string.Format("<longitude>{0}</longitude>", ((decimal)location.Longitude).ToString(new CultureInfo("en-GB"))));
-            sb.Append(string.Format("<latitude>{0}</latitude>", ((decimal)location.Latitude).ToString(new CultureInfo("en-GB"))));
+            sb.Append(string.Format("<longitude>{0}</longitude>", (location == null) ? "" : ((decimal)location.Longitude).ToString(new CultureInfo("en-GB"))));
+            sb.Append(string.Format("<latitude>{0}</latitude>", (location == null) ? "" : ((decimal)location.Latitude).ToString(new CultureInfo("en-GB"))));
             // Remark and plate are driver text, so they are escaped. A "<" or "&" would otherwise
             // break the XML.
             sb.Append(string.Format("<remark>{0}</remark>", System.Security.SecurityElement.Escape(txtDriverRemark.Text)));

@@ -102,7 +102,8 @@ namespace MobileTrack.Tests
 
         // A stop with a trailer change opens on the trailer page: the driver drops the trailer, the trailer-change screen
         // queues it, the message worker sends it (TrailerChange) and the stop is closed (15S). The tour is TO-7001 given
-        // to driver 1234-99 (beside T-5001) through the service's inbox, its first stop with a trailer to drop.
+        // to driver 1234-99 (beside T-5001) through the service's inbox, its first stop with a trailer to drop. Before
+        // that, with no location fix yet, the driver picks up a trailer from the main menu's drawer.
         [Fact]
         public void TrailerDroppedAtAStopReachesService()
         {
@@ -129,6 +130,18 @@ namespace MobileTrack.Tests
                     LoginTests.LogIn(host, "1234-99", false);
                     Assert.True(server.WaitFor("UpdateOrdersForDriver [1234-99] -> assigned T-5001,T-7601", 60), "no tour:\n" + server.Output);
                     host.Screen("#lblTourStop");
+                    // Before any location fix, a trailer picked up from the drawer goes out without coordinates.
+                    host.Send("drawer");
+                    host.Send("tap Trailer aufnehmen");
+                    host.Screen("ActivityfrmTrailerChange (Resumed)");
+                    host.Send("pick spinner1 2");
+                    host.Send("tap btnManuelInput");
+                    host.Send("type txtManuellPlate HH-TR 77");
+                    host.Send("tap btnNext");
+                    host.Send("type txtDriverRemark Hof 3");
+                    host.Send("tap btnNext");
+                    Assert.True(server.WaitFor("trailer HH-TR 77 picked stop 0 at / remark 'Hof 3'", 60), "no trailer pick:\n" + server.Output + host.Output);
+                    host.Screen("ActivityfrmMainMenuMan (Resumed)");
                     host.Send("tap Tour");
                     host.Screen("#lblTONr \"Auftrag T-7601\"");
                     host.Send("pick listView 1");
