@@ -28,7 +28,7 @@ namespace de.fennenix.MobileTrack
 	[LinkedPIForm(PIForm = typeof(CoreForms.frmFinishedStops))]
     public class ActivityfrmFinishedStops : GUILayer.ELActivity
 	{
-	    private Toolbar mToolbar;
+	    private global::AndroidX.AppCompat.Widget.Toolbar mToolbar;
 		private MyActionBarDrawerToggle mDrawerToggle;
 		private DrawerLayout mDrawerLayout;
         private Bundle theBundle;

@@ -28,7 +28,7 @@ namespace de.fennenix.MobileTrack
 	[LinkedPIForm(PIForm = typeof(CoreForms.frmTourDetails))]
     public class ActivityfrmTourDetails : GUILayer.ELActivity
 	{
-	    private Toolbar mToolbar;
+	    private global::AndroidX.AppCompat.Widget.Toolbar mToolbar;
 		private MyActionBarDrawerToggle mDrawerToggle;
 		private DrawerLayout mDrawerLayout;
         private Bundle theBundle;
